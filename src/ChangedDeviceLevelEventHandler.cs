@@ -1,0 +1,4 @@
+/// <summary>
+/// Receives the new device level as a plain int.
+/// </summary>
+public delegate void ChangedDeviceLevelEventHandler(int iDeviceLevel);

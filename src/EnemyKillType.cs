@@ -1,0 +1,9 @@
+/// <summary>
+/// Values come from declaration order starting at 0, so keep the order when values are stored.
+/// </summary>
+public enum EnemyKillType
+{
+	Swipe = 0,
+	Tap,
+	SwipeAndTap
+}

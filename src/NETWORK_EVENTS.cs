@@ -1,0 +1,49 @@
+public enum NETWORK_EVENTS
+{
+	/// <summary>
+	/// Numbers are written out by hand, so new events take 34 onward and the existing numbers must
+	/// stay fixed.
+	/// </summary>
+	USER_EVENT_CHEAT				 = 1,
+	USER_EVENT_SESSION				 = 2,
+	USER_EVENT_LEVELUP				 = 3,
+	USER_EVENT_ARTIKUL_BUY			 = 4,
+	USER_EVENT_ARTIKUL_USE			 = 5,
+	USER_EVENT_QUEST_FIN			 = 6,
+	USER_EVENT_QUEST_GOAL_BUY		 = 7,
+	/// <summary>
+	/// The name is spelled TURORIAL.
+	/// </summary>
+	USER_EVENT_TURORIAL				 = 8,
+	USER_EVENT_ROOM_UNLOCK			 = 9,
+	USER_EVENT_ARTIKUL_UNLOCK		 = 10,
+	USER_EVENT_GIFT_UNLOCK			 = 11,
+	USER_EVENT_GIFT_SEND			 = 12,
+	USER_EVENT_GIFT_LIMIT_RENEW		 = 13,
+	USER_EVENT_MONSTER_KILL			 = 14,
+	USER_EVENT_PHENOMENON_DELETE	 = 15,
+	USER_EVENT_ARTIFACT_SET			 = 16,
+	USER_EVENT_ARTIFACT_SET_CHARGE	 = 17,
+	USER_EVENT_MAP_OBJECT_STAGE		 = 18,
+	USER_EVENT_COMMUNITY_RENEW		 = 19,
+	/// <summary>
+	/// The member name uses "STING"; the number is what counts, not the spelling.
+	/// </summary>
+	USER_EVENT_FRIEND_STING_FOR_REAL = 20,
+	USER_EVENT_RENAME				 = 21,
+	USER_EVENT_STARTERPACK			 = 22,
+	USER_EVENT_BOSS_ROOM_SKIP		 = 23,
+	USER_EVENT_QUEST_START			 = 24,
+	USER_EVENT_START_RUNNER			 = 25,
+	USER_EVENT_FINISH_RUNNER		 = 26,
+	USER_EVENT_LOCATION_MASTER_LEVEL = 27,
+	USER_EVENT_LOCATION_TIME_UNLOCKED = 28,
+	USER_EVENT_OFFER_VIDEO_WATCHED = 29,
+	USER_EVENT_HOLIDAY_EVENT_PROCESS = 30,
+	USER_EVENT_HOLIDAY_EVENT_STEP = 31,
+	USER_EVENT_FLOOR_UPGRADE = 32,
+	/// <summary>
+	/// The highest value in use; the next event takes 34.
+	/// </summary>
+	USER_EVENT_CARD_UPGRADE = 33
+};

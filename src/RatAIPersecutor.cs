@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Uses base persecutor behaviour unchanged.
+/// </summary>
+public class RatAIPersecutor : BaseEnemyAIPersecutor 
+{
+}
