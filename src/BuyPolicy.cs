@@ -1,28 +1,6 @@
 using UnityEngine;
 
 /// <summary>
-/// What to do when a currency falls short; SHOW_BUY_WINDOW_FIRST opens the buy dialog before any
-/// check.
-/// </summary>
-public enum BuyAction
-{
-	NO_ACTION,
-	SHOW_MESSSAGE,
-	SHOW_BANK,
-	SHOW_BUY_WINDOW_FIRST
-}
-
-public enum BuyUseType
-{
-	// use buy always
-	NO_USE,
-	// buy once and use it (for permanent item)
-	ONCE_USE,
-	// buy many and use it
-	MULTI_USE
-}
-
-/// <summary>
 /// Each factory hands out one shared instance and resets its fields, so a later call changes a
 /// policy an earlier command still holds.
 /// </summary>

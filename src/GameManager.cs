@@ -15,6 +15,7 @@ using player;
 using engine.helpers;
 using player.model;
 using HSQuests = player.HiddenStones.HiddenStonesQuestsController;
+using Random = UnityEngine.Random;
 
 using evbenia.plugins;
 using global::engine.streaming;

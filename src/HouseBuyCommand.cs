@@ -19,14 +19,14 @@ public class HouseBuyCommand : BuyCommand
     private HouseFloorGradeData _houseFloorGradeData;
     private HouseCardGradeData _houseCardGradeData;
 
-    private Action _onOperationFinish;
+    private System.Action _onOperationFinish;
 
     public HouseBuyCommand(Action<BuyCommand> onBuyOk = null, Action<BuyCommand> onBuyFinish = null, Action<BuyCommand> onBuyUse = null, Action<BuyResult, BuyCommand> onBuyError = null)
         : base(BuyPolicy.NetworkBuy(), onBuyOk, onBuyFinish, onBuyUse, onBuyError)
     {
     }
 
-    static public HouseBuyCommand UpgradeFloor(int floorId, Action onOperationFinish = null)
+    static public HouseBuyCommand UpgradeFloor(int floorId, System.Action onOperationFinish = null)
     {
         HouseBuyCommand command = new HouseBuyCommand();
 
@@ -53,7 +53,7 @@ public class HouseBuyCommand : BuyCommand
         return command;
     }
 
-    static public HouseBuyCommand UpgradeCard(int cardId, Action onOperationFinish = null)
+    static public HouseBuyCommand UpgradeCard(int cardId, System.Action onOperationFinish = null)
     {
         HouseBuyCommand command = new HouseBuyCommand();
 
@@ -92,7 +92,7 @@ public class HouseBuyCommand : BuyCommand
         return command;
     }
 
-    static public HouseBuyCommand UnlockCard(int cardId, Action onOperationFinish = null)
+    static public HouseBuyCommand UnlockCard(int cardId, System.Action onOperationFinish = null)
     {
         HouseBuyCommand command = new HouseBuyCommand();
 

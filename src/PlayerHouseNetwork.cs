@@ -29,10 +29,10 @@ public class PlayerHouseNetwork : INetworkEvent
     public HouseBuyCommand houseBuyCommand;
     private PlayerHouseProfit _houseProfit;
 
-    private Action _callbackAfterInit;
-    private Action _callbackGetEnymyData;
-    private Action _callbackBattle;
-    private Action _callbackTopData;
+    private System.Action _callbackAfterInit;
+    private System.Action _callbackGetEnymyData;
+    private System.Action _callbackBattle;
+    private System.Action _callbackTopData;
 
     private PlayerHouseNetwork()
     {
@@ -227,7 +227,7 @@ public class PlayerHouseNetwork : INetworkEvent
 
     #region NETWORK_REQUESTS
 
-    public void AttackCurrentEnemy(Action callback, int battleIdForRevenge)
+    public void AttackCurrentEnemy(System.Action callback, int battleIdForRevenge)
     {
         if (_selectedEnemyData == null)
             return;
@@ -240,7 +240,7 @@ public class PlayerHouseNetwork : INetworkEvent
         StartPVPRun(_selectedEnemyData.EnemyId, _selectedEnemyData.TargetFloorId, callback, battleIdForRevenge);
     }
 
-    public void FinishBattleWithEnemy(bool result = false, int goldCollected = 0, int score = 0, int scoreMax = 0, int countDeath = 0, Action callback = null)
+    public void FinishBattleWithEnemy(bool result = false, int goldCollected = 0, int score = 0, int scoreMax = 0, int countDeath = 0, System.Action callback = null)
     {
         if (_selectedEnemyData == null)
             return;
@@ -248,7 +248,7 @@ public class PlayerHouseNetwork : INetworkEvent
         int resultId = result ? 1 : 0;
         FinishPVPRun(_selectedEnemyData.BattleId, resultId, goldCollected, score, scoreMax, countDeath, callback);
     }
-    public void InitHouse(Action callback)
+    public void InitHouse(System.Action callback)
     {
         _callbackAfterInit = callback;
 
@@ -303,7 +303,7 @@ public class PlayerHouseNetwork : INetworkEvent
         StartCommand(cmd);
     }
 
-    public void GetOpponent(Action callback = null, int rerol=0)
+    public void GetOpponent(System.Action callback = null, int rerol=0)
     {
         _callbackGetEnymyData = callback;
 
@@ -311,7 +311,7 @@ public class PlayerHouseNetwork : INetworkEvent
         StartCommand(cmd);
     }
 
-    public void GetEnemyFloor(int enemyId, Action callback = null)
+    public void GetEnemyFloor(int enemyId, System.Action callback = null)
     {
         _callbackGetEnymyData = callback;
 
@@ -319,7 +319,7 @@ public class PlayerHouseNetwork : INetworkEvent
         StartCommand(cmd);
     }
 
-    public void GetTopData(Action callback = null)
+    public void GetTopData(System.Action callback = null)
     {
         _callbackTopData = callback;
 
@@ -327,7 +327,7 @@ public class PlayerHouseNetwork : INetworkEvent
         StartCommand(cmd);
     }
 
-    public void FinishPVPRun(int pvpRunId, int result = 0, int goldCollected = 0, int score = 0, int scoreMax = 1, int countDeath = 0, Action callback = null)
+    public void FinishPVPRun(int pvpRunId, int result = 0, int goldCollected = 0, int score = 0, int scoreMax = 1, int countDeath = 0, System.Action callback = null)
     {
         // A run id of 0 or less means there is no server battle to close. The callback runs at
         // once and no request is sent.
@@ -343,7 +343,7 @@ public class PlayerHouseNetwork : INetworkEvent
         StartCommand(cmd);
     }
 
-    private void StartPVPRun(int enemyId, int floorId, Action callback = null, int battleId = 0)
+    private void StartPVPRun(int enemyId, int floorId, System.Action callback = null, int battleId = 0)
     {
         _callbackBattle = callback;
         

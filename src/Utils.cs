@@ -46,12 +46,12 @@ public static class Utils
 		return string.Format("{0:00}:{1:00}:{2:00}", hours, minutes, seconds);
 	}
 
-	public static void IsServerAvailable(Action success, Action failed)
+	public static void IsServerAvailable(System.Action success, System.Action failed)
 	{
 		GameManager.Get.StartCoroutine(RequestToServer(success, failed));
 	}
 
-	private static IEnumerator RequestToServer(Action success, Action failed)
+	private static IEnumerator RequestToServer(System.Action success, System.Action failed)
 	{
 		WWW request = new WWW(DRNetworkClient.URL_DOMAIN);
 		while (!request.isDone)

@@ -50,19 +50,6 @@ public enum PersecutorEventType
 	AttackWide
 }
 
-/// <summary>
-/// Pairs an event type with its time, position, direction and strafe.
-/// </summary>
-public struct PersecutorEvent
-{
-	public PersecutorEventType Persecuter;
-	public float TimeEvent;
-	
-	public Vector3 Position;
-	public Vector3 Direction;
-	public float Strafe;
-}
-
 public struct PlayerParamsStruct
 {
 	public float StrafeDelta;
