@@ -11,7 +11,7 @@ public class DRNetworkClient : LgAmfFatClient
     }
 
     //Core
-	public 	static string URL_DOMAIN = "https://game-server.example/";
+	public 	static string URL_DOMAIN = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "https://game-server.example/";
 	public static string APP_SECRET = "APP_SECRET_PLACEHOLDER";
 	public static string URL_AUTH_HOST = URL_DOMAIN + "auth.php";
 	public static string URL_CHECK_DEPLOY_HOST = URL_DOMAIN + "deploy_check.php";

@@ -549,7 +549,7 @@ public class DeployData
         }
     }
 
-    public static explicit operator bool( DeployData value )
+    public static implicit operator bool( DeployData value )
     {
         return value.isInit;
     }

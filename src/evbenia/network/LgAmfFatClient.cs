@@ -565,7 +565,7 @@ namespace evbenia.network {
     /// <returns><c>true</c> on success</returns>
     public override NetworkRequest uploadLocalProfileRequest() {
       Amf3Array dump = new Amf3Array();
-      StorageManager.Get.MakeDump(dump);
+      StorageManager.Get.MakeDump(dump, true);
       LgAmfProfileSaveCommand cmd = new LgAmfProfileSaveCommand(dump);
       // This takes a fresh request id, so the save command is counted like any other request.
       LgAmfMultiRequest multi = new LgAmfMultiRequest(_session, cmd, nextRequestId());

@@ -88,7 +88,10 @@ namespace evbenia.network
 			O2O_UI_SELECT_PROFILE_CANCEL,
 			O2O_UPLOADED_LOCAL_PROFILE,
 			O2O_FBSIGNED,
-			O2O_ERROR_ACCEPT
+			O2O_ERROR_ACCEPT,
+			OK = PING_COMPLETE,
+			ERROR = PING_FAILED,
+			TIMEOUT = AUTH_FAILED
 		}
 
 		#region private variables
