@@ -5,5 +5,7 @@ public enum MONEY_TYPE
 	/// </summary>
 	ZERO = 0,
 	GOLD = 1,
-	REAL = 2
+	REAL = 2,
+	REALS = REAL,
+	GLORY = GOLD
 };

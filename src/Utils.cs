@@ -70,4 +70,9 @@ public static class Utils
 			failed();
 		}
 	}
+
+	public static void logObject(object obj)
+	{
+		Debug.Log(obj);
+	}
 }

@@ -1,0 +1,8 @@
+/// <summary>
+/// States passed to the overlay's native director
+/// </summary>
+public enum FzStates
+{
+	ACTIVE = 0,
+	PAUSE = 1
+}
