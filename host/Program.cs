@@ -1,12 +1,59 @@
 using System;
+using System.IO;
+using UnityEngine;
 
 namespace Host
 {
+	/// <summary>
+	/// The start: boots the game and reads the player's part from standard input, a command a line.
+	/// </summary>
 	public static class Program
 	{
+		private const string Help =
+			"commands: frames N | wait SECONDS | click NAME | press NAME | drag NAME DX DY | key KEYCODE | back"
+			+ " | swipe left|right|up|down | tap X Y | axis NAME VALUE | input NAME TEXT | screen | tree | help | quit";
+
 		public static int Main(string[] args)
 		{
-			Console.WriteLine("host: starting");
+			string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH")
+				?? Path.Combine(Path.GetTempPath(), "game-host", "persistent");
+			EngineLoop.EchoLog = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+			GameHost.Boot(dataPath);
+			Console.WriteLine("game started; " + Help);
+
+			string line;
+			while ((line = Console.ReadLine()) != null)
+			{
+				line = line.Trim();
+				if (line.Length == 0 || line.StartsWith("#"))
+				{
+					continue;
+				}
+				Console.WriteLine("> " + line);
+				if (line == "quit")
+				{
+					break;
+				}
+				try
+				{
+					Commands.Run(line);
+				}
+				catch (Exception e)
+				{
+					Console.WriteLine("error: " + e.Message);
+				}
+				foreach (Exception e in EngineLoop.Exceptions)
+				{
+					Console.WriteLine("script exception: " + e.GetType().Name + ": " + e.Message);
+				}
+				EngineLoop.Exceptions.Clear();
+				if (EngineLoop.QuitRequested)
+				{
+					Console.WriteLine("the game quit");
+					break;
+				}
+			}
+			GameHost.Shutdown();
 			return 0;
 		}
 	}

@@ -11,7 +11,8 @@ public class ArtifactsDropScoreEvent
         Item = 4,
         Mana = 5,
         Rage = 6,
-        Health = 7
+        Health = 7,
+        Coins = Money
     }
 
     public ElementType elementType { set; get; }

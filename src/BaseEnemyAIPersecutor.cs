@@ -1,3 +1,4 @@
+using Assets.FreeRun.Scripts.Player.States;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;

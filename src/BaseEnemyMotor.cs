@@ -24,6 +24,10 @@ public class BaseEnemyMotor : MonoBehaviour
 	public const int STATE_ATTACK_NEAR = 10;
 	public const int STATE_FAKE_ATTACK = 11;
 	public const int STATE_DOWN_ATTACK = 12;
+	public const int IdleState = STATE_STOP;
+	public const int RunState = STATE_RUN;
+	public const int AttackNearState = STATE_ATTACK_NEAR;
+	public const int AttackTopState = STATE_ATTACK_TOP;
 
     public Vector3 MoveVector;
 

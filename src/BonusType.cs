@@ -15,4 +15,8 @@ public enum BonusType
     ShadowDance,		//!< Бонус танца теней
     DragonShield,		//!< Бонус щита дракона
     Multiple,			//!< Бонус нового дабл прайза
+    Invincibility = Invulnerability,
+    Magnetic = Magnet,
+    Slowmotion = BulletTime,
+    AbilityLimitRage = Eagle,
 }

@@ -61,7 +61,7 @@ public class CollectionNotifyPanel : BaseNotify
     /// <summary>
     /// Collection id and collected flag travel to OnShow boxed in a CollectionNotifyData.
     /// </summary>
-    public static void Show(int collectionId, bool isCollected)
+    public static void Show(int collectionId, bool isCollected = false)
     {
         var notify = LoadUI("CollectionsNotify") as CollectionNotifyPanel;
 

@@ -42,7 +42,7 @@ public class CollectionTab : MonoBehaviour {
     /// Locking also disables the button and deactivates the tab. Unlocking re-enables the button
     /// but leaves the tab inactive.
     /// </summary>
-    public void Lock(bool flag)
+    public void Lock(bool flag = true)
     {
         _locked = flag;
         _btn.isEnabled = !_locked;

@@ -10,5 +10,6 @@ public enum CrossBarState
     CrossBarToCrossBar,
     CrossBarToFloor,
     CrossBarDeath,
-    FloorToCrossBarRun
+    FloorToCrossBarRun,
+    Slide = StartSlide
 }

@@ -84,7 +84,7 @@ public class DamageWithFallPlayerStateProcessor : PlayerStateProcessor
 	{
 		yield return new WaitForSeconds (1f);
 
-		_controller.AudioPointer.Play(PlayerAnimation.FootPlayStepAudio[PlayerAnimation.FootPlace] + "JumpEnd", -1f);
+		_controller.AudioPointer.Play(PlayerAnimation.FootPlayStepAudio[(int)PlayerAnimation.FootPlace] + "JumpEnd", -1f);
 	}
 
 	private void onBlackPlaneAlphaDecComplete()

@@ -8,7 +8,7 @@ public class DistanceWeaponControl : BaseWeaponControl
 	/// <summary>
 	/// Only slot 0 fires, and it must hold a BaseDistanceWeapon or the cast throws.
 	/// </summary>
-	public bool Fire(GameObject iTarget, Vector3 iShift, int MainDamage)
+	public bool Fire(GameObject iTarget, Vector3 iShift, int MainDamage = 0)
 	{
 		return ((BaseDistanceWeapon)weaponStruct[0].baseWeapon).Fire(iTarget,iShift,MainDamage,ShellPrefab);
 	}

@@ -36,6 +36,8 @@ public sealed class EnemiesConditionData : AbstractStorageData
 /// </summary>
 public sealed class EnemiesData : AbstractStorageData
 {
+    public enum ObjectType { COMMON = EnemyTypes.COMMON, BOSS = EnemyTypes.BOSS, ELITE = EnemyTypes.ELITE, COMPANION = EnemyTypes.COMPANION }
+
     public EnemiesData()
     {
         Conditions = new SubStorage<EnemiesConditionData>();

@@ -5,5 +5,9 @@ public enum EnemyKillType
 {
 	Swipe = 0,
 	Tap,
-	SwipeAndTap
+	SwipeAndTap,
+	Unknown = -1,
+	DIE = Swipe,
+	SHOCKWAVE = Tap,
+	SHOCKWAVE_DIE = SwipeAndTap
 }

@@ -66,7 +66,7 @@ public class EnterLocationEnterExitButtons : MonoBehaviour
     AudioManager.Play("InterfaceAudioButtonClick");
     // The unlock price is looked up at click time for the stored location.
     int cost = player.PlayerLocation.instance.GetCountRealMoneyForUnlockLocation(_locationId);
-    BuyCommand buyCommand = new BuyCommand(InfoWindow.InfoType.UNLOCK_LOCATION_FOR_REAL, cost, BuyPolicy.NeedPolicy());
+    BuyCommand buyCommand = new BuyCommand(InfoWindow.InfoType.UNLOCK_LOCATION_FOR_REAL, cost, BuyPolicy.NeedPolicy(), null);
     InfoWindowParameters.unlockLocationForRealParameters.buyCommand = buyCommand;
     // loc
     InfoWindowParameters.unlockLocationForRealParameters.value1 = _locationId;

@@ -984,7 +984,7 @@ public class EquipmentWindow : BaseWindow2
 		InfoWindow.Show(InfoWindowParameters.equipRageInfoParameters);
 	}
 
-	public EquipScrollItem GetTopmostScrollItemsContainer(int index)
+	public EquipScrollItem GetTopmostScrollItemsContainer(int index = 0)
 	{
 		var container = scrollPanel.GetComponentInChildren<EquipScrollItemContainer>();
 		if (container)

@@ -122,7 +122,7 @@ public class ExitLocationHUD : BaseWindow2
 		// Cut scenes are checked only on success. When one plays, the window is shown later by the
 		// callback, which turns the camera back on; until then the camera and run HUD stay hidden.
 		if (!isFail &&
-			CutScenesManager.Get.NeedPlay(CONDITION_TYPE.AFTER_LEVEL, showExitLocation, parentObject: null, checkCutSceneCondition: true))
+			CutScenesManager.Get.NeedPlay(CONDITION_TYPE.AFTER_LEVEL, showExitLocation, null, true))
 		{
 			CheckStopDamagePlane();
 

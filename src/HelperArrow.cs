@@ -16,7 +16,9 @@ public class HelperArrow : MonoBehaviour
         TOP,
         BOTTOM,
         LEFT,
-        RIGHT
+        RIGHT,
+        TouchDown,
+        ArrowDown
     }
 
     public UIWidget self;

@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using evbenia;
 using player;
-using lgutils;
 
 public class InfoWindow : BaseWindow2
 {
+	public static class InfoType
+	{
+		public const int UNLOCK_LOCATION_FOR_REAL = (int)MONEY_TYPE.REAL;
+	}
 
 	public UITexture npcHolder;
 	public UILabel npcName;
@@ -132,7 +135,7 @@ public class InfoWindow : BaseWindow2
             instance.Hide();
         }
         
-        newWindow.Show(parameters);
+        ((BaseWindow2)newWindow).Show(parameters);
 	}	      
 
 	#region Overrided methods    
@@ -399,7 +402,7 @@ public class InfoWindow : BaseWindow2
 	{
 		if (itemHolder != null && icon != null && icon != "")
 		{
-			Texture icon_tex = lgutils.IconLoader.getTexture(icon);
+			Texture icon_tex = IconLoader.getTexture(icon);
 			itemHolder.mainTexture = icon_tex;
 		}
 
@@ -413,7 +416,7 @@ public class InfoWindow : BaseWindow2
 	{
         if (itemHolder != null )
         {
-            Texture icon_tex = lgutils.IconLoader.getTexture(icon);
+            Texture icon_tex = IconLoader.getTexture(icon);
             itemHolder.mainTexture = icon_tex;
         }
     }

@@ -275,7 +275,7 @@ public class LocationReqFindOrBuyWindowController : InfoWindowController
         _price = _buyCommand.getMoney( ref _moneyType );
         if ( _moneyType != -1 )
         {
-            _infoWindow.UpdatePrice( ( MoneyType )_moneyType, _price );
+            _infoWindow.UpdatePrice( _moneyType, _price );
         }
 
         _infoWindow.SetArtikulImage( true, _buyCommand.policy.title, _buyCommand.policy.icon );
@@ -459,7 +459,7 @@ public class MultiBuyingWindowController : InfoWindowController
         int price = _buyCommnad.getMoney( ref moneyType );
         if ( moneyType != -1 )
         {
-            _infoWindow.UpdatePrice( ( MoneyType )moneyType, price );
+            _infoWindow.UpdatePrice( moneyType, price );
         }
 
         _infoWindow.SetArtikulImage( true, _buyCommnad.policy.title, _buyCommnad.policy.icon );

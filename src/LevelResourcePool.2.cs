@@ -507,7 +507,7 @@ public class LevelResourcePool : MonoBehaviour
 		return pmd2.Prefab;
 	}
 
-	public static GameObject GetItemPrefabByType(string iPrefabType, string iPrefabName)
+	public static GameObject GetItemPrefabByType(string iPrefabType, string iPrefabName = null)
 	{
 		int prefabTypeIndex = -1;
 		if (!PrefabItemTypeDict.TryGetValue(iPrefabType, out prefabTypeIndex))

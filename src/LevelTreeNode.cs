@@ -298,7 +298,7 @@ public class LevelTreeNode
 		DeleteParent();
 	}
 	
-	public void Delete(LevelTreeNode iExcludeNode)
+	public void Delete(LevelTreeNode iExcludeNode = null)
 	{
 		// The kept branch becomes the new root.
 		if (iExcludeNode!=null) RootNode = iExcludeNode;

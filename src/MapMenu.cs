@@ -48,7 +48,7 @@ public class MapMenu : BaseWindow2
         MapMenu mapMenu = LoadUI("MapMenu") as MapMenu;
         // Layer 2 for WindowManager ordering.
         mapMenu.windowParams.layer = 2;
-        WindowManager.Get.ShowWindow(mapMenu);
+        WindowManager.Get.ShowWindow(mapMenu, null);
         GameManager.Get.SwitchFonts(mapMenu.gameObject);
     }
 

@@ -753,7 +753,7 @@ public class MazeElement
 		}
 	}
 
-	public void DeInitElement(bool isForce)
+	public void DeInitElement(bool isForce = false)
 	{
 		// A forced unload frees everything in the same frame. Without force, the work is delayed
 		// and spread over frames.

@@ -522,7 +522,7 @@ public class MazeObj
     /// Sends the object back to the pool and forgets it. Start, finish and checkpoint objects are
     /// kept unless isForce is set.
     /// </summary>
-    public void DeInitObj(bool isForce)
+    public void DeInitObj(bool isForce = false)
     {
         if (!isNeedInitAndDeinit) return;
         if (!isForce)

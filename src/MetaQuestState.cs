@@ -7,5 +7,7 @@ public enum MetaQuestState
 	Actual   = 1,
 	Complete = 2,
 	Closed   = 3,
-	None     = 4
+	None     = 4,
+	CompleteAndTakeReward = 5,
+	NotActive = New
 }

@@ -8,5 +8,10 @@ public enum MetaQuestType
 	PvpWin            = 3,
 	PvpRevenge        = 4,
 	UpgradeHouse	  = 5,
-	BuyCard           = 6
+	BuyCard           = 6,
+	CollectItem       = 7,
+	CollectItemByCollectSet = 8,
+	EnterForTime      = 9,
+	ScoreForTime      = 10,
+	CompleteLocation  = 11
 }

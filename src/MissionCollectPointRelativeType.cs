@@ -5,6 +5,7 @@ public enum MissionCollectPointRelativeType
     /// </summary>
     None,
     AbsMana,
+    Abs,
     AbsRage = 3,
     AbsHp = 4
 };

@@ -43,7 +43,18 @@ public class PlayerAnimation : MonoBehaviour {
 		None,
 		Water,
 		Wood,
-		Stone
+		Stone,
+		Iron
+	}
+
+	public static class FootPlaceEnum
+	{
+		public const FootPlaceType None = FootPlaceType.None;
+	}
+
+	public static class FootType
+	{
+		public const FootPlaceType Iron = FootPlaceType.Iron;
 	}
 
     public static string[] FootPlayStepAudio = new [] { string.Empty,  "StepWater", "StepWood", "StepStone"};
@@ -468,7 +479,7 @@ public class PlayerAnimation : MonoBehaviour {
 				if(animatorController.GetFloat("CrossBarBlend") < 0.1f)
 				{
 					animatorController.SetInteger("CrossBar",3);
-					playerController.PlayerController.ChangeState(PlayerMotor.State.BackOn);
+					playerController.PlayerController.ChangeState((int)CrossBarPlayerStateProcessor.StateType.CrossBar);
 				}
 
 				if(animatorController.GetFloat("CrossBarBlend") > 0.8f)

@@ -7,6 +7,11 @@ using System.Collections.Generic;
 /// </summary>
 public class PlayerController
 {
+	public static class PlayerControllerState
+	{
+		public const PlayerState OnGround = PlayerState.Run;
+	}
+
 	private PlayerMotor _player;
 	protected PlayerState _state;
 	protected PlayerStateProcessor _stateProcessor;

@@ -240,13 +240,13 @@ public class PlayerHouseNetwork : INetworkEvent
         StartPVPRun(_selectedEnemyData.EnemyId, _selectedEnemyData.TargetFloorId, callback, battleIdForRevenge);
     }
 
-    public void FinishBattleWithEnemy(bool result = false, int goldCollected = 0, int score = 0, int scoreMax = 0, int countDeath = 0, System.Action callback = null)
+    public void FinishBattleWithEnemy(bool success = false, int gold = 0, int score = 0, int eventScore = 0, int countDeathPlayers = 0, System.Action onRequestAccepted = null)
     {
         if (_selectedEnemyData == null)
             return;
 
-        int resultId = result ? 1 : 0;
-        FinishPVPRun(_selectedEnemyData.BattleId, resultId, goldCollected, score, scoreMax, countDeath, callback);
+        int resultId = success ? 1 : 0;
+        FinishPVPRun(_selectedEnemyData.BattleId, resultId, gold, score, eventScore, countDeathPlayers, onRequestAccepted);
     }
     public void InitHouse(System.Action callback)
     {

@@ -19,6 +19,17 @@ public class PlayerInput : MonoBehaviour
     // однако атака сперва из свайпа, проверить и обрабатывать тачи для этого типа применения
     public const int APPLY_DISTANCE_ATTACK = 4;
     public const int APPLY_CINEMATIC_GESTURE = 5;
+
+    public static class ApplyState
+    {
+        public const int GamePlay = APPLY_MOVE;
+        public const int Cinematic = APPLY_CINEMATIC;
+    }
+
+    public static class ModeType
+    {
+        public const int Default = APPLY_MOVE;
+    }
     //максимальное время тапа - если клик дольше, то это свайп
     private const float MAX_TAP_TIME = 0.3f;
     //время прорисовок анимаций

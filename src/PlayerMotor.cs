@@ -277,6 +277,12 @@ public class PlayerMotor : MonoBehaviour
         Eagle
     }
 
+    public static class ViewType
+    {
+        public const ModelViewType Human = ModelViewType.Hero;
+        public const ModelViewType Eagle = ModelViewType.Eagle;
+    }
+
     public enum MovementType
     {
         IdleNormal,

@@ -264,6 +264,7 @@ public class Preloader:MonoBehaviour
         if ((!StorageManager.Get.isFirstStart || introLevel == 0) && player.PlayerQuest.Instance.IsFirstStoryQuestComplete())
         {
 			_loadingStep = LoadingStep.Map;
+			StartCoroutine(GlobalMapScreen.ShowScreenAsCoroutine());
             while (!MapLoadingInfo.loadingInfo.IsLoaded)
             {
                 float progress = 0.7f + MapLoadingInfo.loadingInfo.ProgressValue * 0.3f;
@@ -276,6 +277,9 @@ public class Preloader:MonoBehaviour
         else // load start quest level
         {
 			_loadingStep = LoadingStep.Level;
+			int firstQuestId = SettingsStorage.Get.getInt(SETTING.FIRST_STORY_QUEST_ID);
+			int firstQuestLocationId = player.PlayerLocation.instance.GetLocationIdQuest(firstQuestId);
+			player.PlayerLocation.instance.StartLocation(introLevel > 0 ? introLevel : LocationsStorage.Get.getLocation(firstQuestLocationId).GetLevelIdByQuest(firstQuestId, firstQuestLocationId), 0);
             while (!RunLoadingInfo.loadingInfo.IsLoaded)
             {
                 float progress = 0.7f + RunLoadingInfo.loadingInfo.ProgressValue * 0.3f;
@@ -320,6 +324,7 @@ public class Preloader:MonoBehaviour
 			yield return null;
 		}
 
+		StartCoroutine(GlobalMapScreen.ShowScreenAsCoroutine());
         while (!MapLoadingInfo.loadingInfo.IsLoaded)
         {
             float progress = 0.7f + MapLoadingInfo.loadingInfo.ProgressValue * 0.3f;

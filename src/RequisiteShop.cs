@@ -98,7 +98,7 @@ public class RequisiteShop : BaseWindow2
 			requisiteShop.onBuySuccess = buyOk;
 
 			requisiteShop.windowParams.layer = (int)layer;
-			requisiteShop.Show (set_id);
+			((BaseWindow2)requisiteShop).Show (set_id);
 		}
 	}
 	#endregion

@@ -28,7 +28,7 @@ public class RoomTrickWindowController : MultiBuyingWindowController
 
         // -1 means the command reported no currency, and the price widget is then left as it was.
         int moneyType = -1;
-        int money = _buyCommnad.getMoney( out moneyType );
+        int money = _buyCommnad.getMoney( ref moneyType );
         if ( moneyType != -1 )
         {
             _infoWindow.UpdatePrice( moneyType, money );

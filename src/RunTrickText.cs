@@ -79,7 +79,7 @@ public class RunTrickText : MonoBehaviour
         PlayAnim(speed);
     }
 
-    public void ShowTextRed(string text, float scale, float speed = 1)
+    public void ShowTextRed(string text, float scale = 1, float speed = 1)
     {
         OffAll();
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using UnityEngine;
 using evbenia;
-using WindowManager = taooGameInterface.WindowManager;
 using PlayerLevelInfo = player.PlayerLevelInfo;
 using PlayerMoney = player.PlayerMoney;
 using DeviceInfo = evbenia.plugins.DeviceInfo;

@@ -54,7 +54,7 @@ public class RunWndSimple : BaseWindow2
         RunWndSimple window = LoadUI("RunWndSimple") as RunWndSimple;
         window.windowParams.layer = 2;
         window.windowParams.isModal = true;
-        window.Show(windowType);
+        ((BaseWindow2)window).Show(windowType);
     }
 
     public override void OnShow(object userData)

@@ -19,4 +19,9 @@ public class TrickGradesData : AbstractStorageData
 	
 	[DataStorageMetaInfo("title")]
 	public string title { get; set;}
+
+	[DataStorageMetaInfo("penalty")]
+	public int Penalty { get; set;}
+
+	public string Title { get { return title; } }
 }

@@ -52,8 +52,8 @@ public class TurningPlayerStateProcessor : PlayerStateProcessor
 		// two are needed.
 		if (MazeGenerator.MazeGen.PathToTarget != null && MazeGenerator.MazeGen.PathToTarget.Count > 1)
 		{
-			MazeGenerator.MazeElement next = MazeGenerator.MazeGen.PathToTarget[1];
-			MazeGenerator.MazeElement turnElement = MazeGenerator.MazeGen.PathToTarget[0];
+			MazeElement next = MazeGenerator.MazeGen.PathToTarget[1];
+			MazeElement turnElement = MazeGenerator.MazeGen.PathToTarget[0];
 			Vector3 delta = next.Position - turnElement.Position;
 			Debug.Log("nextElement.Position=" + next.Position + " turnElement.Position=" + turnElement.Position);
 			
@@ -465,7 +465,7 @@ public class TurningPlayerStateProcessor : PlayerStateProcessor
 				
 				if (State == StateType.BackWithDamage)
 				{
-					_controller.Player.Damage();
+					_controller.Player.Damage(10, PlayerMotor.DamageType.ObstacleSide);
 				}
 				
 				
@@ -518,7 +518,7 @@ public class TurningPlayerStateProcessor : PlayerStateProcessor
 				
 				if (State == StateType.LeftWithDamage || State == StateType.RightWithDamage)
 				{
-					_controller.Player.Damage();
+					_controller.Player.Damage(10, PlayerMotor.DamageType.ObstacleSide);
 				}
 				
 				State = StateType.None;

@@ -386,7 +386,7 @@ public class TutorialHUD : MonoBehaviour {
                 if (equipment == null) {
                     return false;
                 }
-                UIRect rectScrollElement = equipment.picker.GetRectScrollElement(_currentStep.GetIntValue(), clickEnd: true);
+                UIRect rectScrollElement = equipment.picker.GetRectScrollElement(_currentStep.GetIntValue(), false);
                 if (rectScrollElement == null) {
                     return false;
                 }

@@ -30,7 +30,7 @@ public class UnlockItemWindowController : MultiBuyingWindowController
         SetOkButtonFromData();
 
         int moneyType = -1;
-        int money = _buyCommnad.getMoney( out moneyType );
+        int money = _buyCommnad.getMoney( ref moneyType );
         if ( moneyType != -1 )
         {
             _infoWindow.UpdatePrice( moneyType, money );

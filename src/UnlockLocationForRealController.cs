@@ -30,7 +30,7 @@ public class UnlockLocationForRealController : InfoWindowController
         int moneyType = -1;
         // Unlike UpdateData, buyCommand is not null-checked, so this throws when the window has no
         // command.
-        int money = _infoWindow.infoWindowParameters.buyCommand.getMoney( out moneyType );
+        int money = _infoWindow.infoWindowParameters.buyCommand.getMoney( ref moneyType );
         if ( moneyType != -1 )
         {
             _infoWindow.UpdatePrice( moneyType, money );

@@ -28,7 +28,7 @@ public class UpgradeArtikulWindowController : MultiBuyingWindowController
         SetTitleFromData();
 
         int moneyType = -1;
-        int money = _buyCommnad.getMoney( out moneyType );
+        int money = _buyCommnad.getMoney( ref moneyType );
         if ( moneyType != -1 )
         {
             _infoWindow.UpdatePrice( moneyType, money );

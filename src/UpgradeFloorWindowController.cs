@@ -50,7 +50,7 @@ public class UpgradeFloorWindowController : InfoWindowController
         }
 
         int moneyType = -1;
-        int money = _buyCommnad.getMoney( out moneyType );
+        int money = _buyCommnad.getMoney( ref moneyType );
         if ( moneyType != -1 )
         {
             // The price sits under the description here rather than in the usual place.

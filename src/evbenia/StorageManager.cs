@@ -2,8 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.IO;
+using System.Collections;
+using System.Reflection;
 using Amf;
 using Ionic.Zlib;
+using evbenia.network;
 
 namespace evbenia
 {
@@ -146,6 +149,194 @@ namespace evbenia
 			SyncData(dump);
 		}
 		
+		/** Name of the user data file in Application.persistentDataPath */
+		public const string USER_DB_FILE = "user.db";
+
+		/** True when the user data file did not exist at the first load: a first start */
+		public bool isFirstStart { get { return _isFirstStart; } }
+
+		/** Storages to load, -1 before LoadStorages has counted them */
+		public int totalStorageForLoadCount { get { return _totalStorageForLoadCount; } }
+
+		/** Storages loaded so far */
+		public int loadedStorageCount { get { return _loadedStorageCount; } }
+
+		/** Loaded share, 0..1 */
+		public float loadingProgress
+		{
+			get
+			{
+				if (_totalStorageForLoadCount <= 0)
+					return 0f;
+				return (float)_loadedStorageCount / _totalStorageForLoadCount;
+			}
+		}
+
+		/** True once every storage is loaded */
+		public bool storagesInited { get { return _storagesInited; } }
+
+		/**
+		 * Creates every storage, then reads the deploy storages from the current deploy
+		 * (AmfStorageReader) and the user storages from the SQLite user file, in that order, and
+		 * fills the localization from the deploy's language file.
+		 */
+		public void LoadStorages()
+		{
+			_storagesInited = false;
+			_loadedStorageCount = 0;
+
+			CreateWriter();
+			CreateStorages();
+
+			_deployReader = CreateDeployReader();
+			LocalizationStorage.Init(DeployLangData());
+
+			List<AbstractStorage> deployStorages = new List<AbstractStorage>();
+			List<AbstractStorage> userStorages = new List<AbstractStorage>();
+			for (int i = 0; i < _storages.Count; ++i)
+			{
+				if (_storages[i].IsWritable())
+					userStorages.Add(_storages[i]);
+				else
+					deployStorages.Add(_storages[i]);
+			}
+			_totalStorageForLoadCount = deployStorages.Count + userStorages.Count;
+
+			for (int i = 0; i < deployStorages.Count; ++i)
+			{
+				AbstractStorage st = deployStorages[i];
+				try
+				{
+					st.Clear();
+					if (_deployReader != null)
+						st.Init(_deployReader);
+				}
+				catch (Exception ex)
+				{
+					UnityEngine.Debug.LogWarning(string.Format("Error loading storage {0}: {1}", st.GetType().Name, ex));
+				}
+				_loadedStorageCount++;
+			}
+
+			for (int i = 0; i < userStorages.Count; ++i)
+			{
+				AbstractStorage st = userStorages[i];
+				try
+				{
+					st.Clear();
+					st.Init();
+				}
+				catch (Exception ex)
+				{
+					UnityEngine.Debug.LogWarning(string.Format("Error loading storage {0}: {1}", st.GetType().Name, ex));
+				}
+				_loadedStorageCount++;
+			}
+
+			_storagesInited = true;
+		}
+
+		/**
+		 * Reads the runner level levelId (its row and its parts, blocks and elements) from the
+		 * deploy into RunnerLevelStorage.
+		 */
+		public IEnumerator InitOneLevel(int levelId)
+		{
+			if (_deployReader == null)
+				_deployReader = CreateDeployReader();
+
+			for (int i = 0; i < _storages.Count; ++i)
+			{
+				ILevelStorage levelStorage = _storages[i] as ILevelStorage;
+				if (levelStorage != null && _deployReader != null)
+					levelStorage.LoadLevel(_deployReader, levelId);
+			}
+			yield return null;
+		}
+
+		/** Closes the user file */
+		public void release()
+		{
+			if (_writer != null)
+			{
+				_storageWriters.Remove(_writer);
+				_writer.Release();
+				_writer = null;
+			}
+			_deployReader = null;
+			_storagesInited = false;
+		}
+
+		private void CreateWriter()
+		{
+			if (_writer != null)
+				return;
+
+			string path = Path.Combine(UnityEngine.Application.persistentDataPath, USER_DB_FILE);
+			_isFirstStart = !File.Exists(path);
+			_writer = new SQLiteStorageReadWriter();
+			_writer.Init(path);
+		}
+
+		/** Touches the Get singleton of every storage class, which registers it here */
+		private void CreateStorages()
+		{
+			if (_storagesCreated)
+				return;
+			_storagesCreated = true;
+
+			foreach (Type t in typeof(StorageManager).Assembly.GetTypes())
+			{
+				if (t.IsAbstract || t.IsGenericTypeDefinition || !typeof(AbstractStorage).IsAssignableFrom(t))
+					continue;
+				PropertyInfo getter = t.GetProperty("Get", BindingFlags.Public | BindingFlags.Static)
+					?? t.GetProperty("get", BindingFlags.Public | BindingFlags.Static);
+				if (getter == null || !typeof(AbstractStorage).IsAssignableFrom(getter.PropertyType))
+					continue;
+				try
+				{
+					getter.GetValue(null, null);
+				}
+				catch (Exception ex)
+				{
+					UnityEngine.Debug.LogWarning(string.Format("Error creating storage {0}: {1}", t.Name, ex));
+				}
+			}
+		}
+
+		private static LgAmfDeployManager DeployManager()
+		{
+			return LgAmfFatClient.Get != null ? LgAmfFatClient.Get.deployManager : null;
+		}
+
+		private static AmfStorageReader CreateDeployReader()
+		{
+			LgAmfDeployManager deploy = DeployManager();
+			Amf3Array data = deploy != null ? deploy.data : null;
+			if (data == null)
+			{
+				UnityEngine.Debug.LogWarning("No deploy data to load storages from");
+				return null;
+			}
+			AmfStorageReader reader = new AmfStorageReader();
+			reader.Init(data);
+			return reader;
+		}
+
+		private static Amf3Array DeployLangData()
+		{
+			LgAmfDeployManager deploy = DeployManager();
+			return deploy != null ? deploy.langData : null;
+		}
+
+		private bool _isFirstStart = false;
+		private bool _storagesCreated = false;
+		private bool _storagesInited = false;
+		private int _totalStorageForLoadCount = -1;
+		private int _loadedStorageCount = 0;
+		private SQLiteStorageReadWriter _writer = null;
+		private AmfStorageReader _deployReader = null;
+
 		private static StorageManager _instance = null;
 		private List<AbstractStorage> _storages = new List<AbstractStorage>();
 		private List<IStorageWriter> _storageWriters = new List<IStorageWriter>();

@@ -24,7 +24,10 @@ public enum PlayerState
 		CrossBar,
 		Pitfall,
 		DamageWithFall,
-		Dead
+		Dead,
+		Default,
+		Idle,
+		PlayerState_Running = Run
 }
 
 
@@ -327,7 +330,8 @@ public enum WindowLayer2
 {
 	Normal = 0,
 	Top = 1,
-	New = 2
+	New = 2,
+	InputDialog = 2
 }
 
 /// <summary>

@@ -511,7 +511,7 @@ namespace player
 				return;
 			}
 
-			ArtikulBuyCommand shieldBuyCommand = new ArtikulBuyCommand(artikulData.id, 1, BuyPolicy.Default());
+			ArtikulBuyCommand shieldBuyCommand = new ArtikulBuyCommand(artikulData.id, 1, BuyPolicy.Default(), null);
 			shieldBuyCommand.Buy();
 		}
 

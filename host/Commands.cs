@@ -1,0 +1,219 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The player's input, one typed line at a time, and what the screen shows.
+	/// </summary>
+	public static class Commands
+	{
+		public static void Run(string line)
+		{
+			string[] words = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+			switch (words[0])
+			{
+				case "frames":
+					EngineLoop.RunFrames(int.Parse(words[1]));
+					break;
+				case "wait":
+					EngineLoop.RunFrames(Mathf.CeilToInt(Number(words[1]) / EngineLoop.FrameStep));
+					break;
+				case "click":
+					UICamera.Click(Find(Rest(words)));
+					EngineLoop.RunFrame();
+					break;
+				case "press":
+					GameObject pressed = Find(Rest(words));
+					UICamera.Press(pressed, true);
+					EngineLoop.RunFrame();
+					UICamera.Press(pressed, false);
+					EngineLoop.RunFrame();
+					break;
+				case "drag":
+					string[] drag = Rest(words).Split(' ');
+					UICamera.Drag(Find(drag[0]), new Vector2(Number(drag[1]), Number(drag[2])));
+					EngineLoop.RunFrame();
+					break;
+				case "key":
+					Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+					break;
+				case "back":
+					Key(KeyCode.Escape);
+					break;
+				case "swipe":
+					Swipe(words[1]);
+					break;
+				case "tap":
+					Vector2 at = new Vector2(Number(words[1]), Number(words[2]));
+					Touch(at, TouchPhase.Began);
+					Touch(at, TouchPhase.Ended);
+					Input.SetTouches();
+					break;
+				case "axis":
+					string[] axis = Rest(words).Split(' ');
+					Input.SetAxis(axis[0], Number(axis[1]));
+					EngineLoop.RunFrame();
+					break;
+				case "input":
+					string[] input = Rest(words).Split(new[] { ' ' }, 2);
+					Find(input[0]).GetComponent<UIInput>().value = input.Length > 1 ? input[1] : string.Empty;
+					EngineLoop.RunFrame();
+					break;
+				case "screen":
+					Console.Write(Screen());
+					break;
+				case "tree":
+					Console.Write(Tree());
+					break;
+				case "help":
+					Console.WriteLine("see README");
+					break;
+				default:
+					throw new ArgumentException("unknown command " + words[0]);
+			}
+		}
+
+		private static string Rest(string[] words)
+		{
+			return string.Join(" ", words, 1, words.Length - 1);
+		}
+
+		private static float Number(string text)
+		{
+			return float.Parse(text, CultureInfo.InvariantCulture);
+		}
+
+		private static void Key(KeyCode key)
+		{
+			Input.SetKey(key, true);
+			EngineLoop.RunFrame();
+			Input.SetKey(key, false);
+			EngineLoop.RunFrame();
+		}
+
+		private static void Touch(Vector2 position, TouchPhase phase)
+		{
+			UnityEngine.Touch touch = new UnityEngine.Touch();
+			touch.fingerId = 0;
+			touch.position = position;
+			touch.phase = phase;
+			touch.tapCount = 1;
+			Input.SetTouches(touch);
+			EngineLoop.RunFrame();
+		}
+
+		private static void Swipe(string direction)
+		{
+			Vector2 from = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+			Vector2 step;
+			switch (direction)
+			{
+				case "left": step = new Vector2(-1f, 0f); break;
+				case "right": step = new Vector2(1f, 0f); break;
+				case "up": step = new Vector2(0f, 1f); break;
+				default: step = new Vector2(0f, -1f); break;
+			}
+			step *= UnityEngine.Screen.height / 8f;
+			Touch(from, TouchPhase.Began);
+			for (int i = 1; i <= 3; i++)
+			{
+				Touch(from + step * i, TouchPhase.Moved);
+			}
+			Touch(from + step * 3, TouchPhase.Ended);
+			Input.SetTouches();
+			EngineLoop.RunFrame();
+		}
+
+		/// <summary>
+		/// The active object with that name or path ("Window/Panel/Button"); a button may also be
+		/// named by its label's text.
+		/// </summary>
+		public static GameObject Find(string name)
+		{
+			GameObject byLabel = null;
+			foreach (GameObject root in EngineLoop.GetRootObjects())
+			{
+				foreach (Transform t in root.GetComponentsInChildren<Transform>())
+				{
+					if (Path(t) == name || Path(t).EndsWith("/" + name) || t.name == name)
+					{
+						return t.gameObject;
+					}
+					UILabel label = t.GetComponent<UILabel>();
+					if (byLabel == null && label != null && label.text == name)
+					{
+						UIButton button = NGUITools.FindInParents<UIButton>(t.gameObject);
+						byLabel = button != null ? button.gameObject : t.gameObject;
+					}
+				}
+			}
+			if (byLabel != null)
+			{
+				return byLabel;
+			}
+			throw new ArgumentException("no active object " + name);
+		}
+
+		private static string Path(Transform t)
+		{
+			return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
+		}
+
+		/// <summary>
+		/// What the player sees: the active windows and panels with their labels, buttons and
+		/// values.
+		/// </summary>
+		public static string Screen()
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (GameObject root in EngineLoop.GetRootObjects())
+			{
+				foreach (UIWidget widget in root.GetComponentsInChildren<UIWidget>())
+				{
+					UILabel label = widget as UILabel;
+					if (label != null && !string.IsNullOrEmpty(label.text))
+					{
+						text.Append(Path(label.transform)).Append(": \"").Append(label.text).Append("\"\n");
+					}
+				}
+				foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
+				{
+					text.Append(Path(button.transform)).Append(button.isEnabled ? " [button]\n" : " [button, disabled]\n");
+				}
+				foreach (UIInput input in root.GetComponentsInChildren<UIInput>())
+				{
+					text.Append(Path(input.transform)).Append(" [input] \"").Append(input.value).Append("\"\n");
+				}
+			}
+			return text.ToString();
+		}
+
+		/// <summary>
+		/// Every active object with its scripts.
+		/// </summary>
+		public static string Tree()
+		{
+			StringBuilder text = new StringBuilder();
+			foreach (GameObject root in EngineLoop.GetRootObjects())
+			{
+				foreach (Transform t in root.GetComponentsInChildren<Transform>())
+				{
+					List<string> names = new List<string>();
+					foreach (Component c in t.GetComponents<Component>())
+					{
+						if (!(c is Transform))
+						{
+							names.Add(c.GetType().Name);
+						}
+					}
+					text.Append(Path(t)).Append(" (").Append(string.Join(", ", names)).Append(")\n");
+				}
+			}
+			return text.ToString();
+		}
+	}
+}

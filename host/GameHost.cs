@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// Plays Unity's part: starts the game server stand-in, points the game at it, builds the scenes
+	/// and runs frames. The program and the tests boot the game through this one class.
+	/// </summary>
+	public static class GameHost
+	{
+		private static GameServer _server;
+
+		public static GameServer Server
+		{
+			get { return _server; }
+		}
+
+		public static Assembly GameAssembly
+		{
+			get { return Assembly.Load("Game"); }
+		}
+
+		/// <summary>
+		/// Starts the server stand-in and loads scene 0. dataPath is the player's folder
+		/// (persistentDataPath); null keeps the default one.
+		/// </summary>
+		public static void Boot(string dataPath)
+		{
+			EngineLoop.Reset();
+			if (_server == null)
+			{
+				_server = new GameServer();
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Start());
+			}
+
+			if (dataPath != null)
+			{
+				Directory.CreateDirectory(dataPath);
+				Application.SetPersistentDataPath(dataPath);
+			}
+
+			EngineLoop.SetFrameStep(1f / 30f);
+			Scenes.Register();
+			EngineLoop.LoadScene(0);
+		}
+
+		public static void Shutdown()
+		{
+			EngineLoop.Quit();
+			if (_server != null)
+			{
+				_server.Stop();
+				_server = null;
+			}
+		}
+
+		/// <summary>
+		/// Runs frames until the condition holds; false when it did not within maxFrames.
+		/// </summary>
+		public static bool RunUntil(Func<bool> condition, int maxFrames)
+		{
+			return EngineLoop.RunUntil(condition, maxFrames);
+		}
+
+		/// <summary>
+		/// The game's script type of that name, as a scene file names it.
+		/// </summary>
+		public static Type ScriptType(string name)
+		{
+			return GameAssembly.GetType(name, true);
+		}
+	}
+}

@@ -1,0 +1,99 @@
+using System;
+using System.Reflection;
+using UnityEngine;
+
+namespace Host
+{
+	/// <summary>
+	/// The two scenes of the game, built the way Unity would load them from the scene files: the
+	/// objects the code finds by name or through a singleton set in Awake, with their scripts.
+	/// </summary>
+	public static class Scenes
+	{
+		public static void Register()
+		{
+			EngineLoop.RegisterScene(0, "Preloader", BuildPreloaderScene);
+			EngineLoop.RegisterScene(1, "Main", BuildMainScene);
+			Prefabs.Register();
+		}
+
+		/// <summary>
+		/// Scene 0: the preloader with its HUD and the UI camera.
+		/// </summary>
+		private static void BuildPreloaderScene()
+		{
+			GameObject uiCamera = Make("UICamera", null, "Camera", "UICamera");
+			GameObject preloader = Make("Preloader", null);
+			Make("PreloaderHUD", preloader.transform, "PreloaderHUD");
+			Component script = Add(preloader, "Preloader");
+			Set(script, "isForExternalLoading", true);
+		}
+
+		/// <summary>
+		/// Scene 1: the game manager with the maze generator and the gesture recogniser, the GUI
+		/// camera, the map quad, the level holder, the camera rig and the scene-wide managers.
+		/// </summary>
+		private static void BuildMainScene()
+		{
+			GameObject guiCamera = Make("GUICamera", null, "Camera", "UICamera");
+			Make("GlobalMapQuad", null);
+			GameObject level = Make("Level", null);
+
+			GameObject rig = Make("CameraRig", null, "CameraController", "EnvironmentPlayer", "AudioListener");
+			GameObject mainCamera = Make("Main Camera", rig.transform, "Camera");
+			mainCamera.tag = "MainCamera";
+
+			Make("ScreenManager", guiCamera.transform, "ScreenManager");
+			Make("AudioManager", null, "AudioManager");
+			Make("AnimationManager", null, "AnimationManager");
+			Make("CutScenesPlayer", null, "CutScenesPlayer");
+			Make("EffectsManager", null, "EffectsManager");
+
+			GameObject manager = new GameObject("GameManager");
+			manager.SetActive(false);
+			Component gameManager = Add(manager, "GameManager");
+			Set(gameManager, "levelHolder", level);
+			Add(manager, "MazeGenerator");
+			Component gestures = Add(manager, "GestureRecognizer");
+			Set(gestures, "gestureSet", new GestureSet());
+			Add(manager, "MissionsManager");
+			EngineLoop.FillSerializedFields(manager);
+			manager.SetActive(true);
+		}
+
+		/// <summary>
+		/// A scene object with the named scripts, its empty reference fields filled as a scene file
+		/// would fill them.
+		/// </summary>
+		public static GameObject Make(string name, Transform parent, params string[] scripts)
+		{
+			GameObject go = new GameObject(name);
+			go.SetActive(false);
+			if (parent != null)
+			{
+				go.transform.parent = parent;
+			}
+			foreach (string script in scripts)
+			{
+				Add(go, script);
+			}
+			EngineLoop.FillSerializedFields(go);
+			go.SetActive(true);
+			return go;
+		}
+
+		public static Component Add(GameObject go, string script)
+		{
+			Type type = typeof(GameObject).Assembly.GetType("UnityEngine." + script)
+				?? typeof(UICamera).Assembly.GetType(script)
+				?? GameHost.ScriptType(script);
+			return go.AddComponent(type);
+		}
+
+		public static void Set(Component script, string field, object value)
+		{
+			FieldInfo info = script.GetType().GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance);
+			info.SetValue(script, value);
+		}
+	}
+}

@@ -1,0 +1,5 @@
+public enum BuffStackType
+{
+	Addition = 0,
+	Replace
+}

@@ -1,0 +1,6 @@
+using evbenia;
+
+public static class EventsConstants
+{
+	public const EngineEvent OnDestroyEvent = (EngineEvent)1304;
+}

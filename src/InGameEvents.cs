@@ -1,0 +1,6 @@
+using evbenia;
+
+public static class InGameEvents
+{
+	public const EngineEvent ARTIFACTS_DROP__ENERGY_CREATED = (EngineEvent)1306;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Object groups of the prefab table that the run asks for by number.
+/// </summary>
+public static class ObjectType
+{
+	public const int Gold = 2;
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Status of the server's answer to a payment report.
+/// </summary>
+public enum RESPONSE_CODE
+{
+	OK = 0
+}

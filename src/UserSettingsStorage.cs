@@ -1,0 +1,85 @@
+using System;
+using evbenia;
+
+public sealed class UserSettingIdIndex : HashUniqueIndex<UserSettingData, int>
+{
+	public override int GetIndexField(UserSettingData data)
+	{
+		return data.Id;
+	}
+}
+
+public sealed class UserSettingKeyIndex : HashUniqueIndex<UserSettingData, string>
+{
+	public override string GetIndexField(UserSettingData data)
+	{
+		return data.key;
+	}
+}
+
+/// <summary>
+/// Local user settings by key (USER_SETTING). A missing key reads as 0 or an empty string.
+/// </summary>
+[DataStorageMetaInfo("user_settings")]
+public sealed class UserSettingsStorage : AbstractWriteableStorage<UserSettingData>
+{
+	private static UserSettingsStorage _instance;
+
+	public static UserSettingsStorage Get
+	{
+		get
+		{
+			if (_instance == null)
+			{
+				_instance = new UserSettingsStorage();
+			}
+			return _instance;
+		}
+	}
+
+	public UserSettingsStorage()
+	{
+		AddIndex(new UserSettingIdIndex());
+		AddIndex(new UserSettingKeyIndex());
+	}
+
+	public string getString(string key)
+	{
+		UserSettingData data = SearchItemStringKey(1, key);
+		return (data == null || data.value == null) ? string.Empty : data.value;
+	}
+
+	public int getInt(string key)
+	{
+		int value;
+		return int.TryParse(getString(key), out value) ? value : 0;
+	}
+
+	public long getLong(string key)
+	{
+		long value;
+		return long.TryParse(getString(key), out value) ? value : 0;
+	}
+
+	public void setString(string key, string value)
+	{
+		UserSettingData data = SearchItemStringKey(1, key);
+		if (data == null)
+		{
+			data = MakeNewObject();
+			data.key = key;
+		}
+		data.value = value ?? string.Empty;
+		SaveObject(data);
+	}
+
+	public void setInt(string key, int value)
+	{
+		setString(key, value.ToString());
+	}
+
+	public void setLong(string key, long value)
+	{
+		setString(key, value.ToString());
+	}
+}

@@ -1,0 +1,7 @@
+namespace evbenia
+{
+	public static class LogicGameEvent
+	{
+		public const EngineEvent GAME_LOGIC_EVENT_CHANGE_PARAMETER = (EngineEvent)1309;
+	}
+}

@@ -1,0 +1,19 @@
+// Stand-in for NGUI's NGUIMath: the pivot helper the widgets use.
+using UnityEngine;
+
+public static class NGUIMath
+{
+	public static Vector2 GetPivotOffset(UIWidget.Pivot pv)
+	{
+		Vector2 v = new Vector2(0f, 0f);
+		if (pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Bottom)
+			v.x = 0.5f;
+		else if (pv == UIWidget.Pivot.TopRight || pv == UIWidget.Pivot.Right || pv == UIWidget.Pivot.BottomRight)
+			v.x = 1f;
+		if (pv == UIWidget.Pivot.Left || pv == UIWidget.Pivot.Center || pv == UIWidget.Pivot.Right)
+			v.y = 0.5f;
+		else if (pv == UIWidget.Pivot.TopLeft || pv == UIWidget.Pivot.Top || pv == UIWidget.Pivot.TopRight)
+			v.y = 1f;
+		return v;
+	}
+}

@@ -1,0 +1,31 @@
+// Stand-in for NGUI's TweenPosition: tweens the local (or world) position.
+using UnityEngine;
+
+public class TweenPosition : UITweener
+{
+	public Vector3 from;
+	public Vector3 to;
+	public bool worldSpace = false;
+
+	public Vector3 value
+	{
+		get { return worldSpace ? transform.position : transform.localPosition; }
+		set
+		{
+			if (worldSpace)
+				transform.position = value;
+			else
+				transform.localPosition = value;
+		}
+	}
+
+	protected override void OnUpdate(float factor, bool isFinished)
+	{
+		value = new Vector3(from.x + (to.x - from.x) * factor, from.y + (to.y - from.y) * factor, from.z + (to.z - from.z) * factor);
+	}
+
+	public override void SetStartToCurrentValue()
+	{
+		from = value;
+	}
+}

@@ -1,0 +1,236 @@
+// Stand-in for UnityEngine colliders, CharacterController and Rigidbody: they keep their settings; nothing collides.
+namespace UnityEngine
+{
+	public enum CollisionFlags
+	{
+		None = 0,
+		Sides = 1,
+		CollidedSides = 1,
+		Above = 2,
+		CollidedAbove = 2,
+		Below = 4,
+		CollidedBelow = 4
+	}
+
+	public enum ForceMode
+	{
+		Force = 0,
+		Impulse = 1,
+		VelocityChange = 2,
+		Acceleration = 5
+	}
+
+	public enum RigidbodyConstraints
+	{
+		None = 0,
+		FreezePositionX = 2,
+		FreezePositionY = 4,
+		FreezePositionZ = 8,
+		FreezePosition = 14,
+		FreezeRotationX = 16,
+		FreezeRotationY = 32,
+		FreezeRotationZ = 64,
+		FreezeRotation = 112,
+		FreezeAll = 126
+	}
+
+	public class Collider : Component
+	{
+		bool m_Enabled = true;
+
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set { m_Enabled = value; }
+		}
+
+		public bool isTrigger { get; set; }
+		public PhysicMaterial material { get; set; }
+		public PhysicMaterial sharedMaterial { get; set; }
+
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				GameObject go = gameObject;
+				return (object)go != null ? go.GetComponent<Rigidbody>() : null;
+			}
+		}
+
+		public virtual Bounds bounds
+		{
+			get
+			{
+				Transform t = transform;
+				return new Bounds((object)t != null ? t.position : Vector3.zero, Vector3.zero);
+			}
+		}
+
+		public Vector3 ClosestPointOnBounds(Vector3 position)
+		{
+			Bounds b = bounds;
+			Vector3 min = b.min, max = b.max;
+			return new Vector3(Mathf.Clamp(position.x, min.x, max.x), Mathf.Clamp(position.y, min.y, max.y), Mathf.Clamp(position.z, min.z, max.z));
+		}
+
+		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
+		{
+			hitInfo = new RaycastHit();
+			return false;
+		}
+
+		protected Bounds WorldBox(Vector3 center, Vector3 size)
+		{
+			Transform t = transform;
+			if ((object)t == null)
+				return new Bounds(center, size);
+			Vector3 s = t.lossyScale;
+			return new Bounds(t.TransformPoint(center), new Vector3(Mathf.Abs(size.x * s.x), Mathf.Abs(size.y * s.y), Mathf.Abs(size.z * s.z)));
+		}
+	}
+
+	public class BoxCollider : Collider
+	{
+		Vector3 m_Size = Vector3.one;
+
+		public Vector3 center { get; set; }
+
+		public Vector3 size
+		{
+			get { return m_Size; }
+			set { m_Size = value; }
+		}
+
+		public override Bounds bounds { get { return WorldBox(center, m_Size); } }
+	}
+
+	public class SphereCollider : Collider
+	{
+		float m_Radius = 0.5f;
+
+		public Vector3 center { get; set; }
+
+		public float radius
+		{
+			get { return m_Radius; }
+			set { m_Radius = value; }
+		}
+
+		public override Bounds bounds { get { return WorldBox(center, Vector3.one * (m_Radius * 2f)); } }
+	}
+
+	public class CapsuleCollider : Collider
+	{
+		float m_Radius = 0.5f;
+		float m_Height = 2f;
+		int m_Direction = 1;
+
+		public Vector3 center { get; set; }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+		public float height { get { return m_Height; } set { m_Height = value; } }
+		public int direction { get { return m_Direction; } set { m_Direction = value; } }
+
+		public override Bounds bounds
+		{
+			get
+			{
+				Vector3 size = Vector3.one * (m_Radius * 2f);
+				size[Mathf.Clamp(m_Direction, 0, 2)] = Mathf.Max(m_Height, m_Radius * 2f);
+				return WorldBox(center, size);
+			}
+		}
+	}
+
+	public class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+		public bool convex { get; set; }
+		public bool smoothSphereCollisions { get; set; }
+	}
+
+	public class CharacterController : Collider
+	{
+		float m_Height = 2f;
+		float m_Radius = 0.5f;
+		bool m_IsGrounded = true;
+		Vector3 m_Velocity;
+		float m_SlopeLimit = 45f;
+		float m_StepOffset = 0.3f;
+
+		public float height { get { return m_Height; } set { m_Height = value; } }
+		public float radius { get { return m_Radius; } set { m_Radius = value; } }
+		public Vector3 center { get; set; }
+		public float slopeLimit { get { return m_SlopeLimit; } set { m_SlopeLimit = value; } }
+		public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
+		public bool detectCollisions { get; set; }
+		public Vector3 velocity { get { return m_Velocity; } }
+		public CollisionFlags collisionFlags { get; private set; }
+
+		// No physics: grounded is a plain flag (true unless a caller sets it).
+		public bool isGrounded
+		{
+			get { return m_IsGrounded; }
+			set { m_IsGrounded = value; }
+		}
+
+		public CollisionFlags Move(Vector3 motion)
+		{
+			Transform t = transform;
+			if ((object)t != null)
+				t.position = t.position + motion;
+			float dt = Time.deltaTime;
+			m_Velocity = dt > 0f ? motion / dt : Vector3.zero;
+			collisionFlags = m_IsGrounded ? CollisionFlags.Below : CollisionFlags.None;
+			return collisionFlags;
+		}
+
+		public bool SimpleMove(Vector3 speed)
+		{
+			Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);
+			return m_IsGrounded;
+		}
+
+		public override Bounds bounds { get { return WorldBox(center, new Vector3(m_Radius * 2f, m_Height, m_Radius * 2f)); } }
+	}
+
+	public class Rigidbody : Component
+	{
+		float m_Mass = 1f;
+		bool m_UseGravity = true;
+
+		public bool isKinematic { get; set; }
+		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
+		public float mass { get { return m_Mass; } set { m_Mass = value; } }
+		public float drag { get; set; }
+		public float angularDrag { get; set; }
+		public Vector3 velocity { get; set; }
+		public Vector3 angularVelocity { get; set; }
+		public RigidbodyConstraints constraints { get; set; }
+		public bool freezeRotation { get; set; }
+		public bool detectCollisions { get; set; }
+
+		public Vector3 position
+		{
+			get { Transform t = transform; return (object)t != null ? t.position : Vector3.zero; }
+			set { Transform t = transform; if ((object)t != null) t.position = value; }
+		}
+
+		public Quaternion rotation
+		{
+			get { Transform t = transform; return (object)t != null ? t.rotation : Quaternion.identity; }
+			set { Transform t = transform; if ((object)t != null) t.rotation = value; }
+		}
+
+		public void MovePosition(Vector3 position) { this.position = position; }
+		public void MoveRotation(Quaternion rot) { rotation = rot; }
+		public void AddForce(Vector3 force) { }
+		public void AddForce(Vector3 force, ForceMode mode) { }
+		public void AddForce(float x, float y, float z) { }
+		public void AddRelativeForce(Vector3 force) { }
+		public void AddTorque(Vector3 torque) { }
+		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { }
+		public void Sleep() { }
+		public void WakeUp() { }
+		public bool IsSleeping() { return false; }
+	}
+}

@@ -1,0 +1,188 @@
+// Stand-in-only: the frame loop and scenes, driven by the host (Unity's player loop).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public static class EngineLoop
+	{
+		static Dictionary<int, Action> s_Scenes = new Dictionary<int, Action>();
+		static Dictionary<string, int> s_SceneNames = new Dictionary<string, int>();
+
+		// Exceptions thrown by scripts (logged and swallowed as Unity does), for the host and tests to read.
+		public static List<Exception> Exceptions
+		{
+			get { return LifeCycle.s_Exceptions; }
+		}
+
+		// Whether Debug.Log* print to the console.
+		public static bool EchoLog
+		{
+			get { return Debug.s_Echo; }
+			set { Debug.s_Echo = value; }
+		}
+
+		public static event Action<LogType, string> Logged
+		{
+			add { Debug.s_Logged += value; }
+			remove { Debug.s_Logged -= value; }
+		}
+
+		public static float FrameStep
+		{
+			get { return Time.s_FrameStep; }
+		}
+
+		public static void SetFrameStep(float seconds)
+		{
+			Time.s_FrameStep = seconds;
+		}
+
+		public static void RegisterScene(int index, Action builder)
+		{
+			s_Scenes[index] = builder;
+		}
+
+		public static void RegisterScene(int index, string name, Action builder)
+		{
+			s_Scenes[index] = builder;
+			s_SceneNames[name] = index;
+		}
+
+		internal static int SceneIndex(string name)
+		{
+			int index;
+			return s_SceneNames.TryGetValue(name, out index) ? index : -1;
+		}
+
+		internal static string SceneName(int index)
+		{
+			foreach (KeyValuePair<string, int> pair in s_SceneNames)
+			{
+				if (pair.Value == index)
+					return pair.Key;
+			}
+			return "Level" + index;
+		}
+
+		// Loads a scene now (Application.LoadLevel called outside a frame does the same).
+		public static void LoadScene(int index)
+		{
+			Action builder;
+			s_Scenes.TryGetValue(index, out builder);
+			Application.s_LoadedLevel = index;
+			Application.s_LoadedLevelName = SceneName(index);
+			Time.s_LevelLoadTime = Time.s_Time;
+			LifeCycle.LoadScene(index, builder);
+		}
+
+		public static void RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++)
+				RunFrame();
+		}
+
+		// Runs frames until the condition holds; false if it did not within maxFrames.
+		public static bool RunUntil(Func<bool> condition, int maxFrames)
+		{
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition())
+					return true;
+				RunFrame();
+			}
+			return condition();
+		}
+
+		public static void RunFrame()
+		{
+			LifeCycle.s_InFrame = true;
+			try
+			{
+				Time.BeginFrame();
+				Input.BeginFrame();
+				LifeCycle.RunStarts();
+				while (Time.s_FixedTime + Time.s_FixedDeltaTime <= Time.s_Time + 1e-5f)
+				{
+					Time.s_FixedTime += Time.s_FixedDeltaTime;
+					Time.s_InFixedStep = true;
+					try
+					{
+						LifeCycle.RunUpdate(0);
+						Scheduler.Run(WaitKind.FixedUpdate);
+					}
+					finally
+					{
+						Time.s_InFixedStep = false;
+					}
+				}
+				LifeCycle.RunStarts();
+				LifeCycle.RunUpdate(1);
+				Scheduler.RunInvokes();
+				Scheduler.Run(WaitKind.NextFrame);
+				LifeCycle.RunUpdate(2);
+				Scheduler.Run(WaitKind.EndOfFrame);
+				LifeCycle.ProcessDestroyQueue();
+				LifeCycle.Compact();
+				Application.ProcessLoads();
+				Input.EndFrame();
+				PlayerPrefs.Flush();
+			}
+			finally
+			{
+				LifeCycle.s_InFrame = false;
+			}
+		}
+
+		// The app going to the background (true) and back (false).
+		public static void Pause(bool paused)
+		{
+			LifeCycle.Broadcast(m => m.OnApplicationPause, new object[] { paused });
+			LifeCycle.Broadcast(m => m.OnApplicationFocus, new object[] { !paused });
+		}
+
+		// The app quitting: OnApplicationQuit on every live script, prefs saved.
+		public static void Quit()
+		{
+			LifeCycle.Broadcast(m => m.OnApplicationQuit, null);
+			PlayerPrefs.Save();
+		}
+
+		// True once the game has called Application.Quit.
+		public static bool QuitRequested
+		{
+			get { return Application.s_QuitRequested; }
+		}
+
+		public static GameObject[] GetRootObjects()
+		{
+			List<GameObject> roots = new List<GameObject>();
+			foreach (GameObject go in LifeCycle.SceneObjects())
+			{
+				if (go.m_Transform.m_Parent == null)
+					roots.Add(go);
+			}
+			return roots.ToArray();
+		}
+
+		// Gives null serialized GameObject/Component fields of the object's scripts blank children, as a placeholder prefab gets.
+		public static void FillSerializedFields(GameObject go)
+		{
+			Placeholders.Fill(go, 0);
+		}
+
+		// Forgets every object, timer, scene and input: a fresh start for a test.
+		public static void Reset()
+		{
+			LifeCycle.Reset();
+			Scheduler.Reset();
+			Time.Reset();
+			Input.Reset();
+			Resources.Reset();
+			Application.Reset();
+			PlayerPrefs.Reset();
+			s_Scenes.Clear();
+			s_SceneNames.Clear();
+		}
+	}
+}

@@ -1,0 +1,215 @@
+// Stand-in for UnityEngine.Resources: blank placeholder prefabs and assets, with the components the host registers per path.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+
+namespace UnityEngine
+{
+	public sealed class Resources
+	{
+		static Dictionary<string, Type[]> s_PrefabTypes = new Dictionary<string, Type[]>();
+		static Dictionary<string, Action<GameObject>> s_PrefabSetups = new Dictionary<string, Action<GameObject>>();
+		static Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
+		static Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+
+		internal static void Reset()
+		{
+			s_PrefabTypes.Clear();
+			s_PrefabSetups.Clear();
+			s_Assets.Clear();
+			s_Loaded.Clear();
+		}
+
+		// Stand-in only (host): the components the placeholder prefab at this path carries.
+		public static void RegisterPrefab(string path, params Type[] components)
+		{
+			s_PrefabTypes[path] = components;
+			s_Loaded.Remove(path + "|" + typeof(GameObject).FullName);
+		}
+
+		// Stand-in only (host): the placeholder prefab at this path is built by setup (after its registered components are added).
+		public static void RegisterPrefab(string path, Action<GameObject> setup)
+		{
+			s_PrefabSetups[path] = setup;
+			s_Loaded.Remove(path + "|" + typeof(GameObject).FullName);
+		}
+
+		// Stand-in only (host): the object Load returns for this path (a TextAsset with text, a prefab built by hand ...).
+		public static void RegisterAsset(string path, Object asset)
+		{
+			s_Assets[path] = asset;
+		}
+
+		public static Object Load(string path)
+		{
+			return Load(path, typeof(Object));
+		}
+
+		public static Object Load(string path, Type systemTypeInstance)
+		{
+			if (path == null)
+				return null;
+			Type type = systemTypeInstance ?? typeof(Object);
+			Object asset;
+			if (s_Assets.TryGetValue(path, out asset) && asset != null)
+			{
+				if (type.IsInstanceOfType(asset))
+					return asset;
+				if (asset is GameObject && typeof(Component).IsAssignableFrom(type))
+					return ((GameObject)asset).GetComponent(type);
+			}
+			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+			{
+				GameObject prefab = (GameObject)Cached(path, typeof(GameObject));
+				if (type == typeof(Object) || type == typeof(GameObject))
+					return prefab;
+				Component c = prefab.GetComponent(type);
+				if (c == null && !type.IsAbstract)
+					c = prefab.AddComponent(type);
+				return c;
+			}
+			if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract)
+				return null;
+			return Cached(path, type);
+		}
+
+		public static T Load<T>(string path) where T : Object
+		{
+			return Load(path, typeof(T)) as T;
+		}
+
+		static Object Cached(string path, Type type)
+		{
+			string key = path + "|" + type.FullName;
+			Object obj;
+			if (s_Loaded.TryGetValue(key, out obj) && obj != null)
+				return obj;
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			if (type == typeof(GameObject))
+				obj = BuildPrefab(path, name);
+			else
+			{
+				try
+				{
+					obj = (Object)Activator.CreateInstance(type, true);
+				}
+				catch (Exception)
+				{
+					obj = (Object)RuntimeHelpers.GetUninitializedObject(type);
+				}
+				obj.name = name;
+			}
+			s_Loaded[key] = obj;
+			return obj;
+		}
+
+		static GameObject BuildPrefab(string path, string name)
+		{
+			GameObject prefab = new GameObject(name, false);
+			prefab.m_Placeholder = true;
+			Type[] types;
+			if (s_PrefabTypes.TryGetValue(path, out types))
+			{
+				foreach (Type t in types)
+					prefab.AddComponent(t);
+			}
+			Action<GameObject> setup;
+			if (s_PrefabSetups.TryGetValue(path, out setup))
+				setup(prefab);
+			Placeholders.Fill(prefab, 0);
+			return prefab;
+		}
+
+		public static AsyncOperation UnloadUnusedAssets()
+		{
+			AsyncOperation op = new AsyncOperation();
+			op.m_IsDone = true;
+			op.m_Progress = 1f;
+			return op;
+		}
+
+		public static void UnloadAsset(Object assetToUnload)
+		{
+		}
+	}
+
+	// Blank stand-ins for what a real prefab's serialized data would hold.
+	internal static class Placeholders
+	{
+		const int kMaxDepth = 3;
+
+		internal static void Fill(GameObject go, int depth)
+		{
+			foreach (Component c in go.m_Components.ToArray())
+			{
+				if (c is Transform || Cloner.IsStandIn(c.GetType()))
+					continue;
+				FillComponent(c, depth);
+			}
+			foreach (Transform child in go.m_Transform.m_Children.ToArray())
+				Fill(child.m_GameObject, depth);
+		}
+
+		static void FillComponent(Component c, int depth)
+		{
+			foreach (FieldInfo f in Cloner.CopiedFields(c.GetType()))
+			{
+				if (f.GetValue(c) != null)
+					continue;
+				Type t = f.FieldType;
+				if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
+				{
+					if (depth >= kMaxDepth || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))
+						continue;
+					GameObject child = new GameObject(f.Name, c.m_GameObject.m_InScene);
+					child.m_Transform.SetParent(c.m_GameObject.m_Transform, false);
+					if (t == typeof(GameObject))
+						f.SetValue(c, child);
+					else if (t == typeof(Transform))
+						f.SetValue(c, child.m_Transform);
+					else
+					{
+						Component added = child.AddComponent(t);
+						f.SetValue(c, added);
+						if (!Cloner.IsStandIn(t))
+							FillComponent(added, depth + 1);
+					}
+				}
+				else
+					f.SetValue(c, Blank(t, 0));
+			}
+		}
+
+		// Unity's values for an empty serialized field: "", empty arrays and lists, new serializable objects.
+		static object Blank(Type t, int depth)
+		{
+			if (t == typeof(string))
+				return "";
+			if (t.IsArray)
+				return Array.CreateInstance(t.GetElementType(), 0);
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>))
+				return Activator.CreateInstance(t);
+			if (depth < kMaxDepth && Cloner.IsSerializableClass(t))
+			{
+				object o;
+				try
+				{
+					o = Activator.CreateInstance(t, true);
+				}
+				catch (Exception)
+				{
+					return null;
+				}
+				foreach (FieldInfo f in Cloner.CopiedFields(t))
+				{
+					if (f.GetValue(o) == null && !typeof(Object).IsAssignableFrom(f.FieldType) && f.FieldType != typeof(GameObject))
+						f.SetValue(o, Blank(f.FieldType, depth + 1));
+				}
+				return o;
+			}
+			return null;
+		}
+	}
+}
