@@ -48,7 +48,7 @@ public class Arrow : MonoBehaviour {
 			target = _mazeGenerator.PathToGate[2].Position;		
 	}
 	
-	public void OffArrow(int _ID) {
+	public void OffArrow(int _ID = 0) {
 		this.enabled = false;
 		this.renderer.enabled = false;
 		target = Vector3.zero;

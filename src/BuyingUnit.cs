@@ -51,7 +51,9 @@ public enum BuyResult
 	/// <summary>
 	/// Удачная покупка, любой может забирать.
 	/// </summary>
-	BUY_FINISH   	  = 6
+	BUY_FINISH   	  = 6,
+
+	Success           = BUY_OK
 };
 
 /// <summary>

@@ -1,4 +1,5 @@
 using UnityEngine;
+using evbenia.plugins;
 
 /// <summary>
 /// Plays the charge animation using icons copied from the bottom panel.

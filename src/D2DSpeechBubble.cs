@@ -53,7 +53,7 @@ public class D2DSpeechBubble : MonoBehaviour {
             up = false;
         }
 
-		if (plugins.DeviceInfo.Get.IsMobile && ScreenManager.Get.tutorial.CurrentPlatform != null) {
+		if (evbenia.plugins.DeviceInfo.Get.IsMobile && ScreenManager.Get.tutorial.CurrentPlatform != null) {
 		    var bublePositionY = UICamera.currentCamera.WorldToScreenPoint(transform.position).y;
             var platformPositionY = UICamera.currentCamera.WorldToScreenPoint(ScreenManager.Get.tutorial.CurrentPlatform.transform.position).y;
 

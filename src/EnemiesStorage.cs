@@ -36,7 +36,7 @@ public sealed class EnemiesConditionData : AbstractStorageData
 /// </summary>
 public sealed class EnemiesData : AbstractStorageData
 {
-    public enum ObjectType { COMMON = EnemyTypes.COMMON, BOSS = EnemyTypes.BOSS, ELITE = EnemyTypes.ELITE, COMPANION = EnemyTypes.COMPANION }
+    public enum ObjectType { COMMON = (int)EnemyTypes.COMMON, BOSS = (int)EnemyTypes.BOSS, ELITE = (int)EnemyTypes.ELITE, COMPANION = (int)EnemyTypes.COMPANION }
 
     public EnemiesData()
     {

@@ -79,7 +79,7 @@ public class EnterLocationLocked : MonoBehaviour {
 		// item list, and only the first match of each type counts.
 		for (int i = 0; i < locationConditions.Count; ++i)
 		{
-			if (locationConditions[i].conditionType == QuestConditionData.QuestConditionType.GO_TO_QUEST)
+			if (locationConditions[i].conditionType == (int)QuestConditionData.QuestConditionType.GO_TO_QUEST)
 			{
 				_questCondition = locationConditions[i];
 				break;
@@ -90,7 +90,7 @@ public class EnterLocationLocked : MonoBehaviour {
 
 		for (int i = 0; i < locationConditions.Count; ++i)
 		{
-			if (locationConditions[i].conditionType == QuestConditionData.QuestConditionType.NEED_COMPLETE_CONTRACTS)
+			if (locationConditions[i].conditionType == (int)QuestConditionData.QuestConditionType.NEED_COMPLETE_CONTRACTS)
 			{
 				_contractCondition = locationConditions[i];
 				break;

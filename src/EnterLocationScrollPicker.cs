@@ -254,7 +254,7 @@ public class EnterLocationScrollPicker : RSBasePicker
 		RSNGUITools.SetActive(element.elementWrongLabel.gameObject, false);
 
 		QuestConditionData condition = conditionsList[index];
-		switch (condition.conditionType)
+		switch ((QuestConditionData.QuestConditionType)condition.conditionType)
 		{
 			case QuestConditionData.QuestConditionType.ARTIKUL:
 				element.ConditionType = QuestConditionData.QuestConditionType.ARTIKUL;

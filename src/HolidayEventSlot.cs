@@ -1,4 +1,5 @@
 using player.holidayevents;
+using player;
 using UnityEngine;
 
 using System;

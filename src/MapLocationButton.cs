@@ -71,7 +71,7 @@ public class MapLocationButton : MonoBehaviour
 
 	public bool IsStory
 	{
-		get { return _questData != null? _questData.type == QuestType.Story : false; }
+		get { return _questData != null? _questData.type == (int)QuestType.Story : false; }
 	}
 
 	public bool IsVisible

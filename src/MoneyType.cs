@@ -6,4 +6,5 @@ public enum MoneyType
     Artikul,	//!< Артикулы
     Gold,		//!< Золото
     Gems,       //!< Рубины-драгоценности
+    RUBIES = Gems,
 }

@@ -17,6 +17,10 @@ public enum BillingStatus
 	/// Платёж отклонён.
 	/// </summary>
 	Error = 2,
+
+	WaitingAnswer = 3,
+	Confirmed = Done,
+	Rejected = Error,
 };
 
 /// <summary>

@@ -40,6 +40,8 @@ public sealed class QuestConditionData : AbstractStorageData
 		CONTRACTS = 7,
 		STARS = 8,		   //< need stars
 		PVP_HONOUR = 9,	   //< count honour
+		GO_TO_QUEST = QUEST,
+		NEED_COMPLETE_CONTRACTS = CONTRACTS,
 	}
 }
 #endregion
@@ -274,6 +276,18 @@ public sealed class QuestGoalData : AbstractStorageData
 /// </summary>
 public sealed class QuestData : AbstractStorageData, IContentGroupItem
 {
+	public const int BATTLE = (int)QuestType.NORMAL;
+	public const int HISTORY = (int)QuestType.STORY;
+	public const int SIDE = (int)QuestType.SIDE;
+
+	public enum Status
+	{
+		New = 0,
+		Active = 1,
+		Complete = 2,
+		Closed = 3
+	}
+
 	public QuestData()
 	{
 		goalsList = new SubStorage<QuestGoalData>();

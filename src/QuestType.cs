@@ -9,6 +9,7 @@ public enum QuestType
 {
 	NORMAL 				= 1,
 	STORY 				= 2,
+	Story 				= STORY,
 	RND 				= 3,
 	SIDE 				= 4,
 	QUEST_TYPE_MAX 		=-1,

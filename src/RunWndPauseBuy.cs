@@ -298,7 +298,7 @@ public class RunWndPauseBuy : BaseWindow2
         var currentLevel = MazeGenerator.MazeGen.GetLastLevelId;
 
         ExitLocationHUD.Show(
-            currentQuest, currentLocation, currentLevel, _levelTime, justLoseLevel: true);
+            currentQuest, currentLocation, currentLevel, _levelTime, isFail: true);
 
         player.PlayerLocation.instance.CancelLocation();
     }

@@ -251,6 +251,10 @@ public static class USER_ACHIEVEMENT_STATE
 	public const int REVEAL         = 1;
 	public const int INCREMENTAL    = 2;
 	public const int UNLOCK         = 3;
+
+	public const int ACHIEVE_NOT_COMPLITE = REVEAL;
+	public const int ACHIEVE_COUNTER      = INCREMENTAL;
+	public const int ACHIEVE_IS_COMPLITE  = UNLOCK;
 }
 
 /// <summary>
@@ -320,7 +324,9 @@ public enum TypeNpcImage
 	ENTER_LOCATION_SCREEN = 0,
 	DIALOG = 1,
 	DIALOG_3D = 2,
-	QUEST_ICON = 3
+	QUEST_ICON = 3,
+	HALF = DIALOG,
+	FULL = ENTER_LOCATION_SCREEN
 }
 
 /// <summary>

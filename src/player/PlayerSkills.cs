@@ -14,6 +14,10 @@ namespace player
 	/// </summary>
 	public sealed class PlayerSkills
 	{
+		public const string PVP_INFO_HOUSE_SAFETY = SKILLS.PVP_INFO_HOUSE_SAFETY;
+		public const string PVP_INFO_HOUSE_TRAPS = SKILLS.PVP_INFO_HOUSE_TRAPS;
+		public const string PVP_LEVEL_LENGHT = SKILLS.PVP_LEVEL_LENGHT;
+
 		/// <summary>
 		/// Pattern keys must match the text storage exactly, including their spellings.
 		/// </summary>

@@ -38,6 +38,35 @@ namespace UnityEngine
 			Time.s_FrameStep = seconds;
 		}
 
+		// Where Application.persistentDataPath points (PlayerPrefs live there too).
+		public static void SetPersistentDataPath(string path)
+		{
+			Application.s_PersistentDataPath = path;
+			PlayerPrefs.Reset();
+		}
+
+		public static void SetStreamingAssetsPath(string path)
+		{
+			Application.s_StreamingAssetsPath = path;
+		}
+
+		public static void SetInternetReachability(NetworkReachability reachability)
+		{
+			Application.s_Reachability = reachability;
+		}
+
+		public static void SetScreenSize(int width, int height)
+		{
+			Screen.s_Width = width;
+			Screen.s_Height = height;
+		}
+
+		// The URLs the game asked Application.OpenURL to open.
+		public static List<string> OpenedUrls
+		{
+			get { return Application.s_OpenedUrls; }
+		}
+
 		public static void RegisterScene(int index, Action builder)
 		{
 			s_Scenes[index] = builder;
@@ -70,10 +99,11 @@ namespace UnityEngine
 		{
 			Action builder;
 			s_Scenes.TryGetValue(index, out builder);
+			bool first = Application.s_LoadedLevel < 0;
 			Application.s_LoadedLevel = index;
 			Application.s_LoadedLevelName = SceneName(index);
 			Time.s_LevelLoadTime = Time.s_Time;
-			LifeCycle.LoadScene(index, builder);
+			LifeCycle.LoadScene(index, builder, !first);
 		}
 
 		public static void RunFrames(int count)
@@ -181,6 +211,8 @@ namespace UnityEngine
 			Resources.Reset();
 			Application.Reset();
 			PlayerPrefs.Reset();
+			Screen.s_Width = 1280;
+			Screen.s_Height = 720;
 			s_Scenes.Clear();
 			s_SceneNames.Clear();
 		}

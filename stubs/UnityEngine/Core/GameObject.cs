@@ -171,6 +171,31 @@ namespace UnityEngine
 			return c;
 		}
 
+		public Component AddComponent(string className)
+		{
+			Type type = FindScriptType(className);
+			if (type == null)
+			{
+				Debug.LogError("AddComponent: class '" + className + "' not found");
+				return null;
+			}
+			return AddComponent(type);
+		}
+
+		static Type FindScriptType(string className)
+		{
+			Type type = typeof(GameObject).Assembly.GetType("UnityEngine." + className);
+			if (type != null)
+				return type;
+			foreach (Assembly asm in AppDomain.CurrentDomain.GetAssemblies())
+			{
+				type = asm.GetType(className);
+				if (type != null && typeof(Component).IsAssignableFrom(type))
+					return type;
+			}
+			return null;
+		}
+
 		public T GetComponent<T>()
 		{
 			foreach (Component c in m_Components)

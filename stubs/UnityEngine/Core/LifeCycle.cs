@@ -111,6 +111,18 @@ namespace UnityEngine
 				MarkInScene(child.m_GameObject);
 		}
 
+		// An object put under a prefab leaves the scene with it.
+		internal static void MarkOutOfScene(GameObject go)
+		{
+			if (go.m_InScene)
+			{
+				go.m_InScene = false;
+				s_Scene.Remove(go);
+			}
+			foreach (Transform child in go.m_Transform.m_Children)
+				MarkOutOfScene(child.m_GameObject);
+		}
+
 		internal static GameObject[] SceneObjects()
 		{
 			List<GameObject> result = new List<GameObject>(s_Scene.Count);
@@ -202,7 +214,7 @@ namespace UnityEngine
 		// Brings one behaviour's Awake/OnEnable/OnDisable state in line with its object.
 		internal static void RefreshBehaviour(MonoBehaviour mb, bool live)
 		{
-			if (s_Suspend > 0 || mb.m_Destroyed)
+			if (s_Suspend > 0 || mb.m_Destroyed || mb.m_InAwake)
 				return;
 			if (live)
 			{
@@ -210,7 +222,15 @@ namespace UnityEngine
 				{
 					mb.m_Awoken = true;
 					s_Behaviours.Add(mb);
-					Call(mb, Methods(mb).Awake, null);
+					mb.m_InAwake = true;
+					try
+					{
+						Call(mb, Methods(mb).Awake, null);
+					}
+					finally
+					{
+						mb.m_InAwake = false;
+					}
 					if (mb.m_Destroyed || !mb.m_GameObject.IsLive)
 						return;
 				}
@@ -234,8 +254,7 @@ namespace UnityEngine
 					mb.m_OnEnableCalled = false;
 					Call(mb, Methods(mb).OnDisable, null);
 				}
-				if ((object)mb.m_GameObject != null && !mb.m_GameObject.IsLive)
-					Scheduler.StopAll(mb);
+				Scheduler.StopAll(mb);
 			}
 		}
 
@@ -411,7 +430,7 @@ namespace UnityEngine
 		}
 
 		// Unity's scene change: everything not kept by DontDestroyOnLoad goes, then the new scene is built and woken.
-		internal static void LoadScene(int index, Action builder)
+		internal static void LoadScene(int index, Action builder, bool notify)
 		{
 			foreach (GameObject go in SceneObjects())
 			{
@@ -440,7 +459,8 @@ namespace UnityEngine
 				if (go.m_Transform.m_Parent == null)
 					RefreshTree(go);
 			}
-			Broadcast(m => m.OnLevelWasLoaded, new object[] { index });
+			if (notify)
+				Broadcast(m => m.OnLevelWasLoaded, new object[] { index });
 		}
 	}
 }

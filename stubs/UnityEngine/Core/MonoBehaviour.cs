@@ -8,6 +8,7 @@ namespace UnityEngine
 	public class MonoBehaviour : Behaviour
 	{
 		internal bool m_Awoken;
+		internal bool m_InAwake;
 		internal bool m_OnEnableCalled;
 		internal bool m_Started;
 		internal ScriptMethods m_Methods;

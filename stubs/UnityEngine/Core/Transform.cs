@@ -150,8 +150,13 @@ namespace UnityEngine
 				else
 					m_LocalScale = scale;
 			}
-			if (parent != null && parent.m_GameObject.m_InScene && !m_GameObject.m_InScene)
-				LifeCycle.MarkInScene(m_GameObject);
+			if (parent != null && parent.m_GameObject.m_InScene != m_GameObject.m_InScene)
+			{
+				if (parent.m_GameObject.m_InScene)
+					LifeCycle.MarkInScene(m_GameObject);
+				else
+					LifeCycle.MarkOutOfScene(m_GameObject);
+			}
 			LifeCycle.RefreshTree(m_GameObject);
 		}
 
