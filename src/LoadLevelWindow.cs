@@ -54,7 +54,10 @@ public static class LoadLevelWindow
 		}
 		else
 		{
-			GameManager.Get.levelHolder.SetActive(false);
+			if (GameManager.Get.levelHolder != null)
+			{
+				GameManager.Get.levelHolder.SetActive(false);
+			}
 
 			yield return GameManager.Get.StartCoroutine(GlobalMapScreen.ShowScreenAsCoroutine());
 		}

@@ -90,6 +90,6 @@ public class LoadQuestDialog
         // HUD opens.
         PlayerQuest.Instance.SetLocationQuestData(locationId, new Pair<int, int> (levelId, questId));
 		
-		EnterLocationHUD.Show(questId, locationId, levelId);
+		EnterLocationHUD.Show(questId, locationId, levelId, PlayerLocation.instance.GetConditionForOpenLocation(locationId));
 	}
 }

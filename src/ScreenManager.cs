@@ -91,6 +91,10 @@ public class ScreenManager : MonoBehaviour
 			fader = CreatePart<ScreenFader>("Fader");
 			fader.fader = fader.gameObject.AddComponent<UIWidget>();
 		}
+		if (fader.GetComponent<UIPanel>() == null)
+		{
+			fader.gameObject.AddComponent<UIPanel>();
+		}
 		fader.Hide();
 
 		if (giCenterFader == null)
@@ -107,6 +111,10 @@ public class ScreenManager : MonoBehaviour
 			{
 				tutorial = CreatePart<TutorialHUD>("TutorialHUD");
 			}
+		}
+		if (tutorial.GetComponent<UIPanel>() == null)
+		{
+			tutorial.gameObject.AddComponent<UIPanel>();
 		}
 		RSNGUITools.SetActive(tutorial.gameObject, false);
 

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
 	public static class EngineLoop
 	{
-		static Dictionary<int, Action> s_Scenes = new Dictionary<int, Action>();
+		static Dictionary<int, System.Action> s_Scenes = new Dictionary<int, System.Action>();
 		static Dictionary<string, int> s_SceneNames = new Dictionary<string, int>();
 
 		// Exceptions thrown by scripts (logged and swallowed as Unity does), for the host and tests to read.
@@ -67,12 +67,12 @@ namespace UnityEngine
 			get { return Application.s_OpenedUrls; }
 		}
 
-		public static void RegisterScene(int index, Action builder)
+		public static void RegisterScene(int index, System.Action builder)
 		{
 			s_Scenes[index] = builder;
 		}
 
-		public static void RegisterScene(int index, string name, Action builder)
+		public static void RegisterScene(int index, string name, System.Action builder)
 		{
 			s_Scenes[index] = builder;
 			s_SceneNames[name] = index;
@@ -97,7 +97,7 @@ namespace UnityEngine
 		// Loads a scene now (Application.LoadLevel called outside a frame does the same).
 		public static void LoadScene(int index)
 		{
-			Action builder;
+			System.Action builder;
 			s_Scenes.TryGetValue(index, out builder);
 			bool first = Application.s_LoadedLevel < 0;
 			Application.s_LoadedLevel = index;

@@ -430,7 +430,7 @@ namespace UnityEngine
 		}
 
 		// Unity's scene change: everything not kept by DontDestroyOnLoad goes, then the new scene is built and woken.
-		internal static void LoadScene(int index, Action builder, bool notify)
+		internal static void LoadScene(int index, System.Action builder, bool notify)
 		{
 			foreach (GameObject go in SceneObjects())
 			{
