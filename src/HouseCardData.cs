@@ -14,6 +14,7 @@ public sealed class HouseCardData : AbstractStorageData
 
 	[DataStorageMetaInfo("id")] public int id { get; set; }
 	[DataStorageMetaInfo("floor_id")] public int floorId { get; set; }
+	[DataStorageMetaInfo("order")] public int order { get; set; }
 
 	[DataStorageMetaInfo("title")]
 	public string title

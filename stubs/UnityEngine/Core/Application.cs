@@ -86,6 +86,12 @@ namespace UnityEngine
 			}
 		}
 
+		// Stand-in only (host): the folder persistentDataPath names.
+		public static void SetPersistentDataPath(string path)
+		{
+			EngineLoop.SetPersistentDataPath(path);
+		}
+
 		public static string temporaryCachePath
 		{
 			get

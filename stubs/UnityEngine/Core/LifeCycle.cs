@@ -86,8 +86,15 @@ namespace UnityEngine
 		internal static bool s_InFrame;
 		internal static List<Exception> s_Exceptions = new List<Exception>();
 
+		// Forgets the scene; its objects count as destroyed (no callbacks), so old references compare equal to null.
 		internal static void Reset()
 		{
+			foreach (GameObject go in s_Scene)
+			{
+				foreach (Component c in go.m_Components)
+					c.m_Destroyed = true;
+				go.m_Destroyed = true;
+			}
 			s_Scene.Clear();
 			s_Behaviours.Clear();
 			s_DestroyQueue.Clear();

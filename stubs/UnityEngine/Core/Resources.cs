@@ -13,6 +13,8 @@ namespace UnityEngine
 		static Dictionary<string, Action<GameObject>> s_PrefabSetups = new Dictionary<string, Action<GameObject>>();
 		static Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
 		static Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
+		static Dictionary<string, Type> s_PathTypes = new Dictionary<string, Type>();
+		static List<Func<string, Type, Object>> s_Loaders = new List<Func<string, Type, Object>>();
 
 		internal static void Reset()
 		{
@@ -20,6 +22,20 @@ namespace UnityEngine
 			s_PrefabSetups.Clear();
 			s_Assets.Clear();
 			s_Loaded.Clear();
+			s_PathTypes.Clear();
+			s_Loaders.Clear();
+		}
+
+		// Stand-in only (host): what an untyped Load returns under this path prefix (Texture2D, TextAsset ...); a GameObject otherwise.
+		public static void RegisterPathType(string pathPrefix, Type type)
+		{
+			s_PathTypes[pathPrefix] = type;
+		}
+
+		// Stand-in only (host): asked first for each Load (path, requested type); null to fall through.
+		public static void AddLoader(Func<string, Type, Object> loader)
+		{
+			s_Loaders.Add(loader);
 		}
 
 		// Stand-in only (host): the components the placeholder prefab at this path carries.
@@ -52,6 +68,12 @@ namespace UnityEngine
 			if (path == null)
 				return null;
 			Type type = systemTypeInstance ?? typeof(Object);
+			foreach (Func<string, Type, Object> loader in s_Loaders)
+			{
+				Object loaded = loader(path, type);
+				if (loaded != null)
+					return loaded;
+			}
 			Object asset;
 			if (s_Assets.TryGetValue(path, out asset) && asset != null)
 			{
@@ -59,6 +81,17 @@ namespace UnityEngine
 					return asset;
 				if (asset is GameObject && typeof(Component).IsAssignableFrom(type))
 					return ((GameObject)asset).GetComponent(type);
+			}
+			if (type == typeof(Object))
+			{
+				string best = null;
+				foreach (string prefix in s_PathTypes.Keys)
+				{
+					if (path.StartsWith(prefix) && (best == null || prefix.Length > best.Length))
+						best = prefix;
+				}
+				if (best != null)
+					type = s_PathTypes[best];
 			}
 			if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
 			{
