@@ -47,6 +47,10 @@ namespace Orienteer
 {
 }
 
+namespace P31RestKit
+{
+}
+
 namespace Pvp
 {
 }
