@@ -17,26 +17,26 @@ namespace Host
 			switch (words[0])
 			{
 				case "frames":
-					EngineLoop.RunFrames(int.Parse(words[1]));
+					GameHost.RunFrames(int.Parse(words[1]));
 					break;
 				case "wait":
-					EngineLoop.RunFrames(Mathf.CeilToInt(Number(words[1]) / EngineLoop.FrameStep));
+					GameHost.RunFrames(Mathf.CeilToInt(Number(words[1]) / EngineLoop.FrameStep));
 					break;
 				case "click":
 					UICamera.Click(Find(Rest(words)));
-					EngineLoop.RunFrame();
+					GameHost.RunFrame();
 					break;
 				case "press":
 					GameObject pressed = Find(Rest(words));
 					UICamera.Press(pressed, true);
-					EngineLoop.RunFrame();
+					GameHost.RunFrame();
 					UICamera.Press(pressed, false);
-					EngineLoop.RunFrame();
+					GameHost.RunFrame();
 					break;
 				case "drag":
 					string[] drag = Rest(words).Split(' ');
 					UICamera.Drag(Find(drag[0]), new Vector2(Number(drag[1]), Number(drag[2])));
-					EngineLoop.RunFrame();
+					GameHost.RunFrame();
 					break;
 				case "key":
 					Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -56,12 +56,12 @@ namespace Host
 				case "axis":
 					string[] axis = Rest(words).Split(' ');
 					Input.SetAxis(axis[0], Number(axis[1]));
-					EngineLoop.RunFrame();
+					GameHost.RunFrame();
 					break;
 				case "input":
 					string[] input = Rest(words).Split(new[] { ' ' }, 2);
 					Find(input[0]).GetComponent<UIInput>().value = input.Length > 1 ? input[1] : string.Empty;
-					EngineLoop.RunFrame();
+					GameHost.RunFrame();
 					break;
 				case "screen":
 					Console.Write(Screen());
@@ -90,9 +90,9 @@ namespace Host
 		private static void Key(KeyCode key)
 		{
 			Input.SetKey(key, true);
-			EngineLoop.RunFrame();
+			GameHost.RunFrame();
 			Input.SetKey(key, false);
-			EngineLoop.RunFrame();
+			GameHost.RunFrame();
 		}
 
 		private static void Touch(Vector2 position, TouchPhase phase)
@@ -103,7 +103,7 @@ namespace Host
 			touch.phase = phase;
 			touch.tapCount = 1;
 			Input.SetTouches(touch);
-			EngineLoop.RunFrame();
+			GameHost.RunFrame();
 		}
 
 		private static void Swipe(string direction)
@@ -125,7 +125,7 @@ namespace Host
 			}
 			Touch(from + step * 3, TouchPhase.Ended);
 			Input.SetTouches();
-			EngineLoop.RunFrame();
+			GameHost.RunFrame();
 		}
 
 		/// <summary>

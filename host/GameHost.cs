@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Threading;
 using System.Reflection;
 using UnityEngine;
 
@@ -58,11 +60,47 @@ namespace Host
 		}
 
 		/// <summary>
+		/// How many times faster than real time the frames run; the game's server replies and
+		/// background work take real time, as on a device.
+		/// </summary>
+		public static float Speed = 1f;
+
+		public static void RunFrames(int count)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				RunFrame();
+			}
+		}
+
+		/// <summary>
 		/// Runs frames until the condition holds; false when it did not within maxFrames.
 		/// </summary>
 		public static bool RunUntil(Func<bool> condition, int maxFrames)
 		{
-			return EngineLoop.RunUntil(condition, maxFrames);
+			for (int i = 0; i < maxFrames; i++)
+			{
+				if (condition())
+				{
+					return true;
+				}
+				RunFrame();
+			}
+			return condition();
+		}
+
+		/// <summary>
+		/// One frame, paced to the frame step over the speed.
+		/// </summary>
+		public static void RunFrame()
+		{
+			long start = Stopwatch.GetTimestamp();
+			EngineLoop.RunFrame();
+			int wait = (int)(EngineLoop.FrameStep * 1000f / Speed - Stopwatch.GetElapsedTime(start).TotalMilliseconds);
+			if (wait > 0)
+			{
+				Thread.Sleep(wait);
+			}
 		}
 
 		/// <summary>

@@ -18,6 +18,11 @@ namespace Host
 			string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH")
 				?? Path.Combine(Path.GetTempPath(), "game-host", "persistent");
 			EngineLoop.EchoLog = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+			string speed = Environment.GetEnvironmentVariable("GAME_SPEED");
+			if (speed != null)
+			{
+				GameHost.Speed = float.Parse(speed, System.Globalization.CultureInfo.InvariantCulture);
+			}
 			GameHost.Boot(dataPath);
 			Console.WriteLine("game started; " + Help);
 

@@ -44,7 +44,11 @@ namespace Host
 			mainCamera.tag = "MainCamera";
 
 			Make("ScreenManager", guiCamera.transform, "ScreenManager");
-			Make("AudioManager", null, "AudioManager");
+			GameObject audio = Make("AudioManager", null);
+			AudioManager audioManager = audio.AddComponent<AudioManager>();
+			audioManager.AudioSettingIdList = new AudioSettingId[0];
+			audioManager.MenuMusic = Music("MenuMusic", 0);
+			audioManager.RageMusic = Music("RageMusic", -1);
 			Make("AnimationManager", null, "AnimationManager");
 			Make("CutScenesPlayer", null, "CutScenesPlayer");
 			Make("EffectsManager", null, "EffectsManager");
@@ -59,6 +63,19 @@ namespace Host
 			Add(manager, "MissionsManager");
 			EngineLoop.FillSerializedFields(manager);
 			manager.SetActive(true);
+		}
+
+		/// <summary>
+		/// A music setting of the audio manager: a placeholder prefab with its track list.
+		/// </summary>
+		private static AudioSettingId Music(string name, int settingId)
+		{
+			string path = "Audio/" + name;
+			Resources.RegisterPrefab(path, typeof(AudioList));
+			AudioSettingId setting = new AudioSettingId();
+			setting.SettingId = settingId;
+			setting.Prefab = Resources.Load(path) as GameObject;
+			return setting;
 		}
 
 		/// <summary>

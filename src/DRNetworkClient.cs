@@ -116,7 +116,9 @@ public class DRNetworkClient : LgAmfFatClient
 
 
     public override void ready() {
-       
+        UserBanManager.Get.ProcessCheckCheats();
+        TicketManager.Get.state = true;
+        PlayerHouseNetwork.Get.Init();
     }
 
     /// <summary>

@@ -2,7 +2,8 @@ using evbenia;
 using player;
 
 /// <summary>
-/// Shows the story dialogs queued by quest events once the player is back on the global map.
+/// Shows the story dialogs queued by quest events once the player is back on the global map, then
+/// the new discounts; checked again whenever a dialog closes.
 /// </summary>
 public static class DropAndDialogsProxy
 {
@@ -18,6 +19,8 @@ public static class DropAndDialogsProxy
 		_initialized = true;
 
 		EventManager.Get.AddListener(EngineEvent.SCREEN_SWITCHED, OnScreenSwitched);
+		EventManager.Get.AddListener(EngineEvent.CHECK_DIALOG, OnScreenSwitched);
+		EventManager.Get.AddListener(CoreEvents.GAME_DIALOG_2D_CLOSED, OnScreenSwitched);
 	}
 
 	private static void OnScreenSwitched(EngineEvent eventType, EventData eventParams)
@@ -25,6 +28,10 @@ public static class DropAndDialogsProxy
 		if (ScreenManager.Get.isGlobalMapMode && PlayerDialogs.isQueued)
 		{
 			PlayerDialogs.CheckDialogsToShow(eventType, eventParams);
+		}
+		else if (ScreenManager.Get.isGlobalMapMode && PlayerDiscounts.HaveNewDiscounts())
+		{
+			PlayerDiscounts.CheckDiscountsToShow(eventType, eventParams);
 		}
 	}
 }

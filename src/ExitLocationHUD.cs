@@ -502,6 +502,8 @@ public class ExitLocationHUD : BaseWindow2
 
 		SendStatistics(isQuestFin);
 		PlayerHolidayEvents.Get.SendStatisticDataForProcessing();
+		PlayerMetaQuest.Get.CheckAllMetaQuestState();
+		HolidayEventLevelController.Get.SynchronizeLevelChangeWithUserData();
 
 		// Locations are completed only for ids above zero. A PvP exit grants the PvP reward
 		// instead, and the quest result goes unused.

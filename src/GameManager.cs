@@ -133,6 +133,7 @@ public class GameManager : MonoBehaviour
 		evbenia.threading.Loom.Initialize();
 		ScreenManager.Get.Initialize();
 		TicketManager.Get.Init();
+		PlayerShields.Init();
 		IntegrationsManager.Get.Init();
 		DRNetworkClient.Get.start();
 		

@@ -85,17 +85,17 @@ public sealed class UserEquipmentStorage : AbstractWriteableStorage<UserEquipmen
 	}
 
 	/// <summary>
-	/// The items of every worn gear.
+	/// The gear ids (EquipmentData ids) of every worn gear.
 	/// </summary>
 	public List<int> GetEquipment()
 	{
 		List<int> result = new List<int>();
 		for (int i = 0; i < objects.Count; i++)
 		{
-			int artikulId = objects[i].LinkedArtikulID;
-			if (artikulId > 0)
+			int gearId = objects[i].GearId;
+			if (gearId > 0)
 			{
-				result.Add(artikulId);
+				result.Add(gearId);
 			}
 		}
 		return result;

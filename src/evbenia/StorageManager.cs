@@ -233,6 +233,15 @@ namespace evbenia
 				_loadedStorageCount++;
 			}
 
+			// init data model
+			player.PlayerEquipment.Get.Setup();
+			player.PlayerSkills.Get.resetSkills();
+			player.PlayerQuest.Instance.RollAllLocationQuest();
+			player.PlayerHolidayEvents.Get.Setup();
+			PlayerDiscounts.Setup();
+			if (UserMetaQuestStorage.Get.Size() == 0)
+				PlayerMetaQuest.Get.InitializeUserQuestData();
+
 			_storagesInited = true;
 		}
 

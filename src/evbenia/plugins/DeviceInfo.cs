@@ -49,6 +49,7 @@ namespace evbenia.plugins
 
 			sysver = Environment.OSVersion.VersionString;
 			model = Environment.OSVersion.Platform.ToString();
+			init = true;
 		}
 
 		public bool IsAndroidTV { get { return false; } }
@@ -74,7 +75,10 @@ namespace evbenia.plugins
 			}
 		}
 
-		public bool init { get { return init1; } }
+		/// <summary>
+		/// True once the device information is gathered.
+		/// </summary>
+		public bool init { get; private set; }
 
 		public string udid;
 		public string vid = "0";

@@ -1,0 +1,24 @@
+using evbenia;
+using Xunit;
+
+namespace Tests
+{
+	public class StartTests
+	{
+		[Fact]
+		public void FirstStartSignsInAndLoadsTheStorages()
+		{
+			Isolated.Run(FirstStart);
+		}
+
+		private static void FirstStart()
+		{
+			using (Session game = new Session())
+			{
+				game.WaitFor(() => game.Screen().Contains("Support ID: S"));
+				game.WaitFor(() => StorageManager.Get.storagesInited);
+				Assert.True(StorageManager.Get.isFirstStart);
+			}
+		}
+	}
+}
