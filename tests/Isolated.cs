@@ -13,6 +13,8 @@ namespace Tests
 	/// </summary>
 	public static class Isolated
 	{
+		private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+
 		private static readonly string[] Own = { "Game", "Stubs", "Host", "Tests" };
 
 		private class GameContext : AssemblyLoadContext
@@ -33,12 +35,41 @@ namespace Tests
 
 		public static void Run(System.Action body)
 		{
-			MethodInfo method = body.Method;
+			Invoke(body.Method);
+		}
+
+		/// <summary>
+		/// Runs the body on the global map of a player who has finished the intro level: a first
+		/// start that closes the first story quest, then a later start of the same player.
+		/// </summary>
+		public static void OnMap(System.Action<Session> body)
+		{
+			string path = Session.NewDataPath();
+			Invoke(typeof(Session).GetMethod("FinishIntro"), path);
+			Invoke(typeof(Isolated).GetMethod("RunOnMap", Any), body.Method.DeclaringType.FullName, body.Method.Name, path);
+		}
+
+		private static void RunOnMap(string type, string method, string path)
+		{
+			MethodInfo body = typeof(Isolated).Assembly.GetType(type).GetMethod(method, Any);
+			using (Session game = new Session(path))
+			{
+				game.WaitForMap();
+				Call(body, game);
+			}
+		}
+
+		private static void Invoke(MethodInfo method, params object[] args)
+		{
 			Assembly tests = new GameContext().LoadFromAssemblyName(typeof(Isolated).Assembly.GetName());
-			MethodInfo copy = tests.GetType(method.DeclaringType.FullName).GetMethod(method.Name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static);
+			Call(tests.GetType(method.DeclaringType.FullName).GetMethod(method.Name, Any), args);
+		}
+
+		private static void Call(MethodInfo method, params object[] args)
+		{
 			try
 			{
-				copy.Invoke(null, null);
+				method.Invoke(null, args);
 			}
 			catch (TargetInvocationException e)
 			{

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using evbenia;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -16,9 +17,42 @@ namespace Tests
 	{
 		public readonly string DataPath;
 
-		public Session()
+		public Session() : this(NewDataPath())
 		{
-			DataPath = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		}
+
+		public static string NewDataPath()
+		{
+			return Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+		}
+
+		/// <summary>
+		/// A first start of the player in that folder that closes the first story quest, as
+		/// finishing the intro level does.
+		/// </summary>
+		public static void FinishIntro(string dataPath)
+		{
+			using (Session game = new Session(dataPath))
+			{
+				game.WaitFor(() => StorageManager.Get.storagesInited);
+				player.PlayerQuest.Instance.FinalUserQuest(SettingsStorage.Get.getInt(SETTING.FIRST_STORY_QUEST_ID));
+			}
+		}
+
+		/// <summary>
+		/// Runs until loading is over and the global map is the screen.
+		/// </summary>
+		public void WaitForMap()
+		{
+			WaitFor(() => ScreenManager.Get != null && ScreenManager.Get.activeScreen is GlobalMapScreen && !Preloader.isLoading);
+		}
+
+		/// <summary>
+		/// A later start of the player whose folder that is.
+		/// </summary>
+		public Session(string dataPath)
+		{
+			DataPath = dataPath;
 			GameHost.Speed = 20f;
 			GameHost.Boot(DataPath);
 		}

@@ -20,5 +20,17 @@ namespace Tests
 				Assert.True(StorageManager.Get.isFirstStart);
 			}
 		}
+
+		[Fact]
+		public void LaterStartOpensTheGlobalMap()
+		{
+			Isolated.OnMap(MapShown);
+		}
+
+		private static void MapShown(Session game)
+		{
+			Assert.False(StorageManager.Get.isFirstStart);
+			Assert.Contains("MapHUD", game.Screen());
+		}
 	}
 }

@@ -239,6 +239,7 @@ namespace evbenia
 			player.PlayerQuest.Instance.RollAllLocationQuest();
 			player.PlayerHolidayEvents.Get.Setup();
 			PlayerDiscounts.Setup();
+			HallGroupsStorage.Get.Prepare();
 			if (UserMetaQuestStorage.Get.Size() == 0)
 				PlayerMetaQuest.Get.InitializeUserQuestData();
 
