@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -47,11 +48,7 @@ namespace Host
 				{
 					Console.WriteLine("error: " + e.Message);
 				}
-				foreach (Exception e in EngineLoop.Exceptions)
-				{
-					Console.WriteLine("script exception: " + e.GetType().Name + ": " + e.Message);
-				}
-				EngineLoop.Exceptions.Clear();
+				PrintExceptions();
 				if (EngineLoop.QuitRequested)
 				{
 					Console.WriteLine("the game quit");
@@ -60,6 +57,32 @@ namespace Host
 			}
 			GameHost.Shutdown();
 			return 0;
+		}
+
+		/// <summary>
+		/// The scripts' exceptions since the last command, each kind once with its count and the
+		/// script line that threw it.
+		/// </summary>
+		private static void PrintExceptions()
+		{
+			Dictionary<string, int> counts = new Dictionary<string, int>();
+			foreach (Exception e in EngineLoop.Exceptions)
+			{
+				string text = e.GetType().Name + ": " + e.Message.Split('\n')[0].Trim();
+				string trace = e.StackTrace;
+				if (trace != null)
+				{
+					text += " (" + trace.Split('\n')[0].Trim() + ")";
+				}
+				int count;
+				counts.TryGetValue(text, out count);
+				counts[text] = count + 1;
+			}
+			foreach (KeyValuePair<string, int> entry in counts)
+			{
+				Console.WriteLine("script exception" + (entry.Value > 1 ? " (x" + entry.Value + ")" : string.Empty) + ": " + entry.Key);
+			}
+			EngineLoop.Exceptions.Clear();
 		}
 	}
 }

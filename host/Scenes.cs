@@ -40,7 +40,9 @@ namespace Host
 			GameObject level = Make("Level", null);
 
 			GameObject rig = Make("CameraRig", null, "CameraController", "EnvironmentPlayer", "AudioListener");
-			GameObject mainCamera = Make("Main Camera", rig.transform, "Camera");
+			rig.GetComponent<CameraController>().arrow.gameObject.AddComponent<MeshRenderer>();
+			rig.GetComponent<CameraController>().blackPlane.AddComponent<MeshRenderer>();
+			GameObject mainCamera = Make("Camera", rig.GetComponent<CameraController>().cameraDummy.transform, "Camera", "AudioListener");
 			mainCamera.tag = "MainCamera";
 
 			Make("ScreenManager", guiCamera.transform, "ScreenManager");
@@ -50,7 +52,8 @@ namespace Host
 			audioManager.MenuMusic = Music("MenuMusic", 0);
 			audioManager.RageMusic = Music("RageMusic", -1);
 			Make("AnimationManager", null, "AnimationManager");
-			Make("CutScenesPlayer", null, "CutScenesPlayer");
+			CutSceneHUD cutSceneHud = Make("CutScenesPlayer", null, "CutScenesPlayer").GetComponent<CutScenesPlayer>().hud;
+			cutSceneHud.skipButton.onClick.Add(new EventDelegate(cutSceneHud, "OnSkipButtonClicked"));
 			Make("EffectsManager", null, "EffectsManager");
 
 			GameObject manager = new GameObject("GameManager");

@@ -11,6 +11,7 @@ namespace UnityEngine
 	{
 		static Dictionary<string, Type[]> s_PrefabTypes = new Dictionary<string, Type[]>();
 		static Dictionary<string, Action<GameObject>> s_PrefabSetups = new Dictionary<string, Action<GameObject>>();
+		static HashSet<string> s_PrefabsBuilt = new HashSet<string>();
 		static Dictionary<string, Object> s_Assets = new Dictionary<string, Object>();
 		static Dictionary<string, Object> s_Loaded = new Dictionary<string, Object>();
 		static Dictionary<string, Type> s_PathTypes = new Dictionary<string, Type>();
@@ -20,6 +21,7 @@ namespace UnityEngine
 		{
 			s_PrefabTypes.Clear();
 			s_PrefabSetups.Clear();
+			s_PrefabsBuilt.Clear();
 			s_Assets.Clear();
 			s_Loaded.Clear();
 			s_PathTypes.Clear();
@@ -50,6 +52,13 @@ namespace UnityEngine
 		{
 			s_PrefabSetups[path] = setup;
 			s_Loaded.Remove(path + "|" + typeof(GameObject).FullName);
+		}
+
+		// Stand-in only (host): the prefab at this path is built by setup, its references set by hand as the real prefab sets them (blank values, no blank references).
+		public static void RegisterBuiltPrefab(string path, Action<GameObject> setup)
+		{
+			RegisterPrefab(path, setup);
+			s_PrefabsBuilt.Add(path);
 		}
 
 		// Stand-in only (host): the object Load returns for this path (a TextAsset with text, a prefab built by hand ...).
@@ -151,7 +160,7 @@ namespace UnityEngine
 			Action<GameObject> setup;
 			if (s_PrefabSetups.TryGetValue(path, out setup))
 				setup(prefab);
-			Placeholders.Fill(prefab, 0);
+			Placeholders.Fill(prefab, 0, !s_PrefabsBuilt.Contains(path));
 			return prefab;
 		}
 
@@ -173,19 +182,22 @@ namespace UnityEngine
 	{
 		const int kMaxDepth = 3;
 
-		internal static void Fill(GameObject go, int depth)
+		// references false: only values (strings, arrays, lists), as a prefab whose references are set by hand.
+		internal static void Fill(GameObject go, int depth, bool references = true)
 		{
+			// Only the children that were there before: the blank ones made here are filled already.
+			Transform[] children = go.m_Transform.m_Children.ToArray();
 			foreach (Component c in go.m_Components.ToArray())
 			{
 				if (c is Transform || Cloner.IsStandIn(c.GetType()))
 					continue;
-				FillComponent(c, depth);
+				FillComponent(c, depth, references);
 			}
-			foreach (Transform child in go.m_Transform.m_Children.ToArray())
-				Fill(child.m_GameObject, depth);
+			foreach (Transform child in children)
+				Fill(child.m_GameObject, depth, references);
 		}
 
-		static void FillComponent(Component c, int depth)
+		static void FillComponent(Component c, int depth, bool references = true)
 		{
 			foreach (FieldInfo f in Cloner.CopiedFields(c.GetType()))
 			{
@@ -194,7 +206,7 @@ namespace UnityEngine
 				Type t = f.FieldType;
 				if (t == typeof(GameObject) || typeof(Component).IsAssignableFrom(t))
 				{
-					if (depth >= kMaxDepth || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))
+					if (!references || depth >= kMaxDepth || t.IsAbstract || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour))
 						continue;
 					GameObject child = new GameObject(f.Name, c.m_GameObject.m_InScene);
 					child.m_Transform.SetParent(c.m_GameObject.m_Transform, false);
