@@ -35,8 +35,7 @@ namespace Host
 					break;
 				case "drag":
 					string[] drag = Rest(words).Split(' ');
-					UICamera.Drag(Find(drag[0]), new Vector2(Number(drag[1]), Number(drag[2])));
-					GameHost.RunFrame();
+					Drag(Find(drag[0]), new Vector2(Number(drag[1]), Number(drag[2])));
 					break;
 				case "key":
 					Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
@@ -97,13 +96,36 @@ namespace Host
 
 		private static void Touch(Vector2 position, TouchPhase phase)
 		{
+			Input.SetTouches(NewTouch(position, phase));
+			GameHost.RunFrame();
+		}
+
+		/// <summary>
+		/// A finger pressed on the object at the middle of the screen, moved by delta and lifted:
+		/// the touches of those frames, with NGUI's press, drag and release on the object.
+		/// </summary>
+		private static void Drag(GameObject go, Vector2 delta)
+		{
+			Vector2 from = new Vector2(UnityEngine.Screen.width / 2f, UnityEngine.Screen.height / 2f);
+			Input.SetTouches(NewTouch(from, TouchPhase.Began));
+			UICamera.Press(go, true);
+			GameHost.RunFrame();
+			Input.SetTouches(NewTouch(from + delta, TouchPhase.Moved));
+			UICamera.Drag(go, delta);
+			GameHost.RunFrame();
+			Input.SetTouches(NewTouch(from + delta, TouchPhase.Ended));
+			UICamera.Press(go, false);
+			GameHost.RunFrame();
+		}
+
+		private static UnityEngine.Touch NewTouch(Vector2 position, TouchPhase phase)
+		{
 			UnityEngine.Touch touch = new UnityEngine.Touch();
 			touch.fingerId = 0;
 			touch.position = position;
 			touch.phase = phase;
 			touch.tapCount = 1;
-			Input.SetTouches(touch);
-			GameHost.RunFrame();
+			return touch;
 		}
 
 		private static void Swipe(string direction)

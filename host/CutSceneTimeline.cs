@@ -10,7 +10,7 @@ namespace Host
 	/// </summary>
 	public class CutSceneTimeline : MonoBehaviour
 	{
-		public float lineTime = 1.5f;
+		public float lineTime = 2.5f;
 
 		private IEnumerator Start()
 		{

@@ -35,7 +35,7 @@ namespace Host
 			if (_server == null)
 			{
 				_server = new GameServer();
-				Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Start());
+				Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Start(ServerPort(dataPath)));
 			}
 
 			if (dataPath != null)
@@ -47,6 +47,25 @@ namespace Host
 			EngineLoop.SetFrameStep(1f / 30f);
 			Scenes.Register();
 			EngineLoop.LoadScene(0);
+		}
+
+		/// <summary>
+		/// A port that stays the same for one player's folder, so that a later start finds the
+		/// server at the address the game saved in its fault check (a device's server address is
+		/// fixed); 0, any free port, when there is no folder.
+		/// </summary>
+		private static int ServerPort(string dataPath)
+		{
+			if (dataPath == null)
+			{
+				return 0;
+			}
+			uint hash = 2166136261;
+			foreach (char c in Path.GetFullPath(dataPath).TrimEnd(Path.DirectorySeparatorChar))
+			{
+				hash = (hash ^ c) * 16777619;
+			}
+			return 20000 + (int)(hash % 10000);
 		}
 
 		public static void Shutdown()

@@ -81,8 +81,8 @@ namespace Host
 			{
 				Register("UI/tablet/" + Windows[i, 0], Windows[i, 1]);
 				Register("UI/phone/" + Windows[i, 0] + "@phone", Windows[i, 1]);
-				Resources.RegisterPrefabFinish("UI/tablet/" + Windows[i, 0], Window);
-				Resources.RegisterPrefabFinish("UI/phone/" + Windows[i, 0] + "@phone", Window);
+				Resources.RegisterPrefab("UI/tablet/" + Windows[i, 0], Window);
+				Resources.RegisterPrefab("UI/phone/" + Windows[i, 0] + "@phone", Window);
 			}
 			Register("UI/tablet/RunHUD", RunHudParts);
 			Register("UI/phone/RunHUD@phone", RunHudParts);
@@ -98,11 +98,189 @@ namespace Host
 			}
 			RegisterRun();
 			RegisterMap();
+			RegisterMeta();
+			RegisterInfoWindows();
+			Resources.RegisterPathType("StreamingAssets/images/", typeof(Texture2D));
+			Resources.RegisterPrefab("UI/tablet/Home", Home);
+			Resources.RegisterPrefab("UI/phone/Home@phone", Home);
+			Resources.RegisterPrefab("UI/tablet/EnterNamePvP", EnterNamePvP);
+			Resources.RegisterPrefab("UI/phone/EnterNamePvP@phone", EnterNamePvP);
+			Resources.RegisterPrefab("UI/tablet/RatingPVPWindow", RatingPvP);
+			Resources.RegisterPrefab("UI/phone/RatingPVPWindow@phone", RatingPvP);
+			Resources.RegisterPrefab("UI/tablet/EnterPVP", EnterPvP);
+			Resources.RegisterPrefab("UI/phone/EnterPVP@phone", EnterPvP);
+			Resources.RegisterPrefab("UI/tablet/BackupListWindow", BackupList);
+			Resources.RegisterPrefab("UI/phone/BackupListWindow@phone", BackupList);
+		}
+
+		/// <summary>
+		/// The backup list: the skip button and the hidden row template with its restore button.
+		/// </summary>
+		private static void BackupList(GameObject prefab)
+		{
+			Window(prefab);
+			BackupListWindow window = prefab.GetComponent<BackupListWindow>();
+			Button(prefab, "BtnSkip", window, "ExitCallback", out window.skipLabel);
+			window.backupItem = Child(prefab, "BackupItem", "BackupItem");
+			BackupItem item = window.backupItem.GetComponent<BackupItem>();
+			Button(window.backupItem, "BtnRestore", item, "RestoreButtonCallback", out item.restoreButtonLabel);
+			window.backupItem.SetActive(false);
+		}
+
+		/// <summary>
+		/// The PvP name window: the name input and the OK button.
+		/// </summary>
+		private static void EnterNamePvP(GameObject prefab)
+		{
+			Window(prefab);
+			EnterPvPNameWindow window = prefab.GetComponent<EnterPvPNameWindow>();
+			window.inputName = Child(prefab, "InputName", "UILabel", "UIInput").GetComponent<UIInput>();
+			window.okButton = Button(prefab, "BtnOk", window, "OnButtonOkClick", out window.buttonLabel).gameObject;
+		}
+
+		/// <summary>
+		/// The PvP rating: the rob, battle log and close buttons.
+		/// </summary>
+		private static void RatingPvP(GameObject prefab)
+		{
+			Window(prefab);
+			RatingPVPWindow window = prefab.GetComponent<RatingPVPWindow>();
+			UILabel label;
+			window.robButton = Button(prefab, "BtnRob", window, "OnRobClick", out label);
+			Button(prefab, "BtnLog", window, "OnLogClick", out label);
+			Button(prefab, "BtnClose", window, "OnCloseClick", out label);
+		}
+
+		/// <summary>
+		/// The window before a robbery: start, change opponent and close buttons.
+		/// </summary>
+		private static void EnterPvP(GameObject prefab)
+		{
+			Window(prefab);
+			EnterPVPWindow window = prefab.GetComponent<EnterPVPWindow>();
+			window.startButtonWidget = Button(prefab, "BtnStart", window, "OnStartButton", out window.btnStartLabel);
+			window.startButton = (UISprite)window.startButtonWidget;
+			Button(prefab, "BtnChange", window, "OnChangeBtn", out window.changeBtnLabel);
+			window.closeButtonWidget = Button(prefab, "BtnClose", window, "OnCloseBtn", out window.closeButtonLabel);
+			window.closeButton = (UISprite)window.closeButtonWidget;
+		}
+
+		/// <summary>
+		/// The house window: four floor tabs, the card list (rows of three cards, each card with its
+		/// buy, unlock and upgrade buttons), the floor upgrade, enter and close buttons.
+		/// </summary>
+		private static void Home(GameObject prefab)
+		{
+			Window(prefab);
+			HomeWindow window = prefab.GetComponent<HomeWindow>();
+			UILabel label;
+			window.tabs = Child(prefab, "Tabs", "EquipmentTabs").GetComponent<EquipmentTabs>();
+			window.tabs.tabs = new EquipmentTab[4];
+			for (int i = 0; i < 4; i++)
+			{
+				GameObject tab = Button(window.tabs.gameObject, "Tab" + (i + 1), window, "OnTab" + (i + 1) + "Select", out label).gameObject;
+				window.tabs.tabs[i] = tab.AddComponent<EquipmentTab>();
+				window.tabs.tabs[i].tabName = label;
+			}
+			window.upgradeButton = (UISprite)Button(prefab, "BtnUpgradeFloor", window, "OnUpgradeFloorClick", out window.upgradeBtnLabel);
+			window.CloseButton = (UISprite)Button(prefab, "BtnClose", window, "OnExitClick", out label);
+			Button(prefab, "BtnEnterHome", window, "OnEnterHomeClick", out window.btnEnterHomeButtonLabel);
+			window.picker = Child(prefab, "Picker", "HomeScrollPicker").GetComponent<HomeScrollPicker>();
+			window.picker._widgets = new UIWidget[3];
+			for (int row = 0; row < 3; row++)
+			{
+				GameObject widget = Child(window.picker.gameObject, "Row" + (row + 1), "UIWidget", "HomeScrollItemContainer");
+				window.picker._widgets[row] = widget.GetComponent<UIWidget>();
+				HomeScrollItemContainer container = widget.GetComponent<HomeScrollItemContainer>();
+				container.items = new List<HomeScrollItem>();
+				for (int i = 0; i < 3; i++)
+				{
+					HomeScrollItem item = Child(container.gameObject, "Card" + (i + 1), "UIWidget", "HomeScrollItem").GetComponent<HomeScrollItem>();
+					item.homeWindow = window;
+					item.btnBuyNormal = (UISprite)Button(item.gameObject, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
+					item.btnUnlock = (UISprite)Button(item.gameObject, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
+					item.btnUpgrade = (UISprite)Button(item.gameObject, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
+					container.items.Add(item);
+				}
+			}
+			window.picker.itemPrefab = window.picker._widgets[0];
+		}
+
+		/// <summary>
+		/// The info window kinds InfoWindow.Show loads for a window code, with the handler of the
+		/// main button and of the second one (none for a one-button window).
+		/// </summary>
+		private static readonly string[,] InfoWindows =
+		{
+			{ "InfoWindowNpcOneBtn", "OnOkButton", null },
+			{ "InfoWindowNpcTwoBtn", "OnOkButton", "OnCancelButton" },
+			{ "InfoWindowItem", "OnOkButton", null },
+			{ "InfoWindowItemBuy", "OnBuyButton", null },
+			{ "InfoWindowItemBuyTwoButton", "OnOkButton", "OnRightButton" },
+			{ "InfoWindowRerollQuestBuy", "OnBuyButton", null },
+			{ "InfoWindowPvpLock", "OnOkButton", null },
+		};
+
+		private static void RegisterInfoWindows()
+		{
+			Resources.RegisterPrefab("UI/tablet/Settings", SettingsPrefab);
+			Resources.RegisterPrefab("UI/phone/Settings@phone", SettingsPrefab);
+			for (int i = 0; i < InfoWindows.GetLength(0); i++)
+			{
+				string ok = InfoWindows[i, 1];
+				string right = InfoWindows[i, 2];
+				bool buy = InfoWindows[i, 0].Contains("Buy");
+				Action<GameObject> setup = prefab => InfoWindowPrefab(prefab, ok, right, buy);
+				Register("UI/tablet/" + InfoWindows[i, 0], "InfoWindow");
+				Register("UI/phone/" + InfoWindows[i, 0] + "@phone", "InfoWindow");
+				Resources.RegisterPrefab("UI/tablet/" + InfoWindows[i, 0], setup);
+				Resources.RegisterPrefab("UI/phone/" + InfoWindows[i, 0] + "@phone", setup);
+			}
+		}
+
+		/// <summary>
+		/// The settings window: a switch button for music, sound, mask and blood, each with its
+		/// label, and the close button.
+		/// </summary>
+		private static void SettingsPrefab(GameObject prefab)
+		{
+			Window(prefab);
+			Settings window = prefab.GetComponent<Settings>();
+			Button(prefab, "BtnMusic", window, "OnMusicClick", out window.musicLabel);
+			Button(prefab, "BtnSound", window, "OnSoundClick", out window.soundLabel);
+			Button(prefab, "BtnMask", window, "OnMaskClick", out window.maskLabel);
+			Button(prefab, "BtnBlood", window, "OnBloodClick", out window.bloodLabel);
+			UILabel label;
+			Button(prefab, "BtnClose", window, "OnCloseClick", out label);
+		}
+
+		/// <summary>
+		/// An info window: its labels, the main button (OK or buy) with its label, the second
+		/// button where the kind has one, the close cross, and the add-money button of the buy
+		/// kinds.
+		/// </summary>
+		private static void InfoWindowPrefab(GameObject prefab, string ok, string right, bool buy)
+		{
+			Window(prefab);
+			InfoWindow window = prefab.GetComponent<InfoWindow>();
+			window.headerLabel = Child(prefab, "Header", "UILabel").GetComponent<UILabel>();
+			window.descriptionLabel = Child(prefab, "Description", "UILabel").GetComponent<UILabel>();
+			window.okButton = Button(prefab, "BtnOk", window, ok, out window.okLabel).GetComponent<UIButton>();
+			if (right != null)
+			{
+				window.rightButton = Button(prefab, "BtnRight", window, right, out window.rightBtnLabel).GetComponent<UIButton>();
+			}
+			UILabel label;
+			window.closeButton = Button(prefab, "BtnClose", window, "OnExitButton", out label).GetComponent<UIButton>();
+			if (buy)
+			{
+				Button(prefab, "BtnAdd", window, "OnAddClick", out window.addBtnLabel);
+			}
 		}
 
 		/// <summary>
 		/// A window that waits for no game event (the inspector's DEFAULT_UNUSED), so that Show
-		/// queues it at once.
+		/// queues it at once. A window with a setup of its own calls this from it.
 		/// </summary>
 		private static void Window(GameObject prefab)
 		{
@@ -122,6 +300,9 @@ namespace Host
 			{
 				Resources.RegisterBuiltPrefab(hero, Hero);
 			}
+			Register("PC/Weapon/Melee/Sword/Prefabs/Sword", "BaseMeleeWeapon");
+			Register("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", "BaseDistanceWeapon");
+			Register("PC/Weapon/Distance/Shells/Bolt/Prefabs/Bolt", "CrossbowArrow");
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
 			Resources.RegisterPrefab("Halls/FinalGate", Hall);
 		}
@@ -147,6 +328,23 @@ namespace Host
 			PlayerMotor motor = hero.GetComponent<PlayerMotor>();
 			motor.Speeds = new float[] { 0f, 0f, 2f, 4f, 10f, 14f };
 			motor.Eagle = eagle;
+			motor.CinematicFollowObject = Child(hero, "CinematicFollowObject");
+			hero.GetComponent<MeleeWeaponControl>().weaponStruct = new[] { Weapon(hero, "Sword") };
+			DistanceWeaponControl crossbow = hero.GetComponent<DistanceWeaponControl>();
+			crossbow.weaponStruct = new[] { Weapon(hero, "Crossbow") };
+			crossbow.ShellName = "Bolt";
+		}
+
+		/// <summary>
+		/// A weapon slot of the hero: the holders of the drawn and the sheathed weapon.
+		/// </summary>
+		private static WeaponStruct Weapon(GameObject hero, string name)
+		{
+			WeaponStruct weapon = new WeaponStruct();
+			weapon.WeaponName = name;
+			weapon.PreparedWeapon = Child(hero, name + "Prepared");
+			weapon.HiddenWeapon = Child(hero, name + "Hidden");
+			return weapon;
 		}
 
 		/// <summary>
@@ -157,6 +355,21 @@ namespace Host
 		{
 			AddScripts(hall, "BoxCollider");
 			Child(hall, "InitMaze", "BoxCollider", "InitMaze");
+		}
+
+		/// <summary>
+		/// A serialized holder of widgets (a plain class in the inspector) with each widget a child.
+		/// </summary>
+		private static T Widgets<T>(T holder, GameObject parent)
+		{
+			foreach (FieldInfo field in typeof(T).GetFields())
+			{
+				if (typeof(Component).IsAssignableFrom(field.FieldType))
+				{
+					field.SetValue(holder, Child(parent, field.Name, field.FieldType.Name).GetComponent(field.FieldType));
+				}
+			}
+			return holder;
 		}
 
 		private static GameObject Child(GameObject parent, string name, params string[] scripts)
@@ -200,14 +413,27 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The run HUD: the goal panels (sprites with their widget script), the parts linked to the
-		/// HUD, and the pause button.
+		/// The run HUD: the goal panels (sprites with their widget script), the templates the parts
+		/// clone (each with its script), the rune stone's three runes and central rune, the parts
+		/// linked to the HUD, and the pause button.
 		/// </summary>
 		private static void RunHud(GameObject prefab)
 		{
 			RunMissionInfo info = prefab.GetComponent<RunMissionInfo>();
 			info.missionInfo = Child(prefab, "missionInfo", "UISprite", "RunMissionInfoWidget").GetComponent<RunMissionInfoWidget>();
 			info.missionInfoGold = Child(prefab, "missionInfoGold", "UISprite", "RunMissionInfoWidget").GetComponent<RunMissionInfoWidget>();
+			prefab.GetComponent<RunAbilities>().abilityExample = Child(prefab, "abilityExample", "UIWidget", "RunAbility").GetComponent<UIWidget>();
+			prefab.GetComponent<RunAbilitiesQTE>().abilityExample = Child(prefab, "abilityQTEExample", "UIWidget", "RunAbilityQTE").GetComponent<UIWidget>();
+			RunElementsDrop drops = prefab.GetComponent<RunElementsDrop>();
+			drops.elementExample = Child(prefab, "elementExample", "UIWidget", "RunElementDrop").GetComponent<UIWidget>();
+			drops.itemExample = Child(prefab, "itemExample", "UIWidget", "RunItemDrop").GetComponent<UIWidget>();
+			RunRuneStone stone = prefab.GetComponent<RunRuneStone>();
+			stone.runes = new RunRuneStone.Rune[3];
+			for (int i = 0; i < stone.runes.Length; i++)
+			{
+				stone.runes[i] = Widgets(new RunRuneStone.Rune(), Child(prefab, "rune" + i));
+			}
+			stone.runeCentral = Widgets(new RunRuneStone.RuneCentral(), Child(prefab, "runeCentral"));
 			LinkToRoot(prefab);
 			Child(prefab, "pauseButton", "UIButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<RunHUD>(), "OnBtnPauseClicked"));
 		}
@@ -217,6 +443,7 @@ namespace Host
 		/// </summary>
 		private static void ExitLocation(GameObject prefab)
 		{
+			Window(prefab);
 			LinkToRoot(prefab);
 			ExitLocationHUD hud = prefab.GetComponent<ExitLocationHUD>();
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));
@@ -235,6 +462,63 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The meta game's windows: the shop, the mini shop, the requisite shop, the equipment and
+		/// the collections.
+		/// </summary>
+		private static void RegisterMeta()
+		{
+			Resources.RegisterPrefab("UI/tablet/ShopInventory", ShopInventory);
+			Resources.RegisterPrefab("UI/phone/ShopInventory@phone", ShopInventory);
+		}
+
+		/// <summary>
+		/// The shop: eight tabs wired to tabAction1..8, the close and add buttons, and a picker of
+		/// three rows of four item cards, each card with its buy, unlock, apply and info buttons.
+		/// </summary>
+		private static void ShopInventory(GameObject root)
+		{
+			Window(root);
+			ShopInventoryWindow window = root.GetComponent<ShopInventoryWindow>();
+			UILabel label;
+			window.addButton = Button(root, "BtnAdd", window, "OnAddClick", out window.addBtnLabel).GetComponent<UIButton>();
+			Button(root, "BtnClose", window, "OnCloseClick", out label);
+			window.shopTabs = Child(root, "Tabs", "ShopTabs").GetComponent<ShopTabs>();
+			window.shopTabs.tabs = new ShopTab[8];
+			for (int i = 0; i < 8; i++)
+			{
+				UILabel title;
+				GameObject tab = Button(window.shopTabs.gameObject, "Tab" + (i + 1), window, "tabAction" + (i + 1), out title).gameObject;
+				window.shopTabs.tabs[i] = (ShopTab)Scenes.Add(tab, "ShopTab");
+				window.shopTabs.tabs[i].title = title;
+			}
+			window.scrollPicker = Child(root, "ScrollPicker", "ShopScrollPicker").GetComponent<ShopScrollPicker>();
+			window.scrollPicker.scrollView = Child(window.scrollPicker.gameObject, "ScrollView", "UIScrollView", "RSScrollView").GetComponent<RSScrollView>();
+			window.scrollPicker._widgets = new UIWidget[3];
+			for (int row = 0; row < 3; row++)
+			{
+				GameObject line = Child(window.scrollPicker.scrollView.gameObject, "Row" + row, "UIWidget");
+				window.scrollPicker._widgets[row] = line.GetComponent<UIWidget>();
+				ShopScrollItemContainer container = (ShopScrollItemContainer)Scenes.Add(line, "ShopScrollItemContainer");
+				container.items = new List<ShopInventoryItem>();
+				for (int i = 0; i < 4; i++)
+				{
+					ShopInventoryItem item = Child(line, "Item" + i, "ShopInventoryItem").GetComponent<ShopInventoryItem>();
+					GameObject face = Child(item.gameObject, "Face", "UIWidget");
+					item.slotNotEmpty = face.GetComponent<UIWidget>();
+					item.itemName = Child(face, "Name", "UILabel").GetComponent<UILabel>();
+					item.itemPriceCost = Child(face, "Price", "UILabel").GetComponent<UILabel>();
+					item.countSprite = Child(face, "CountBadge", "UISprite").GetComponent<UISprite>();
+					item.countLabel = Child(item.countSprite.gameObject, "Count", "UILabel").GetComponent<UILabel>();
+					item.buyButton = (UISprite)Button(face, "BtnBuy", item, "OnBuyButtonClick", out item.buyBtnLabel);
+					item.unlockButton = (UISprite)Button(face, "BtnUnlock", item, "OnUnlockBtnClick", out item.unlockBtnLabel);
+					item.applyButton = (UISprite)Button(face, "BtnApply", item, "OnButtonApplyClick", out item.applyBtnLabel);
+					item.btnInfo = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).gameObject;
+					container.items.Add(item);
+				}
+			}
+		}
+
+		/// <summary>
 		/// The global map (its camera, input and one anchor per catalogue location, built when the
 		/// map first loads, after the storages) and the map HUD with its buttons and panels.
 		/// </summary>
@@ -243,6 +527,60 @@ namespace Host
 			Resources.RegisterPrefab("Interfaces/Map/Prefabs/GlobalMap", GlobalMapPrefab);
 			Resources.RegisterPrefab("UI/tablet/MapHUD", MapHud);
 			Resources.RegisterPrefab("UI/phone/MapHUD@phone", MapHud);
+			Resources.RegisterPrefab("UI/tablet/EnterLocation", EnterLocation);
+			Resources.RegisterPrefab("UI/phone/EnterLocation@phone", EnterLocation);
+		}
+
+		/// <summary>
+		/// The location window: its open and locked panels with their scroll pickers, the time lock
+		/// and the play, back and reroll buttons, each part pointing back at the window.
+		/// </summary>
+		private static void EnterLocation(GameObject prefab)
+		{
+			EnterLocationHUD hud = prefab.GetComponent<EnterLocationHUD>();
+			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
+			hud.enterLocationOpened = opened;
+			opened.needScroll = Picker(opened.gameObject, "NeedScroll", EnterLocationScrollPicker.ScrollType.NEED);
+			opened.rewardScroll = Picker(opened.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);
+			opened.canFindScroll = Picker(opened.gameObject, "CanFindScroll", EnterLocationScrollPicker.ScrollType.REWARD);
+			opened.tricksScroll = Picker(opened.gameObject, "TricksScroll", EnterLocationScrollPicker.ScrollType.TRICKS);
+			UILabel label;
+			opened.ButtonRerollQuest = Button(opened.gameObject, "BtnRerollQuest", opened, "OnClickQuestReroll", out label).GetComponent<UIButton>();
+			EnterLocationLocked locked = Child(prefab, "Locked", "EnterLocationLocked").GetComponent<EnterLocationLocked>();
+			hud.enterLocationLocked = locked;
+			locked.itemsScroller = Picker(locked.gameObject, "ItemsScroll", EnterLocationScrollPicker.ScrollType.LOCKED);
+			locked.LocationLockedTime = Child(locked.gameObject, "TimeLock", "LocationLockerTime").GetComponent<LocationLockerTime>();
+			locked.LocationLockedTime.ButtonBuy = Button(locked.LocationLockedTime.gameObject, "BtnBuy", locked.LocationLockedTime, "OnClickButtonBuy", out locked.LocationLockedTime.ButtonLabel).GetComponent<UIButton>();
+			EnterLocationEnterExitButtons buttons = Child(prefab, "Buttons", "EnterLocationEnterExitButtons").GetComponent<EnterLocationEnterExitButtons>();
+			hud.enterLocationEnterExitButtons = buttons;
+			buttons.btnPlay = (UISprite)Button(buttons.gameObject, "BtnPlay", buttons, "OnClickPlay", out buttons.btnPlayLabel);
+			buttons.btnBack = (UISprite)Button(buttons.gameObject, "BtnBack", buttons, "OnClickBack", out buttons.btnBackLabel);
+			buttons.btnOpen = (UISprite)Button(buttons.gameObject, "BtnOpen", buttons, "OnClickOpen", out buttons.btnOpenLabel);
+			hud.enterLocationProgressBar = Child(prefab, "ProgressBar", "EnterLocationProgressBar").GetComponent<EnterLocationProgressBar>();
+			hud.enterLocationProgressBar.enterPVPWindow = Missing<EnterPVPWindow>();
+			LinkToRoot(prefab);
+			Window(prefab);
+		}
+
+		/// <summary>
+		/// A reference the prefab leaves empty: a destroyed object, which the code sees as null and
+		/// the placeholder filling leaves alone.
+		/// </summary>
+		private static T Missing<T>() where T : Component
+		{
+			GameObject go = new GameObject("Missing");
+			go.SetActive(false);
+			T missing = go.AddComponent<T>();
+			UnityEngine.Object.DestroyImmediate(go);
+			return missing;
+		}
+
+		private static EnterLocationScrollPicker Picker(GameObject parent, string name, EnterLocationScrollPicker.ScrollType type)
+		{
+			EnterLocationScrollPicker picker = Child(parent, name, "UIPanel", "UIScrollView", "EnterLocationScrollPicker").GetComponent<EnterLocationScrollPicker>();
+			picker.Type = type;
+			picker.itemPrefab = Child(picker.gameObject, "Item", "UISprite", "EnterLocationScrollElement").GetComponent<UIWidget>();
+			return picker;
 		}
 
 		private static void GlobalMapPrefab(GameObject map)
@@ -277,6 +615,7 @@ namespace Host
 			AddScripts(root, "MapDebugInfo", "MapTopPanel");
 			MapHUD hud = root.GetComponent<MapHUD>();
 			MapTopPanel top = root.GetComponent<MapTopPanel>();
+			Child(root, "MapInput", "UIWidget", "BoxCollider", "MapInputEvents");
 			GameObject window = Child(root, "Window", "UIWidget");
 			GameObject left = Child(window, "ButtonsLeftContainer", "UIWidget");
 			GameObject right = Child(window, "ButtonsRightContainer", "UIWidget");
@@ -318,6 +657,9 @@ namespace Host
 			MapLocationButton location = hud.locationPrefab.GetComponent<MapLocationButton>();
 			location.btnEnter = Button(hud.locationPrefab, "BtnEnter", location, "OnBtnEnterClick", out location.btnEnterLabel).GetComponent<UIButton>();
 
+			hud.mapMissionSMH = Child(root, "MapMissionSMH", "MapMissionSMH").GetComponent<MapMissionSMH>();
+			hud.mapMissionSMH.storyButton = Button(hud.mapMissionSMH.gameObject, "BtnStory", hud.mapMissionSMH, "ShowLocationClick", out hud.mapMissionSMH.storyQuestTitle).GetComponent<UIButton>();
+			hud.mapMissionSMH.farmButton = Button(hud.mapMissionSMH.gameObject, "BtnFarm", hud.mapMissionSMH, "ShowFarmLocation", out hud.mapMissionSMH.farmForStoryTitle).GetComponent<UIButton>();
 			GameObject quests = Child(root, "QuestContainer", "UIWidget");
 			hud.questContainer = quests.GetComponent<UIWidget>();
 			hud.mapQuestPanel = Child(quests, "QuestPanel", "MapQuestPanel").GetComponent<MapQuestPanel>();

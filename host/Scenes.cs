@@ -53,6 +53,7 @@ namespace Host
 			audioManager.RageMusic = Music("RageMusic", -1);
 			Make("AnimationManager", null, "AnimationManager");
 			CutSceneHUD cutSceneHud = Make("CutScenesPlayer", null, "CutScenesPlayer").GetComponent<CutScenesPlayer>().hud;
+			cutSceneHud.skipLabel.transform.parent = cutSceneHud.skipButton.transform;
 			cutSceneHud.skipButton.onClick.Add(new EventDelegate(cutSceneHud, "OnSkipButtonClicked"));
 			Make("EffectsManager", null, "EffectsManager");
 

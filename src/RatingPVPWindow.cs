@@ -2,7 +2,7 @@ using Amf;
 using UnityEngine;
 
 /// <summary>
-/// The PvP rating: the top players and the button that starts a robbery.
+/// The PvP rating: the top players, the button that finds an opponent to rob and the battle log.
 /// </summary>
 public class RatingPVPWindow : BaseWindow2
 {
@@ -69,7 +69,12 @@ public class RatingPVPWindow : BaseWindow2
 	public void OnRobClick()
 	{
 		Hide();
-		EnterPVPWindow.ShowWindow();
+		EnemyHouse.StartShowEnemyHomeWindow();
+	}
+
+	public void OnLogClick()
+	{
+		PlayerHouseNetwork.Get.GetInfoPVPLog();
 	}
 
 	public void OnCloseClick()

@@ -18,7 +18,8 @@ public sealed class UserSettingKeyIndex : HashUniqueIndex<UserSettingData, strin
 }
 
 /// <summary>
-/// Local user settings by key (USER_SETTING). A missing key reads as 0 or an empty string.
+/// Local user settings by key (USER_SETTING). A missing key reads as its default, else as 0 or an
+/// empty string.
 /// </summary>
 [DataStorageMetaInfo("user_settings")]
 public sealed class UserSettingsStorage : AbstractWriteableStorage<UserSettingData>
@@ -46,8 +47,27 @@ public sealed class UserSettingsStorage : AbstractWriteableStorage<UserSettingDa
 	public string getString(string key)
 	{
 		UserSettingData data = SearchItemStringKey(1, key);
+		if (data == null && Defaults.ContainsKey(key))
+		{
+			return Defaults[key];
+		}
 		return (data == null || data.value == null) ? string.Empty : data.value;
 	}
+
+	/// <summary>
+	/// A new player's switches: music, sound and the other switches on, full volume.
+	/// </summary>
+	private static readonly System.Collections.Generic.Dictionary<string, string> Defaults = new System.Collections.Generic.Dictionary<string, string>
+	{
+		{ USER_SETTING.SETTINGS_MUSIC, "1" },
+		{ USER_SETTING.SETTINGS_SOUND, "1" },
+		{ USER_SETTING.SETTINGS_MASK, "1" },
+		{ USER_SETTING.SETTINGS_BLOOD, "1" },
+		{ USER_SETTING.SETTINGS_SCORE, "1" },
+		{ USER_SETTING.SETTINGS_FULLSCREEN, "1" },
+		{ USER_SETTING.SETTINGS_MUSIC_VOLUME, "100" },
+		{ USER_SETTING.SETTINGS_SOUND_VOLUME, "100" },
+	};
 
 	public int getInt(string key)
 	{

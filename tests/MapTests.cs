@@ -28,13 +28,29 @@ namespace Tests
 				{
 					log.AppendLine(e.ToString());
 				}
-				UIButton b = Commands.Find("BtnShop").GetComponent<UIButton>();
-				log.AppendLine("DIAG onClick " + b.onClick.Count + " " + (b.onClick.Count > 0 ? b.onClick[0].target + " " + b.onClick[0].methodName + " " + (b.onClick[0].target == MapHUD.Get) : "") + " enabled " + b.isEnabled);
-				game.Run("click main_map_screen.shop");
-				game.Frames(5);
-				foreach (Exception e in EngineLoop.Exceptions)
+				EngineLoop.Exceptions.Clear();
+				foreach (string name in (Environment.GetEnvironmentVariable("W2_CLICKS") ?? "BtnShop").Split(','))
 				{
-					log.AppendLine(e.ToString());
+					try
+					{
+						game.Run("click " + name);
+					}
+					catch (Exception e)
+					{
+						log.AppendLine("DIAG click failed " + e.Message);
+					}
+					game.Frames(10);
+					log.AppendLine("DIAG " + name + " -> " + (WindowManager.Get.activeWindow == null ? "none" : WindowManager.Get.activeWindow.GetType().Name));
+					foreach (Exception e in EngineLoop.Exceptions)
+					{
+						log.AppendLine("DIAG " + e.ToString().Substring(0, Math.Min(1500, e.ToString().Length)));
+					}
+					EngineLoop.Exceptions.Clear();
+					if (Environment.GetEnvironmentVariable("W2_KEEP") == null)
+					{
+						WindowManager.Get.HideAllWindow();
+						game.Frames(5);
+					}
 				}
 				log.AppendLine(game.Screen());
 				File.WriteAllText("/tmp/w2/diag.txt", log.ToString());

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using evbenia;
 using Host;
 using UnityEngine;
@@ -9,30 +10,76 @@ namespace Tests
 {
 	public class MetaHouseTests
 	{
+		private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+
 		[Fact]
 		public void Diag()
 		{
-			Isolated.Run(DiagBody);
+			LaterStart(DiagBody);
 		}
 
-		private static void DiagBody()
+		/// <summary>
+		/// Runs the body on a later start of a player past the intro, once the storages are loaded.
+		/// </summary>
+		private static void LaterStart(System.Action<Session> body)
 		{
-			string path = Session.NewDataPath();
-			Session.FinishIntro(path);
+			string path = Environment.GetEnvironmentVariable("W6_PATH") ?? Session.NewDataPath();
+			MethodInfo invoke = typeof(Isolated).GetMethod("Invoke", Any);
+			Call(invoke, typeof(Session).GetMethod("FinishIntro"), new object[] { path });
+			Call(invoke, typeof(MetaHouseTests).GetMethod("RunLater", Any), new object[] { body.Method.Name, path });
+		}
+
+		private static void Call(MethodInfo invoke, MethodInfo method, object[] args)
+		{
+			try
+			{
+				invoke.Invoke(null, new object[] { method, args });
+			}
+			catch (TargetInvocationException e)
+			{
+				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
+			}
+		}
+
+		private static void RunLater(string method, string path)
+		{
 			using (Session game = new Session(path))
 			{
-				System.Text.StringBuilder log = new System.Text.StringBuilder();
-				EngineLoop.Logged += (t, m) => log.AppendLine(t + ": " + m);
-				game.WaitFor(() => StorageManager.Get != null && StorageManager.Get.storagesInited);
-				GameHost.RunFrames(300);
-				log.AppendLine("house inited " + (PlayerHouseNetwork.Get.PlayerRaiting != null));
-				foreach (Exception e in EngineLoop.Exceptions)
-				{
-					log.AppendLine(e.ToString());
-				}
-				log.AppendLine(game.Screen());
-				File.WriteAllText("/tmp/w6/diag.txt", log.ToString());
+				game.WaitFor(() => StorageManager.Get != null && StorageManager.Get.storagesInited && PlayerHouseNetwork.Get.PlayerRaiting != null);
+				System.Action<Session> body = (System.Action<Session>)Delegate.CreateDelegate(typeof(System.Action<Session>), typeof(MetaHouseTests).GetMethod(method, Any));
+				body(game);
 			}
+		}
+
+		private static void DiagBody(Session game)
+		{
+			System.Text.StringBuilder log = new System.Text.StringBuilder();
+			EngineLoop.Logged += (t, m) => log.AppendLine(t + ": " + m);
+			GameHost.RunFrames(60);
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			player.PlayerSkills.Get.CurrentStars = 30;
+			log.AppendLine("==== pvp");
+			game.Run("click BtnPVP");
+			GameHost.RunFrames(30);
+			log.AppendLine(game.Screen());
+			game.Run("input InputName Tester");
+			game.Run("click BtnOk");
+			GameHost.RunFrames(60);
+			log.AppendLine("==== after name");
+			log.AppendLine(game.Screen());
+			game.Run("click BtnRob");
+			GameHost.RunFrames(60);
+			log.AppendLine("==== after rob");
+			log.AppendLine(game.Screen());
+			game.Run("click BtnStart");
+			GameHost.RunFrames(100);
+			log.AppendLine("==== after start");
+			foreach (Exception e in EngineLoop.Exceptions)
+			{
+				log.AppendLine(e.ToString());
+			}
+			log.AppendLine(game.Screen());
+			File.WriteAllText("/tmp/w6/diag.txt", log.ToString());
 		}
 	}
 }

@@ -1,6 +1,7 @@
 using System.Reflection;
 using evbenia;
 using player;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -27,6 +28,95 @@ namespace Tests
 			}
 		}
 
+		private static string PathOf(Transform t)
+		{
+			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+		}
+
+		/// <summary>
+		/// The path of a button on the shop card that shows that artikul.
+		/// </summary>
+		private static string Card(int artikulId, string button)
+		{
+			foreach (ShopInventoryItem item in ShopInventoryWindow.Get.GetComponentsInChildren<ShopInventoryItem>())
+			{
+				if (item.artikulData != null && item.artikulData.id == artikulId)
+				{
+					return PathOf(item.transform) + "/Face/" + button;
+				}
+			}
+			throw new System.ArgumentException("no card " + artikulId);
+		}
+
+		private static void OpenShopTab(Session game, int tab)
+		{
+			game.Run("click BtnShop");
+			game.WaitFor(() => ShopInventoryWindow.Get != null);
+			game.Run("click Tab" + tab);
+		}
+
+		/// <summary>
+		/// The shop from the map: the potions tab lists the energy potion at 30 gold; buying it
+		/// spends the gold and puts it in the bag, and applying it restores 5 energy.
+		/// </summary>
+		[Fact]
+		public void ShopSellsAnItemForGoldAndItsUseRestoresEnergy()
+		{
+			OnLoaded(BuyAndApply);
+		}
+
+		private static void BuyAndApply(Session game)
+		{
+			PlayerMoney.Get.AddGameMoney(100);
+			OpenShopTab(game, 3);
+			Assert.Contains("Name: \"Energy potion\"", game.Screen());
+
+			game.Run("click " + Card(23, "BtnBuy"));
+			Assert.Equal(70, PlayerMoney.Get.GetGameMoney());
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal("70", ShopInventoryWindow.Get.goldValue.text);
+
+			PlayerSkills.Get.SetSkill("ENERGY", 2);
+			game.Run("click " + Card(23, "BtnApply"));
+			Assert.Equal(7, PlayerSkills.Get.getSkill("ENERGY"));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
+		}
+
+		/// <summary>
+		/// A purchase short of money is refused and spends nothing; a gem item asks first and then
+		/// spends gems, not gold.
+		/// </summary>
+		[Fact]
+		public void ShopRefusesAPurchaseWithTooLittleMoneyAndSpendsTheItemsCurrency()
+		{
+			OnLoaded(TooLittleMoney);
+		}
+
+		private static void TooLittleMoney(Session game)
+		{
+			PlayerMoney.Get.AddGameMoney(20);
+			OpenShopTab(game, 3);
+			game.Run("click " + Card(23, "BtnBuy"));
+			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
+
+			game.Run("click " + Card(21, "BtnBuy"));
+			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
+			game.Run("click BtnOk");
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(21));
+			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
+			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow);
+			System.Console.WriteLine("SCREEN2\n" + game.Screen());
+
+			PlayerMoney.Get.AddRealMoney(5);
+			game.Run("click " + Card(21, "BtnBuy"));
+			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(21));
+			Assert.Equal(3, PlayerMoney.Get.GetRealMoney());
+			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
+		}
+
 		[Fact]
 		public void Explore()
 		{
@@ -35,24 +125,12 @@ namespace Tests
 
 		private static void ExploreBody(Session game)
 		{
-			System.Console.WriteLine("MONEY " + PlayerMoney.Get.GetGameMoney() + " " + PlayerMoney.Get.GetRealMoney());
-			System.Console.WriteLine("ENERGY " + PlayerSkills.Get.getSkill("ENERGY") + " max " + EnergyHelper.Get.GetMaxEnergyValue());
-			ShopInventoryWindow.Show(0);
-			System.Console.WriteLine("AFTER " + WindowManager.Get.activeWindow + " shop " + ShopInventoryWindow.Get);
-			game.Frames(10);
-			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow + " shop " + ShopInventoryWindow.Get);
-			var qs = (System.Collections.IList)typeof(WindowManager).GetField("_queues", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(WindowManager.Get);
-			foreach (object q in qs)
-			{
-				System.Console.WriteLine("QUEUE");
-				foreach (FieldInfo f in q.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public))
-				{
-					object v = f.GetValue(q);
-					System.Console.WriteLine(" " + f.Name + " = " + v);
-					if (v is System.Collections.IEnumerable e) foreach (object x in e) { System.Console.WriteLine("   " + x); foreach (FieldInfo g in x.GetType().GetFields(BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Public)) System.Console.WriteLine("     " + g.Name + "=" + g.GetValue(x)); }
-				}
-			}
-			System.Console.WriteLine(game.Screen());
+			PlayerMoney.Get.AddGameMoney(100);
+			OpenShopTab(game, 3);
+			game.Run("click " + Card(21, "BtnBuy"));
+			game.Frames(5);
+			System.Console.WriteLine("MONEY " + PlayerMoney.Get.GetGameMoney() + " " + PlayerMoney.Get.GetRealMoney() + " active " + WindowManager.Get.activeWindow);
+			System.Console.WriteLine("SCREEN1\n" + game.Screen());
 		}
 	}
 }

@@ -1,15 +1,77 @@
+using System;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using Amf;
 using evbenia;
 using evbenia.network;
+using evbenia.plugins;
+using player;
 using Xunit;
-using Xunit.Abstractions;
 
 namespace Tests
 {
+	/// <summary>
+	/// The network client: deploy, sign-in, commands and their answers, fault reports, backups and
+	/// the anti-cheat checks.
+	/// </summary>
 	public class NetworkTests
 	{
+		// The player's folder shared by the two starts of one test, each in its own copy of the game.
+		private const string FolderVariable = "NETWORK_TESTS_FOLDER";
+
+		private static string Folder
+		{
+			get { return Environment.GetEnvironmentVariable(FolderVariable); }
+		}
+
+		private static void TwoStarts(System.Action first, System.Action later)
+		{
+			Environment.SetEnvironmentVariable(FolderVariable, Session.NewDataPath());
+			Isolated.Run(first);
+			Isolated.Run(later);
+		}
+
+		private static void SignedIn(Session game)
+		{
+			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+		}
+
+		private static GameServerPlayer ServerPlayer(Session game)
+		{
+			return game.Server.GetPlayer(DRNetworkClient.Get.session.uid);
+		}
+
+		private static bool WindowShown(InfoWindowParameters parameters)
+		{
+			return InfoWindow.Get != null && InfoWindow.Get.infoWindowParameters == parameters;
+		}
+
+		// Jobs 2 and 4: the first start fetches the server's deploy, checks it, signs in, enters and sends the device's info.
 		[Fact]
-		public void BannedUserGetsTheBanWindow()
+		public void FirstStartFetchesTheDeployAndOpensTheSession()
+		{
+			Isolated.Run(FirstStart);
+		}
+
+		private static void FirstStart()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				string version = DRNetworkClient.Get.deployManager.version;
+				Assert.True(File.Exists(Path.Combine(game.DataPath, "Deploy", version, "data.amf3")));
+				Assert.True(DRNetworkClient.Get.deployManager.IsInit1);
+				Assert.False(Player.Get.IsFullBlock);
+				game.WaitFor(() => ServerPlayer(game).device != null);
+				Assert.Equal(DeviceInfo.Get.udid, (string)ServerPlayer(game).device.AssociativeArray["udid"]);
+				Assert.Contains("Support ID: S" + DRNetworkClient.Get.session.uid, game.Screen());
+			}
+		}
+
+		// Job 4: a banned user (1007) and a client too old for the server (2016) are stopped at sign-in with their windows.
+		[Fact]
+		public void BannedUserIsBlockedAtSignIn()
 		{
 			Isolated.Run(Banned);
 		}
@@ -18,9 +80,337 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				game.Server.BannedUdids.Add(GameInfo.Get.udid);
-				game.WaitFor(() => InfoWindow.Get != null);
-				System.Console.WriteLine(game.Screen());
+				game.Server.BannedUdids.Add(DeviceInfo.Get.udid);
+				game.WaitFor(() => WindowShown(InfoWindowParameters.blockHashUserParameters));
+				Assert.True(Player.Get.IsFullBlock);
+				Assert.False(DRNetworkClient.Get.session.isValid);
+				Assert.Equal(LgNetworking.States.WAITING, LgNetworking.Get.currState);
+			}
+		}
+
+		[Fact]
+		public void TooOldClientIsAskedToUpdate()
+		{
+			Isolated.Run(TooOld);
+		}
+
+		private static void TooOld()
+		{
+			using (Session game = new Session())
+			{
+				game.Server.MinVercode = 1000;
+				game.WaitFor(() => WindowShown(InfoWindowParameters.updateGameParameters));
+				Assert.False(DRNetworkClient.Get.session.isValid);
+				Assert.False(Player.Get.IsFullBlock);
+			}
+		}
+
+		// Job 4: a ban that comes during play, in a loopback frame, blocks the game too.
+		[Fact]
+		public void BanDuringPlayBlocksTheGame()
+		{
+			Isolated.Run(BannedDuringPlay);
+		}
+
+		private static void BannedDuringPlay()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				game.Server.BannedUids.Add(DRNetworkClient.Get.session.uid);
+				new OfflineCmdTicketList().run();
+				game.WaitFor(() => WindowShown(InfoWindowParameters.blockHashUserParameters));
+				Assert.True(Player.Get.IsFullBlock);
+			}
+		}
+
+		// Job 5: the server's frame fields and the answers of the commands they start: tickets, bank version, shield, clock.
+		[Fact]
+		public void FrameFieldsAndTicketsAreApplied()
+		{
+			Isolated.Run(FrameFields);
+		}
+
+		private static void FrameFields()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				int gold = PlayerMoney.Get.GetGameMoney();
+				game.Server.AddTicket(DRNetworkClient.Get.session.uid, MoneyTicket(1, 250, "+"));
+				game.Server.BankVersion = 7;
+				ServerPlayer(game).shieldEnd = 2000000000;
+				new OfflineCmdContentGroupsOverride().run();
+				game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 250);
+				Assert.Equal(0, TicketManager.Get.Size());
+				Assert.Equal(0, ServerPlayer(game).tickets.Count);
+				Assert.Equal(7, DRNetworkClient.Get.bankVersion);
+				Assert.Equal(2000000000L, UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END));
+
+				ProductStorage.Get.UpdateProducts();
+				game.WaitFor(() => UserSettingsStorage.Get.getInt(USER_SETTING.BANK_VERSION) == 7);
+				Assert.NotEqual(0, ProductStorage.Get.Size());
+			}
+		}
+
+		private static Amf3Array MoneyTicket(int moneyType, int value, string op)
+		{
+			Amf3Array type = new Amf3Array();
+			type.AssociativeArray["value"] = moneyType.ToString();
+			Amf3Array money = new Amf3Array();
+			money.AssociativeArray["value"] = value.ToString();
+			money.AssociativeArray["op"] = op;
+			Amf3Array fields = new Amf3Array();
+			fields.AssociativeArray["money_type"] = type;
+			fields.AssociativeArray["money"] = money;
+			Amf3Array ticket = new Amf3Array();
+			ticket.AssociativeArray["target_name"] = "user_money";
+			ticket.AssociativeArray["target_fields"] = fields;
+			return ticket;
+		}
+
+		// Job 5: a new content-group override time makes the client fetch the overrides and apply them.
+		[Fact]
+		public void ContentGroupOverridesAreFetchedAndApplied()
+		{
+			Isolated.Run(ContentGroupOverrides);
+		}
+
+		private static void ContentGroupOverrides()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				Amf3Array group = new Amf3Array();
+				group.AssociativeArray["content_group_id"] = 1;
+				group.AssociativeArray["level_min"] = 99;
+				game.Server.ContentGroupOverrides.Add(group);
+				game.Server.ContentGroupOverrideTime = 1234;
+				new OfflineCmdTicketList().run();
+				game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.CONTENT_GROUP_OVERRIDE_TIME) == 1234);
+				game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null);
+				Assert.False(UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
+			}
+		}
+
+		// Job 5: an event goes out with a profile save; the server's answer removes it from the client's log.
+		[Fact]
+		public void EventLogAndProfileReachTheServer()
+		{
+			Isolated.Run(EventLog);
+		}
+
+		private static void EventLog()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				OfflineNetworkEventManager.Get.ArtikulUse(143);
+				Assert.NotEqual(0, OfflineNetworkEventManager.Get.Size());
+				game.WaitFor(() => OfflineNetworkEventManager.Get.Size() == 0);
+				GameServerPlayer player = ServerPlayer(game);
+				Assert.Contains(player.events, e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_ARTIKUL_USE && (string)e.AssociativeArray["key1"] == "143");
+				Assert.NotNull(player.profile);
+				Assert.True(player.profile.AssociativeArray.ContainsKey("user_settings"));
+			}
+		}
+
+		// Job 2: a newer deploy on the server during play is fetched, switched to, and the map offers a reload.
+		[Fact]
+		public void NewerDeployDuringPlayIsFetchedAndOffersAReload()
+		{
+			Isolated.OnMap(NewerDeploy);
+		}
+
+		private static void NewerDeploy(Session game)
+		{
+			string old = DRNetworkClient.Get.deployManager.version;
+			string catalogue = Path.Combine(game.DataPath, "catalogue.json");
+			File.Copy(FindCatalogue(), catalogue);
+			File.SetLastWriteTimeUtc(catalogue, DateTime.UtcNow.AddHours(1));
+			game.Server.CataloguePath = catalogue;
+			new OfflineCmdTicketList().run();
+			game.WaitFor(() => WindowShown(InfoWindowParameters.reloadGameParameters));
+			string version = DRNetworkClient.Get.deployManager.version;
+			Assert.NotEqual(old, version);
+			Assert.True(File.Exists(Path.Combine(game.DataPath, "Deploy", version, "data.amf3")));
+			game.WaitFor(() => DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+
+			// The next start keeps the newest deploy and removes the older one.
+			DRNetworkClient.Get.deployManager.init();
+			Assert.Equal(version, DRNetworkClient.Get.deployManager.version);
+			Assert.False(Directory.Exists(Path.Combine(game.DataPath, "Deploy", old)));
+		}
+
+		private static string FindCatalogue()
+		{
+			for (DirectoryInfo dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
+			{
+				string path = Path.Combine(dir.FullName, "data", "catalogue.json");
+				if (File.Exists(path))
+				{
+					return path;
+				}
+			}
+			throw new FileNotFoundException("data/catalogue.json");
+		}
+
+		// Job 6: a crash during loading sends the device log now and its stack with the next start's fault check.
+		[Fact]
+		public void CrashIsReportedNowAndAtTheNextStart()
+		{
+			TwoStarts(CrashWhileLoading, StartAfterCrash);
+		}
+
+		private static void CrashWhileLoading()
+		{
+			using (Session game = new Session(Folder))
+			{
+				SignedIn(game);
+				Assert.True(Preloader.isLoading);
+				MethodInfo handler = typeof(CrashHandler).GetMethod("OnUnhandledException", BindingFlags.NonPublic | BindingFlags.Static);
+				handler.Invoke(null, new object[] { null, new UnhandledExceptionEventArgs(new InvalidOperationException("crash-in-test"), true) });
+				game.WaitFor(() => game.Server.CrashReports.Any(r => r.StartsWith("device_log step ")));
+				Assert.Contains("crash-in-test", SharedSettings.Get.getValue<string>("crashdump_stack", null));
+			}
+		}
+
+		private static void StartAfterCrash()
+		{
+			using (Session game = new Session(Folder))
+			{
+				game.WaitFor(() => game.Server.CrashReports.Any(r => r.Contains("crash-in-test")));
+				game.WaitFor(() => !SharedSettings.Get.containsData("crashdump_stack"));
+				SignedIn(game);
+			}
+		}
+
+		// Job 41: a clock turned back warns the player; turned back too far, it blocks the social features and reports the cheat.
+		[Fact]
+		public void ClockTurnedBackIsCaught()
+		{
+			Isolated.Run(ClockTurnedBack);
+		}
+
+		private static void ClockTurnedBack()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				UserSettingsStorage.Get.setLong(USER_SETTING.LAST_VISIT_TIME, GameInfo.Get.systemTime + 3600);
+				UserBanManager.Get.ProcessCheckCheats();
+				Assert.True(WindowShown(InfoWindowParameters.timeCheatWarningParameters));
+				Assert.False(Player.Get.IsSocialBlock);
+				Assert.Equal(1, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
+
+				UserSettingsStorage.Get.setLong(USER_SETTING.LAST_VISIT_TIME, GameInfo.Get.systemTime + 49 * 3600);
+				UserBanManager.Get.ProcessCheckCheats();
+				Assert.True(Player.Get.IsSocialBlock);
+				game.WaitFor(() => WindowShown(InfoWindowParameters.timeCheatBlockParameters));
+				game.WaitFor(() => ServerPlayer(game).events.Any(e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_CHEAT
+					&& (string)e.AssociativeArray["value1"] == ((int)NETWORK_CHEAT_EVENTS.USER_CHEAT_FLAG_TIME_CHEAT).ToString()));
+			}
+		}
+
+		// Job 41: a deploy whose integrity value does not match its data blocks the player.
+		[Fact]
+		public void BrokenDeployBlocksThePlayer()
+		{
+			Isolated.Run(BrokenDeploy);
+		}
+
+		private static void BrokenDeploy()
+		{
+			using (Session game = new Session())
+			{
+				game.Server.InitSalt = "another salt";
+				game.WaitFor(() => StorageManager.Get.storagesInited);
+				Assert.False(DRNetworkClient.Get.deployManager.IsInit1);
+				Assert.True(Player.Get.IsFullBlock);
+				Assert.True(WindowShown(InfoWindowParameters.blockHashUserParameters));
+			}
+		}
+
+		// Job 41: a house purchase log changed behind the game's back no longer matches its hash and blocks the player.
+		[Fact]
+		public void ChangedPurchaseLogBlocksThePlayer()
+		{
+			Isolated.Run(ChangedPurchaseLog);
+		}
+
+		private static void ChangedPurchaseLog()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				PlayerTransactions.CreateTransaction(UserHouseTransaction.TransactionType.FLOOR, 4, 1, 1, 100);
+				PlayerTransactions.CreateTransaction(UserHouseTransaction.TransactionType.FLOOR, 5, 1, 1, 100);
+				Assert.False(Player.Get.IsFullBlock);
+
+				UserHouseTransaction transaction = UserHouseTransactionStorage.Get.ObjectAt(0);
+				transaction.money = 1;
+				UserHouseTransactionStorage.Get.SaveObject(transaction);
+				PlayerTransactions.CreateTransaction(UserHouseTransaction.TransactionType.FLOOR, 6, 1, 1, 100);
+				Assert.True(Player.Get.IsFullBlock);
+			}
+		}
+		// Job 7: the daily save reaches the server; a profile found on another device lists its saves, and the chosen one is restored with a restart.
+		[Fact]
+		public void DailyBackupIsListedAndRestored()
+		{
+			Isolated.Run(Backup);
+		}
+
+		private static void Backup()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				int gold = PlayerMoney.Get.GetGameMoney();
+				DRNetworkClient.Get.lastSaveBackupTime = GameInfo.Get.systemTime - 2 * 24 * 3600;
+				NetworkBackupManager.Get.Init();
+				game.WaitFor(() => ServerPlayer(game).backups.Count == 1 && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+				Assert.True(GameInfo.Get.systemTime - DRNetworkClient.Get.lastSaveBackupTime < 60);
+				PlayerMoney.Get.AddGameMoney(500);
+
+				ServerPlayer(game).udid = "another-device";
+				DRNetworkClient.Get.reauthNeeded();
+				game.WaitFor(() => BackupListWindow.Get != null);
+				System.IO.File.WriteAllText("/tmp/w1b/backup-screen.txt", game.Screen());
+				BackupItem item = BackupListWindow.Get.GetComponentInChildren<BackupItem>();
+				Assert.Equal(Player.Get.playerData.userLevel.ToString(), item.levelLabel.text);
+				game.Run("click BtnRestore");
+				game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+				Assert.Null(BackupListWindow.Get);
+				Assert.Equal(DeviceInfo.Get.udid, ServerPlayer(game).udid);
+			}
+		}
+
+		// Job 41: a purchase table changed behind the game's back no longer matches its shadow table and blocks the player.
+		[Fact]
+		public void ChangedShadowedTableBlocksThePlayer()
+		{
+			Isolated.Run(ChangedShadowedTable);
+		}
+
+		private static void ChangedShadowedTable()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				ProductStorage.Get.UpdateProducts();
+				game.WaitFor(() => ProductStorage.Get.Size() != 0);
+				Assert.False(Player.Get.IsFullBlock);
+				using (Microsoft.Data.Sqlite.SqliteConnection db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(game.DataPath, StorageManager.USER_DB_FILE)))
+				{
+					db.Open();
+					Microsoft.Data.Sqlite.SqliteCommand update = db.CreateCommand();
+					update.CommandText = "UPDATE iap_products SET value = value || '9' WHERE field = 3;";
+					Assert.NotEqual(0, update.ExecuteNonQuery());
+				}
+				GameManager.Get.RestartGame(false);
+				game.WaitFor(() => StorageManager.Get.storagesInited);
+				Assert.True(Player.Get.IsFullBlock);
 			}
 		}
 	}

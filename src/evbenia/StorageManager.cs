@@ -242,6 +242,10 @@ namespace evbenia
 			HallGroupsStorage.Get.Prepare();
 			if (UserMetaQuestStorage.Get.Size() == 0)
 				PlayerMetaQuest.Get.InitializeUserQuestData();
+			AudioManager.SetMusicMute(!player.PlayerSettings.IsMusicOn);
+			AudioManager.SetSoundMute(!player.PlayerSettings.IsSoundOn);
+			AudioManager.SetMusicVolume(player.PlayerSettings.MusicVolume);
+			AudioManager.SetSoundVolume(player.PlayerSettings.SoundVolume);
 
 			_storagesInited = true;
 		}

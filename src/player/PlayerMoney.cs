@@ -97,6 +97,7 @@ namespace player
             store.SaveObject(moneyData);
 
             EventManager.Get.FireEvent(EngineEvent.PLAYER_DATA_UPDATE);
+            EventManager.Get.FireEvent(EngineEvent.MONEY);
             EventManager.Get.CommitSyncEvents();
         }
 

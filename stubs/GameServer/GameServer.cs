@@ -20,6 +20,7 @@ public sealed partial class GameServer
 	public const int STATUS_NEED_REAUTH = 1005;
 	public const int STATUS_USER_BANNED = 1007;
 	public const int STATUS_IN_LOGIC_ERROR = 1102;
+	public const int STATUS_BAD_DEPLOY = 1122;
 	public const int STATUS_VERSION_TOO_OLD = 2016;
 
 	private HttpListener _listener;
@@ -73,12 +74,22 @@ public sealed partial class GameServer
 	// Starts listening on a free port of 127.0.0.1 and returns the base URL, ending with '/'.
 	public string Start()
 	{
+		return Start(0);
+	}
+
+	// The same, on the given port when it is free (the game keeps the server's address in its own checks, as a device's is fixed).
+	public string Start(int preferredPort)
+	{
 		for (int attempt = 0; ; attempt++)
 		{
-			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
+			int port = preferredPort;
+			if (attempt != 0 || port <= 0)
+			{
+				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+				probe.Start();
+				port = ((IPEndPoint)probe.LocalEndpoint).Port;
+				probe.Stop();
+			}
 			string url = string.Format(CultureInfo.InvariantCulture, "http://127.0.0.1:{0}/", port);
 			HttpListener listener = new HttpListener();
 			listener.Prefixes.Add(url);

@@ -10,7 +10,6 @@ using Amf;
 public sealed partial class GameServer
 {
 	private const int HOUR = 3600;
-	private const int FLOOR_INCOME_PER_GRADE = 10;
 	private const int SHIELD_TIME = 24 * HOUR;
 	private const int LOST_BATTLE_SHIELD_TIME = 8 * HOUR;
 
@@ -158,6 +157,14 @@ public sealed partial class GameServer
 		result.AssociativeArray["last_request_id"] = player.lastRequestId;
 		if (request.AssociativeArray.ContainsKey("seq"))
 			result.AssociativeArray["seq"] = request.AssociativeArray["seq"];
+		// A command made on another deploy than the server's is refused, so that the client fetches the new one.
+		string deployVersion = Str(request, "deploy_version");
+		if (!string.IsNullOrEmpty(deployVersion) && deployVersion != Deploy().version)
+		{
+			result.AssociativeArray["status"] = STATUS_BAD_DEPLOY;
+			result.AssociativeArray["error"] = "deploy is out of date";
+			return result;
+		}
 		string error = null;
 		try
 		{
@@ -269,11 +276,18 @@ public sealed partial class GameServer
 					int floorId = Int(request, "floor_id");
 					int grade = Int(request, "grade");
 					int current;
-					player.floors.TryGetValue(floorId, out current);
+					if (!player.floors.TryGetValue(floorId, out current))
+						current = -1;
 					if (floorId <= 0 || grade <= current)
 						return "floor grade is not higher";
 					CollectIncome(player, now);
 					player.floors[floorId] = grade;
+					// A new floor comes with its default cards at grade 0.
+					foreach (Amf3Array card in Deploy().Rows("house_cards"))
+					{
+						if (current < 0 && Int(card, "floor_id") == floorId && Int(card, "is_default") != 0 && !player.cards.ContainsKey(Int(card, "id")))
+							player.cards[Int(card, "id")] = 0;
+					}
 					House(player, result);
 					return null;
 				}
@@ -283,8 +297,13 @@ public sealed partial class GameServer
 					int cardId = Int(request, "card_id");
 					int grade = Int(request, "grade");
 					int current;
-					player.cards.TryGetValue(cardId, out current);
-					if (!player.unlockedCards.Contains(cardId))
+					if (!player.cards.TryGetValue(cardId, out current))
+						current = -1;
+					// A card is open from the level its grade needs, or once unlocked.
+					Amf3Array gradeRow = Deploy().Rows("house_card_grades").FirstOrDefault(g => Int(g, "card_id") == cardId && Int(g, "grade") == grade);
+					if (gradeRow == null)
+						return "no such card grade";
+					if (!player.unlockedCards.Contains(cardId) && Int(gradeRow, "need_level") > player.level)
 						return "card is locked";
 					if (grade <= current)
 						return "card grade is not higher";
@@ -299,8 +318,6 @@ public sealed partial class GameServer
 					if (cardId <= 0 || player.unlockedCards.Contains(cardId))
 						return "card is already unlocked";
 					player.unlockedCards.Add(cardId);
-					if (!player.cards.ContainsKey(cardId))
-						player.cards[cardId] = 1;
 					House(player, result);
 					return null;
 				}
@@ -400,11 +417,11 @@ public sealed partial class GameServer
 						row.AssociativeArray["user_id"] = top[i].uid.ToString(CultureInfo.InvariantCulture);
 						row.AssociativeArray["name"] = top[i].name;
 						row.AssociativeArray["level"] = top[i].level;
-						row.AssociativeArray["scores"] = top[i].scores;
+						row.AssociativeArray["score"] = top[i].scores;
 						row.AssociativeArray["honor"] = top[i].honor;
-						list.AssociativeArray[(i + 1).ToString(CultureInfo.InvariantCulture)] = row;
+						list.DenseArray.Add(row);
 					}
-					result.AssociativeArray["list"] = list;
+					result.AssociativeArray["top"] = list;
 					result.AssociativeArray["place"] = top.IndexOf(player) + 1;
 					result.AssociativeArray["user_pvp_rating"] = Rating(player);
 					return null;
@@ -428,9 +445,9 @@ public sealed partial class GameServer
 						row.AssociativeArray["reward_honor"] = battle.rewardHonor;
 						row.AssociativeArray["reward_score"] = battle.rewardScore;
 						row.AssociativeArray["ts"] = battle.startTs;
-						list.AssociativeArray[battle.battleId.ToString(CultureInfo.InvariantCulture)] = row;
+						list.DenseArray.Add(row);
 					}
-					result.AssociativeArray["list"] = list;
+					result.AssociativeArray["log"] = list;
 					return null;
 				}
 			case "buy_shield":
@@ -464,13 +481,39 @@ public sealed partial class GameServer
 			player.level = level;
 	}
 
-	// Income of the floors since the last collection, FLOOR_INCOME_PER_GRADE a grade an hour, for at most a day.
-	private static int CollectIncome(GameServerPlayer player, double now)
+	// Income of the floors since the last collection, each floor's catalogue reward_count an hour at its grade, for at most a day.
+	private int CollectIncome(GameServerPlayer player, double now)
 	{
 		double hours = Math.Min(24d, Math.Max(0d, now - player.lastCollect) / HOUR);
-		int grades = player.floors.Values.Sum();
+		List<Amf3Array> grades = Deploy().Rows("house_floor_grades");
+		int perHour = player.floors.Sum(f => grades.Where(g => Int(g, "floor_id") == f.Key && Int(g, "grade") == f.Value).Select(g => Int(g, "reward_count")).FirstOrDefault());
 		player.lastCollect = now;
-		return (int)(grades * FLOOR_INCOME_PER_GRADE * hours);
+		return (int)(perHour * hours);
+	}
+
+	// A seeded player's house as the catalogue has it: floors it knows at grades it has, and the floors' default cards.
+	private void FitHouse(GameServerPlayer player)
+	{
+		List<Amf3Array> grades = Deploy().Rows("house_floor_grades");
+		foreach (int floorId in player.floors.Keys.ToList())
+		{
+			List<int> known = grades.Where(g => Int(g, "floor_id") == floorId).Select(g => Int(g, "grade")).ToList();
+			if (known.Count == 0)
+				player.floors.Remove(floorId);
+			else
+				player.floors[floorId] = Math.Min(player.floors[floorId], known.Max());
+		}
+		foreach (Amf3Array card in Deploy().Rows("house_cards"))
+		{
+			if (player.floors.ContainsKey(Int(card, "floor_id")) && Int(card, "is_default") != 0 && !player.cards.ContainsKey(Int(card, "id")))
+				player.cards[Int(card, "id")] = 0;
+		}
+	}
+
+	private int CardFloor(int cardId)
+	{
+		Amf3Array card = Deploy().Rows("house_cards").FirstOrDefault(c => Int(c, "id") == cardId);
+		return card == null ? 0 : Int(card, "floor_id");
 	}
 
 	private static Amf3Array Rating(GameServerPlayer player)
@@ -484,7 +527,7 @@ public sealed partial class GameServer
 	}
 
 	// The house as the client reads it: floors, cards and unlocked cards keyed by id, and the PvP rating.
-	private static void House(GameServerPlayer player, Amf3Array result)
+	private void House(GameServerPlayer player, Amf3Array result)
 	{
 		Amf3Array floors = new Amf3Array();
 		foreach (KeyValuePair<int, int> floor in player.floors.OrderBy(f => f.Key))
@@ -499,6 +542,7 @@ public sealed partial class GameServer
 		{
 			Amf3Array row = new Amf3Array();
 			row.AssociativeArray["card_id"] = card.Key;
+			row.AssociativeArray["floor_id"] = CardFloor(card.Key);
 			row.AssociativeArray["grade"] = card.Value;
 			cards.AssociativeArray[card.Key.ToString(CultureInfo.InvariantCulture)] = row;
 		}
@@ -516,13 +560,15 @@ public sealed partial class GameServer
 	}
 
 	// An opponent as the client reads it: {timeout, opponent: {opponent: {user_id, name}, floors: {floors, cards, user_gears, user_pvp_rating}}}.
-	private static void Enemy(GameServerPlayer enemy, Amf3Array result, double now)
+	private void Enemy(GameServerPlayer enemy, Amf3Array result, double now)
 	{
 		Amf3Array who = new Amf3Array();
 		who.AssociativeArray["user_id"] = enemy.uid.ToString(CultureInfo.InvariantCulture);
 		who.AssociativeArray["name"] = enemy.name;
 		who.AssociativeArray["level"] = enemy.level;
+		who.AssociativeArray["honor"] = enemy.honor;
 		Amf3Array house = new Amf3Array();
+		FitHouse(enemy);
 		House(enemy, house);
 		Amf3Array gears = new Amf3Array();
 		foreach (int gearId in EnemyGears(enemy))

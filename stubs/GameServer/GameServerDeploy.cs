@@ -52,6 +52,9 @@ internal sealed class GameServerDeploy
 					}
 					data.AssociativeArray[table.Name] = rows;
 					deploy.catalogue.AssociativeArray[table.Name] = rows;
+					// The texts go to the language file, where the client reads them.
+					if (table.Name == "localization")
+						lang.AssociativeArray[table.Name] = rows;
 				}
 			}
 		}
