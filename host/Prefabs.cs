@@ -75,6 +75,8 @@ namespace Host
 
 		private static readonly HashSet<string> CutScenes = new HashSet<string>();
 
+		private static readonly HashSet<string> Sounds = new HashSet<string>();
+
 		public static void Register()
 		{
 			for (int i = 0; i < Windows.GetLength(0); i++)
@@ -92,6 +94,8 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/ExitLocation@phone", ExitLocation);
 			CutScenes.Clear();
 			Resources.AddLoader(CutScene);
+			Sounds.Clear();
+			Resources.AddLoader(Sound);
 			foreach (KeyValuePair<string, string[]> prefab in Others)
 			{
 				Register(prefab.Key, prefab.Value);
@@ -152,7 +156,7 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The window before a robbery: start, change opponent and close buttons.
+		/// The window before a robbery: start, change opponent and close buttons, the enemy's picture, the background fitted to the frame and the template of the need and reward rows, the loading bar.
 		/// </summary>
 		private static void EnterPvP(GameObject prefab)
 		{
@@ -163,6 +167,14 @@ namespace Host
 			Button(prefab, "BtnChange", window, "OnChangeBtn", out window.changeBtnLabel);
 			window.closeButtonWidget = Button(prefab, "BtnClose", window, "OnCloseBtn", out window.closeButtonLabel);
 			window.closeButton = (UISprite)window.closeButtonWidget;
+			window.equipEnemyRT = Child(prefab, "EquipEnemyRT", "UITexture", "EquipmentHeroRT").GetComponent<EquipmentHeroRT>();
+			window.backgroundImage = Child(prefab, "Background", "UITexture").GetComponent<UIWidget>();
+			window.backgroundImage.bottomAnchor.target = Child(prefab, "Frame", "UIWidget").transform;
+			window.scrollElement = Child(prefab, "ScrollElement", "UIWidget", "EnterPVPScrollElement");
+			window.scrollElement.SetActive(false);
+			window.enterLocationProgressBar = Child(prefab, "ProgressBar", "EnterLocationProgressBar").GetComponent<EnterLocationProgressBar>();
+			window.enterLocationProgressBar.enterPVPWindow = window;
+			window.enterLocationProgressBar.enterLocationHUD = Missing<EnterLocationHUD>();
 		}
 
 		/// <summary>
@@ -225,6 +237,8 @@ namespace Host
 		{
 			Resources.RegisterPrefab("UI/tablet/Settings", SettingsPrefab);
 			Resources.RegisterPrefab("UI/phone/Settings@phone", SettingsPrefab);
+			Resources.RegisterPrefab("UI/tablet/RunWndPauseBuy", PausePrefab);
+			Resources.RegisterPrefab("UI/phone/RunWndPauseBuy@phone", PausePrefab);
 			for (int i = 0; i < InfoWindows.GetLength(0); i++)
 			{
 				string ok = InfoWindows[i, 1];
@@ -235,6 +249,26 @@ namespace Host
 				Register("UI/phone/" + InfoWindows[i, 0] + "@phone", "InfoWindow");
 				Resources.RegisterPrefab("UI/tablet/" + InfoWindows[i, 0], setup);
 				Resources.RegisterPrefab("UI/phone/" + InfoWindows[i, 0] + "@phone", setup);
+			}
+		}
+
+		/// <summary>
+		/// The run's pause window: the exit, continue and add-money buttons with their labels, the
+		/// counter before the run goes on, and the four shop items under the shop panel.
+		/// </summary>
+		private static void PausePrefab(GameObject prefab)
+		{
+			Window(prefab);
+			RunWndPauseBuy window = prefab.GetComponent<RunWndPauseBuy>();
+			window.btnExit = Button(prefab, "BtnExit", window, "OnExitClick", out window.btnExitLabel).gameObject;
+			Button(prefab, "BtnContinue", window, "OnContinueClick", out window.btnContinueLabel);
+			Button(prefab, "BtnAdd", window, "OnBtnAddClick", out window.btnAddLabel);
+			window.startCounter = Child(prefab, "startCounter", "UILabel", "TweenAlpha", "TweenScale").GetComponent<UILabel>();
+			window.shopItems = Child(prefab, "shopItems");
+			window.items = new List<RunWndPauseBuyItem>();
+			for (int i = 0; i < 4; i++)
+			{
+				window.items.Add(Child(window.shopItems, "item" + i, "RunWndPauseBuyItem").GetComponent<RunWndPauseBuyItem>());
 			}
 		}
 
@@ -360,16 +394,31 @@ namespace Host
 		/// <summary>
 		/// A serialized holder of widgets (a plain class in the inspector) with each widget a child.
 		/// </summary>
-		private static T Widgets<T>(T holder, GameObject parent)
+		private static T Widgets<T>(T holder, GameObject parent, int arrayLength = 0)
 		{
 			foreach (FieldInfo field in typeof(T).GetFields())
 			{
 				if (typeof(Component).IsAssignableFrom(field.FieldType))
 				{
-					field.SetValue(holder, Child(parent, field.Name, field.FieldType.Name).GetComponent(field.FieldType));
+					field.SetValue(holder, Part(parent, field.Name, field.FieldType));
+				}
+				else if (field.FieldType.IsArray && typeof(Component).IsAssignableFrom(field.FieldType.GetElementType()))
+				{
+					Array parts = Array.CreateInstance(field.FieldType.GetElementType(), arrayLength);
+					for (int i = 0; i < arrayLength; i++)
+					{
+						parts.SetValue(Part(parent, field.Name + i, field.FieldType.GetElementType()), i);
+					}
+					field.SetValue(holder, parts);
 				}
 			}
 			return holder;
+		}
+
+		private static Component Part(GameObject parent, string name, Type type)
+		{
+			GameObject child = Child(parent, name);
+			return type == typeof(Transform) ? child.transform : child.AddComponent(type);
 		}
 
 		private static GameObject Child(GameObject parent, string name, params string[] scripts)
@@ -447,6 +496,28 @@ namespace Host
 			LinkToRoot(prefab);
 			ExitLocationHUD hud = prefab.GetComponent<ExitLocationHUD>();
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));
+			ExitLocationScore score = hud.exitLocationScore;
+			score.arrows = new ExitLocationScore.ScoreArrow[3];
+			ExitLocationChestAnimation chests = score.exitLocationChestAnimation;
+			chests.chests = new ExitLocationChestAnimation.Chest[3];
+			chests.stars = new ExitLocationChestAnimation.ScoreStarContainer[3];
+			for (int i = 0; i < 3; i++)
+			{
+				score.arrows[i] = Widgets(new ExitLocationScore.ScoreArrow(), Child(score.gameObject, "arrow" + i), 1);
+				chests.chests[i] = Widgets(new ExitLocationChestAnimation.Chest(), Child(chests.gameObject, "chest" + i), i + 1);
+				chests.stars[i] = Widgets(new ExitLocationChestAnimation.ScoreStarContainer(), Child(chests.gameObject, "star" + i), 0);
+			}
+			ExitLocationResult result = hud.exitLocationResult;
+			result.arrows = new UISprite[] { (UISprite)Part(result.gameObject, "ArrowLeft", typeof(UISprite)), (UISprite)Part(result.gameObject, "ArrowRight", typeof(UISprite)) };
+			AddScripts(result.rewardScroll.gameObject, "UIPanel", "UIScrollView");
+			result.rewardScroll.itemPrefab = Child(result.rewardScroll.gameObject, "itemPrefab", "UIWidget", "ExitLocationScrollElement").GetComponent<UIWidget>();
+			Array sources = Enum.GetValues(typeof(player.PlayerLevelInfo.ScoreSource));
+			result.statisticElements = new ExitLocationResult.StatisticElement[sources.Length];
+			for (int i = 0; i < sources.Length; i++)
+			{
+				result.statisticElements[i] = Widgets(new ExitLocationResult.StatisticElement(), Child(result.statistic.gameObject, sources.GetValue(i).ToString()), 0);
+				result.statisticElements[i].scoreSource = (player.PlayerLevelInfo.ScoreSource)sources.GetValue(i);
+			}
 		}
 
 		/// <summary>
@@ -462,6 +533,19 @@ namespace Host
 		}
 
 		/// <summary>
+		/// A sound an AudioPointer spawns by name ("Sounds/AudioSources/name"): a source with its
+		/// clip list.
+		/// </summary>
+		private static UnityEngine.Object Sound(string path, Type type)
+		{
+			if (path.StartsWith("Sounds/AudioSources/") && Sounds.Add(path))
+			{
+				Resources.RegisterPrefab(path, typeof(AudioSource), typeof(AudioList));
+			}
+			return null;
+		}
+
+		/// <summary>
 		/// The meta game's windows: the shop, the mini shop, the requisite shop, the equipment and
 		/// the collections.
 		/// </summary>
@@ -469,6 +553,74 @@ namespace Host
 		{
 			Resources.RegisterPrefab("UI/tablet/ShopInventory", ShopInventory);
 			Resources.RegisterPrefab("UI/phone/ShopInventory@phone", ShopInventory);
+			Resources.RegisterPrefab("UI/tablet/Equipment", Equipment);
+			Resources.RegisterPrefab("UI/phone/Equipment@phone", Equipment);
+			Resources.RegisterPrefab("UI/tablet/UpgradeItemWindow", UpgradeItem);
+			Resources.RegisterPrefab("UI/phone/UpgradeItemWindow@phone", UpgradeItem);
+			Resources.RegisterPrefab("UI/tablet/BankWindow", Bank);
+			Resources.RegisterPrefab("UI/phone/BankWindow@phone", Bank);
+			Resources.RegisterPrefab("UI/tablet/MiniBankWindow", MiniBank);
+			Resources.RegisterPrefab("UI/phone/MiniBankWindow@phone", MiniBank);
+			Resources.RegisterPrefab("UI/tablet/InputDialog", Input);
+			Resources.RegisterPrefab("UI/phone/InputDialog@phone", Input);
+			Resources.RegisterPrefab("UI/tablet/TutorialHUD", Tutorial);
+			Resources.RegisterPrefab("UI/phone/TutorialHUD@phone", Tutorial);
+		}
+
+		/// <summary>
+		/// The tutorial overlay: the collider that takes the clicks around the spot, the arrow with
+		/// its tween and the fading background.
+		/// </summary>
+		private static void Tutorial(GameObject root)
+		{
+			TutorialHUD hud = root.GetComponent<TutorialHUD>();
+			AddScripts(root, "BoxCollider");
+			hud.TutorialArrow = Child(root, "TutorialArrow", "UISprite", "TweenPosition").GetComponent<UISprite>();
+			hud.Background = Child(root, "Background", "UIWidget", "TweenAlpha").GetComponent<UIWidget>();
+		}
+
+		/// <summary>
+		/// The debug input dialog: the text input showing on its label, OK and cancel.
+		/// </summary>
+		private static void Input(GameObject root)
+		{
+			Window(root);
+			InputDialog window = root.GetComponent<InputDialog>();
+			window.input = Child(root, "Input", "UILabel", "UIInput").GetComponent<UIInput>();
+			window.input.label = window.input.GetComponent<UILabel>();
+			UILabel label;
+			Button(root, "BtnOk", window, "OnBtnOkClick", out label);
+			Button(root, "BtnCancel", window, "OnBtnCancelClick", out label);
+		}
+
+		/// <summary>
+		/// The bank: a buy button for each of its first three positions and the close button.
+		/// </summary>
+		private static void Bank(GameObject root)
+		{
+			Window(root);
+			BankWindow window = root.GetComponent<BankWindow>();
+			UILabel label;
+			for (int i = 0; i < 3; i++)
+			{
+				int index = i;
+				GameObject buy = Child(root, "BtnBuy" + (i + 1), "UISprite", "BoxCollider", "UIButton");
+				buy.GetComponent<UIButton>().onClick.Add(new EventDelegate(() => BankWindow.Get.BuyPosition(index)));
+			}
+			Button(root, "BtnClose", window, "OnCloseClick", out label);
+		}
+
+		/// <summary>
+		/// The mini bank: buy, open the bank, close.
+		/// </summary>
+		private static void MiniBank(GameObject root)
+		{
+			Window(root);
+			MiniBankWindow window = root.GetComponent<MiniBankWindow>();
+			UILabel label;
+			Button(root, "BtnBuy", window, "OnBuyClick", out label);
+			Button(root, "BtnBank", window, "OnBankClick", out label);
+			Button(root, "BtnClose", window, "OnCloseClick", out label);
 		}
 
 		/// <summary>
@@ -519,6 +671,71 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The equipment window: five tabs in section order (dress, weapon, suit, mask, gloves),
+		/// the parameters and exit buttons, the hero preview, and a picker of three rows of three
+		/// gear cards, each card with its buy, equip, take off, upgrade, unlock and info buttons;
+		/// the cards point back at the window.
+		/// </summary>
+		private static void Equipment(GameObject root)
+		{
+			Window(root);
+			EquipmentWindow window = root.GetComponent<EquipmentWindow>();
+			UILabel label;
+			window.buttonExit = Button(root, "BtnExit", window, "OnExitClick", out label);
+			Button(root, "BtnParameters", window, "OnBtnParametersClick", out window.parametersBtnLabel);
+			window.equipmentHero = Child(root, "Hero", "UITexture", "EquipmentHeroRT").GetComponent<EquipmentHeroRT>();
+			window.tabs = Child(root, "Tabs", "EquipmentTabs").GetComponent<EquipmentTabs>();
+			string[] handlers = { "OnSpecialSelect", "OnWeaponSelect", "OnSuitSelect", "OnMaskSelect", "OnGlovesSelect" };
+			window.tabs.tabs = new EquipmentTab[handlers.Length];
+			for (int i = 0; i < handlers.Length; i++)
+			{
+				UILabel name;
+				GameObject tab = Button(window.tabs.gameObject, "Tab" + (i + 1), window, handlers[i], out name).gameObject;
+				window.tabs.tabs[i] = (EquipmentTab)Scenes.Add(tab, "EquipmentTab");
+				window.tabs.tabs[i].tabName = name;
+			}
+			window.picker = Child(root, "Picker", "EquipScrollPicker").GetComponent<EquipScrollPicker>();
+			window.picker.scrollView = Child(window.picker.gameObject, "ScrollView", "UIScrollView", "RSScrollView").GetComponent<RSScrollView>();
+			window.picker._widgets = new UIWidget[3];
+			for (int row = 0; row < 3; row++)
+			{
+				GameObject line = Child(window.picker.scrollView.gameObject, "Row" + row, "UIWidget");
+				window.picker._widgets[row] = line.GetComponent<UIWidget>();
+				EquipScrollItemContainer container = (EquipScrollItemContainer)Scenes.Add(line, "EquipScrollItemContainer");
+				container.items = new List<EquipScrollItem>();
+				for (int i = 0; i < 3; i++)
+				{
+					EquipScrollItem item = Child(line, "Item" + i, "EquipScrollItem").GetComponent<EquipScrollItem>();
+					GameObject face = Child(item.gameObject, "Face", "UIWidget");
+					item.slotNotEmpty = face.GetComponent<UIWidget>();
+					item.itemName = Child(face, "Name", "UILabel").GetComponent<UILabel>();
+					item.priceValue = Child(face, "Price", "UILabel").GetComponent<UILabel>();
+					item.btnBuyNormal = (UISprite)Button(face, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
+					item.btnBuyReal = (UISprite)Button(face, "BtnBuyReal", item, "OnBuyBtnClick", out item.btnBuyRealLabel);
+					item.btnEquip = (UISprite)Button(face, "BtnEquip", item, "OnEquipBtnClick", out item.btnEquipLabel);
+					item.btnUnequip = (UISprite)Button(face, "BtnUnequip", item, "OnEquipBtnClick", out item.btnUnequipLabel);
+					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
+					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
+					item.infoButton = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).GetComponent<UIButton>();
+					container.items.Add(item);
+				}
+			}
+			LinkToRoot(root);
+		}
+
+		/// <summary>
+		/// The upgrade window: its upgrade (OK) and close buttons.
+		/// </summary>
+		private static void UpgradeItem(GameObject root)
+		{
+			Window(root);
+			UpgradeItemWindow window = root.GetComponent<UpgradeItemWindow>();
+			window.okButton = Button(root, "BtnOk", window, "OnUpgradeButtonClick", out window.okLabel).GetComponent<UIButton>();
+			UILabel label;
+			window.closeButton = Button(root, "BtnClose", window, "OnCloseButtonClick", out label).GetComponent<UIButton>();
+		}
+
+		/// <summary>
 		/// The global map (its camera, input and one anchor per catalogue location, built when the
 		/// map first loads, after the storages) and the map HUD with its buttons and panels.
 		/// </summary>
@@ -527,8 +744,33 @@ namespace Host
 			Resources.RegisterPrefab("Interfaces/Map/Prefabs/GlobalMap", GlobalMapPrefab);
 			Resources.RegisterPrefab("UI/tablet/MapHUD", MapHud);
 			Resources.RegisterPrefab("UI/phone/MapHUD@phone", MapHud);
+			Resources.RegisterPrefab("UI/tablet/MapMenu", MapMenuPrefab);
+			Resources.RegisterPrefab("UI/phone/MapMenu@phone", MapMenuPrefab);
 			Resources.RegisterPrefab("UI/tablet/EnterLocation", EnterLocation);
 			Resources.RegisterPrefab("UI/phone/EnterLocation@phone", EnterLocation);
+		}
+
+		/// <summary>
+		/// The map menu: a button for each of the hub's windows, wired to the menu's handlers.
+		/// </summary>
+		private static void MapMenuPrefab(GameObject prefab)
+		{
+			MapMenu menu = prefab.GetComponent<MapMenu>();
+			GameObject items = Child(prefab, "Items", "UIWidget");
+			Button(items, "BtnBank", menu, "OnBankClick", out menu.bankBtnLabel);
+			Button(items, "BtnQuests", menu, "OnQuestClick", out menu.questBtnLabel);
+			Button(items, "BtnEvents", menu, "OnEventBtnClick", out menu.eventBtnLabel);
+			menu.buttonEquip = Button(items, "BtnEquipment", menu, "OnBtnEquipmentClick", out menu.equipBtnLabel).GetComponent<UIButton>();
+			menu.buttonHome = Button(items, "BtnHome", menu, "OnBtnHomeClick", out menu.homeBtnLabel).GetComponent<UIButton>();
+			Button(items, "BtnPVP", menu, "OnBtnPVPClick", out menu.pvpBtnLabel);
+			Button(items, "BtnCollections", menu, "OnBtnCollectionsClick", out menu.collectionBtnLabel);
+			Button(items, "BtnInventory", menu, "OnBtnInventoryClick", out menu.inventoryBtnLabel);
+			menu.buttonClose = Button(items, "BtnExit", menu, "OnExitClick", out menu.exitBtnLabel).GetComponent<UIButton>();
+			foreach (UIButton button in items.GetComponentsInChildren<UIButton>(true))
+			{
+				AddScripts(button.gameObject, "MapMenuItemButton");
+			}
+			Window(prefab);
 		}
 
 		/// <summary>
@@ -538,8 +780,13 @@ namespace Host
 		private static void EnterLocation(GameObject prefab)
 		{
 			EnterLocationHUD hud = prefab.GetComponent<EnterLocationHUD>();
+			UIWidget frame = Child(prefab, "Frame", "UIWidget").GetComponent<UIWidget>();
+			frame.height = 768;
+			hud.backgroundImage = Child(frame.gameObject, "BackgroundImage", "UITexture").GetComponent<UIWidget>();
+			hud.backgroundImage.bottomAnchor.target = frame.transform;
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
+			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };
 			opened.needScroll = Picker(opened.gameObject, "NeedScroll", EnterLocationScrollPicker.ScrollType.NEED);
 			opened.rewardScroll = Picker(opened.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);
 			opened.canFindScroll = Picker(opened.gameObject, "CanFindScroll", EnterLocationScrollPicker.ScrollType.REWARD);

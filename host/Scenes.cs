@@ -39,7 +39,14 @@ namespace Host
 			Make("GlobalMapQuad", null);
 			GameObject level = Make("Level", null);
 
+			// the scene's own preloader: it stays hidden at the first start and shows when the
+			// game restarts
+			GameObject preloader = Make("Preloader", null);
+			Make("PreloaderHUD", preloader.transform, "PreloaderHUD");
+			Add(preloader, "Preloader");
+
 			GameObject rig = Make("CameraRig", null, "CameraController", "EnvironmentPlayer", "AudioListener");
+			rig.GetComponent<EnvironmentPlayer>().TracksToPlay = new AudioClip[] { new AudioClip(), new AudioClip() };
 			rig.GetComponent<CameraController>().arrow.gameObject.AddComponent<MeshRenderer>();
 			rig.GetComponent<CameraController>().blackPlane.AddComponent<MeshRenderer>();
 			GameObject mainCamera = Make("Camera", rig.GetComponent<CameraController>().cameraDummy.transform, "Camera", "AudioListener");
@@ -48,7 +55,7 @@ namespace Host
 			Make("ScreenManager", guiCamera.transform, "ScreenManager");
 			GameObject audio = Make("AudioManager", null);
 			AudioManager audioManager = audio.AddComponent<AudioManager>();
-			audioManager.AudioSettingIdList = new AudioSettingId[0];
+			audioManager.AudioSettingIdList = new AudioSettingId[] { Music("Setting1Music", 1) };
 			audioManager.MenuMusic = Music("MenuMusic", 0);
 			audioManager.RageMusic = Music("RageMusic", -1);
 			Make("AnimationManager", null, "AnimationManager");
@@ -75,11 +82,21 @@ namespace Host
 		private static AudioSettingId Music(string name, int settingId)
 		{
 			string path = "Audio/" + name;
-			Resources.RegisterPrefab(path, typeof(AudioList));
+			Resources.RegisterPrefab(path, typeof(AudioSource), typeof(AudioList));
+			Resources.RegisterPrefab(path, MusicSetup);
 			AudioSettingId setting = new AudioSettingId();
 			setting.SettingId = settingId;
 			setting.Prefab = Resources.Load(path) as GameObject;
 			return setting;
+		}
+
+		/// <summary>
+		/// A music track list loops and follows the music setting.
+		/// </summary>
+		private static void MusicSetup(GameObject prefab)
+		{
+			prefab.GetComponent<AudioSource>().loop = true;
+			prefab.GetComponent<AudioList>().isMusic = true;
 		}
 
 		/// <summary>

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using evbenia;
+using player;
 using Host;
 using UnityEngine;
 using Xunit;
@@ -9,6 +10,165 @@ namespace Tests
 {
 	public class MapTests
 	{
+		private static MapAnchor Anchor(int locationId)
+		{
+			return GlobalMap.Get.mapAnchors.GetAnchorForLocation(locationId);
+		}
+
+		private static Transform MapCamera
+		{
+			get { return GlobalMap.Get.mapCameraController.mapCamera.transform; }
+		}
+
+		private static void WaitForCamera(Session game)
+		{
+			game.WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
+		}
+
+		[Fact]
+		public void MapPutsAButtonAndMarkerOnEveryLocation()
+		{
+			Isolated.OnMap(MapBuilt);
+		}
+
+		private static void MapBuilt(Session game)
+		{
+			MapAnchor forest = Anchor(1);
+			MapAnchor caves = Anchor(2);
+			Assert.Same(forest.LocationButton, MapHUD.Get.locations.transform.Find("Location_1").GetComponent<MapLocationButton>());
+			Assert.Same(caves.LocationButton, MapHUD.Get.locations.transform.Find("Location_2").GetComponent<MapLocationButton>());
+			Assert.False(forest.LocationButton.Locked);
+			Assert.True(caves.LocationButton.Locked);
+			Assert.Equal("5", caves.LocationButton.locationMinLevelLabel.text);
+			Assert.NotNull(caves.locked.transform.Find("LocationEffect"));
+			Assert.Null(forest.locked.transform.Find("LocationEffect"));
+			// the map flies to the story quest's location and shows only its button
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == forest, 300);
+			WaitForCamera(game);
+			Assert.True(forest.LocationButton.IsVisible);
+			Assert.True(forest.LocationButton.btnEnter.isEnabled);
+			Assert.False(caves.LocationButton.IsVisible);
+			Assert.Contains("Locations/Location_1/BtnEnter [button]", game.Screen());
+		}
+
+		[Fact]
+		public void StoryProgressOpensALocationTheLevelNowReaches()
+		{
+			Isolated.OnMap(LevelReached);
+		}
+
+		private static void LevelReached(Session game)
+		{
+			MapAnchor caves = Anchor(2);
+			player.Player.Get.playerData.userLevel = 5;
+			EventManager.Get.FireEvent(EngineEvent.STORY_PROGRESS_UPDATED);
+			game.Frames(1);
+			Assert.False(caves.LocationButton.Locked);
+			Assert.Null(caves.locked.transform.Find("LocationEffect"));
+			Assert.NotNull(caves.coin.transform.Find("BlueLight"));
+			Assert.NotNull(UserLocationsStorage.Get.getLocation(2));
+		}
+
+		[Fact]
+		public void LocationsUpdateDropsAndRestoresTheButtonOfADisabledLocation()
+		{
+			Isolated.OnMap(LocationDisabled);
+		}
+
+		private static void LocationDisabled(Session game)
+		{
+			MapAnchor caves = Anchor(2);
+			LocationsStorage.Get.getLocation(2).disabled = 1;
+			EventManager.Get.FireEvent(EngineEvent.LOCATIONS_UPDATED);
+			game.Frames(1);
+			Assert.True(caves.IsDisabled);
+			Assert.Null(MapHUD.Get.locations.transform.Find("Location_2"));
+			LocationsStorage.Get.getLocation(2).disabled = 0;
+			EventManager.Get.FireEvent(EngineEvent.LOCATIONS_UPDATED);
+			game.Frames(1);
+			Assert.False(caves.IsDisabled);
+			Assert.NotNull(MapHUD.Get.locations.transform.Find("Location_2"));
+			Assert.True(caves.LocationButton.Locked);
+		}
+
+		[Fact]
+		public void DragAndZoomButtonsMoveTheMapCamera()
+		{
+			Isolated.OnMap(DragAndZoom);
+		}
+
+		private static void DragAndZoom(Session game)
+		{
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == Anchor(1), 300);
+			WaitForCamera(game);
+			Vector3 start = MapCamera.localPosition;
+			game.Run("drag MapInput -200 -100");
+			Assert.True(MapCamera.localPosition.x > start.x + 100f, "x " + start.x + " -> " + MapCamera.localPosition.x);
+			Assert.True(MapCamera.localPosition.y > start.y + 50f, "y " + start.y + " -> " + MapCamera.localPosition.y);
+			Assert.False(MapHUD.Get.btnZoomIn.isEnabled);
+			game.Run("click BtnZoomOut");
+			WaitForCamera(game);
+			Camera camera = GlobalMap.Get.mapCameraController.mapCamera;
+			Assert.Equal(1, GlobalMap.Get.mapCameraController.CurrentZoomStep);
+			Assert.Equal(GlobalMap.Get.mapCameraController.defaultSize, camera.orthographicSize, 1);
+			Assert.True(MapHUD.Get.btnZoomIn.isEnabled);
+			Assert.Null(GlobalMap.Get.MapAnchorInZoom);
+			game.Run("click BtnZoomOut");
+			WaitForCamera(game);
+			Assert.Equal(GlobalMap.Get.mapCameraController.maxSize, camera.orthographicSize, 1);
+			Assert.False(MapHUD.Get.btnZoomOut.isEnabled);
+			game.Run("click BtnZoomIn");
+			WaitForCamera(game);
+			Assert.Equal(1, GlobalMap.Get.mapCameraController.CurrentZoomStep);
+		}
+
+		[Fact]
+		public void CameraStaysInsideTheMap()
+		{
+			Isolated.OnMap(CameraClamped);
+		}
+
+		private static void CameraClamped(Session game)
+		{
+			WaitForCamera(game);
+			game.Run("drag MapInput 5000 5000");
+			Camera camera = GlobalMap.Get.mapCameraController.mapCamera;
+			float halfWidth = camera.orthographicSize * camera.aspect;
+			Assert.Equal(-GlobalMapCamera.MAP_WIDTH * 0.5f + halfWidth, MapCamera.localPosition.x, 1);
+			Assert.Equal(-GlobalMapCamera.MAP_HEIGHT * 0.5f + camera.orthographicSize, MapCamera.localPosition.y, 1);
+			game.Run("drag MapInput -9000 -9000");
+			Assert.Equal(GlobalMapCamera.MAP_WIDTH * 0.5f - halfWidth, MapCamera.localPosition.x, 1);
+			// the top edge is lowered under the HUD's top panel
+			Assert.Equal(GlobalMapCamera.MAP_HEIGHT * 0.5f - camera.orthographicSize - 230f, MapCamera.localPosition.y, 1);
+		}
+
+		[Fact]
+		public void StoryButtonAndJoystickMoveTheMapUnlessAWindowIsOpen()
+		{
+			Isolated.OnMap(FlyAndJoystick);
+		}
+
+		private static void FlyAndJoystick(Session game)
+		{
+			WaitForCamera(game);
+			game.Run("drag MapInput 600 0");
+			Assert.NotEqual(Anchor(1).transform.localPosition.x, MapCamera.localPosition.x, 1);
+			game.Run("click BtnStory");
+			WaitForCamera(game);
+			Assert.Same(Anchor(1), GlobalMap.Get.MapAnchorInZoom);
+			Vector3 anchor = Anchor(1).transform.localPosition;
+			float x = MapCamera.localPosition.x;
+			game.Run("axis Horizontal 1");
+			game.Run("axis Horizontal 0");
+			Assert.Equal(x + GlobalMap.Get.mapInputController.joystickSpeed, MapCamera.localPosition.x, 1);
+			game.Run("click BtnSettings");
+			Assert.IsType<Settings>(WindowManager.Get.activeWindow);
+			x = MapCamera.localPosition.x;
+			game.Run("axis Horizontal 1");
+			game.Run("axis Horizontal 0");
+			Assert.Equal(x, MapCamera.localPosition.x, 1);
+		}
+
 		[Fact]
 		public void Diag()
 		{
@@ -22,37 +182,38 @@ namespace Tests
 			using (Session game = new Session(path))
 			{
 				System.Text.StringBuilder log = new System.Text.StringBuilder();
-				EngineLoop.Logged += (t, m) => log.AppendLine(t + ": " + m);
-				GameHost.RunUntil(() => ScreenManager.Get != null && ScreenManager.Get.activeScreen is GlobalMapScreen && !Preloader.isLoading, 1500);
+				EngineLoop.Logged += (t, m) => { if (!m.Contains("loopback") && !m.Contains("enter") && !m.Contains("ENTER")) log.AppendLine(t + ": " + m); };
+				game.WaitForMap();
 				foreach (Exception e in EngineLoop.Exceptions)
 				{
-					log.AppendLine(e.ToString());
+					log.AppendLine("EXC " + e);
 				}
 				EngineLoop.Exceptions.Clear();
-				foreach (string name in (Environment.GetEnvironmentVariable("W2_CLICKS") ?? "BtnShop").Split(','))
+				string cmds = Environment.GetEnvironmentVariable("W2_CMDS");
+				foreach (string line in cmds == null ? new string[0] : File.ReadAllLines(cmds))
 				{
+					log.AppendLine("> " + line);
 					try
 					{
-						game.Run("click " + name);
+						if (line == "screen")
+						{
+							log.Append(game.Screen());
+						}
+						else
+						{
+							game.Run(line);
+						}
 					}
 					catch (Exception e)
 					{
-						log.AppendLine("DIAG click failed " + e.Message);
+						log.AppendLine("error " + e.Message);
 					}
-					game.Frames(10);
-					log.AppendLine("DIAG " + name + " -> " + (WindowManager.Get.activeWindow == null ? "none" : WindowManager.Get.activeWindow.GetType().Name));
 					foreach (Exception e in EngineLoop.Exceptions)
 					{
-						log.AppendLine("DIAG " + e.ToString().Substring(0, Math.Min(1500, e.ToString().Length)));
+						log.AppendLine("EXC " + e);
 					}
 					EngineLoop.Exceptions.Clear();
-					if (Environment.GetEnvironmentVariable("W2_KEEP") == null)
-					{
-						WindowManager.Get.HideAllWindow();
-						game.Frames(5);
-					}
 				}
-				log.AppendLine(game.Screen());
 				File.WriteAllText("/tmp/w2/diag.txt", log.ToString());
 			}
 		}

@@ -56,24 +56,11 @@ namespace Tests
 			System.Text.StringBuilder log = new System.Text.StringBuilder();
 			EngineLoop.Logged += (t, m) => log.AppendLine(t + ": " + m);
 			GameHost.RunFrames(60);
-			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
-			player.PlayerSkills.Get.CurrentStars = 30;
-			log.AppendLine("==== pvp");
-			game.Run("click BtnPVP");
-			GameHost.RunFrames(30);
-			log.AppendLine(game.Screen());
-			game.Run("input InputName Tester");
-			game.Run("click BtnOk");
+			log.AppendLine("==== event active " + player.PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.Run("click BtnEvent");
 			GameHost.RunFrames(60);
-			log.AppendLine("==== after name");
+			log.AppendLine("==== after event click");
 			log.AppendLine(game.Screen());
-			game.Run("click BtnRob");
-			GameHost.RunFrames(60);
-			log.AppendLine("==== after rob");
-			log.AppendLine(game.Screen());
-			game.Run("click BtnStart");
-			GameHost.RunFrames(100);
-			log.AppendLine("==== after start");
 			foreach (Exception e in EngineLoop.Exceptions)
 			{
 				log.AppendLine(e.ToString());

@@ -106,15 +106,165 @@ namespace Tests
 			game.Run("click BtnOk");
 			Assert.Equal(0, PlayerInventory.Get.ItemCount(21));
 			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
-			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow);
-			System.Console.WriteLine("SCREEN2\n" + game.Screen());
+			Assert.False(WindowManager.Get.activeWindow is InfoWindow);
 
 			PlayerMoney.Get.AddRealMoney(5);
 			game.Run("click " + Card(21, "BtnBuy"));
-			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow);
+			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
+			Assert.Contains("Buy Double life?", game.Screen());
+			game.Run("click BtnOk");
 			Assert.Equal(1, PlayerInventory.Get.ItemCount(21));
 			Assert.Equal(3, PlayerMoney.Get.GetRealMoney());
 			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
+		}
+
+		/// <summary>
+		/// The starter suit gives the maximum energy; below it, energy comes back one point per
+		/// ENERGY_RECOVER seconds (the rest of an interval kept), and never above the maximum.
+		/// </summary>
+		[Fact]
+		public void EnergyRegeneratesOnePointPerIntervalUpToTheMaximum()
+		{
+			OnLoaded(EnergyRegeneration);
+		}
+
+		private static void EnergyRegeneration(Session game)
+		{
+			Assert.Equal(10, EnergyHelper.Get.GetMaxEnergyValue());
+			Assert.Equal(10, PlayerSkills.Get.getSkill("ENERGY"));
+
+			PlayerSkills.Get.SetSkill("ENERGY", 3);
+			game.Run("wait 1.5");
+			long now = GameInfo.Get.systemTime;
+			PlayerSkills.Get.SetSkill("ENERGY_UPTIME", now - 650);
+			game.WaitFor(() => PlayerSkills.Get.getSkill("ENERGY") != 3);
+			Assert.Equal(5, PlayerSkills.Get.getSkill("ENERGY"));
+			Assert.InRange(PlayerSkills.Get.getSkill("ENERGY_UPTIME"), now - 51, now - 48);
+
+			PlayerSkills.Get.SetSkill("ENERGY_UPTIME", now - 3000);
+			game.WaitFor(() => PlayerSkills.Get.getSkill("ENERGY") != 5);
+			Assert.Equal(10, PlayerSkills.Get.getSkill("ENERGY"));
+		}
+
+		/// <summary>
+		/// Experience past two thresholds raises the level twice, grants the level's bonus, fills the
+		/// energy and shows the level-up window.
+		/// </summary>
+		[Fact]
+		public void ExperienceRaisesTheLevelGrantsItsBonusAndShowsTheWindow()
+		{
+			OnLoaded(LevelUp);
+		}
+
+		private static void LevelUp(Session game)
+		{
+			Assert.Equal(1, Player.Get.GetUserLevel());
+			int gold = PlayerMoney.Get.GetGameMoney();
+			PlayerSkills.Get.SetSkill("ENERGY", 2);
+
+			PlayerSkills.Get.AddSkill("EXP", 350);
+			Assert.Equal(3, Player.Get.GetUserLevel());
+			Assert.Equal(gold + 100, PlayerMoney.Get.GetGameMoney());
+			Assert.Equal(10, PlayerSkills.Get.getSkill("ENERGY"));
+			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow);
+			Assert.Equal("3", ((LevelUpWindow)WindowManager.Get.activeWindow).levelLabel.text);
+
+			PlayerSkills.Get.AddSkill("EXP", 100);
+			Assert.Equal(3, Player.Get.GetUserLevel());
+		}
+
+		/// <summary>
+		/// The path of a button on the equipment card that shows that artikul.
+		/// </summary>
+		private static string Gear(int artikulId, string button)
+		{
+			foreach (EquipScrollItem item in EquipmentWindow.Get.GetComponentsInChildren<EquipScrollItem>())
+			{
+				if (item.artikulData != null && item.artikulData.id == artikulId)
+				{
+					return PathOf(item.transform) + "/Face/" + button;
+				}
+			}
+			throw new System.ArgumentException("no card " + artikulId);
+		}
+
+		private static void OpenEquipmentTab(Session game, int tab)
+		{
+			game.Run("click BtnEquipment");
+			game.WaitFor(() => EquipmentWindow.Get != null && EquipmentWindow.Get.picker.scrollView.draggablePanel.onDragStart != null);
+			game.Run("click Tab" + tab);
+		}
+
+		private static int Equipped(PuppetSlotType slot)
+		{
+			EquipmentData gear = EquipmentStorage.Get.GetObjectById(UserEquipmentStorage.Get.GetObjectBySlotType(slot, 0).GearId);
+			return gear == null ? 0 : gear.ArtikulId;
+		}
+
+		/// <summary>
+		/// The equipment window from the map: the axe is bought for its gold, worn in place of the
+		/// starter sword (its damage counts), and the gloves are taken off.
+		/// </summary>
+		[Fact]
+		public void EquipmentBuysWearsAndTakesOffGear()
+		{
+			OnLoaded(BuyWearTakeOff);
+		}
+
+		private static void BuyWearTakeOff(Session game)
+		{
+			PlayerMoney.Get.AddGameMoney(150);
+			OpenEquipmentTab(game, 2);
+			Assert.Equal(157, Equipped(PuppetSlotType.SLOT_WEAPON));
+			Assert.Equal(5, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
+
+			game.Run("click " + Gear(158, "BtnBuy"));
+			Assert.Equal(50, PlayerMoney.Get.GetGameMoney());
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(158));
+
+			game.Run("click " + Gear(158, "BtnEquip"));
+			Assert.Equal(158, Equipped(PuppetSlotType.SLOT_WEAPON));
+			Assert.Equal(8, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
+			Assert.Contains("BtnEquip", Gear(157, "BtnEquip"));
+
+			game.Run("click Tab5");
+			Assert.Equal(471, Equipped(PuppetSlotType.SLOT_GLOVE));
+			game.Run("click " + Gear(471, "BtnUnequip"));
+			Assert.Equal(0, Equipped(PuppetSlotType.SLOT_GLOVE));
+		}
+
+		/// <summary>
+		/// An upgrade waits for the grade's level, is refused without its price, and with both
+		/// raises the grade, spends the gold and the new grade's damage counts.
+		/// </summary>
+		[Fact]
+		public void EquipmentUpgradeNeedsTheLevelAndTheMoney()
+		{
+			OnLoaded(Upgrade);
+		}
+
+		private static void Upgrade(Session game)
+		{
+			PlayerMoney.Get.AddGameMoney(40);
+			OpenEquipmentTab(game, 2);
+			game.Run("click " + Gear(157, "BtnUpgrade"));
+			Assert.Null(UpgradeItemWindow.Get);
+			Assert.Equal(0, UserArtikulsStorage.Get.GetArtikul(157).grade);
+
+			PlayerSkills.Get.AddSkill("EXP", 100);
+			game.Run("click " + Gear(157, "BtnUpgrade"));
+			game.WaitFor(() => UpgradeItemWindow.Get != null);
+			game.Run("click BtnOk");
+			Assert.Equal(0, UserArtikulsStorage.Get.GetArtikul(157).grade);
+			Assert.Equal(40, PlayerMoney.Get.GetGameMoney());
+
+			PlayerMoney.Get.AddGameMoney(20);
+			game.Run("click " + Gear(157, "BtnUpgrade"));
+			game.WaitFor(() => UpgradeItemWindow.Get != null);
+			game.Run("click BtnOk");
+			Assert.Equal(1, UserArtikulsStorage.Get.GetArtikul(157).grade);
+			Assert.Equal(10, PlayerMoney.Get.GetGameMoney());
+			Assert.Equal(7, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
 		}
 
 		[Fact]
@@ -125,11 +275,12 @@ namespace Tests
 
 		private static void ExploreBody(Session game)
 		{
-			PlayerMoney.Get.AddGameMoney(100);
-			OpenShopTab(game, 3);
-			game.Run("click " + Card(21, "BtnBuy"));
+			PlayerMoney.Get.AddGameMoney(500);
+			game.Run("click BtnEquipment");
+			game.Frames(20);
+			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow);
+			game.Run("click Tab2");
 			game.Frames(5);
-			System.Console.WriteLine("MONEY " + PlayerMoney.Get.GetGameMoney() + " " + PlayerMoney.Get.GetRealMoney() + " active " + WindowManager.Get.activeWindow);
 			System.Console.WriteLine("SCREEN1\n" + game.Screen());
 		}
 	}

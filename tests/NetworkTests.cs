@@ -143,7 +143,7 @@ namespace Tests
 				new OfflineCmdContentGroupsOverride().run();
 				game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 250);
 				Assert.Equal(0, TicketManager.Get.Size());
-				Assert.Equal(0, ServerPlayer(game).tickets.Count);
+				Assert.Empty(ServerPlayer(game).tickets);
 				Assert.Equal(7, DRNetworkClient.Get.bankVersion);
 				Assert.Equal(2000000000L, UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END));
 
@@ -376,7 +376,6 @@ namespace Tests
 				ServerPlayer(game).udid = "another-device";
 				DRNetworkClient.Get.reauthNeeded();
 				game.WaitFor(() => BackupListWindow.Get != null);
-				System.IO.File.WriteAllText("/tmp/w1b/backup-screen.txt", game.Screen());
 				BackupItem item = BackupListWindow.Get.GetComponentInChildren<BackupItem>();
 				Assert.Equal(Player.Get.playerData.userLevel.ToString(), item.levelLabel.text);
 				game.Run("click BtnRestore");

@@ -34,3 +34,44 @@ namespace Tests
 		}
 	}
 }
+namespace Tests
+{
+	public class RunStoryScratch
+	{
+		[Fact]
+		public void Scratch()
+		{
+			Isolated.Run(Body);
+		}
+
+		private static void Body()
+		{
+			using (Session game = new Session())
+			{
+				game.WaitFor(() => game.Screen().Contains("\"Skip\""));
+				game.Run("click Skip");
+				game.WaitFor(() => !CutScenesPlayer.Get.IsPlay);
+				game.Frames(30);
+				MissionsManager.instance.CheckMissionFindExit();
+				ExitLocationHUD.Show(MissionsManager.instance.GetCurrentQuestId(), player.PlayerLevelInfo.Get.CurrentLocationId, MazeGenerator.MazeGen.GetLastLevelId, 12, false);
+				for (int i = 0; i < 8; i++)
+				{
+					game.Frames(40);
+					System.Console.WriteLine("---- " + i + " state " + (ExitLocationHUD.Get == null ? "none" : ExitLocationHUD.Get.State.ToString()) + " cut " + CutScenesPlayer.Get.IsPlay);
+					System.Console.WriteLine(game.Screen());
+				}
+				game.Run("click backgroundTouchCatcher");
+				game.Frames(60);
+				game.Run("click backgroundTouchCatcher");
+				game.Frames(10);
+				System.Console.WriteLine("---- after tap " + (ExitLocationHUD.Get == null ? "none" : ExitLocationHUD.Get.State.ToString()));
+				System.Console.WriteLine(game.Screen());
+				game.Run("click btnGetReward");
+				game.Frames(60);
+				System.Console.WriteLine("---- after reward, quest done " + player.PlayerQuest.Instance.IsFirstStoryQuestComplete() + " screen " + ScreenManager.Get.activeScreen);
+				System.Console.WriteLine(game.Screen());
+				foreach (System.Exception e in EngineLoop.Exceptions) System.Console.WriteLine("EXC " + e);
+			}
+		}
+	}
+}

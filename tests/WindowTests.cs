@@ -68,19 +68,22 @@ namespace Tests
 			{
 				game.WaitFor(() => ScreenManager.Get != null && ScreenManager.Get.isRunMode && !Preloader.isLoading);
 
+				// the intro's cut scene takes no back key
+				if (CutScenesPlayer.Get.IsPlay)
+				{
+					game.Run("back");
+					Assert.Null(WindowManager.Get.activeWindow);
+					game.Run("click Skip");
+					game.WaitFor(() => !CutScenesPlayer.Get.IsPlay);
+				}
+
 				game.Run("back");
 				Assert.NotNull(RunWndPauseBuy.Get);
 				Assert.Equal(0f, Time.timeScale);
 
 				game.Run("back");
 				Assert.Contains("Leave the level? Your progress in it will be lost.", game.Screen());
-				System.Text.StringBuilder log = new System.Text.StringBuilder();
-				EngineLoop.Exceptions.Clear();
-				log.AppendLine("found " + Commands.Find("No") + " active " + WindowManager.Get.activeWindow + " id " + WindowManager.Get.activeWindow.windowParams.windowId + " info id " + InfoWindow.Get.windowParams.windowId);
 				game.Run("click No");
-				foreach (System.Exception e in EngineLoop.Exceptions) log.AppendLine(e.ToString());
-				log.AppendLine(game.Screen());
-				System.IO.File.WriteAllText("/tmp/w1a/diag.txt", log.ToString());
 				Assert.Null(InfoWindow.Get);
 				Assert.Same(RunWndPauseBuy.Get, WindowManager.Get.activeWindow);
 				Assert.True(ScreenManager.Get.isRunMode);
@@ -121,7 +124,7 @@ namespace Tests
 			// a second info window replaces the first
 			InfoWindow.Show(InfoWindowParameters.infoWindowsNoInternet);
 			game.Frames(1);
-			Assert.Null(first);
+			Assert.True(first == null);
 			Assert.Contains("Check your internet connection and try again.", game.Screen());
 
 			// the settings open above it in a queue of their own; the info window waits below
@@ -242,7 +245,7 @@ namespace Tests
 			Assert.Single(Object.FindObjectsOfType(typeof(SpinnerWindow)));
 
 			game.Run("wait 21");
-			Assert.True(spinner.cancelButton.gameObject.activeSelf);
+			Assert.True(spinner.cancelButton.gameObject.activeSelf, string.Join("\n", EngineLoop.Exceptions) + " t=" + typeof(SpinnerWindow).GetField("_spinningTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(spinner));
 
 			spinner.CancelCommand();
 			game.Frames(1);

@@ -200,6 +200,9 @@ namespace evbenia
 				else
 					deployStorages.Add(_storages[i]);
 			}
+			// The user loads first: a cheat found while loading another table blocks that user.
+			if (userStorages.Remove(UserStorage.Get))
+				userStorages.Insert(0, UserStorage.Get);
 			_totalStorageForLoadCount = deployStorages.Count + userStorages.Count;
 
 			for (int i = 0; i < deployStorages.Count; ++i)

@@ -141,9 +141,17 @@ namespace player
 			return new CommandResult(0);
 		}
 
+		/// <summary>
+		/// The location's bonus joins the items gathered in the run, once per run.
+		/// </summary>
 		public void ReceiveLocationBonusItems(int locationId)
 		{
 			_isLocationStarted = false;
+			LocationData location = LocationsStorage.Get.getLocation(locationId);
+			if (location != null)
+			{
+				RunModeBonusManager.Get.SaveLocationBonus(BonusesStorage.Get.run(location.bonusId));
+			}
 		}
 
 		#endregion
