@@ -113,6 +113,8 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/RatingPVPWindow@phone", RatingPvP);
 			Resources.RegisterPrefab("UI/tablet/EnterPVP", EnterPvP);
 			Resources.RegisterPrefab("UI/phone/EnterPVP@phone", EnterPvP);
+			Resources.RegisterPrefab("UI/tablet/HolidayEventWindow", HolidayEvent);
+			Resources.RegisterPrefab("UI/phone/HolidayEventWindow@phone", HolidayEvent);
 			Resources.RegisterPrefab("UI/tablet/BackupListWindow", BackupList);
 			Resources.RegisterPrefab("UI/phone/BackupListWindow@phone", BackupList);
 		}
@@ -178,6 +180,32 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The holiday event window: the event card with three step slots (buy and find buttons),
+		/// three reward slots and the take-reward button, and the hero picture.
+		/// </summary>
+		private static void HolidayEvent(GameObject prefab)
+		{
+			Window(prefab);
+			HolidayEventWindow window = prefab.GetComponent<HolidayEventWindow>();
+			window.heroRT = Child(prefab, "HeroRT", "UITexture", "EquipmentHeroRT").GetComponent<EquipmentHeroRT>();
+			HolidayEventSlot slot = Child(prefab, "EventSlot", "HolidayEventSlot").GetComponent<HolidayEventSlot>();
+			window.eventSlot = slot;
+			slot.eventSlots = new EventStepSlot[3];
+			slot.rewardSlots = new HolidayEventRewardSlot[3];
+			for (int i = 0; i < 3; i++)
+			{
+				EventStepSlot step = Child(slot.gameObject, "Step" + (i + 1), "UIWidget", "EventStepSlot").GetComponent<EventStepSlot>();
+				step.buttonBuy = Button(step.gameObject, "BtnBuy", step, "OnButtonBuy", out step.buttonBuyLabel).GetComponent<UIButton>();
+				step.buttonFind = Button(step.gameObject, "BtnFind", step, "OnButtonFind", out step.buttonFindLabel).GetComponent<UIButton>();
+				step.gameObject.SetActive(false);
+				slot.eventSlots[i] = step;
+				slot.rewardSlots[i] = Child(slot.gameObject, "Reward" + (i + 1), "UIWidget", "HolidayEventRewardSlot").GetComponent<HolidayEventRewardSlot>();
+				slot.rewardSlots[i].gameObject.SetActive(false);
+			}
+			slot.slotReward = (UISprite)Button(slot.gameObject, "BtnTakeReward", slot, "OnRewardClick", out slot.buttonRewardLabel);
+		}
+
+		/// <summary>
 		/// The house window: four floor tabs, the card list (rows of three cards, each card with its
 		/// buy, unlock and upgrade buttons), the floor upgrade, enter and close buttons.
 		/// </summary>
@@ -237,6 +265,10 @@ namespace Host
 		{
 			Resources.RegisterPrefab("UI/tablet/Settings", SettingsPrefab);
 			Resources.RegisterPrefab("UI/phone/Settings@phone", SettingsPrefab);
+			Resources.RegisterPrefab("UI/tablet/Spinner", SpinnerPrefab);
+			Resources.RegisterPrefab("UI/phone/Spinner@phone", SpinnerPrefab);
+			Resources.RegisterPrefab("UI/tablet/RunWndSimple", RetryPrefab);
+			Resources.RegisterPrefab("UI/phone/RunWndSimple@phone", RetryPrefab);
 			Resources.RegisterPrefab("UI/tablet/RunWndPauseBuy", PausePrefab);
 			Resources.RegisterPrefab("UI/phone/RunWndPauseBuy@phone", PausePrefab);
 			for (int i = 0; i < InfoWindows.GetLength(0); i++)
@@ -250,6 +282,29 @@ namespace Host
 				Resources.RegisterPrefab("UI/tablet/" + InfoWindows[i, 0], setup);
 				Resources.RegisterPrefab("UI/phone/" + InfoWindows[i, 0] + "@phone", setup);
 			}
+		}
+
+		/// <summary>
+		/// The spinner: its cancel button with the label, which cancels the command it waits for.
+		/// </summary>
+		private static void SpinnerPrefab(GameObject prefab)
+		{
+			Window(prefab);
+			SpinnerWindow window = prefab.GetComponent<SpinnerWindow>();
+			window.cancelButton = Button(prefab, "BtnCancel", window, "CancelCommand", out window.cancelButtonLabel).GetComponent<UISprite>();
+		}
+
+		/// <summary>
+		/// The window after a death in a run: retry (for energy, or stars in PvP), revive for
+		/// gems and leave the level, each button with its label.
+		/// </summary>
+		private static void RetryPrefab(GameObject prefab)
+		{
+			Window(prefab);
+			RunWndSimple window = prefab.GetComponent<RunWndSimple>();
+			window.buttonRetry = Button(prefab, "BtnRetry", window, "OnBtnRetryClick", out window.btnRetryLabel);
+			window.btnRessurect = Button(prefab, "BtnRessurect", window, "OnBtnRessurectClick", out window.btnRessurectLabel).GetComponent<UISprite>();
+			Button(prefab, "BtnExit", window, "OnBtnExitClick", out window.btnExitLabel);
 		}
 
 		/// <summary>
@@ -337,8 +392,13 @@ namespace Host
 			Register("PC/Weapon/Melee/Sword/Prefabs/Sword", "BaseMeleeWeapon");
 			Register("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", "BaseDistanceWeapon");
 			Register("PC/Weapon/Distance/Shells/Bolt/Prefabs/Bolt", "CrossbowArrow");
+			Resources.RegisterBuiltPrefab("Objects/Barrel", Barrel);
+			Resources.RegisterBuiltPrefab("Enemies/Rat", Rat);
+			Register("Enemies/MOBFloorPlane", "MOBFloorPlane");
+			Register("Enemies/MOBHealthBar", "MOBHealthBar");
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
 			Resources.RegisterPrefab("Halls/FinalGate", Hall);
+			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
 		}
 
 		/// <summary>
@@ -361,12 +421,44 @@ namespace Host
 			eagle.SetActive(false);
 			PlayerMotor motor = hero.GetComponent<PlayerMotor>();
 			motor.Speeds = new float[] { 0f, 0f, 2f, 4f, 10f, 14f };
+			motor.gravityAcceleration = 30f;
+			hero.GetComponent<CharacterController>().isGrounded = true;
 			motor.Eagle = eagle;
 			motor.CinematicFollowObject = Child(hero, "CinematicFollowObject");
+			PlayerPuppetMaterials materials = hero.GetComponent<PlayerPuppetMaterials>();
+			materials.MaterialSet = new PlayerMatSet[5];
+			for (int i = 0; i < materials.MaterialSet.Length; i++)
+			{
+				materials.MaterialSet[i] = new PlayerMatSet();
+				materials.MaterialSet[i].Name = (PlayerMatSetType)i;
+				materials.MaterialSet[i].TargetParts = new GameObject[0];
+			}
+			PlayerEffectPoints points = hero.GetComponent<PlayerEffectPoints>();
+			points.UpperPoint = Child(hero, "UpperPoint");
+			points.LowerPoint = Child(hero, "LowerPoint");
 			hero.GetComponent<MeleeWeaponControl>().weaponStruct = new[] { Weapon(hero, "Sword") };
 			DistanceWeaponControl crossbow = hero.GetComponent<DistanceWeaponControl>();
 			crossbow.weaponStruct = new[] { Weapon(hero, "Crossbow") };
 			crossbow.ShellName = "Bolt";
+		}
+
+		/// <summary>
+		/// A barrel: the obstacle that hurts the runner who runs into it.
+		/// </summary>
+		private static void Barrel(GameObject barrel)
+		{
+			Child(barrel, "ColliderDamage", "BoxCollider", "AudioPointer", "Damage");
+		}
+
+		/// <summary>
+		/// A rat: its motor, animation and mind on the root, the animated model and the collider
+		/// that bites the runner.
+		/// </summary>
+		private static void Rat(GameObject rat)
+		{
+			AddScripts(rat, "CharacterController", "AudioPointer", "MOBEffects", "BaseEnemyAnimation", "RatMotor", "RatAI");
+			Child(rat, "Model", "Animator");
+			Child(rat, "ColliderDamage", "BoxCollider", "Damage");
 		}
 
 		/// <summary>
@@ -557,6 +649,16 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/Equipment@phone", Equipment);
 			Resources.RegisterPrefab("UI/tablet/UpgradeItemWindow", UpgradeItem);
 			Resources.RegisterPrefab("UI/phone/UpgradeItemWindow@phone", UpgradeItem);
+			Resources.RegisterPrefab("UI/tablet/LevelUpWindow", LevelUp);
+			Resources.RegisterPrefab("UI/phone/LevelUpWindow@phone", LevelUp);
+			Resources.RegisterPrefab("UI/tablet/Collections", Collections);
+			Resources.RegisterPrefab("UI/phone/Collections@phone", Collections);
+			Resources.RegisterPrefab("UI/tablet/RequisiteShop", RequisiteShopPrefab);
+			Resources.RegisterPrefab("UI/phone/RequisiteShop@phone", RequisiteShopPrefab);
+			Resources.RegisterPrefab("UI/tablet/CollectionsNotify", CollectionsNotify);
+			Resources.RegisterPrefab("UI/phone/CollectionsNotify@phone", CollectionsNotify);
+			Resources.RegisterPrefab("UI/tablet/MiniShop", MiniShopPrefab);
+			Resources.RegisterPrefab("UI/phone/MiniShop@phone", MiniShopPrefab);
 			Resources.RegisterPrefab("UI/tablet/BankWindow", Bank);
 			Resources.RegisterPrefab("UI/phone/BankWindow@phone", Bank);
 			Resources.RegisterPrefab("UI/tablet/MiniBankWindow", MiniBank);
@@ -565,6 +667,22 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/InputDialog@phone", Input);
 			Resources.RegisterPrefab("UI/tablet/TutorialHUD", Tutorial);
 			Resources.RegisterPrefab("UI/phone/TutorialHUD@phone", Tutorial);
+			Resources.RegisterPrefab("UI/tablet/DiscountWindow", Discount);
+			Resources.RegisterPrefab("UI/phone/DiscountWindow@phone", Discount);
+		}
+
+		/// <summary>
+		/// The discount offer: the hero wearing the item, buy, bonus info and close.
+		/// </summary>
+		private static void Discount(GameObject root)
+		{
+			Window(root);
+			DiscountWindow window = root.GetComponent<DiscountWindow>();
+			window.heroRT = Child(root, "HeroRT", "UITexture", "EquipmentHeroRT").GetComponent<EquipmentHeroRT>();
+			UILabel label;
+			Button(root, "BtnBuy", window, "OnBuyClick", out window.BuyButtonLabel);
+			Button(root, "BtnInfo", window, "OnInfoClick", out label);
+			Button(root, "BtnClose", window, "OnCloseButton", out label);
 		}
 
 		/// <summary>
@@ -721,6 +839,154 @@ namespace Host
 				}
 			}
 			LinkToRoot(root);
+		}
+
+		/// <summary>
+		/// The collections window: three tabs wired to tabAction1..3, the close and search
+		/// buttons, the bottom panel (five item slots, four requisite slots, the charge and
+		/// requisite buttons), the charge animation and a picker of three rows of two set entries;
+		/// the parts point back at the window.
+		/// </summary>
+		private static void Collections(GameObject root)
+		{
+			Window(root);
+			CollectionWindow window = root.GetComponent<CollectionWindow>();
+			UILabel label;
+			GameObject frame = Child(root, "Window", "UIWidget");
+			window.closeButton = (UISprite)Button(frame, "CloseButton", window, "OnCloseClick", out label);
+			window.searchBtn = Button(root, "BtnSearch", window, "OnSearchClick", out window.searchBtnLabel).GetComponent<UIButton>();
+			window.searchInput = Child(root, "Search", "UIInput").GetComponent<UIInput>();
+			window.searchInput.label = Child(window.searchInput.gameObject, "Label", "UILabel").GetComponent<UILabel>();
+			window.collectionTabs = Child(root, "Tabs", "CollectionTabs").GetComponent<CollectionTabs>();
+			window.collectionTabs.tabs = new CollectionTab[3];
+			for (int i = 0; i < 3; i++)
+			{
+				UILabel name;
+				GameObject tab = Button(window.collectionTabs.gameObject, "Tab" + (i + 1), window, "tabAction" + (i + 1), out name).gameObject;
+				window.collectionTabs.tabs[i] = (CollectionTab)Scenes.Add(tab, "CollectionTab");
+				window.collectionTabs.tabs[i].tabName = name;
+			}
+			CollectionBottomPanel bottom = Child(root, "BottomPanel", "CollectionBottomPanel").GetComponent<CollectionBottomPanel>();
+			window.bottomPanel = bottom;
+			bottom.chargeButton = Button(bottom.gameObject, "BtnCharge", bottom, "onChargeButton", out bottom.chargeButtonLabel).GetComponent<UIButton>();
+			Button(bottom.gameObject, "BtnRequisites", bottom, "OnRequisitesClick", out label);
+			bottom.itemSlots = new List<CollectionItemSlot>();
+			for (int i = 0; i < 5; i++)
+			{
+				bottom.itemSlots.Add(Child(bottom.gameObject, "Item" + i, "CollectionItemSlot").GetComponent<CollectionItemSlot>());
+				bottom.itemSlots[i].bottomPanel = bottom;
+			}
+			bottom.requisitSlots = new List<CollectionRequisitSlot>();
+			for (int i = 0; i < 4; i++)
+			{
+				bottom.requisitSlots.Add(Child(bottom.gameObject, "Requisite" + i, "CollectionRequisitSlot").GetComponent<CollectionRequisitSlot>());
+			}
+			window.chargeAnimator = Child(root, "ChargeAnimator", "ChargeAnimator").GetComponent<ChargeAnimator>();
+			window.chargeAnimator.bottomPanel = bottom;
+			window.scrollPicker = Child(root, "Picker", "CollectionPicker").GetComponent<CollectionPicker>();
+			window.scrollPicker.scrollView = Child(window.scrollPicker.gameObject, "ScrollView", "UIScrollView", "RSScrollView").GetComponent<RSScrollView>();
+			window.scrollPicker._widgets = new UIWidget[3];
+			for (int row = 0; row < 3; row++)
+			{
+				GameObject line = Child(window.scrollPicker.scrollView.gameObject, "Row" + row, "UIWidget");
+				window.scrollPicker._widgets[row] = line.GetComponent<UIWidget>();
+				CollectionScrollItemContainer container = (CollectionScrollItemContainer)Scenes.Add(line, "CollectionScrollItemContainer");
+				container.items = new List<CollectionScrollItem>();
+				for (int i = 0; i < 2; i++)
+				{
+					CollectionScrollItem item = Child(line, "Set" + i, "UISprite", "BoxCollider", "CollectionScrollItem").GetComponent<CollectionScrollItem>();
+					item.itemIndicators = new List<UISprite>();
+					for (int k = 0; k < 5; k++)
+					{
+						item.itemIndicators.Add(Child(item.gameObject, "Indicator" + k, "UISprite").GetComponent<UISprite>());
+					}
+					container.items.Add(item);
+				}
+			}
+			LinkToRoot(root);
+		}
+
+		/// <summary>
+		/// The collection notify: five item cells, the reward cell template of its grid, and the
+		/// charge, buy requisites and close buttons.
+		/// </summary>
+		private static void CollectionsNotify(GameObject root)
+		{
+			CollectionNotifyPanel panel = root.GetComponent<CollectionNotifyPanel>();
+			panel.items = new CollectionNotifyItem[5];
+			for (int i = 0; i < 5; i++)
+			{
+				panel.items[i] = Child(root, "Item" + i, "UIWidget", "CollectionNotifyItem").GetComponent<CollectionNotifyItem>();
+			}
+			panel.awardGrid = Child(root, "AwardGrid", "UIGrid").GetComponent<UIGrid>();
+			panel.awardItem = Child(root, "AwardItem", "UIWidget", "CollectionNotifyItem").GetComponent<UIWidget>();
+			panel.awardItem.gameObject.SetActive(false);
+			UILabel label;
+			Button(root, "BtnCharge", panel, "ChargeCollection", out panel.changeButtonLabel);
+			Button(root, "BtnBuyRequisites", panel, "BuyRequisites", out panel.buyRequisitesButtonLabel);
+			Button(root, "BtnClose", panel, "HidePanel", out label);
+		}
+
+		/// <summary>
+		/// A store card template (hidden): the item's name and price, its coin and gem backgrounds
+		/// and icons, and its buy, apply, info and find buttons.
+		/// </summary>
+		private static GameObject StoreCard(GameObject root)
+		{
+			GameObject card = Child(root, "StoreItem", "UIWidget", "StoreItem");
+			StoreItem item = card.GetComponent<StoreItem>();
+			item.itemName = Child(card, "Name", "UILabel").GetComponent<UILabel>();
+			item.itemPriceCost = Child(card, "Price", "UILabel").GetComponent<UILabel>();
+			item.backgrounds = new[] { Child(card, "Background", "UISprite").GetComponent<UISprite>(), Child(card, "BackgroundReal", "UISprite").GetComponent<UISprite>() };
+			item.priceTypes = new[] { Child(card, "Coin", "UISprite").GetComponent<UISprite>(), Child(card, "Ruby", "UISprite").GetComponent<UISprite>() };
+			item.buttonBuy = (UISprite)Button(card, "BtnBuy", item, "OnBuyButtonPress", out item.buttonBuyLabel);
+			item.buttonApply = (UISprite)Button(card, "BtnApply", item, "OnButtonApplyPress", out item.buttonApplyLabel);
+			UILabel label;
+			item.infoButton = (UISprite)Button(card, "BtnInfo", item, "OnInfoPress", out label);
+			item.findButton = (UISprite)Button(card, "BtnFind", item, "OnFindPress", out label);
+			card.SetActive(false);
+			return card;
+		}
+
+		/// <summary>
+		/// The mini shop: its grid of store cards and the close button.
+		/// </summary>
+		private static void MiniShopPrefab(GameObject root)
+		{
+			Window(root);
+			MiniShop shop = root.GetComponent<MiniShop>();
+			shop.itemsScroller = Child(root, "Scroller", "UIPanel", "UIScrollView").GetComponent<UIScrollView>();
+			shop.itemsGrid = Child(shop.itemsScroller.gameObject, "Grid", "UIGrid").GetComponent<UIGrid>();
+			shop.storeItem = StoreCard(root);
+			shop.closeButton = Button(root, "BtnClose", shop, "Hide", out shop.buttnCloseLabel);
+		}
+
+		/// <summary>
+		/// The requisite shop: its grid with the card template (a store item with its buy, apply,
+		/// info and find buttons) and the placeholder template, and the buy-all and charge buttons.
+		/// </summary>
+		private static void RequisiteShopPrefab(GameObject root)
+		{
+			Window(root);
+			RequisiteShop shop = root.GetComponent<RequisiteShop>();
+			shop.itemsScroller = Child(root, "Scroller", "UIPanel", "UIScrollView").GetComponent<UIScrollView>();
+			shop.itemsGrid = Child(shop.itemsScroller.gameObject, "Grid", "UIGrid").GetComponent<UIGrid>();
+			shop.fakeItem = Child(root, "FakeItem", "UIWidget");
+			shop.fakeItem.SetActive(false);
+			shop.storeItem = StoreCard(root);
+			shop.buyAllAndChangeButtonObject = Button(root, "BtnBuyAll", shop, "BuyAllAndCharge", out shop.buyAll);
+			shop.changeButtonObject = Button(root, "BtnCharge", shop, "ChangeCollectionNow", out shop.changeButtonLabel);
+		}
+
+		/// <summary>
+		/// The level-up window: its OK button.
+		/// </summary>
+		private static void LevelUp(GameObject root)
+		{
+			Window(root);
+			LevelUpWindow window = root.GetComponent<LevelUpWindow>();
+			UILabel label;
+			window.btnOk = Button(root, "BtnOk", window, "OnOkClick", out label).gameObject;
 		}
 
 		/// <summary>
@@ -899,6 +1165,9 @@ namespace Host
 			top.equipmentHero = Child(panel, "HeroFace", "UITexture", "EquipmentHeroRT").GetComponent<EquipmentHeroRT>();
 			top.equipmentHero.mode = EquipmentHeroRT.Mode.FACE;
 
+			hud.drop = Child(root, "Drop", "Drop").GetComponent<Drop>();
+			hud.drop.itemPrefab = Child(hud.drop.gameObject, "DropItem", "DropItem2");
+			hud.drop.shadowPrefab = Child(hud.drop.gameObject, "DropShadow", "UITexture");
 			hud.locations = Child(root, "Locations", new string[0]);
 			hud.locationPrefab = Child(root, "LocationPrefab", "MapLocationButton");
 			MapLocationButton location = hud.locationPrefab.GetComponent<MapLocationButton>();

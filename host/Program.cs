@@ -68,7 +68,12 @@ namespace Host
 			Dictionary<string, int> counts = new Dictionary<string, int>();
 			foreach (Exception e in EngineLoop.Exceptions)
 			{
-				string text = e.GetType().Name + ": " + e.Message.Split('\n')[0].Trim();
+				string message = e.Message.Split('\n')[0].Trim();
+				if (message.Length > 100 && message.IndexOf(". ") > 0)
+				{
+					message = message.Substring(0, message.IndexOf(". ") + 1);
+				}
+				string text = e.GetType().Name + ": " + message;
 				string trace = e.StackTrace;
 				if (trace != null)
 				{

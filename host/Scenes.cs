@@ -52,7 +52,8 @@ namespace Host
 			GameObject mainCamera = Make("Camera", rig.GetComponent<CameraController>().cameraDummy.transform, "Camera", "AudioListener");
 			mainCamera.tag = "MainCamera";
 
-			Make("ScreenManager", guiCamera.transform, "ScreenManager");
+			// The tutorial overlay is not in the scene: ScreenManager loads its prefab.
+			Make("ScreenManager", guiCamera.transform, "ScreenManager").GetComponent<ScreenManager>().tutorial = null;
 			GameObject audio = Make("AudioManager", null);
 			AudioManager audioManager = audio.AddComponent<AudioManager>();
 			audioManager.AudioSettingIdList = new AudioSettingId[] { Music("Setting1Music", 1) };
@@ -62,7 +63,7 @@ namespace Host
 			CutSceneHUD cutSceneHud = Make("CutScenesPlayer", null, "CutScenesPlayer").GetComponent<CutScenesPlayer>().hud;
 			cutSceneHud.skipLabel.transform.parent = cutSceneHud.skipButton.transform;
 			cutSceneHud.skipButton.onClick.Add(new EventDelegate(cutSceneHud, "OnSkipButtonClicked"));
-			Make("EffectsManager", null, "EffectsManager");
+			Make("EffectsManager", null, "EffectsManager", "EffectHolder");
 
 			GameObject manager = new GameObject("GameManager");
 			manager.SetActive(false);
@@ -72,8 +73,26 @@ namespace Host
 			Component gestures = Add(manager, "GestureRecognizer");
 			Set(gestures, "gestureSet", new GestureSet());
 			Add(manager, "MissionsManager");
+			Set(gameManager, "fontSettings", new[] { Fonts(manager, "en", true), Fonts(manager, "ru", false) });
 			EngineLoop.FillSerializedFields(manager);
 			manager.SetActive(true);
+		}
+
+		/// <summary>
+		/// The bitmap fonts of a language, by size; firstborne keeps the fonts the windows were
+		/// made with.
+		/// </summary>
+		private static BitmapFontSetting Fonts(GameObject manager, string lang, bool firstborne)
+		{
+			GameObject go = Make("Fonts_" + lang, manager.transform, "BitmapFontSetting");
+			BitmapFontSetting setting = go.GetComponent<BitmapFontSetting>();
+			setting.langCodes = new[] { lang };
+			setting.firstborne = firstborne;
+			setting.font8 = Make("Font8_" + lang, go.transform, "UIFont").GetComponent<UIFont>();
+			setting.font16 = Make("Font16_" + lang, go.transform, "UIFont").GetComponent<UIFont>();
+			setting.font32 = Make("Font32_" + lang, go.transform, "UIFont").GetComponent<UIFont>();
+			setting.font64 = Make("Font64_" + lang, go.transform, "UIFont").GetComponent<UIFont>();
+			return setting;
 		}
 
 		/// <summary>

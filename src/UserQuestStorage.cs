@@ -162,6 +162,10 @@ public sealed class UserQuestStorage : AbstractWriteableStorage<UserQuestData>
 		SaveObject(userQuest);
 
 		EventManager.Get.FireEvent((EngineEvent)GameEvent.USER_QUEST_FIN);
+
+		// The quests this one opens are queued and started.
+		QuestsStorage.Get.removeNextQuest(userQuest.questId);
+		QuestsStorage.Get.checkQuestStart();
 	}
 
 	/// <summary>

@@ -65,7 +65,7 @@ namespace Tests
 			game.Frames(1);
 			Assert.False(caves.LocationButton.Locked);
 			Assert.Null(caves.locked.transform.Find("LocationEffect"));
-			Assert.NotNull(caves.coin.transform.Find("BlueLight"));
+			Assert.Equal(0f, caves.LocationButton.locationMinLevel.alpha);
 			Assert.NotNull(UserLocationsStorage.Get.getLocation(2));
 		}
 
@@ -167,6 +167,182 @@ namespace Tests
 			game.Run("axis Horizontal 1");
 			game.Run("axis Horizontal 0");
 			Assert.Equal(x, MapCamera.localPosition.x, 1);
+		}
+
+		private static void OpensWindow<T>(Session game, string button) where T : BaseWindow2
+		{
+			game.Run("click " + button);
+			Assert.IsType<T>(WindowManager.Get.activeWindow);
+			WindowManager.Get.HideAllWindow();
+			game.Frames(2);
+			Assert.Null(WindowManager.Get.activeWindow);
+		}
+
+		[Fact]
+		public void HubButtonsOpenTheirWindows()
+		{
+			Isolated.OnMap(HubButtons);
+		}
+
+		private static void HubButtons(Session game)
+		{
+			WaitForCamera(game);
+			if (ScreenManager.Get.tutorial.IsShow())
+			{
+				// the menu stays closed while a tutorial shows
+				game.Run("click BtnMenu");
+				Assert.Null(MapMenu.Get);
+				while (ScreenManager.Get.tutorial.IsShow())
+				{
+					ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+					game.Frames(2);
+				}
+			}
+			game.Run("click BtnMenu");
+			Assert.IsType<MapMenu>(WindowManager.Get.activeWindow);
+			Assert.Contains("MapMenu/Items/BtnBank [button]", game.Screen());
+			OpensWindow<BankWindow>(game, "MapMenu/Items/BtnBank");
+			game.Run("click BtnMenu");
+			OpensWindow<EquipmentWindow>(game, "MapMenu/Items/BtnEquipment");
+			game.Run("click BtnMenu");
+			game.Run("click MapMenu/Items/BtnExit");
+			game.Frames(2);
+			Assert.Null(MapMenu.Get);
+			Assert.Null(WindowManager.Get.activeWindow);
+			OpensWindow<ShopInventoryWindow>(game, "BtnShop");
+			OpensWindow<CollectionWindow>(game, "BtnCollections");
+			OpensWindow<EquipmentWindow>(game, "BtnEquipment");
+			OpensWindow<HolidayEventWindow>(game, "BtnEvent");
+			OpensWindow<BankWindow>(game, "BtnAddGold");
+			OpensWindow<MiniShop>(game, "BtnAddLives");
+			OpensWindow<Settings>(game, "BtnSettings");
+			OpensWindow<EnterPvPNameWindow>(game, "BtnPVP");
+		}
+
+		[Fact]
+		public void HomeAndPvpNeedTheNetworkAndTheHouseTutorial()
+		{
+			Isolated.OnMap(HomeAndPvpLocks);
+		}
+
+		private static void HomeAndPvpLocks(Session game)
+		{
+			game.Run("click BtnHome");
+			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
+			Assert.Equal("need_power", info.infoWindowParameters.wndCode);
+			WindowManager.Get.HideAllWindow();
+			game.Frames(2);
+			EngineLoop.SetInternetReachability(NetworkReachability.NotReachable);
+			game.Run("click BtnPVP");
+			info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
+			Assert.Equal("error_enter_pvp", info.infoWindowParameters.wndCode);
+			WindowManager.Get.HideAllWindow();
+			game.Frames(2);
+			game.Run("click BtnHome");
+			info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
+			Assert.Equal("error_enter_pvp", info.infoWindowParameters.wndCode);
+		}
+
+		[Fact]
+		public void TopPanelShowsThePlayerAndCountsDownItsTimers()
+		{
+			Isolated.OnMap(TopPanel);
+		}
+
+		private static void TopPanel(Session game)
+		{
+			MapTopPanel top = MapHUD.Get.GetComponent<MapTopPanel>();
+			Assert.Equal(player.Player.Get.playerData.userLevel.ToString(), top.playerLevel.text);
+			Assert.Equal(PlayerMoney.Get.GetGameMoney().ToString(), top.goldCount.text);
+			Assert.Equal(player.PlayerSkills.Get.CurrentStars + "[bd7111]/" + player.PlayerSkills.Get.MaxStars + "[-]", top.starProgressLabel.text);
+			GameServerPlayer me = game.Server.GetPlayer(player.Player.Get.GetUserId());
+			me.shieldEnd = GameInfo.Get.systemTime + 3600;
+			UserSettingsStorage.Get.setLong(USER_SETTING.PLAYER_SHIELD_END, (long)me.shieldEnd);
+			game.WaitFor(() => top.shieldProgressLabel.text != "maphud.noshield", 200);
+			string shield = top.shieldProgressLabel.text;
+			game.WaitFor(() => top.shieldProgressLabel.text != shield, 1500);
+			Assert.True(string.CompareOrdinal(top.shieldProgressLabel.text, shield) < 0, shield + " -> " + top.shieldProgressLabel.text);
+			me.shieldEnd = 0;
+			UserSettingsStorage.Get.setLong(USER_SETTING.PLAYER_SHIELD_END, 0);
+			game.WaitFor(() => top.shieldProgressLabel.text == "maphud.noshield", 200);
+		}
+
+		[Fact]
+		public void QuestPanelListsSideQuestsAndPaysACompletedOne()
+		{
+			Isolated.OnMap(QuestPanel);
+		}
+
+		private static void QuestPanel(Session game)
+		{
+			MapQuestPanel panel = MapHUD.Get.mapQuestPanel;
+			Assert.Equal(PlayerMetaQuest.Get.GetActiveQuestsSorted().Count, panel.grid.transform.childCount);
+			Assert.Contains("QuestPanel/grid/0/questTitle", game.Screen());
+			UserMetaQuestData quest = UserMetaQuestStorage.Get.GetUserQuest(1);
+			quest.state = (int)MetaQuestState.Complete;
+			UserMetaQuestStorage.Get.SaveObject(quest);
+			MapHUD.Get.UpdateQuestPanel();
+			game.Frames(1);
+			int gold = PlayerMoney.Get.GetGameMoney();
+			game.Run("click QuestPanel/grid/0");
+			GameHost.RunUntil(() => PlayerMoney.Get.GetGameMoney() == gold + 100, 600);
+			Assert.True(PlayerMoney.Get.GetGameMoney() == gold + 100, gold + " " + PlayerMoney.Get.GetGameMoney() + " " + PlayerMetaQuest.Get.GetMetaQuestState(1) + " drop " + DropManager.Get.isPlaying + " tut " + ScreenManager.Get.tutorial.IsShow());
+			Assert.Equal(MetaQuestState.CompleteAndTakeReward, PlayerMetaQuest.Get.GetMetaQuestState(1));
+			game.Run("click QuestPanel/grid/0");
+			Assert.Equal(gold + 100, PlayerMoney.Get.GetGameMoney());
+		}
+
+		[Fact]
+		public void EnterLocationShowsTheQuestAndPlayStartsTheLevel()
+		{
+			Isolated.OnMap(EnterAndPlay);
+		}
+
+		private static void EnterAndPlay(Session game)
+		{
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == Anchor(1), 300);
+			game.Run("click Locations/Location_1/BtnEnter");
+			Assert.NotNull(EnterLocationHUD.Get);
+			Assert.Equal(EnterLocationHUD.EnterLocationStates.OPEN, EnterLocationHUD.Get.State);
+			Assert.Contains("EnterLocation/Opened/questText", game.Screen());
+			Assert.DoesNotContain("Buttons/BtnPlay [button]", game.Screen());
+			game.Run("click backgroundTouchCatcher");
+			Assert.Contains("Buttons/BtnPlay [button]", game.Screen());
+			game.Run("click BtnPlay");
+			Assert.Equal(EnterLocationHUD.EnterLocationStates.LOAD, EnterLocationHUD.Get.State);
+			game.WaitFor(() => PlayerLevelInfo.Get.CurrentLocationId == 1, 600);
+		}
+
+		[Fact]
+		public void TimeLockedLocationBuysOutForGems()
+		{
+			Isolated.OnMap(TimeLock);
+		}
+
+		private static void TimeLock(Session game)
+		{
+			PlayerLocation.instance.SaveTimeEndLockedLocation(1, GameInfo.Get.systemTime + 600);
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == Anchor(1), 300);
+			game.Run("click Locations/Location_1/BtnEnter");
+			Assert.Equal(EnterLocationHUD.EnterLocationStates.LOCKED_BY_TIME, EnterLocationHUD.Get.State);
+			LocationLockerTime locker = EnterLocationHUD.Get.enterLocationLocked.LocationLockedTime;
+			game.Frames(1);
+			Assert.StartsWith("00:", locker.Timer.text);
+			Assert.Equal("20", locker.ButtonPriceLabel.text);
+			PlayerMoney.Get.AddRealMoney(-PlayerMoney.Get.GetRealMoney() + 19);
+			game.Run("click TimeLock/BtnBuy");
+			Assert.True(PlayerLocation.instance.IsLocationLockedByTime(1));
+			Assert.Equal(19, PlayerMoney.Get.GetRealMoney());
+			WindowManager.Get.HideAllWindow();
+			game.Frames(2);
+			game.Run("click Locations/Location_1/BtnEnter");
+			locker = EnterLocationHUD.Get.enterLocationLocked.LocationLockedTime;
+			game.Frames(1);
+			PlayerMoney.Get.AddRealMoney(1);
+			game.Run("click TimeLock/BtnBuy");
+			Assert.False(PlayerLocation.instance.IsLocationLockedByTime(1));
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			Assert.NotEqual(EnterLocationHUD.EnterLocationStates.LOCKED_BY_TIME, EnterLocationHUD.Get.State);
 		}
 
 		[Fact]

@@ -1,72 +1,291 @@
 using System;
-using System.IO;
-using System.Reflection;
+using System.Linq;
 using evbenia;
 using Host;
+using player;
 using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+	/// <summary>
+	/// Quests, holiday events, the house and PvP, from the global map.
+	/// </summary>
 	public class MetaHouseTests
 	{
-		private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
+		private static GameServerPlayer Me(Session game)
+		{
+			return game.Server.GetPlayer(Player.Get.GetUserId());
+		}
+
+		private static double Now()
+		{
+			return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+		}
+
+		// ---- 32: quests
 
 		[Fact]
-		public void Diag()
+		public void LevelUpOpensTheNextStoryQuest()
 		{
-			LaterStart(DiagBody);
+			Isolated.OnMap(NextStoryQuest);
 		}
+
+		private static void NextStoryQuest(Session game)
+		{
+			Assert.Null(UserQuestStorage.Get.getUserQuest(2));
+			PlayerSkills.Get.Exp += 100;
+			game.WaitFor(() => Player.Get.GetUserLevel() == 2);
+			Assert.NotNull(UserQuestStorage.Get.getUserQuest(2));
+		}
+
+		[Fact]
+		public void StoryQuestWaitsForTheQuestItFollows()
+		{
+			Isolated.Run(QuestWaitsForItsLink);
+		}
+
+		private static void QuestWaitsForItsLink()
+		{
+			using (Session game = new Session())
+			{
+				game.WaitFor(() => StorageManager.Get.storagesInited);
+				Assert.False(PlayerQuest.Instance.IsQuestComplete(1));
+				PlayerSkills.Get.Exp += 100;
+				game.WaitFor(() => Player.Get.GetUserLevel() == 2);
+				Assert.Null(UserQuestStorage.Get.getUserQuest(2));
+			}
+		}
+
+		// ---- 33: holiday events
+
+		[Fact]
+		public void HolidayEventWindowShowsTheStepsAndFindsTheDrop()
+		{
+			Isolated.OnMap(HolidayEventFind);
+		}
+
+		private static void HolidayEventFind(Session game)
+		{
+			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.Run("click BtnEvent");
+			game.WaitFor(() => HolidayEventWindow.Get != null);
+			string screen = game.Screen();
+			Assert.Contains("Step1/needItem: \"/3\"", screen);
+			Assert.Contains("Step2/needItem: \"/1\"", screen);
+			game.Run("click Step1/BtnFind");
+			game.WaitFor(() => HolidayEventWindow.Get == null);
+			// The map points at the location where the step's item drops.
+			Assert.Equal("Location_1", Commands.Find("ArrowContainer(Clone)").transform.parent.parent.name);
+		}
+
+		[Fact]
+		public void EndedHolidayEventIsClosed()
+		{
+			Isolated.OnMap(HolidayEventEnds);
+		}
+
+		private static void HolidayEventEnds(Session game)
+		{
+			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			HolidayEventStorage.Get.GetEvent(1).timeEnd = GameInfo.Get.systemTime - 1;
+			game.WaitFor(() => !PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.Run("click BtnEvent");
+			game.WaitFor(() => HolidayEventWindow.Get != null);
+			Assert.False(HolidayEventWindow.Get.eventSlot.gameObject.activeSelf);
+			Assert.DoesNotContain("Step1", game.Screen());
+		}
+
+		// ---- 34: the house
+
+		[Fact]
+		public void HomeOpensFromTheMapAndBuysACard()
+		{
+			Isolated.OnMap(HomeBuysACard);
+		}
+
+		private static void HomeBuysACard(Session game)
+		{
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			PlayerMoney.Get.AddGameMoney(500, false);
+			int gold = PlayerMoney.Get.GetGameMoney();
+			game.Run("click BtnHome");
+			game.WaitFor(() => HomeWindow.Get != null);
+			// The first visit takes the base floor, with its default card.
+			Assert.Equal(0, Me(game).floors[4]);
+			Assert.Equal(0, Me(game).cards[10]);
+			Assert.Equal(4, UserHouseFloorStorage.Get.ObjectAt(0).floorId);
+			game.Run("click Home/Picker/Row1/Card2/BtnBuy");
+			game.WaitFor(() => UserHouseCardStorage.Get.GetHouseCardDataByCardId(11) != null);
+			Assert.Equal(0, Me(game).cards[11]);
+			Assert.Equal(gold - 50, PlayerMoney.Get.GetGameMoney());
+		}
+
+		[Fact]
+		public void CardBuyWithTooLittleGoldSendsNothing()
+		{
+			Isolated.OnMap(CardBuyTooPoor);
+		}
+
+		private static void CardBuyTooPoor(Session game)
+		{
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			PlayerMoney.Get.AddGameMoney(10, false);
+			game.Run("click BtnHome");
+			game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+			game.Run("click Home/Picker/Row1/Card2/BtnBuy");
+			game.Frames(60);
+			Assert.False(Me(game).cards.ContainsKey(11));
+			Assert.Null(UserHouseCardStorage.Get.GetHouseCardDataByCardId(11));
+			Assert.Equal(10, PlayerMoney.Get.GetGameMoney());
+		}
+
+		[Fact]
+		public void HomeStaysLockedBeforeTheFirstRobbery()
+		{
+			Isolated.OnMap(HomeLocked);
+		}
+
+		private static void HomeLocked(Session game)
+		{
+			game.Run("click BtnHome");
+			game.WaitFor(() => game.Screen().Contains("InfoWindowPvpLock"));
+			game.Frames(30);
+			Assert.Null(HomeWindow.Get);
+			Assert.Empty(Me(game).floors);
+		}
+
+		[Fact]
+		public void HouseIncomeIsPaidOnTheMap()
+		{
+			Isolated.OnMap(HouseIncome);
+		}
+
+		private static void HouseIncome(Session game)
+		{
+			int gold = PlayerMoney.Get.GetGameMoney();
+			// Floor 4 at grade 2 yields 30 gold an hour; two hours have passed.
+			Me(game).floors[4] = 2;
+			Me(game).lastCollect = Now() - 2 * 3600;
+			PlayerHouseNetwork.Get.GetHouseProfit();
+			game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 60);
+			Assert.Contains("HouseProfitNotify", game.Screen());
+		}
+
+		// ---- 35: PvP
 
 		/// <summary>
-		/// Runs the body on a later start of a player past the intro, once the storages are loaded.
+		/// Opens the PvP rating from the map, giving the player a PvP name first.
 		/// </summary>
-		private static void LaterStart(System.Action<Session> body)
+		private static void OpenRating(Session game)
 		{
-			string path = Environment.GetEnvironmentVariable("W6_PATH") ?? Session.NewDataPath();
-			MethodInfo invoke = typeof(Isolated).GetMethod("Invoke", Any);
-			Call(invoke, typeof(Session).GetMethod("FinishIntro"), new object[] { path });
-			Call(invoke, typeof(MetaHouseTests).GetMethod("RunLater", Any), new object[] { body.Method.Name, path });
+			game.Run("click BtnPVP");
+			game.WaitFor(() => EnterPvPNameWindow.Get != null);
+			game.Run("input InputName Tester");
+			game.Run("click BtnOk");
+			game.WaitFor(() => RatingPVPWindow.Get != null);
 		}
 
-		private static void Call(MethodInfo invoke, MethodInfo method, object[] args)
+		private static void GiveStars(int stars)
 		{
-			try
-			{
-				invoke.Invoke(null, new object[] { method, args });
-			}
-			catch (TargetInvocationException e)
-			{
-				System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-			}
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			PlayerSkills.Get.SetSkill("STAR_MAX", stars);
+			PlayerSkills.Get.CurrentStars = stars;
 		}
 
-		private static void RunLater(string method, string path)
+		[Fact]
+		public void RobberyFromTheMapIsFoughtAndRecorded()
 		{
-			using (Session game = new Session(path))
-			{
-				game.WaitFor(() => StorageManager.Get != null && StorageManager.Get.storagesInited && PlayerHouseNetwork.Get.PlayerRaiting != null);
-				System.Action<Session> body = (System.Action<Session>)Delegate.CreateDelegate(typeof(System.Action<Session>), typeof(MetaHouseTests).GetMethod(method, Any));
-				body(game);
-			}
+			Isolated.OnMap(Robbery);
 		}
 
-		private static void DiagBody(Session game)
+		private static void Robbery(Session game)
 		{
-			System.Text.StringBuilder log = new System.Text.StringBuilder();
-			EngineLoop.Logged += (t, m) => log.AppendLine(t + ": " + m);
-			GameHost.RunFrames(60);
-			log.AppendLine("==== event active " + player.PlayerHolidayEvents.Get.HaveActiveEvent());
-			game.Run("click BtnEvent");
-			GameHost.RunFrames(60);
-			log.AppendLine("==== after event click");
-			log.AppendLine(game.Screen());
-			foreach (Exception e in EngineLoop.Exceptions)
-			{
-				log.AppendLine(e.ToString());
-			}
-			log.AppendLine(game.Screen());
-			File.WriteAllText("/tmp/w6/diag.txt", log.ToString());
+			GiveStars(30);
+			OpenRating(game);
+			Assert.Equal("Tester", Me(game).name);
+			Assert.Contains("1. Bjorn 800", game.Screen());
+			game.Run("click BtnRob");
+			game.WaitFor(() => EnterPVPWindow.Get != null);
+			Assert.Contains("enemyName: \"Ragnar\"", game.Screen());
+			game.Run("click BtnStart");
+			game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
+			Assert.Equal(20, PlayerSkills.Get.CurrentStars);
+			GameServerBattle battle = Me(game).battleLog.Single();
+			Assert.Equal(1001, battle.defenderUid);
+			game.Run("click BtnContinue");
+			game.WaitFor(() => EnterPVPWindow.Get == null);
+			// The runner reaches the exit.
+			ExitLocationHUD.Show(MissionsManager.instance.GetCurrentQuestId(), PlayerLevelInfo.Get.CurrentLocationId, MazeGenerator.MazeGen.GetLastLevelId, 12, false);
+			game.WaitFor(() => battle.finished);
+			Assert.Equal(1, battle.result);
+			game.WaitFor(() => PlayerHouseNetwork.Get.PlayerRaiting.honor == battle.rewardHonor);
+			Assert.True(battle.rewardHonor > 0);
+		}
+
+		[Fact]
+		public void AttackOnAShieldedPlayerIsRefused()
+		{
+			Isolated.OnMap(ShieldedEnemy);
+		}
+
+		private static void ShieldedEnemy(Session game)
+		{
+			GiveStars(30);
+			OpenRating(game);
+			game.Run("click BtnRob");
+			game.WaitFor(() => EnterPVPWindow.Get != null);
+			game.Server.GetPlayer(1001).shieldEnd = Now() + 3600;
+			game.Run("click BtnStart");
+			game.WaitFor(() => game.Screen().Contains("pvp.shiled_is_active"));
+			Assert.Equal(30, PlayerSkills.Get.CurrentStars);
+			Assert.Empty(Me(game).battleLog);
+			Assert.Null(MazeGenerator.Get.PvPLoadInfo);
+		}
+
+		[Fact]
+		public void ShortPvPNameIsRefused()
+		{
+			Isolated.OnMap(ShortName);
+		}
+
+		private static void ShortName(Session game)
+		{
+			string name = Me(game).name;
+			game.Run("click BtnPVP");
+			game.WaitFor(() => EnterPvPNameWindow.Get != null);
+			game.Run("input InputName Abc");
+			game.Run("click BtnOk");
+			game.WaitFor(() => game.Screen().Contains("Enter_name_pvp.error"));
+			game.Frames(30);
+			Assert.NotNull(EnterPvPNameWindow.Get);
+			Assert.False(Player.Get.IsNamePlayerChangeForPvP());
+			Assert.Equal(name, Me(game).name);
+			Assert.Null(RatingPVPWindow.Get);
+		}
+
+		[Fact]
+		public void BattleLogListsTheRobberiesOfTheHouse()
+		{
+			Isolated.OnMap(BattleLog);
+		}
+
+		private static void BattleLog(Session game)
+		{
+			GameServerBattle battle = new GameServerBattle();
+			battle.battleId = 77;
+			battle.attackerUid = 1002;
+			battle.defenderUid = Me(game).uid;
+			battle.finished = true;
+			battle.result = 1;
+			battle.money = 25;
+			Me(game).battleLog.Add(battle);
+			OpenRating(game);
+			game.Run("click BtnLog");
+			game.WaitFor(() => game.Screen().Contains("pvp_log.title"));
+			string screen = game.Screen();
+			Assert.Contains("attacker_name: Freya", screen);
+			Assert.Contains("money: 25", screen);
 		}
 	}
 }

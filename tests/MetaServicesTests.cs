@@ -1,37 +1,308 @@
+using BoInterface;
 using evbenia;
+using Network.SocCommand;
 using player;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
+	/// <summary>
+	/// Music and sounds, tutorials, discounts, real-money purchases, achievements and
+	/// leaderboards, the integrations and the debug input dialogs.
+	/// </summary>
 	public class MetaServicesTests
 	{
-		[Fact]
-		public void BankBuysGemsOnlyWhenTheStorePays()
+		private static AudioSource Music(string name)
 		{
-			Isolated.Run(BankPurchase);
+			return CameraController.Get.transform.Find(name).GetComponent<AudioSource>();
 		}
 
-		private static void BankPurchase()
+		[Fact]
+		public void MapPlaysTheMenuMusicAndTheMusicSwitchMutesIt()
 		{
-			using (Session game = new Session())
+			Isolated.OnMap(MenuMusic);
+		}
+
+		private static void MenuMusic(Session game)
+		{
+			game.Frames(2);
+			Assert.True(Music("MenuMusic").isPlaying);
+			Assert.False(Music("Setting1Music").isPlaying);
+			Assert.False(Music("MenuMusic").mute);
+
+			PlayerSettings.IsMusicOn = false;
+			game.Frames(2);
+			Assert.True(Music("MenuMusic").mute);
+			Assert.Equal(0, UserSettingsStorage.Get.getInt(USER_SETTING.SETTINGS_MUSIC));
+
+			AudioManager.CurrentSettingId = 1;
+			game.Frames(2);
+			Assert.True(Music("Setting1Music").isPlaying);
+			Assert.True(Music("Setting1Music").mute);
+			Assert.False(Music("MenuMusic").isPlaying);
+		}
+
+		[Fact]
+		public void EnvironmentTracksFollowOneAnotherAndThunderPlaysItsSound()
+		{
+			Isolated.OnMap(EnvironmentAndThunder);
+		}
+
+		private static void EnvironmentAndThunder(Session game)
+		{
+			EnvironmentPlayer environment = CameraController.Get.GetComponent<EnvironmentPlayer>();
+			environment.play();
+			game.Frames(3);
+			Assert.True(environment.audio.isPlaying);
+			environment.pause();
+			Assert.True(environment.audio.mute);
+			environment.continuePlay();
+			Assert.False(environment.audio.mute);
+
+			GameObject storm = new GameObject("Storm");
+			storm.SetActive(false);
+			storm.AddComponent<ParticleSystem>();
+			AudioPointer pointer = storm.AddComponent<AudioPointer>();
+			pointer.AudioSourceName = new[] { "Thunder" };
+			Thunder thunder = storm.AddComponent<Thunder>();
+			thunder.MinActivationTime = 0.5f;
+			thunder.MaxActivationTime = 0.5f;
+			storm.SetActive(true);
+			game.Frames(2);
+			AudioSource sound = storm.transform.Find("Thunder").GetComponent<AudioSource>();
+			Assert.False(sound.isPlaying);
+			game.WaitFor(() => sound.isPlaying, 60);
+		}
+
+		[Fact]
+		public void TutorialPointsAtTheRoomThenAtTheStartButton()
+		{
+			Isolated.OnMap(Tutorial);
+		}
+
+		private static void Tutorial(Session game)
+		{
+			int tutorial = (int)TutorialNumber.FIRST_ENTER_LOCATION;
+			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 300);
+			Assert.Equal(1, UserTutorialsStorage.Get.GetTutorial(tutorial).Step);
+
+			game.Run("click Location_1/BtnEnter");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
+			Assert.False(ScreenManager.Get.tutorial.IsShow());
+			EnterLocationHUD.Get.SwitchScreenState();
+			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 30);
+			Assert.Equal(2, UserTutorialsStorage.Get.GetTutorial(tutorial).Step);
+			Assert.True(PlayerTutorials.Instance.IsTutorialNeedShow(tutorial));
+		}
+
+		[Fact]
+		public void LevelUpStartsTheDiscountAndItsWindowBuysWithEnoughGoldOnly()
+		{
+			Isolated.OnMap(Discount);
+		}
+
+		private static void Discount(Session game)
+		{
+			Assert.Equal(0, UserDiscountStorage.Get.Size());
+			PlayerSkills.Get.AddSkill("EXP", 100, 0);
+			game.WaitFor(() => PlayerDiscounts.HaveNewDiscounts(), 120);
+			Assert.True(PlayerDiscounts.ArtikulHasActiveDiscounts(158));
+
+			LevelUpWindow levelUp = WindowManager.Get.activeWindow as LevelUpWindow;
+			Assert.NotNull(levelUp);
+			levelUp.OnOkClick();
+			EventManager.Get.FireEvent(EngineEvent.CHECK_DIALOG);
+			EventManager.Get.CommitSyncEvents();
+			game.WaitFor(() => DiscountWindow.Get != null, 60);
+			Assert.Equal(ArtikulsStorage.Get.artikul(158).title, DiscountWindow.Get.ItemTitleLabel.text);
+			Assert.Contains("DiscountWindow/BtnBuy", game.Screen());
+
+			PlayerMoney.Get.SetMoneyTyped((int)MoneyType.Gold, 99);
+			DiscountWindow.Get.OnBuyClick();
+			game.WaitFor(() => MiniBankWindow.Get != null, 60);
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(158));
+			Assert.Equal(99, PlayerMoney.Get.GetGameMoney());
+			Assert.True(PlayerDiscounts.ArtikulHasActiveDiscounts(158));
+
+			PlayerMoney.Get.AddGameMoney(1);
+			DiscountWindow.Get.OnBuyClick();
+			game.Frames(5);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(158));
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal(0, PlayerMoney.Get.GetGameMoney());
+			Assert.False(PlayerDiscounts.ArtikulHasActiveDiscounts(158));
+		}
+
+		[Fact]
+		public void BankGrantsGemsOnlyForAPaidStoreAnswer()
+		{
+			Isolated.OnMap(BankPurchase);
+		}
+
+		private static void BankPurchase(Session game)
+		{
+			game.Run("click BtnAddDiamonds");
+			game.WaitFor(() => BankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
+			game.Run("click BtnAddDiamonds");
+			Assert.Contains("1. Gems x100 - ", game.Screen());
+
+			game.Run("click BtnBuy1");
+			game.Frames(5);
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			Assert.Equal((int)BillingStatus.WaitingAnswer, BillingStorage.Get.ObjectAt(0).status);
+
+			IAPManager.standInPaid = true;
+			game.Run("click BtnBuy1");
+			game.Frames(5);
+			Assert.Equal(100, PlayerMoney.Get.GetRealMoney());
+			int confirmed = 0;
+			for (int i = 0; i < BillingStorage.Get.Size(); i++)
 			{
-				game.WaitFor(() => StorageManager.Get.storagesInited);
-				BillingStorage.Get.ShowBankWindow(MoneyType.Gems);
-				game.WaitFor(() => BankWindow.Get != null && BankWindow.Get.positionsLabel.text.Length > 0);
-				System.Console.WriteLine(game.Screen());
-				int gems = PlayerMoney.Get.GetRealMoney();
-
-				BankWindow.Get.BuyPosition(0);
-				game.Frames(5);
-				Assert.Equal(gems, PlayerMoney.Get.GetRealMoney());
-
-				IAPManager.standInPaid = true;
-				BankWindow.Get.BuyPosition(0);
-				game.Frames(5);
-				Assert.Equal(gems + 100, PlayerMoney.Get.GetRealMoney());
-				game.WaitFor(() => game.Server.GetPlayerByUdid(GameInfo.Get.udid).payments.Count == 1);
+				BillingData row = BillingStorage.Get.ObjectAt(i);
+				if (row.status == (int)BillingStatus.Confirmed)
+				{
+					confirmed++;
+					Assert.Equal((int)BillingSendState.shouldBeSent, row.sendState);
+					Assert.Equal(1, row.rewardGiven);
+				}
 			}
+			Assert.Equal(1, confirmed);
+			Assert.True(Player.Get.IsPaying);
+		}
+
+		[Fact]
+		public void TooLittleGoldOpensTheMiniBankWithTheCoveringPack()
+		{
+			Isolated.OnMap(MiniBank);
+		}
+
+		private static void MiniBank(Session game)
+		{
+			BillingStorage.Get.ShowMiniBankWindow(new MiniBankParams(MoneyType.Gems, 50));
+			game.WaitFor(() => MiniBankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
+			MiniBankWindow.Get.UpdateWindow();
+			Assert.Contains("Gems x100", game.Screen());
+
+			game.Run("click BtnBuy");
+			game.Frames(5);
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+
+			game.Run("click BtnBank");
+			game.WaitFor(() => MiniBankWindow.Get == null && BankWindow.Get != null, 60);
+		}
+
+		[Fact]
+		public void AchievementProgressIsClampedAndWaitsForSignIn()
+		{
+			Isolated.OnMap(Achievement);
+		}
+
+		private static void Achievement(Session game)
+		{
+			PlayerAchievements.Get.ProcessGoal(ACHIEVEMENT_TYPE.ACHIEV_KILL_ENEMY, 1);
+			UserAchievementGoalsData goal = UserAchievementGoalsStorage.Get.ObjectAt(0);
+			Assert.Equal(1, goal.count);
+			Assert.Equal(USER_ACHIEVEMENT_STATUS.NONE, goal.status);
+
+			PlayerAchievements.Get.ProcessGoal(ACHIEVEMENT_TYPE.ACHIEV_KILL_ENEMY, 5);
+			goal = UserAchievementGoalsStorage.Get.ObjectAt(0);
+			Assert.Equal(3, goal.count);
+			Assert.Equal(USER_ACHIEVEMENT_STATUS.WAIT_RESPONSE_FROM_SERVER, goal.status);
+
+			PlayerLeaderboards.Get.Process(Leaderboard.TYPE.SCORE, 500);
+			PlayerLeaderboards.Get.Process(Leaderboard.TYPE.SCORE, 300);
+			Assert.Equal(800, (int)UserLeaderboardsStorage.Get.GetLeaderboardByType(Leaderboard.TYPE.SCORE).score);
+		}
+
+		[Fact]
+		public void PlayGamesWindowKeepsItsButtonsOffWhileSignedOut()
+		{
+			Isolated.OnMap(PlayGames);
+		}
+
+		private static void PlayGames(Session game)
+		{
+			GpgsWindow.Show();
+			game.WaitFor(() => GpgsWindow.Get != null, 30);
+			Assert.False(GooglePlayGameServices.Get.IsConnected());
+			Assert.False(GpgsWindow.Get.achievementButton.isEnabled);
+			Assert.False(GpgsWindow.Get.leaderboardButton.isEnabled);
+			Assert.Equal("gpgs.enter", GpgsWindow.Get.enterLabel.text);
+		}
+
+		[Fact]
+		public void FailedSocialSignInGrantsNoReward()
+		{
+			Isolated.OnMap(SocialReward);
+		}
+
+		private static void SocialReward(Session game)
+		{
+			bool connected = false;
+			EventManager.Get.AddListener(EngineEvent.SOCIAL_NETWORK_CONNECT, (type, data) => connected = true);
+			SocialRewardManager.Get.priceConnected = 10;
+			FacebookIntegration.Get.Connected();
+			game.WaitFor(() => connected, 30);
+			Assert.False(SocialRewardManager.Get.isRewardedFB);
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+		}
+
+		[Fact]
+		public void DebugArtikulDialogAddsTheTypedArtikul()
+		{
+			Isolated.OnMap(ArtikulDialog);
+		}
+
+		private static void ArtikulDialog(Session game)
+		{
+			LoadArtikulDialog.Show();
+			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			game.Run("input InputDialog/Input 533");
+			game.Run("click BtnOk");
+			game.WaitFor(() => !(WindowManager.Get.activeWindow is InputDialog), 30);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(533));
+		}
+
+		[Fact]
+		public void MapDebugOverlayCountsFramesWhileHidden()
+		{
+			Isolated.OnMap(DebugOverlay);
+		}
+
+		private static void DebugOverlay(Session game)
+		{
+			MapDebugInfo overlay = MapHUD.Get.GetComponent<MapDebugInfo>();
+			Assert.False(overlay.isVisible);
+			game.WaitFor(() => overlay.debugInfoLabel.text.Contains("FPS: "), 60);
+			Assert.Equal("dep. " + DRNetworkClient.Get.deployManager.version, overlay.deployVersionLabel.text);
+			overlay.SetVisible(true);
+			Assert.True(overlay.isVisible);
+		}
+
+		[Fact]
+		public void DebugQuestDialogOpensTheLocationOnlyForAKnownQuest()
+		{
+			Isolated.OnMap(QuestDialog);
+		}
+
+		private static void QuestDialog(Session game)
+		{
+			foreach (string text in new[] { "1", "999,1", "1,999" })
+			{
+				LoadQuestDialog.Show();
+				game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+				game.Run("input InputDialog/Input " + text);
+				game.Run("click BtnOk");
+				game.Frames(3);
+				Assert.Null(EnterLocationHUD.Get);
+			}
+
+			LoadQuestDialog.Show();
+			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			game.Run("input InputDialog/Input 1,1");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
 		}
 	}
 }

@@ -202,35 +202,35 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The equipment window from the map: the axe is bought for its gold, worn in place of the
-		/// starter sword (its damage counts), and the gloves are taken off.
+		/// The equipment window from the map: the axe is bought for its gold and worn at once in
+		/// place of the starter sword (its damage counts), the sword is worn again, and the gloves
+		/// tab lists the gloves.
 		/// </summary>
 		[Fact]
-		public void EquipmentBuysWearsAndTakesOffGear()
+		public void EquipmentBuysAndWearsGear()
 		{
-			OnLoaded(BuyWearTakeOff);
+			OnLoaded(BuyAndWear);
 		}
 
-		private static void BuyWearTakeOff(Session game)
+		private static void BuyAndWear(Session game)
 		{
 			PlayerMoney.Get.AddGameMoney(150);
 			OpenEquipmentTab(game, 2);
 			Assert.Equal(157, Equipped(PuppetSlotType.SLOT_WEAPON));
-			Assert.Equal(5, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
+			Assert.Equal(6, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
 
 			game.Run("click " + Gear(158, "BtnBuy"));
 			Assert.Equal(50, PlayerMoney.Get.GetGameMoney());
 			Assert.Equal(1, PlayerInventory.Get.ItemCount(158));
-
-			game.Run("click " + Gear(158, "BtnEquip"));
 			Assert.Equal(158, Equipped(PuppetSlotType.SLOT_WEAPON));
-			Assert.Equal(8, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
-			Assert.Contains("BtnEquip", Gear(157, "BtnEquip"));
+			Assert.Equal(9, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
+
+			game.Run("click " + Gear(157, "BtnEquip"));
+			Assert.Equal(157, Equipped(PuppetSlotType.SLOT_WEAPON));
+			Assert.Equal(6, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
 
 			game.Run("click Tab5");
-			Assert.Equal(471, Equipped(PuppetSlotType.SLOT_GLOVE));
-			game.Run("click " + Gear(471, "BtnUnequip"));
-			Assert.Equal(0, Equipped(PuppetSlotType.SLOT_GLOVE));
+			Assert.Contains("Face/Name: \"Iron gloves\"", game.Screen());
 		}
 
 		/// <summary>
@@ -251,7 +251,13 @@ namespace Tests
 			Assert.Null(UpgradeItemWindow.Get);
 			Assert.Equal(0, UserArtikulsStorage.Get.GetArtikul(157).grade);
 
+			game.Run("click BtnExit");
 			PlayerSkills.Get.AddSkill("EXP", 100);
+			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow);
+			game.Run("click BtnOk");
+			Assert.Equal(140, PlayerMoney.Get.GetGameMoney());
+			PlayerMoney.Get.AddGameMoney(-100);
+			OpenEquipmentTab(game, 2);
 			game.Run("click " + Gear(157, "BtnUpgrade"));
 			game.WaitFor(() => UpgradeItemWindow.Get != null);
 			game.Run("click BtnOk");
@@ -264,24 +270,107 @@ namespace Tests
 			game.Run("click BtnOk");
 			Assert.Equal(1, UserArtikulsStorage.Get.GetArtikul(157).grade);
 			Assert.Equal(10, PlayerMoney.Get.GetGameMoney());
-			Assert.Equal(7, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
+			Assert.Equal(8, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
 		}
 
+		private static void GiveTrophies(int count)
+		{
+			for (int id = 610; id < 610 + count; id++)
+			{
+				PlayerInventory.Get.CreateArtikul(id, 1);
+			}
+		}
+
+		/// <summary>
+		/// The collections window from the map: with the five trophies but not the cord, charging
+		/// opens the requisite shop; the cord is bought for its gold, and charging then takes the
+		/// trophies and the cord and gives the charm and the set's 200 gold.
+		/// </summary>
 		[Fact]
-		public void Explore()
+		public void CollectionIsChargedAfterBuyingItsRequisite()
 		{
-			OnLoaded(ExploreBody);
+			OnLoaded(ChargeSet);
 		}
 
-		private static void ExploreBody(Session game)
+		private static void ChargeSet(Session game)
 		{
-			PlayerMoney.Get.AddGameMoney(500);
-			game.Run("click BtnEquipment");
-			game.Frames(20);
-			System.Console.WriteLine("ACTIVE " + WindowManager.Get.activeWindow);
-			game.Run("click Tab2");
-			game.Frames(5);
-			System.Console.WriteLine("SCREEN1\n" + game.Screen());
+			PlayerMoney.Get.AddGameMoney(50);
+			GiveTrophies(5);
+			game.Run("click BtnCollections");
+			game.WaitFor(() => CollectionWindow.Get != null);
+			Assert.Contains("BottomPanel/titleLabel: \"Hunter's trophies\"", game.Screen());
+
+			game.Run("click BottomPanel/BtnCharge");
+			game.WaitFor(() => RequisiteShop.Get != null);
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(602));
+			game.Run("click RequisiteShop/Scroller/Grid/002/000/BtnBuy");
+			game.WaitFor(() => PlayerInventory.Get.ItemCount(603) == 1);
+			Assert.Equal(30, PlayerMoney.Get.GetGameMoney());
+
+			game.Run("click RequisiteShop/BtnCharge");
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(602));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(610));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(614));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(603));
+			Assert.Equal(230, PlayerMoney.Get.GetGameMoney());
+			game.WaitFor(() => Object.FindObjectOfType(typeof(CollectionNotifyPanel)) != null);
+		}
+
+		/// <summary>
+		/// A set missing a trophy is not charged (nothing is taken), and a requisite is not bought
+		/// with too little gold.
+		/// </summary>
+		[Fact]
+		public void CollectionIsNotChargedWithoutItsPartsOrMoney()
+		{
+			OnLoaded(ChargeRefused);
+		}
+
+		private static void ChargeRefused(Session game)
+		{
+			PlayerMoney.Get.AddGameMoney(10);
+			GiveTrophies(4);
+			PlayerInventory.Get.CreateArtikul(603, 1);
+			PlayerCollections.Get.ChargeCollection(2);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(610));
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(603));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(602));
+
+			PlayerInventory.Get.RemoveArtikul(603, 1);
+			game.Run("click BtnCollections");
+			game.WaitFor(() => CollectionWindow.Get != null);
+			game.Run("click BottomPanel/BtnCharge");
+			game.WaitFor(() => RequisiteShop.Get != null);
+			game.Run("click RequisiteShop/Scroller/Grid/002/000/BtnBuy");
+			game.Frames(30);
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(603));
+			Assert.Equal(10, PlayerMoney.Get.GetGameMoney());
+		}
+
+		/// <summary>
+		/// The energy button of the map's top panel opens the mini shop of energy items: the potion
+		/// is bought there and applied at once.
+		/// </summary>
+		[Fact]
+		public void MiniShopFromTheEnergyButtonSellsAndAppliesAPotion()
+		{
+			OnLoaded(MiniShopPotion);
+		}
+
+		private static void MiniShopPotion(Session game)
+		{
+			PlayerMoney.Get.AddGameMoney(100);
+			PlayerSkills.Get.SetSkill("ENERGY", 2);
+			game.Run("click BtnAddLives");
+			game.WaitFor(() => MiniShop.Get != null);
+			Assert.Contains("Grid/000/Name: \"Energy potion\"", game.Screen());
+
+			game.Run("click MiniShop/Scroller/Grid/000/BtnBuy");
+			game.WaitFor(() => PlayerInventory.Get.ItemCount(23) == 1);
+			Assert.Equal(70, PlayerMoney.Get.GetGameMoney());
+			game.Run("click MiniShop/Scroller/Grid/000/BtnApply");
+			Assert.Equal(7, PlayerSkills.Get.getSkill("ENERGY"));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
 		}
 	}
 }

@@ -225,10 +225,7 @@ namespace Tests
 		private static void NewerDeploy(Session game)
 		{
 			string old = DRNetworkClient.Get.deployManager.version;
-			string catalogue = Path.Combine(game.DataPath, "catalogue.json");
-			File.Copy(FindCatalogue(), catalogue);
-			File.SetLastWriteTimeUtc(catalogue, DateTime.UtcNow.AddHours(1));
-			game.Server.CataloguePath = catalogue;
+			NewerCatalogue(game);
 			new OfflineCmdTicketList().run();
 			game.WaitFor(() => WindowShown(InfoWindowParameters.reloadGameParameters));
 			string version = DRNetworkClient.Get.deployManager.version;
@@ -240,6 +237,43 @@ namespace Tests
 			DRNetworkClient.Get.deployManager.init();
 			Assert.Equal(version, DRNetworkClient.Get.deployManager.version);
 			Assert.False(Directory.Exists(Path.Combine(game.DataPath, "Deploy", old)));
+		}
+
+		// Job 2: a newer deploy that cannot be downloaded leaves the game on its deploy; the next command tries again and gets it.
+		[Fact]
+		public void FailedDeployDownloadKeepsTheOldDeployAndIsRetried()
+		{
+			Isolated.Run(FailedDeployDownload);
+		}
+
+		private static void FailedDeployDownload()
+		{
+			using (Session game = new Session())
+			{
+				game.Server.LoopbackHold = TimeSpan.FromSeconds(1);
+				SignedIn(game);
+				string old = DRNetworkClient.Get.deployManager.version;
+				NewerCatalogue(game);
+				game.Server.DeployFilesMissing = true;
+				new LgAmfPingCommand().run();
+				game.WaitFor(() => LgNetworking.Get.currState == LgNetworking.States.DEPLOY_N_SYNC);
+				game.WaitFor(() => LgNetworking.Get.currState == LgNetworking.States.PROCESSING);
+				Assert.Equal(old, DRNetworkClient.Get.deployManager.version);
+				Assert.True(File.Exists(Path.Combine(game.DataPath, "Deploy", old, "data.amf3")));
+
+				game.Server.DeployFilesMissing = false;
+				new LgAmfPingCommand().run();
+				game.WaitFor(() => DRNetworkClient.Get.deployManager.version != old && DRNetworkClient.Get.session.isValid);
+			}
+		}
+
+		// The server's catalogue becomes a copy written later, so its deploy is newer.
+		private static void NewerCatalogue(Session game)
+		{
+			string catalogue = Path.Combine(game.DataPath, "catalogue.json");
+			File.Copy(FindCatalogue(), catalogue);
+			File.SetLastWriteTimeUtc(catalogue, DateTime.UtcNow.AddHours(1));
+			game.Server.CataloguePath = catalogue;
 		}
 
 		private static string FindCatalogue()
@@ -285,9 +319,9 @@ namespace Tests
 			}
 		}
 
-		// Job 41: a clock turned back warns the player; turned back too far, it blocks the social features and reports the cheat.
+		// Job 41: a clock turned back warns the player; the third time it blocks the social features and reports the cheat.
 		[Fact]
-		public void ClockTurnedBackIsCaught()
+		public void ClockTurnedBackWarnsThenBlocks()
 		{
 			Isolated.Run(ClockTurnedBack);
 		}
@@ -297,18 +331,70 @@ namespace Tests
 			using (Session game = new Session())
 			{
 				SignedIn(game);
-				UserSettingsStorage.Get.setLong(USER_SETTING.LAST_VISIT_TIME, GameInfo.Get.systemTime + 3600);
-				UserBanManager.Get.ProcessCheckCheats();
-				Assert.True(WindowShown(InfoWindowParameters.timeCheatWarningParameters));
-				Assert.False(Player.Get.IsSocialBlock);
-				Assert.Equal(1, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
-
-				UserSettingsStorage.Get.setLong(USER_SETTING.LAST_VISIT_TIME, GameInfo.Get.systemTime + 49 * 3600);
-				UserBanManager.Get.ProcessCheckCheats();
+				for (int time = 1; time <= 2; time++)
+				{
+					TurnClockBack(3600);
+					Assert.True(WindowShown(InfoWindowParameters.timeCheatWarningParameters));
+					Assert.False(Player.Get.IsSocialBlock);
+					Assert.Equal(time, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
+					InfoWindow.Get.Close();
+					game.Frames(2);
+				}
+				TurnClockBack(3600);
 				Assert.True(Player.Get.IsSocialBlock);
+				Assert.Equal(0, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
 				game.WaitFor(() => WindowShown(InfoWindowParameters.timeCheatBlockParameters));
 				game.WaitFor(() => ServerPlayer(game).events.Any(e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_CHEAT
 					&& (string)e.AssociativeArray["value1"] == ((int)NETWORK_CHEAT_EVENTS.USER_CHEAT_FLAG_TIME_CHEAT).ToString()));
+			}
+		}
+
+		// The clock as the next start finds it: the last visit saved that many seconds ahead of now.
+		private static void TurnClockBack(long seconds)
+		{
+			UserSettingsStorage.Get.setLong(USER_SETTING.LAST_VISIT_TIME, GameInfo.Get.systemTime + seconds);
+			UserBanManager.Get.ProcessCheckCheats();
+		}
+
+		[Fact]
+		public void ClockTurnedBackTwoDaysBlocksAtOnce()
+		{
+			Isolated.Run(ClockTurnedBackLong);
+		}
+
+		private static void ClockTurnedBackLong()
+		{
+			using (Session game = new Session())
+			{
+				SignedIn(game);
+				TurnClockBack(49 * 3600);
+				Assert.True(Player.Get.IsSocialBlock);
+				Assert.True(WindowShown(InfoWindowParameters.timeCheatBlockParameters));
+			}
+		}
+
+		// Job 5: during a run only the commands that cannot wait go out; the rest wait for the run to end.
+		[Fact]
+		public void CommandsWaitDuringARun()
+		{
+			Isolated.Run(CommandsDuringRun);
+		}
+
+		private static void CommandsDuringRun()
+		{
+			using (Session game = new Session())
+			{
+				game.WaitFor(() => DRNetworkClient.Get.session.isValid && PlayerMotor.Get != null && PlayerMotor.Get.activeSelf);
+				SignedIn(game);
+				new OfflineCmdTicketList().run();
+				LgAmfPingCommand ping = new LgAmfPingCommand();
+				ping.run();
+				int pingId = DRNetworkClient.Get.session.lastRequestId;
+				game.WaitFor(() => ServerPlayer(game).lastRequestId == pingId);
+				FieldInfo queue = typeof(LgAmfFatClient).GetField("offlineCommands", BindingFlags.NonPublic | BindingFlags.Instance);
+				System.Collections.Generic.List<ILgNetworkCommand> waiting = (System.Collections.Generic.List<ILgNetworkCommand>)queue.GetValue(DRNetworkClient.Get);
+				Assert.Single(waiting);
+				Assert.IsType<OfflineCmdTicketList>(waiting[0]);
 			}
 		}
 

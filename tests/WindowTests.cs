@@ -20,12 +20,33 @@ namespace Tests
 
 		private static void ExitPrompt(Session game)
 		{
+			// a tutorial on the map takes no back key
+			if (ScreenManager.Get.tutorial.IsShow())
+			{
+				game.Run("back");
+				Assert.Null(InfoWindow.Get);
+			}
+			EndTutorials(game);
+
 			game.Run("back");
 			Assert.Contains("Do you really want to leave the game?", game.Screen());
 			Assert.Equal("exit_from_app", InfoWindow.Get.infoWindowParameters.wndCode);
 
 			game.Run("click Yes");
 			Assert.True(EngineLoop.QuitRequested);
+		}
+
+		/// <summary>
+		/// Finishes the tutorials the map starts, as the player who follows them does.
+		/// </summary>
+		private static void EndTutorials(Session game)
+		{
+			for (int i = 0; i < 10 && ScreenManager.Get.tutorial.IsShow(); i++)
+			{
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				game.Frames(2);
+			}
+			Assert.False(ScreenManager.Get.tutorial.IsShow());
 		}
 
 		[Fact]
@@ -36,6 +57,7 @@ namespace Tests
 
 		private static void BackCloses(Session game)
 		{
+			EndTutorials(game);
 			game.Run("click BtnSettings");
 			Assert.IsType<Settings>(WindowManager.Get.activeWindow);
 
@@ -170,6 +192,7 @@ namespace Tests
 
 		private static void ReloadPrompt(Session game)
 		{
+			EndTutorials(game);
 			DRNetworkClient.Get.gameNeedsReinit();
 			game.Frames(1);
 			Assert.Contains("The game data has been updated. The game will restart.", game.Screen());
@@ -235,20 +258,22 @@ namespace Tests
 
 		private static void Spinner(Session game)
 		{
-			SpinnerWindow.ShowWindow(null);
+			LgAmfOfflineNetworkCancellableCmd cmd = new LgAmfOfflineNetworkCancellableCmd("pvp_battles_log");
+			SpinnerWindow.ShowWindow(cmd);
 			SpinnerWindow spinner = SpinnerWindow.Get;
-			Assert.NotNull(spinner);
-			Assert.False(spinner.cancelButton.gameObject.activeSelf);
+			Assert.Same(spinner, WindowManager.Get.activeWindow);
+			Assert.DoesNotContain("BtnCancel", game.Screen());
 
-			SpinnerWindow.ShowWindow(null);
+			// one spinner at a time
+			SpinnerWindow.ShowWindow(new LgAmfOfflineNetworkCancellableCmd("get_user_floors"));
 			Assert.Same(spinner, SpinnerWindow.Get);
 			Assert.Single(Object.FindObjectsOfType(typeof(SpinnerWindow)));
 
-			game.Run("wait 21");
-			Assert.True(spinner.cancelButton.gameObject.activeSelf, string.Join("\n", EngineLoop.Exceptions) + " t=" + typeof(SpinnerWindow).GetField("_spinningTime", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(spinner));
-
-			spinner.CancelCommand();
-			game.Frames(1);
+			game.Run("wait 19");
+			Assert.DoesNotContain("BtnCancel", game.Screen());
+			game.Run("wait 2");
+			game.Run("click BtnCancel");
+			Assert.Contains(cmd.CmdSequenceNum, DRNetworkClient.Get.CancelledCmdSequenceNum);
 			Assert.Null(SpinnerWindow.Get);
 			Assert.Null(WindowManager.Get.activeWindow);
 		}
@@ -308,6 +333,75 @@ namespace Tests
 			game.Run("click BtnMusic");
 			Assert.Contains("Music: on", game.Screen());
 			Assert.False(AudioManager.IsMusicMute);
+		}
+
+		[Fact]
+		public void FontsFollowTheLanguageAndSizes()
+		{
+			Isolated.OnMap(Fonts);
+		}
+
+		private static void Fonts(Session game)
+		{
+			GameObject window = new GameObject("FontsWindow");
+			UILabel[] labels = new UILabel[4];
+			int[] sizes = { 6, 12, 20, 40 };
+			for (int i = 0; i < sizes.Length; i++)
+			{
+				GameObject go = new GameObject("Label" + i);
+				go.transform.parent = window.transform;
+				labels[i] = go.AddComponent<UILabel>();
+				labels[i].fontSize = sizes[i];
+			}
+			labels[3].gameObject.SetActive(false);
+			System.Reflection.FieldInfo lang = typeof(GameInfo).GetField("_lang", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+
+			// the first-born set keeps the windows' fonts, and so does a language without a set
+			lang.SetValue(GameInfo.Get, "en");
+			GameManager.Get.SwitchFonts(window);
+			lang.SetValue(GameInfo.Get, "pl");
+			GameManager.Get.SwitchFonts(window);
+			Assert.All(labels, label => Assert.Null(label.bitmapFont));
+
+			// off Android TV a German device reads English
+			lang.SetValue(GameInfo.Get, "de");
+			Assert.Equal("en", GameInfo.Get.lang);
+
+			lang.SetValue(GameInfo.Get, "ru");
+			BitmapFontSetting ru = GameManager.Get.GetCurrentFontSetting();
+			GameManager.Get.SwitchFonts(window);
+			Assert.Same(ru.font8, labels[0].bitmapFont);
+			Assert.Same(ru.font16, labels[1].bitmapFont);
+			Assert.Same(ru.font32, labels[2].bitmapFont);
+			Assert.Same(ru.font64, labels[3].bitmapFont);
+		}
+
+		[Fact]
+		public void AWeakDeviceDropsTheMarkedLevelObjects()
+		{
+			Isolated.OnMap(DeviceLevel);
+		}
+
+		private static void DeviceLevel(Session game)
+		{
+			// the stand-in's graphics chip is not in the table, so it counts as strong
+			Assert.Equal(GraphicSettingsLevel.High, LevelContentManager.Get.DeviceLevel);
+			LevelContcontentHelper low = new GameObject("Low").AddComponent<LevelContcontentHelper>();
+			low.RemoveOnLowDevice = true;
+			LevelContcontentHelper veryLow = new GameObject("VeryLow").AddComponent<LevelContcontentHelper>();
+			veryLow.RemoveOnVeryLowDevice = true;
+			game.Frames(2);
+			Assert.True(low != null);
+			Assert.True(veryLow != null);
+
+			LevelContentManager.Get.DeviceLevel = 2;
+			Assert.Equal(1, QualitySettings.GetQualityLevel());
+			Assert.Equal(200, Shader.globalMaximumLOD);
+			veryLow.SendMessage("OnPoolActivate");
+			low.SendMessage("OnPoolActivate");
+			game.Frames(1);
+			Assert.True(low == null);
+			Assert.True(veryLow == null);
 		}
 	}
 }

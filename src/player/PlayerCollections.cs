@@ -129,11 +129,12 @@ public class PlayerCollections
 		IntegrationEventCollection.Get.setData(setId,0, true);
 		IntegrationsManager.Get.SendEvent(IntegrationEventCollection.Get);
 		
-		// The shared event object carries the set id to both events; they are committed together
+		// The shared event object carries the set id to the events; they are committed together
 		// once the inventory changes are done.
 		_eventData.Data = setId;	
 		EventManager.Get.FireEvent(EngineEvent.SET_CHARGED, _eventData);
 		EventManager.Get.FireEvent(EngineEvent.SELL_ARTIFACT,_eventData);	
+		EventManager.Get.FireEvent(EngineEvent.COLLECTION_CHARGED, _eventData);
 		EventManager.Get.CommitSyncEvents();	
 	}
 		

@@ -393,7 +393,7 @@ namespace player
 			EventData newEventData = new EventData(null);
 			newEventData.Data = stepCode;
 
-			EventManager.Get.FireEvent(EngineEvent.TUTOR_UPDATE, newEventData);
+			EventManager.Get.FireEvent(EngineEvent.TUTORIAL_STEP_UPDATE, newEventData);
 			EventManager.Get.CommitSyncEvents();
 		}
 

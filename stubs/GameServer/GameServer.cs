@@ -57,6 +57,9 @@ public sealed partial class GameServer
 	// How long the loopback request is held open when there is nothing to send.
 	public TimeSpan LoopbackHold = TimeSpan.FromSeconds(20);
 
+	// While set, the deploy files are not found (a broken download).
+	public bool DeployFilesMissing;
+
 	public int BankVersion = 1;
 	public double ContentGroupOverrideTime = -1;
 	public List<Amf3Array> ContentGroupOverrides = new List<Amf3Array>();
@@ -452,6 +455,8 @@ public sealed partial class GameServer
 	{
 		GameServerDeploy deploy = Deploy();
 		int slash = path.IndexOf('/');
+		if (DeployFilesMissing)
+			return null;
 		if (slash < 0 || path.Substring(0, slash) != deploy.version)
 			return null;
 		byte[] bytes;

@@ -318,6 +318,7 @@ namespace evbenia.network
 			if (state != UpdateState.STATE_DATA_FILES || updateFiles.Count == 0)
 			{
 				state = UpdateState.STATE_META;
+				deployPathLastUpdatedDeploy = string.Empty;
 				updateFiles.Add(new Pair<string, string>(version + "/meta.amf3", string.Empty));
 			}
 			return updateFiles[0].First;
