@@ -207,7 +207,8 @@ namespace Host
 
 		/// <summary>
 		/// The house window: four floor tabs, the card list (rows of three cards, each card with its
-		/// buy, unlock and upgrade buttons), the floor upgrade, enter and close buttons.
+		/// buy, unlock and upgrade buttons), the card's upgrade panel (fading in, hidden), the floor
+		/// upgrade, enter and close buttons.
 		/// </summary>
 		private static void Home(GameObject prefab)
 		{
@@ -244,6 +245,9 @@ namespace Host
 				}
 			}
 			window.picker.itemPrefab = window.picker._widgets[0];
+			window.homeCardUpgradePanel = Child(prefab, "CardUpgradePanel", "UIWidget", "TweenAlpha", "HouseCardUpgradePanel").GetComponent<HouseCardUpgradePanel>();
+			window.homeCardUpgradePanel.closeButton = Button(window.homeCardUpgradePanel.gameObject, "BtnClose", window.homeCardUpgradePanel, "OnExitClick", out label).GetComponent<UIButton>();
+			window.homeCardUpgradePanel.gameObject.SetActive(false);
 		}
 
 		/// <summary>
@@ -456,6 +460,7 @@ namespace Host
 		/// </summary>
 		private static void Rat(GameObject rat)
 		{
+			rat.tag = "EnemyMOB";
 			AddScripts(rat, "CharacterController", "AudioPointer", "MOBEffects", "BaseEnemyAnimation", "RatMotor", "RatAI");
 			Child(rat, "Model", "Animator");
 			Child(rat, "ColliderDamage", "BoxCollider", "Damage");
@@ -669,6 +674,22 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/TutorialHUD@phone", Tutorial);
 			Resources.RegisterPrefab("UI/tablet/DiscountWindow", Discount);
 			Resources.RegisterPrefab("UI/phone/DiscountWindow@phone", Discount);
+			Resources.RegisterPrefab("UI/tablet/GpgsDialog", PlayGames);
+			Resources.RegisterPrefab("UI/phone/GpgsDialog@phone", PlayGames);
+		}
+
+		/// <summary>
+		/// The Play Games window: sign in or out, achievements, leaderboards and exit.
+		/// </summary>
+		private static void PlayGames(GameObject root)
+		{
+			Window(root);
+			GpgsWindow window = root.GetComponent<GpgsWindow>();
+			UILabel label;
+			Button(root, "BtnEnter", window, "EnterButtonCallback", out window.enterLabel);
+			window.achievementButton = Button(root, "BtnAchievements", window, "AchievementButtonCallback", out window.achievementLabel).GetComponent<UIButton>();
+			window.leaderboardButton = Button(root, "BtnLeaderboards", window, "LedearboardCallback", out window.leaderboardLabel).GetComponent<UIButton>();
+			Button(root, "BtnExit", window, "ExitCallback", out label);
 		}
 
 		/// <summary>

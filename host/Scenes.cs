@@ -53,7 +53,9 @@ namespace Host
 			mainCamera.tag = "MainCamera";
 
 			// The tutorial overlay is not in the scene: ScreenManager loads its prefab.
-			Make("ScreenManager", guiCamera.transform, "ScreenManager").GetComponent<ScreenManager>().tutorial = null;
+			ScreenManager screens = Make("ScreenManager", guiCamera.transform, "ScreenManager").GetComponent<ScreenManager>();
+			UnityEngine.Object.DestroyImmediate(screens.tutorial.gameObject);
+			screens.tutorial = null;
 			GameObject audio = Make("AudioManager", null);
 			AudioManager audioManager = audio.AddComponent<AudioManager>();
 			audioManager.AudioSettingIdList = new AudioSettingId[] { Music("Setting1Music", 1) };

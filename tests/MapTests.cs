@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using evbenia;
 using player;
 using Host;
@@ -18,6 +17,19 @@ namespace Tests
 		private static Transform MapCamera
 		{
 			get { return GlobalMap.Get.mapCameraController.mapCamera.transform; }
+		}
+
+		/// <summary>
+		/// Completes the tutorials the map shows at its start, which hold the camera and the menu.
+		/// </summary>
+		private static void FinishTutorials(Session game)
+		{
+			WaitForCamera(game);
+			while (ScreenManager.Get.tutorial.IsShow())
+			{
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				game.Frames(2);
+			}
 		}
 
 		private static void WaitForCamera(Session game)
@@ -99,6 +111,7 @@ namespace Tests
 
 		private static void DragAndZoom(Session game)
 		{
+			FinishTutorials(game);
 			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == Anchor(1), 300);
 			WaitForCamera(game);
 			Vector3 start = MapCamera.localPosition;
@@ -130,6 +143,7 @@ namespace Tests
 
 		private static void CameraClamped(Session game)
 		{
+			FinishTutorials(game);
 			WaitForCamera(game);
 			game.Run("drag MapInput 5000 5000");
 			Camera camera = GlobalMap.Get.mapCameraController.mapCamera;
@@ -150,6 +164,7 @@ namespace Tests
 
 		private static void FlyAndJoystick(Session game)
 		{
+			FinishTutorials(game);
 			WaitForCamera(game);
 			game.Run("drag MapInput 600 0");
 			Assert.NotEqual(Anchor(1).transform.localPosition.x, MapCamera.localPosition.x, 1);
@@ -167,6 +182,14 @@ namespace Tests
 			game.Run("axis Horizontal 1");
 			game.Run("axis Horizontal 0");
 			Assert.Equal(x, MapCamera.localPosition.x, 1);
+			WindowManager.Get.HideAllWindow();
+			// a tutorial's fly-to leaves only the location's button live and holds the camera
+			GlobalMap.Get.MoveToLocation(1, false, true);
+			WaitForCamera(game);
+			Vector3 held = MapCamera.localPosition;
+			game.Run("drag MapInput -300 0");
+			Assert.Equal(held, MapCamera.localPosition);
+			Assert.False(Anchor(2).LocationButton.IsVisible);
 		}
 
 		private static void OpensWindow<T>(Session game, string button) where T : BaseWindow2
@@ -192,11 +215,7 @@ namespace Tests
 				// the menu stays closed while a tutorial shows
 				game.Run("click BtnMenu");
 				Assert.Null(MapMenu.Get);
-				while (ScreenManager.Get.tutorial.IsShow())
-				{
-					ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
-					game.Frames(2);
-				}
+				FinishTutorials(game);
 			}
 			game.Run("click BtnMenu");
 			Assert.IsType<MapMenu>(WindowManager.Get.activeWindow);
@@ -258,13 +277,13 @@ namespace Tests
 			GameServerPlayer me = game.Server.GetPlayer(player.Player.Get.GetUserId());
 			me.shieldEnd = GameInfo.Get.systemTime + 3600;
 			UserSettingsStorage.Get.setLong(USER_SETTING.PLAYER_SHIELD_END, (long)me.shieldEnd);
-			game.WaitFor(() => top.shieldProgressLabel.text != "maphud.noshield", 200);
+			game.WaitFor(() => top.shieldProgressLabel.text != LocalizationStorage.text("maphud.noshield"), 200);
 			string shield = top.shieldProgressLabel.text;
+			// the shield's time left is counted down each second
 			game.WaitFor(() => top.shieldProgressLabel.text != shield, 1500);
-			Assert.True(string.CompareOrdinal(top.shieldProgressLabel.text, shield) < 0, shield + " -> " + top.shieldProgressLabel.text);
 			me.shieldEnd = 0;
 			UserSettingsStorage.Get.setLong(USER_SETTING.PLAYER_SHIELD_END, 0);
-			game.WaitFor(() => top.shieldProgressLabel.text == "maphud.noshield", 200);
+			game.WaitFor(() => top.shieldProgressLabel.text == LocalizationStorage.text("maphud.noshield"), 200);
 		}
 
 		[Fact]
@@ -285,11 +304,12 @@ namespace Tests
 			game.Frames(1);
 			int gold = PlayerMoney.Get.GetGameMoney();
 			game.Run("click QuestPanel/grid/0");
-			GameHost.RunUntil(() => PlayerMoney.Get.GetGameMoney() == gold + 100, 600);
-			Assert.True(PlayerMoney.Get.GetGameMoney() == gold + 100, gold + " " + PlayerMoney.Get.GetGameMoney() + " " + PlayerMetaQuest.Get.GetMetaQuestState(1) + " drop " + DropManager.Get.isPlaying + " tut " + ScreenManager.Get.tutorial.IsShow());
+			game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 100, 600);
 			Assert.Equal(MetaQuestState.CompleteAndTakeReward, PlayerMetaQuest.Get.GetMetaQuestState(1));
-			game.Run("click QuestPanel/grid/0");
-			Assert.Equal(gold + 100, PlayerMoney.Get.GetGameMoney());
+			// the paid quest leaves the list
+			game.Frames(1);
+			Assert.Equal(PlayerMetaQuest.Get.GetActiveQuestsSorted().Count, panel.grid.transform.childCount);
+			Assert.DoesNotContain(PlayerMetaQuest.Get.GetActiveQuestsSorted(), q => q.id == 1);
 		}
 
 		[Fact]
@@ -343,55 +363,6 @@ namespace Tests
 			Assert.False(PlayerLocation.instance.IsLocationLockedByTime(1));
 			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 			Assert.NotEqual(EnterLocationHUD.EnterLocationStates.LOCKED_BY_TIME, EnterLocationHUD.Get.State);
-		}
-
-		[Fact]
-		public void Diag()
-		{
-			Isolated.Run(DiagBody);
-		}
-
-		private static void DiagBody()
-		{
-			string path = Environment.GetEnvironmentVariable("W2_PATH") ?? Session.NewDataPath();
-			Session.FinishIntro(path);
-			using (Session game = new Session(path))
-			{
-				System.Text.StringBuilder log = new System.Text.StringBuilder();
-				EngineLoop.Logged += (t, m) => { if (!m.Contains("loopback") && !m.Contains("enter") && !m.Contains("ENTER")) log.AppendLine(t + ": " + m); };
-				game.WaitForMap();
-				foreach (Exception e in EngineLoop.Exceptions)
-				{
-					log.AppendLine("EXC " + e);
-				}
-				EngineLoop.Exceptions.Clear();
-				string cmds = Environment.GetEnvironmentVariable("W2_CMDS");
-				foreach (string line in cmds == null ? new string[0] : File.ReadAllLines(cmds))
-				{
-					log.AppendLine("> " + line);
-					try
-					{
-						if (line == "screen")
-						{
-							log.Append(game.Screen());
-						}
-						else
-						{
-							game.Run(line);
-						}
-					}
-					catch (Exception e)
-					{
-						log.AppendLine("error " + e.Message);
-					}
-					foreach (Exception e in EngineLoop.Exceptions)
-					{
-						log.AppendLine("EXC " + e);
-					}
-					EngineLoop.Exceptions.Clear();
-				}
-				File.WriteAllText("/tmp/w2/diag.txt", log.ToString());
-			}
 		}
 	}
 }

@@ -18,6 +18,14 @@ namespace Tests
 			return game.Server.GetPlayer(Player.Get.GetUserId());
 		}
 
+		/// <summary>
+		/// No script of the named part failed along the way.
+		/// </summary>
+		private static void NoFaultIn(string part)
+		{
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains(part));
+		}
+
 		private static double Now()
 		{
 			return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
@@ -73,6 +81,7 @@ namespace Tests
 			string screen = game.Screen();
 			Assert.Contains("Step1/needItem: \"/3\"", screen);
 			Assert.Contains("Step2/needItem: \"/1\"", screen);
+			NoFaultIn("Holiday");
 			game.Run("click Step1/BtnFind");
 			game.WaitFor(() => HolidayEventWindow.Get == null);
 			// The map points at the location where the step's item drops.
@@ -119,6 +128,27 @@ namespace Tests
 			game.WaitFor(() => UserHouseCardStorage.Get.GetHouseCardDataByCardId(11) != null);
 			Assert.Equal(0, Me(game).cards[11]);
 			Assert.Equal(gold - 50, PlayerMoney.Get.GetGameMoney());
+			NoFaultIn("Home");
+		}
+
+		[Fact]
+		public void FloorUpgradeIsConfirmedAndPaid()
+		{
+			Isolated.OnMap(FloorUpgrade);
+		}
+
+		private static void FloorUpgrade(Session game)
+		{
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			PlayerMoney.Get.AddGameMoney(500, false);
+			game.Run("click BtnHome");
+			game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+			game.Run("click BtnUpgradeFloor");
+			game.WaitFor(() => game.Screen().Contains("InfoWindowItemBuy/BtnOk"));
+			game.Run("click InfoWindowItemBuy/BtnOk");
+			game.WaitFor(() => PlayerHouse.GetFloorCurrentGrade(4) == 1);
+			Assert.Equal(1, Me(game).floors[4]);
+			Assert.Equal(400, PlayerMoney.Get.GetGameMoney());
 		}
 
 		[Fact]
@@ -208,6 +238,8 @@ namespace Tests
 			game.Run("click BtnRob");
 			game.WaitFor(() => EnterPVPWindow.Get != null);
 			Assert.Contains("enemyName: \"Ragnar\"", game.Screen());
+			// The mastery reward against a rating 300 above the player's.
+			Assert.Contains("specialItemLabel: \"0 - 30\"", game.Screen());
 			game.Run("click BtnStart");
 			game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
 			Assert.Equal(20, PlayerSkills.Get.CurrentStars);
@@ -219,6 +251,7 @@ namespace Tests
 			ExitLocationHUD.Show(MissionsManager.instance.GetCurrentQuestId(), PlayerLevelInfo.Get.CurrentLocationId, MazeGenerator.MazeGen.GetLastLevelId, 12, false);
 			game.WaitFor(() => battle.finished);
 			Assert.Equal(1, battle.result);
+			NoFaultIn("PVP");
 			game.WaitFor(() => PlayerHouseNetwork.Get.PlayerRaiting.honor == battle.rewardHonor);
 			Assert.True(battle.rewardHonor > 0);
 		}
@@ -262,6 +295,26 @@ namespace Tests
 			Assert.False(Player.Get.IsNamePlayerChangeForPvP());
 			Assert.Equal(name, Me(game).name);
 			Assert.Null(RatingPVPWindow.Get);
+		}
+
+		[Fact]
+		public void ShieldIsBoughtFromTheMapForGems()
+		{
+			Isolated.OnMap(ShieldBuy);
+		}
+
+		private static void ShieldBuy(Session game)
+		{
+			PlayerMoney.Get.AddRealMoney(20, false);
+			game.Run("click BtnAddShield");
+			game.WaitFor(() => MiniShop.Get != null);
+			game.Run("click MiniShop/Scroller/Grid/000/BtnBuy");
+			game.WaitFor(() => game.Screen().Contains("InfoWindowItemBuy/BtnOk"));
+			game.Run("click InfoWindowItemBuy/BtnOk");
+			game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END) > 0);
+			Assert.Equal((long)Me(game).shieldEnd, UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END));
+			Assert.True(Me(game).shieldEnd > Now() + 23 * 3600);
+			Assert.Equal(15, PlayerMoney.Get.GetRealMoney());
 		}
 
 		[Fact]

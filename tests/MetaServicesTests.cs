@@ -31,7 +31,8 @@ namespace Tests
 			Assert.False(Music("Setting1Music").isPlaying);
 			Assert.False(Music("MenuMusic").mute);
 
-			PlayerSettings.IsMusicOn = false;
+			game.Run("click BtnSettings");
+			game.Run("click BtnMusic");
 			game.Frames(2);
 			Assert.True(Music("MenuMusic").mute);
 			Assert.Equal(0, UserSettingsStorage.Get.getInt(USER_SETTING.SETTINGS_MUSIC));
@@ -94,6 +95,62 @@ namespace Tests
 			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 30);
 			Assert.Equal(2, UserTutorialsStorage.Get.GetTutorial(tutorial).Step);
 			Assert.True(PlayerTutorials.Instance.IsTutorialNeedShow(tutorial));
+		}
+
+		/// <summary>
+		/// A swipe tutorial marker in the intro run, entered by the runner as the physics engine
+		/// would report it.
+		/// </summary>
+		private static TutorialGesture Gesture(Session game, PlayerMotor runner, params SwipeGesture[] swipes)
+		{
+			GameObject marker = new GameObject("TutorialGesture");
+			marker.transform.parent = GameManager.Get.Level.transform;
+			marker.AddComponent<BoxCollider>();
+			TutorialGesture gesture = marker.AddComponent<TutorialGesture>();
+			gesture.tutorialGestureType = TutorialGestureType.Swipe;
+			gesture.SwipeDirectionList = swipes;
+			gesture.SwipeDirection = swipes[0];
+			gesture.needSlowMotion = true;
+			game.Frames(1);
+			marker.SendMessage("OnTriggerEnter", runner.GetComponent<CharacterController>());
+			return gesture;
+		}
+
+		[Fact]
+		public void SwipeTutorialSlowsTheRunAndJudgesEachSwipe()
+		{
+			Isolated.Run(SwipeTutorial);
+		}
+
+		private static void SwipeTutorial()
+		{
+			using (Session game = new Session())
+			{
+				game.WaitFor(() => PlayerMotor.Get != null && PlayerMotor.Get.activeInHierarchy
+					&& PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController != null && !LevelResourceManager.isLoading
+					&& InitMaze.LastInitMaze != null);
+				PlayerMotor runner = PlayerMotor.Get.GetComponent<PlayerMotor>();
+
+				TutorialGesture good = Gesture(game, runner, SwipeGesture.Up, SwipeGesture.Left);
+				Assert.True(runner.isTutorial);
+				game.WaitFor(() => Time.timeScale == good.SlowMotionValue, 120);
+				game.Run("swipe up");
+				game.Frames(2);
+				Assert.Equal(1, good.CurrentSwipeIndex);
+				Assert.False(good.isComplete);
+				game.Run("swipe left");
+				game.Frames(2);
+				Assert.True(good.isComplete);
+				Assert.False(good.isReady);
+				game.WaitFor(() => Time.timeScale == 1f, 120);
+
+				TutorialGesture bad = Gesture(game, runner, SwipeGesture.Up);
+				game.Run("swipe down");
+				game.Frames(2);
+				Assert.False(bad.isComplete);
+				Assert.False(bad.isReady);
+				Assert.Same(bad, TutorialGesture.LastTutorialGesture);
+			}
 		}
 
 		[Fact]
@@ -172,16 +229,20 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TooLittleGoldOpensTheMiniBankWithTheCoveringPack()
+		public void MiniBankOffersThePackCoveringTheShortfallAndLeadsToTheBank()
 		{
 			Isolated.OnMap(MiniBank);
 		}
 
 		private static void MiniBank(Session game)
 		{
+			game.Run("click BtnAddDiamonds");
+			game.WaitFor(() => BankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
+			game.Run("click BtnClose");
+			game.WaitFor(() => BankWindow.Get == null, 30);
+
 			BillingStorage.Get.ShowMiniBankWindow(new MiniBankParams(MoneyType.Gems, 50));
-			game.WaitFor(() => MiniBankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
-			MiniBankWindow.Get.UpdateWindow();
+			game.WaitFor(() => MiniBankWindow.Get != null, 30);
 			Assert.Contains("Gems x100", game.Screen());
 
 			game.Run("click BtnBuy");
@@ -223,12 +284,16 @@ namespace Tests
 
 		private static void PlayGames(Session game)
 		{
-			GpgsWindow.Show();
+			game.Run("click BtnGpgs");
 			game.WaitFor(() => GpgsWindow.Get != null, 30);
+			game.Run("click GpgsDialog/BtnEnter");
 			Assert.False(GooglePlayGameServices.Get.IsConnected());
-			Assert.False(GpgsWindow.Get.achievementButton.isEnabled);
-			Assert.False(GpgsWindow.Get.leaderboardButton.isEnabled);
+			Assert.Contains("GpgsDialog/BtnAchievements [button, disabled]", game.Screen());
+			Assert.Contains("GpgsDialog/BtnLeaderboards [button, disabled]", game.Screen());
 			Assert.Equal("gpgs.enter", GpgsWindow.Get.enterLabel.text);
+
+			game.Run("click GpgsDialog/BtnExit");
+			game.WaitFor(() => GpgsWindow.Get == null, 30);
 		}
 
 		[Fact]

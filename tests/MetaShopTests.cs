@@ -1,4 +1,3 @@
-using System.Reflection;
 using evbenia;
 using player;
 using UnityEngine;
@@ -8,26 +7,6 @@ namespace Tests
 {
 	public class MetaShopTests
 	{
-		private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static;
-
-		private static void OnLoaded(System.Action<Session> body)
-		{
-			string path = Session.NewDataPath();
-			MethodInfo invoke = typeof(Isolated).GetMethod("Invoke", Any);
-			invoke.Invoke(null, new object[] { typeof(Session).GetMethod("FinishIntro"), new object[] { path } });
-			invoke.Invoke(null, new object[] { typeof(MetaShopTests).GetMethod("RunLoaded", Any), new object[] { body.Method.Name, path } });
-		}
-
-		private static void RunLoaded(string method, string path)
-		{
-			using (Session game = new Session(path))
-			{
-				game.WaitFor(() => StorageManager.Get.storagesInited);
-				game.Frames(30);
-				typeof(MetaShopTests).GetMethod(method, Any).Invoke(null, new object[] { game });
-			}
-		}
-
 		private static string PathOf(Transform t)
 		{
 			return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
@@ -62,7 +41,7 @@ namespace Tests
 		[Fact]
 		public void ShopSellsAnItemForGoldAndItsUseRestoresEnergy()
 		{
-			OnLoaded(BuyAndApply);
+			Isolated.OnMap(BuyAndApply);
 		}
 
 		private static void BuyAndApply(Session game)
@@ -90,7 +69,7 @@ namespace Tests
 		[Fact]
 		public void ShopRefusesAPurchaseWithTooLittleMoneyAndSpendsTheItemsCurrency()
 		{
-			OnLoaded(TooLittleMoney);
+			Isolated.OnMap(TooLittleMoney);
 		}
 
 		private static void TooLittleMoney(Session game)
@@ -125,7 +104,7 @@ namespace Tests
 		[Fact]
 		public void EnergyRegeneratesOnePointPerIntervalUpToTheMaximum()
 		{
-			OnLoaded(EnergyRegeneration);
+			Isolated.OnMap(EnergyRegeneration);
 		}
 
 		private static void EnergyRegeneration(Session game)
@@ -153,7 +132,7 @@ namespace Tests
 		[Fact]
 		public void ExperienceRaisesTheLevelGrantsItsBonusAndShowsTheWindow()
 		{
-			OnLoaded(LevelUp);
+			Isolated.OnMap(LevelUp);
 		}
 
 		private static void LevelUp(Session game)
@@ -209,7 +188,7 @@ namespace Tests
 		[Fact]
 		public void EquipmentBuysAndWearsGear()
 		{
-			OnLoaded(BuyAndWear);
+			Isolated.OnMap(BuyAndWear);
 		}
 
 		private static void BuyAndWear(Session game)
@@ -240,7 +219,7 @@ namespace Tests
 		[Fact]
 		public void EquipmentUpgradeNeedsTheLevelAndTheMoney()
 		{
-			OnLoaded(Upgrade);
+			Isolated.OnMap(Upgrade);
 		}
 
 		private static void Upgrade(Session game)
@@ -289,7 +268,7 @@ namespace Tests
 		[Fact]
 		public void CollectionIsChargedAfterBuyingItsRequisite()
 		{
-			OnLoaded(ChargeSet);
+			Isolated.OnMap(ChargeSet);
 		}
 
 		private static void ChargeSet(Session game)
@@ -323,7 +302,7 @@ namespace Tests
 		[Fact]
 		public void CollectionIsNotChargedWithoutItsPartsOrMoney()
 		{
-			OnLoaded(ChargeRefused);
+			Isolated.OnMap(ChargeRefused);
 		}
 
 		private static void ChargeRefused(Session game)
@@ -354,7 +333,7 @@ namespace Tests
 		[Fact]
 		public void MiniShopFromTheEnergyButtonSellsAndAppliesAPotion()
 		{
-			OnLoaded(MiniShopPotion);
+			Isolated.OnMap(MiniShopPotion);
 		}
 
 		private static void MiniShopPotion(Session game)

@@ -65,7 +65,7 @@ namespace Tests
 				Assert.False(Player.Get.IsFullBlock);
 				game.WaitFor(() => ServerPlayer(game).device != null);
 				Assert.Equal(DeviceInfo.Get.udid, (string)ServerPlayer(game).device.AssociativeArray["udid"]);
-				Assert.Contains("Support ID: S" + DRNetworkClient.Get.session.uid, game.Screen());
+				Assert.Equal("S" + DRNetworkClient.Get.session.uid, Player.Get.playerData.supportId);
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace Tests
 			{
 				SignedIn(game);
 				game.Server.BannedUids.Add(DRNetworkClient.Get.session.uid);
-				new OfflineCmdTicketList().run();
+				new LgAmfPingCommand().run();
 				game.WaitFor(() => WindowShown(InfoWindowParameters.blockHashUserParameters));
 				Assert.True(Player.Get.IsFullBlock);
 			}
@@ -128,29 +128,26 @@ namespace Tests
 		[Fact]
 		public void FrameFieldsAndTicketsAreApplied()
 		{
-			Isolated.Run(FrameFields);
+			Isolated.OnMap(FrameFields);
 		}
 
-		private static void FrameFields()
+		private static void FrameFields(Session game)
 		{
-			using (Session game = new Session())
-			{
-				SignedIn(game);
-				int gold = PlayerMoney.Get.GetGameMoney();
-				game.Server.AddTicket(DRNetworkClient.Get.session.uid, MoneyTicket(1, 250, "+"));
-				game.Server.BankVersion = 7;
-				ServerPlayer(game).shieldEnd = 2000000000;
-				new OfflineCmdContentGroupsOverride().run();
-				game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 250);
-				Assert.Equal(0, TicketManager.Get.Size());
-				Assert.Empty(ServerPlayer(game).tickets);
-				Assert.Equal(7, DRNetworkClient.Get.bankVersion);
-				Assert.Equal(2000000000L, UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END));
+			SignedIn(game);
+			int gold = PlayerMoney.Get.GetGameMoney();
+			game.Server.AddTicket(DRNetworkClient.Get.session.uid, MoneyTicket(1, 250, "+"));
+			game.Server.BankVersion = 7;
+			ServerPlayer(game).shieldEnd = 2000000000;
+			new OfflineCmdContentGroupsOverride().run();
+			game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 250);
+			Assert.Equal(0, TicketManager.Get.Size());
+			Assert.Empty(ServerPlayer(game).tickets);
+			Assert.Equal(7, DRNetworkClient.Get.bankVersion);
+			Assert.Equal(2000000000L, UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END));
 
-				ProductStorage.Get.UpdateProducts();
-				game.WaitFor(() => UserSettingsStorage.Get.getInt(USER_SETTING.BANK_VERSION) == 7);
-				Assert.NotEqual(0, ProductStorage.Get.Size());
-			}
+			ProductStorage.Get.UpdateProducts();
+			game.WaitFor(() => UserSettingsStorage.Get.getInt(USER_SETTING.BANK_VERSION) == 7);
+			Assert.NotEqual(0, ProductStorage.Get.Size());
 		}
 
 		private static Amf3Array MoneyTicket(int moneyType, int value, string op)
@@ -173,46 +170,40 @@ namespace Tests
 		[Fact]
 		public void ContentGroupOverridesAreFetchedAndApplied()
 		{
-			Isolated.Run(ContentGroupOverrides);
+			Isolated.OnMap(ContentGroupOverrides);
 		}
 
-		private static void ContentGroupOverrides()
+		private static void ContentGroupOverrides(Session game)
 		{
-			using (Session game = new Session())
-			{
-				SignedIn(game);
-				Amf3Array group = new Amf3Array();
-				group.AssociativeArray["content_group_id"] = 1;
-				group.AssociativeArray["level_min"] = 99;
-				game.Server.ContentGroupOverrides.Add(group);
-				game.Server.ContentGroupOverrideTime = 1234;
-				new OfflineCmdTicketList().run();
-				game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.CONTENT_GROUP_OVERRIDE_TIME) == 1234);
-				game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null);
-				Assert.False(UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
-			}
+			SignedIn(game);
+			Amf3Array group = new Amf3Array();
+			group.AssociativeArray["content_group_id"] = 1;
+			group.AssociativeArray["level_min"] = 99;
+			game.Server.ContentGroupOverrides.Add(group);
+			game.Server.ContentGroupOverrideTime = 1234;
+			new OfflineCmdTicketList().run();
+			game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.CONTENT_GROUP_OVERRIDE_TIME) == 1234);
+			game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null);
+			Assert.False(UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
 		}
 
 		// Job 5: an event goes out with a profile save; the server's answer removes it from the client's log.
 		[Fact]
 		public void EventLogAndProfileReachTheServer()
 		{
-			Isolated.Run(EventLog);
+			Isolated.OnMap(EventLog);
 		}
 
-		private static void EventLog()
+		private static void EventLog(Session game)
 		{
-			using (Session game = new Session())
-			{
-				SignedIn(game);
-				OfflineNetworkEventManager.Get.ArtikulUse(143);
-				Assert.NotEqual(0, OfflineNetworkEventManager.Get.Size());
-				game.WaitFor(() => OfflineNetworkEventManager.Get.Size() == 0);
-				GameServerPlayer player = ServerPlayer(game);
-				Assert.Contains(player.events, e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_ARTIKUL_USE && (string)e.AssociativeArray["key1"] == "143");
-				Assert.NotNull(player.profile);
-				Assert.True(player.profile.AssociativeArray.ContainsKey("user_settings"));
-			}
+			SignedIn(game);
+			OfflineNetworkEventManager.Get.ArtikulUse(143);
+			Assert.NotEqual(0, OfflineNetworkEventManager.Get.Size());
+			game.WaitFor(() => OfflineNetworkEventManager.Get.Size() == 0);
+			GameServerPlayer player = ServerPlayer(game);
+			Assert.Contains(player.events, e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_ARTIKUL_USE && (string)e.AssociativeArray["key1"] == "143");
+			Assert.NotNull(player.profile);
+			Assert.True(player.profile.AssociativeArray.ContainsKey("user_settings"));
 		}
 
 		// Job 2: a newer deploy on the server during play is fetched, switched to, and the map offers a reload.
@@ -323,30 +314,27 @@ namespace Tests
 		[Fact]
 		public void ClockTurnedBackWarnsThenBlocks()
 		{
-			Isolated.Run(ClockTurnedBack);
+			Isolated.OnMap(ClockTurnedBack);
 		}
 
-		private static void ClockTurnedBack()
+		private static void ClockTurnedBack(Session game)
 		{
-			using (Session game = new Session())
+			SignedIn(game);
+			for (int time = 1; time <= 2; time++)
 			{
-				SignedIn(game);
-				for (int time = 1; time <= 2; time++)
-				{
-					TurnClockBack(3600);
-					Assert.True(WindowShown(InfoWindowParameters.timeCheatWarningParameters));
-					Assert.False(Player.Get.IsSocialBlock);
-					Assert.Equal(time, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
-					InfoWindow.Get.Close();
-					game.Frames(2);
-				}
 				TurnClockBack(3600);
-				Assert.True(Player.Get.IsSocialBlock);
-				Assert.Equal(0, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
-				game.WaitFor(() => WindowShown(InfoWindowParameters.timeCheatBlockParameters));
-				game.WaitFor(() => ServerPlayer(game).events.Any(e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_CHEAT
-					&& (string)e.AssociativeArray["value1"] == ((int)NETWORK_CHEAT_EVENTS.USER_CHEAT_FLAG_TIME_CHEAT).ToString()));
+				Assert.True(WindowShown(InfoWindowParameters.timeCheatWarningParameters));
+				Assert.False(Player.Get.IsSocialBlock);
+				Assert.Equal(time, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
+				InfoWindow.Get.Close();
+				game.Frames(2);
 			}
+			TurnClockBack(3600);
+			Assert.True(Player.Get.IsSocialBlock);
+			Assert.Equal(0, UserSettingsStorage.Get.getInt(USER_SETTING.TIME_CHEATS_COUNT));
+			game.WaitFor(() => WindowShown(InfoWindowParameters.timeCheatBlockParameters));
+			game.WaitFor(() => ServerPlayer(game).events.Any(e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_CHEAT
+				&& (string)e.AssociativeArray["value1"] == ((int)NETWORK_CHEAT_EVENTS.USER_CHEAT_FLAG_TIME_CHEAT).ToString()));
 		}
 
 		// The clock as the next start finds it: the last visit saved that many seconds ahead of now.
@@ -475,28 +463,25 @@ namespace Tests
 		[Fact]
 		public void ChangedShadowedTableBlocksThePlayer()
 		{
-			Isolated.Run(ChangedShadowedTable);
+			Isolated.OnMap(ChangedShadowedTable);
 		}
 
-		private static void ChangedShadowedTable()
+		private static void ChangedShadowedTable(Session game)
 		{
-			using (Session game = new Session())
+			SignedIn(game);
+			ProductStorage.Get.UpdateProducts();
+			game.WaitFor(() => ProductStorage.Get.Size() != 0);
+			Assert.False(Player.Get.IsFullBlock);
+			using (Microsoft.Data.Sqlite.SqliteConnection db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(game.DataPath, StorageManager.USER_DB_FILE)))
 			{
-				SignedIn(game);
-				ProductStorage.Get.UpdateProducts();
-				game.WaitFor(() => ProductStorage.Get.Size() != 0);
-				Assert.False(Player.Get.IsFullBlock);
-				using (Microsoft.Data.Sqlite.SqliteConnection db = new Microsoft.Data.Sqlite.SqliteConnection("Data Source=" + Path.Combine(game.DataPath, StorageManager.USER_DB_FILE)))
-				{
-					db.Open();
-					Microsoft.Data.Sqlite.SqliteCommand update = db.CreateCommand();
-					update.CommandText = "UPDATE iap_products SET value = value || '9' WHERE field = 3;";
-					Assert.NotEqual(0, update.ExecuteNonQuery());
-				}
-				GameManager.Get.RestartGame(false);
-				game.WaitFor(() => StorageManager.Get.storagesInited);
-				Assert.True(Player.Get.IsFullBlock);
+				db.Open();
+				Microsoft.Data.Sqlite.SqliteCommand update = db.CreateCommand();
+				update.CommandText = "UPDATE iap_products SET value = value || '9' WHERE field = 3;";
+				Assert.NotEqual(0, update.ExecuteNonQuery());
 			}
+			GameManager.Get.RestartGame(false);
+			game.WaitFor(() => StorageManager.Get.storagesInited);
+			Assert.True(Player.Get.IsFullBlock);
 		}
 	}
 }

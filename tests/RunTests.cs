@@ -71,7 +71,10 @@ namespace Tests
 				game.Run("swipe left");
 				Assert.Equal(PlayerMotor.StrafePosition.Left, runner.CurrentStrafePosition);
 				game.Frames(30);
-				Console.WriteLine("pos " + runner.transform.position + " start " + start);
+				Assert.True(runner.transform.position.x < -1.5f);
+				// Already in the left lane: another swipe left keeps it there.
+				game.Run("swipe left");
+				Assert.Equal(PlayerMotor.StrafePosition.Left, runner.CurrentStrafePosition);
 				game.Run("swipe right");
 				Assert.Equal(PlayerMotor.StrafePosition.Center, runner.CurrentStrafePosition);
 				game.Frames(30);
@@ -79,7 +82,8 @@ namespace Tests
 				game.Run("axis Horizontal 0");
 				Assert.Equal(PlayerMotor.StrafePosition.Right, runner.CurrentStrafePosition);
 				game.Frames(30);
-				Console.WriteLine("pos " + runner.transform.position);
+				Assert.True(runner.transform.position.x > 1.5f);
+				Assert.True(runner.transform.position.z > start + 20f);
 			}
 		}
 
@@ -102,7 +106,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ABarrelHurtsOncePerContactAndBreaksInRage()
+		public void ABarrelHurtsOncePerContactAndBreaksInKillAllMode()
 		{
 			Isolated.Run(BarrelHits);
 		}
@@ -186,6 +190,117 @@ namespace Tests
 				Assert.Equal(0, player.PlayerSkills.Get.Energy);
 				Assert.Equal(0, player.PlayerLevelInfo.Get.HitPoints);
 				Assert.Equal(PlayerState.Dead, runner.PlayerController.State);
+			}
+		}
+
+		[Fact]
+		public void ARatRunsAtTheRunnerIsAttackedBySwipeAndBites()
+		{
+			Isolated.Run(RatFight);
+		}
+
+		private static void RatFight()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				// The second block's halls hold a rat each.
+				MazeElement hall = MazeGenerator.Get.MazeElements[4];
+				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
+				GameObject rat = hall.ObjList[0].go;
+				BaseEnemyMotor ratMotor = rat.GetComponent<BaseEnemyMotor>();
+				game.WaitFor(() => ratMotor.State == BaseEnemyMotor.RunState && rat.transform.position.z < 159f, 300);
+
+				runner.GetComponentInChildren<CheckForNearEnemies>().gameObject.SendMessage("OnTriggerEnter", rat.GetComponent<CharacterController>());
+				Assert.Same(rat, runner.TargetForAttack);
+				Assert.Equal(PlayerInput.APPLY_ATTACK, PlayerInput.ApplyMode);
+				game.Run("swipe up");
+				game.WaitFor(() => runner.damageForwardEnemy.NeedKill == rat, 300);
+
+				Damage bite = rat.GetComponentInChildren<Damage>();
+				int hitPoints = player.PlayerLevelInfo.Get.HitPoints;
+				bite.DamageValue = 5;
+				Touch(bite, runner);
+				Assert.Equal(hitPoints - 5, player.PlayerLevelInfo.Get.HitPoints);
+			}
+		}
+
+		[Fact]
+		public void SwipeDownRollsTheRunnerUnderAndItStandsUpAgain()
+		{
+			Isolated.Run(Roll);
+		}
+
+		private static void Roll()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				CharacterController body = runner.GetComponent<CharacterController>();
+				game.Run("swipe down");
+				Assert.Equal(runner.SubRollHeight, body.height);
+				game.Run("wait 1.5");
+				Assert.Equal(runner.NormalHeight, body.height);
+			}
+		}
+
+		[Fact]
+		public void ThePauseButtonStopsTheRunUntilContinue()
+		{
+			Isolated.Run(Pause);
+		}
+
+		private static void Pause()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				game.Run("click pauseButton");
+				game.WaitFor(() => RunWndPauseBuy.Get != null, 100);
+				Assert.Equal(0f, Time.timeScale);
+				float z = runner.transform.position.z;
+				game.Frames(30);
+				Assert.Equal(z, runner.transform.position.z);
+				game.Run("click BtnContinue");
+				game.WaitFor(() => RunWndPauseBuy.Get == null, 300);
+				Assert.Equal(1f, Time.timeScale);
+				game.Frames(30);
+				Assert.True(runner.transform.position.z > z + 1f);
+			}
+		}
+
+		[Fact]
+		public void ATrapZoneCatchesTheRunnerOnlyFromItsDangerousSideAndOnce()
+		{
+			Isolated.Run(TrapZone);
+		}
+
+		private static void TrapZone()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				// A blade trap's zone in the first hall, as a hall prefab holds it: dangerous for a
+				// runner heading the way this one runs, or the opposite way.
+				GameObject hall = MazeGenerator.Get.MazeElements[0].go;
+				GameObject zone = new GameObject("TrapZone");
+				zone.transform.parent = hall.transform;
+				TrapSword trap = zone.AddComponent<TrapSword>();
+				trap.type = ColliderType.Jump_middle;
+				int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
+				trap.ColliderDirections = new List<int> { (heading + 180) % 360 };
+				game.Frames(1);
+				Touch(trap, runner);
+				Assert.False(trap.isTriggered);
+				Assert.False(runner.existColliderByType(ColliderType.Jump_middle));
+
+				trap.ColliderDirections.Add(heading);
+				Touch(trap, runner);
+				Assert.True(trap.isTriggered);
+				Assert.True(runner.existColliderByType(ColliderType.Jump_middle));
+				int colliders = runner.CurrentColliders.Count;
+				Touch(trap, runner);
+				Assert.Equal(colliders, runner.CurrentColliders.Count);
 			}
 		}
 	}

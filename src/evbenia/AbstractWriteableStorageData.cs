@@ -88,7 +88,9 @@ namespace evbenia
                 string str = (attrs[0] as DataStorageMetaInfoAttribute).Name;
                 try
                 {
-                    info.SetValue(this, var.AssociativeArray[str], null);
+                    // AMF3 carries longs and floats as doubles: convert back to the property's type.
+                    object value = var.AssociativeArray[str];
+                    info.SetValue(this, value is IConvertible ? Convert.ChangeType(value, info.PropertyType) : value, null);
                 }
                 catch (Exception e)
                 {
