@@ -52,6 +52,10 @@ namespace Host
 					Touch(at, TouchPhase.Ended);
 					Input.SetTouches();
 					break;
+				case "button":
+					Input.PressButton(Rest(words));
+					GameHost.RunFrame();
+					break;
 				case "axis":
 					string[] axis = Rest(words).Split(' ');
 					Input.SetAxis(axis[0], Number(axis[1]));

@@ -110,6 +110,22 @@ namespace Tests
 				Assert.Equal("DAMAGE", items.artikul(157).skills[1].skillId);
 				Assert.Equal(9, (int)items.artikul(157).skills[1].value);
 				Assert.Null(items.artikul(999999));
+
+				// an older deploy: a column and the sub-tables missing leave their defaults
+				Amf3Array bare = new Amf3Array();
+				bare.AssociativeArray["id"] = 5;
+				bare.AssociativeArray["type_id"] = 2;
+				Amf3Array rows = new Amf3Array();
+				rows.AssociativeArray["5"] = bare;
+				Amf3Array older = new Amf3Array();
+				older.AssociativeArray["artifact_artikuls"] = rows;
+				reader.Init(older);
+				ArtikulsStorage few = new ArtikulsStorage();
+				few.Init(reader);
+				Assert.Equal(1, few.Size());
+				Assert.Equal(0, few.artikul(5).price);
+				Assert.Empty(few.artikul(5).skills);
+				Assert.Equal(new[] { few.artikul(5) }, few.artikulsByType(2));
 			}
 		}
 

@@ -75,7 +75,7 @@ namespace Tests
 				// Already in the left lane: another swipe left keeps it there.
 				game.Run("swipe left");
 				Assert.Equal(PlayerMotor.StrafePosition.Left, runner.CurrentStrafePosition);
-				game.Run("swipe right");
+				game.Run("button Right");
 				Assert.Equal(PlayerMotor.StrafePosition.Center, runner.CurrentStrafePosition);
 				game.Frames(30);
 				game.Run("axis Horizontal 1");
