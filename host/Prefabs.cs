@@ -117,6 +117,29 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/HolidayEventWindow@phone", HolidayEvent);
 			Resources.RegisterPrefab("UI/tablet/BackupListWindow", BackupList);
 			Resources.RegisterPrefab("UI/phone/BackupListWindow@phone", BackupList);
+			Resources.RegisterPrefab("UI/tablet/Dialog2D", Dialog2DPrefab);
+			Resources.RegisterPrefab("UI/phone/Dialog2D@phone", Dialog2DPrefab);
+		}
+
+		/// <summary>
+		/// The story dialog: the opening tween whose end lets taps through, the tap catcher that
+		/// steps the lines, the skip button, and the speech bubble with its fade and two tails.
+		/// </summary>
+		private static void Dialog2DPrefab(GameObject prefab)
+		{
+			Window(prefab);
+			Dialog2D dialog = prefab.GetComponent<Dialog2D>();
+			AddScripts(prefab, "UIPlayTween");
+			prefab.GetComponent<UIPlayTween>().onFinished.Add(new EventDelegate(dialog, "OnFinishStartTween"));
+			dialog.clickCacher = Child(prefab, "clickCacher", "BoxCollider", "UIButton").GetComponent<BoxCollider>();
+			dialog.clickCacher.GetComponent<UIButton>().onClick.Add(new EventDelegate(dialog, "OnClickCacherTouch"));
+			dialog.skipButton = Child(prefab, "skipButton", "UISprite", "BoxCollider", "D2DSkipButton").GetComponent<D2DSkipButton>();
+			dialog.skipButtonLabel = Child(dialog.skipButton.gameObject, "Label", "UILabel").GetComponent<UILabel>();
+			dialog.speechBubble = Child(prefab, "speechBubble", "UISprite", "TweenAlpha", "D2DSpeechBubble").GetComponent<D2DSpeechBubble>();
+			dialog.speechBubble.tweenAlpa = dialog.speechBubble.GetComponent<TweenAlpha>();
+			dialog.speechBubble.speechText = Child(dialog.speechBubble.gameObject, "speechText", "UILabel").GetComponent<UILabel>();
+			dialog.speechBubble.leftTail = Child(dialog.speechBubble.gameObject, "leftTail", "UISprite");
+			dialog.speechBubble.rightTail = Child(dialog.speechBubble.gameObject, "rightTail", "UISprite");
 		}
 
 		/// <summary>
@@ -395,6 +418,7 @@ namespace Host
 			}
 			Register("PC/Weapon/Melee/Sword/Prefabs/Sword", "BaseMeleeWeapon");
 			Register("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", "BaseDistanceWeapon");
+			Resources.RegisterPrefab("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", Crossbow);
 			Register("PC/Weapon/Distance/Shells/Bolt/Prefabs/Bolt", "CrossbowArrow");
 			Resources.RegisterBuiltPrefab("Objects/Barrel", Barrel);
 			Resources.RegisterBuiltPrefab("Enemies/Rat", Rat);
@@ -429,6 +453,8 @@ namespace Host
 			hero.GetComponent<CharacterController>().isGrounded = true;
 			motor.Eagle = eagle;
 			motor.CinematicFollowObject = Child(hero, "CinematicFollowObject");
+			motor.DustObject = (GameObject)Resources.Load("Effects/Dust");
+			motor.WaterObject = (GameObject)Resources.Load("Effects/Water");
 			PlayerPuppetMaterials materials = hero.GetComponent<PlayerPuppetMaterials>();
 			materials.MaterialSet = new PlayerMatSet[5];
 			for (int i = 0; i < materials.MaterialSet.Length; i++)
@@ -464,6 +490,17 @@ namespace Host
 			AddScripts(rat, "CharacterController", "AudioPointer", "MOBEffects", "BaseEnemyAnimation", "RatMotor", "RatAI");
 			Child(rat, "Model", "Animator");
 			Child(rat, "ColliderDamage", "BoxCollider", "Damage");
+		}
+
+		/// <summary>
+		/// The crossbow: three bolts loaded, one damage point each.
+		/// </summary>
+		private static void Crossbow(GameObject crossbow)
+		{
+			BaseDistanceWeapon weapon = crossbow.GetComponent<BaseDistanceWeapon>();
+			weapon.ShellCount = 3;
+			weapon.CurrentShellCount = 3;
+			weapon.Damage = 1;
 		}
 
 		/// <summary>

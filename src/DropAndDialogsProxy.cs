@@ -2,8 +2,9 @@ using evbenia;
 using player;
 
 /// <summary>
-/// Shows the story dialogs queued by quest events once the player is back on the global map, then
-/// the new discounts; checked again whenever a dialog closes.
+/// Shows the story dialogs queued by quest events once the player is back on the global map (a map
+/// screen switch or the results of a level closed), then the new discounts; checked again whenever
+/// a dialog closes.
 /// </summary>
 public static class DropAndDialogsProxy
 {
@@ -20,6 +21,7 @@ public static class DropAndDialogsProxy
 
 		EventManager.Get.AddListener(EngineEvent.SCREEN_SWITCHED, OnScreenSwitched);
 		EventManager.Get.AddListener(EngineEvent.CHECK_DIALOG, OnScreenSwitched);
+		EventManager.Get.AddListener(EngineEvent.LEVEL_EXIT, OnScreenSwitched);
 		EventManager.Get.AddListener(CoreEvents.GAME_DIALOG_2D_CLOSED, OnScreenSwitched);
 	}
 

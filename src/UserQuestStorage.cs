@@ -110,6 +110,7 @@ public sealed class UserQuestStorage : AbstractWriteableStorage<UserQuestData>
 		}
 
 		EventManager.Get.FireEvent((EngineEvent)GameEvent.USER_QUEST_START);
+		EventManager.Get.FireEvent(EngineEvent.NEWQUEST_START_DIALOG, new EventData(questId));
 		return true;
 	}
 
@@ -162,6 +163,7 @@ public sealed class UserQuestStorage : AbstractWriteableStorage<UserQuestData>
 		SaveObject(userQuest);
 
 		EventManager.Get.FireEvent((EngineEvent)GameEvent.USER_QUEST_FIN);
+		EventManager.Get.FireEvent(EngineEvent.NEWQUEST_CLOSE_DIALOG, new EventData(userQuest.questId));
 
 		// The quests this one opens are queued and started.
 		QuestsStorage.Get.removeNextQuest(userQuest.questId);

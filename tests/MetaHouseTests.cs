@@ -254,6 +254,30 @@ namespace Tests
 			NoFaultIn("PVP");
 			game.WaitFor(() => PlayerHouseNetwork.Get.PlayerRaiting.honor == battle.rewardHonor);
 			Assert.True(battle.rewardHonor > 0);
+			// The reward is taken and the player is back on the map.
+			game.WaitFor(() => ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.STATISTIC_SHOWN);
+			game.Run("click backgroundTouchCatcher");
+			game.Run("click btnGetReward");
+			game.WaitFor(() => ScreenManager.Get.activeScreen is GlobalMapScreen && ExitLocationHUD.Get == null);
+		}
+
+		[Fact]
+		public void RunInOwnHouseStartsNoBattle()
+		{
+			Isolated.OnMap(OwnHouseRun);
+		}
+
+		private static void OwnHouseRun(Session game)
+		{
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			game.Run("click BtnHome");
+			game.WaitFor(() => HomeWindow.Get != null);
+			game.Run("click BtnEnterHome");
+			game.WaitFor(() => ScreenManager.Get.isRunMode && MazeGenerator.Get.PvPLoadInfo != null);
+			Assert.True(MazeGenerator.Get.PvPLoadInfo.isAttackSelf);
+			ExitLocationHUD.Show(MissionsManager.instance.GetCurrentQuestId(), PlayerLevelInfo.Get.CurrentLocationId, MazeGenerator.MazeGen.GetLastLevelId, 12, false);
+			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.STATISTIC_SHOWN);
+			Assert.Empty(Me(game).battleLog);
 		}
 
 		[Fact]

@@ -66,14 +66,24 @@ namespace Tests
 			storm.AddComponent<ParticleSystem>();
 			AudioPointer pointer = storm.AddComponent<AudioPointer>();
 			pointer.AudioSourceName = new[] { "Thunder" };
+			pointer.isNeedRegisterInAudioManager = true;
+			storm.AddComponent<ReverbZonePointer>().ReverZoneName = new[] { "Cave", "" };
 			Thunder thunder = storm.AddComponent<Thunder>();
 			thunder.MinActivationTime = 0.5f;
 			thunder.MaxActivationTime = 0.5f;
 			storm.SetActive(true);
 			game.Frames(2);
+			Assert.Equal(2, storm.transform.childCount);
 			AudioSource sound = storm.transform.Find("Thunder").GetComponent<AudioSource>();
 			Assert.False(sound.isPlaying);
 			game.WaitFor(() => sound.isPlaying, 60);
+
+			game.Run("click BtnSettings");
+			game.Run("click BtnSound");
+			Assert.True(sound.mute);
+			sound.Stop();
+			AudioManager.Play("StormThunder");
+			Assert.True(sound.isPlaying);
 		}
 
 		[Fact]

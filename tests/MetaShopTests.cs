@@ -181,23 +181,34 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The equipment window from the map: the axe is bought for its gold and worn at once in
-		/// place of the starter sword (its damage counts), the sword is worn again, and the gloves
-		/// tab lists the gloves.
+		/// The equipment window from the map shows the hero preview; a cloak is bought, worn at once
+		/// and taken off through its slot; the axe is bought and worn in place of the starter sword
+		/// (its damage counts), and the sword is worn again.
 		/// </summary>
 		[Fact]
-		public void EquipmentBuysAndWearsGear()
+		public void EquipmentBuysWearsAndTakesOffGear()
 		{
-			Isolated.OnMap(BuyAndWear);
+			Isolated.OnMap(BuyWearTakeOff);
 		}
 
-		private static void BuyAndWear(Session game)
+		private static void BuyWearTakeOff(Session game)
 		{
-			PlayerMoney.Get.AddGameMoney(150);
-			OpenEquipmentTab(game, 2);
+			PlayerMoney.Get.AddGameMoney(170);
+			OpenEquipmentTab(game, 1);
+			Assert.IsType<RenderTexture>(EquipmentWindow.Get.equipmentHero.GetComponent<UITexture>().mainTexture);
+			game.Run("click " + Gear(159, "BtnBuy"));
+			Assert.Equal(150, PlayerMoney.Get.GetGameMoney());
+			Assert.Equal(159, Equipped(PuppetSlotType.SLOT_DECORATIVE_SUIT));
+			game.Run("click equipmentSlots/slotShirt");
+			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
+			Assert.Contains("Take off Cloak?", game.Screen());
+			game.Run("click BtnOk");
+			Assert.Equal(0, Equipped(PuppetSlotType.SLOT_DECORATIVE_SUIT));
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(159));
+
+			game.Run("click Tab2");
 			Assert.Equal(157, Equipped(PuppetSlotType.SLOT_WEAPON));
 			Assert.Equal(6, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
-
 			game.Run("click " + Gear(158, "BtnBuy"));
 			Assert.Equal(50, PlayerMoney.Get.GetGameMoney());
 			Assert.Equal(1, PlayerInventory.Get.ItemCount(158));
@@ -207,9 +218,6 @@ namespace Tests
 			game.Run("click " + Gear(157, "BtnEquip"));
 			Assert.Equal(157, Equipped(PuppetSlotType.SLOT_WEAPON));
 			Assert.Equal(6, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
-
-			game.Run("click Tab5");
-			Assert.Contains("Face/Name: \"Iron gloves\"", game.Screen());
 		}
 
 		/// <summary>

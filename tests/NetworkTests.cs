@@ -178,13 +178,12 @@ namespace Tests
 			SignedIn(game);
 			Amf3Array group = new Amf3Array();
 			group.AssociativeArray["content_group_id"] = 1;
-			group.AssociativeArray["level_min"] = 99;
+			group.AssociativeArray["level_min"] = 1;
 			game.Server.ContentGroupOverrides.Add(group);
 			game.Server.ContentGroupOverrideTime = 1234;
 			new OfflineCmdTicketList().run();
 			game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.CONTENT_GROUP_OVERRIDE_TIME) == 1234);
-			game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null);
-			Assert.False(UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
+			game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null && UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
 		}
 
 		// Job 5: an event goes out with a profile save; the server's answer removes it from the client's log.

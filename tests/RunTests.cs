@@ -303,5 +303,96 @@ namespace Tests
 				Assert.Equal(colliders, runner.CurrentColliders.Count);
 			}
 		}
+
+		/// <summary>
+		/// A zone of the first hall, as a hall prefab holds it.
+		/// </summary>
+		private static T Zone<T>(PlayerMotor runner) where T : CommonCollider
+		{
+			GameObject zone = new GameObject(typeof(T).Name);
+			zone.transform.parent = MazeGenerator.Get.MazeElements[0].go.transform;
+			T collider = zone.AddComponent<T>();
+			collider.ColliderDirections = new List<int> { Mathf.RoundToInt(runner.transform.eulerAngles.y) };
+			return collider;
+		}
+
+		[Fact]
+		public void ASpeedZoneSlowsTheRunnerToAWalkAndTheWayOutSpeedsItUp()
+		{
+			Isolated.Run(SpeedZone);
+		}
+
+		private static void SpeedZone()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
+				ChangeMovingType slow = Zone<ChangeMovingType>(runner);
+				slow.FireDirection = heading;
+				game.Frames(1);
+				Touch(slow, runner);
+				Assert.Equal(PlayerMotor.MovementType.Walk, runner.Movement);
+				game.Run("wait 2");
+				Assert.Equal(-runner.Speeds[(int)PlayerMotor.MovementType.Walk], runner.currentSpeed, 1);
+				ChangeMovingType fast = Zone<ChangeMovingType>(runner);
+				fast.FireDirection = heading + 180;
+				game.Frames(1);
+				Touch(fast, runner);
+				Assert.Equal(PlayerMotor.MovementType.Run, runner.Movement);
+				game.Run("wait 3");
+				Assert.True(runner.currentSpeed < -runner.Speeds[(int)PlayerMotor.MovementType.Walk] - 1f);
+			}
+		}
+
+		[Fact]
+		public void TheCrossbowShootsABoltThatWoundsTheRat()
+		{
+			Isolated.Run(Crossbow);
+		}
+
+		private static void Crossbow()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				MazeElement hall = MazeGenerator.Get.MazeElements[4];
+				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
+				GameObject rat = hall.ObjList[0].go;
+				BaseEnemyAI ai = rat.GetComponent<BaseEnemyAI>();
+				int life = ai.Life;
+				runner.GetComponentInChildren<CheckForFarEnemies>().gameObject.SendMessage("OnTriggerEnter", rat.GetComponent<CharacterController>());
+				Assert.Contains(ai, runner.Enemies);
+				BaseDistanceWeapon crossbow = (BaseDistanceWeapon)runner.GetComponent<DistanceWeaponControl>().weaponStruct[0].baseWeapon;
+				runner.attackByCrossbow();
+				game.WaitFor(() => crossbow.CurrentShellCount == 2, 60);
+				CrossbowArrow bolt = (CrossbowArrow)UnityEngine.Object.FindObjectOfType(typeof(CrossbowArrow));
+				Assert.NotNull(bolt);
+				bolt.gameObject.SendMessage("OnTriggerEnter", rat.GetComponent<CharacterController>());
+				Assert.True(ai.Life < life);
+			}
+		}
+
+		[Fact]
+		public void SwipeUpJumpsTheRunnerWhichLandsAndRunsOn()
+		{
+			Isolated.Run(Jump);
+		}
+
+		private static void Jump()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = StartRun(game);
+				game.Run("swipe up");
+				game.WaitFor(() => runner.transform.position.y > 1.5f, 30);
+				game.WaitFor(() => runner.GetComponent<CharacterController>().isGrounded, 60);
+				Assert.Equal(0f, runner.transform.position.y);
+				Assert.Equal(PlayerState.Run, runner.PlayerController.State);
+				float z = runner.transform.position.z;
+				game.Frames(30);
+				Assert.True(runner.transform.position.z > z + 5f);
+			}
+		}
 	}
 }

@@ -108,14 +108,18 @@ public abstract class UITweener : MonoBehaviour
 						List<EventDelegate> finished = onFinished;
 						onFinished = new List<EventDelegate>();
 						EventDelegate.Execute(finished);
-						// Delegates added while finishing are kept after the earlier ones.
-						for (int i = 0; i < onFinished.Count; i++)
+						// Delegates added while finishing are kept after the earlier ones; a
+						// delegate that cleared the list to null leaves it cleared.
+						if (onFinished != null)
 						{
-							EventDelegate ed = onFinished[i];
-							if (ed != null && !finished.Contains(ed))
-								finished.Add(ed);
+							for (int i = 0; i < onFinished.Count; i++)
+							{
+								EventDelegate ed = onFinished[i];
+								if (ed != null && !finished.Contains(ed))
+									finished.Add(ed);
+							}
+							onFinished = finished;
 						}
-						onFinished = finished;
 					}
 				}
 				finally

@@ -166,7 +166,11 @@ namespace UnityEngine
 		public Vector3 velocity { get { return m_Velocity; } }
 		public CollisionFlags collisionFlags { get; private set; }
 
-		// No physics: grounded is a plain flag (true unless a caller sets it).
+		// No physics: a flat floor at the height where the controller first moves while grounded;
+		// a move up leaves it, a move down stops on it and grounds the controller again.
+		bool m_HasFloor;
+		float m_FloorY;
+
 		public bool isGrounded
 		{
 			get { return m_IsGrounded; }
@@ -177,7 +181,21 @@ namespace UnityEngine
 		{
 			Transform t = transform;
 			if ((object)t != null)
-				t.position = t.position + motion;
+			{
+				Vector3 position = t.position + motion;
+				if (!m_HasFloor && m_IsGrounded)
+				{
+					m_HasFloor = true;
+					m_FloorY = t.position.y;
+				}
+				if (m_HasFloor)
+				{
+					m_IsGrounded = position.y <= m_FloorY;
+					if (m_IsGrounded)
+						position.y = m_FloorY;
+				}
+				t.position = position;
+			}
 			float dt = Time.deltaTime;
 			m_Velocity = dt > 0f ? motion / dt : Vector3.zero;
 			collisionFlags = m_IsGrounded ? CollisionFlags.Below : CollisionFlags.None;

@@ -1,0 +1,69 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// What a run holds besides its story: the story dialogs its quests raise, tricks and QTEs,
+	/// talismans, buffs, battle items and gold drops.
+	/// </summary>
+	public class RunExtraTests
+	{
+		/// <summary>
+		/// A first start up to the run, past the intro cut scene.
+		/// </summary>
+		private static void StartIntroRun(Session game)
+		{
+			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
+			game.Run("click Skip");
+			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
+		}
+
+		/// <summary>
+		/// The intro run ended through its final gate (the contact the engine stand-in does not
+		/// make) and its results closed, back on the map.
+		/// </summary>
+		private static void FinishIntroRun(Session game)
+		{
+			StartIntroRun(game);
+			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
+			part.transform.parent = GameManager.Get.Level.transform;
+			game.Frames(1);
+			part.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+			game.Run("click backgroundTouchCatcher");
+			game.Frames(40);
+			game.Run("click backgroundTouchCatcher");
+			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
+			game.Run("click btnGetReward");
+		}
+
+		[Fact]
+		public void TheStoryDialogOfAFinishedQuestShowsOnTheMapAndTapsCloseIt()
+		{
+			Isolated.Run(QuestFinishDialog);
+		}
+
+		private static void QuestFinishDialog()
+		{
+			using (Session game = new Session())
+			{
+				FinishIntroRun(game);
+				game.WaitFor(() => Dialog2D.Get != null);
+				string screen = game.Screen();
+				Assert.Contains("Dialog2D/speechBubble/speechText: \"You found the way out of the forest.\"", screen);
+				Assert.Contains("Dialog2D/leftPlatform/characterName: \"Elder\"", screen);
+				Assert.False(player.PlayerDialogs.isQueued);
+
+				// A tap shows the next line once the bubble has faded; the skip button closes the rest.
+				game.Run("click clickCacher");
+				game.WaitFor(() => game.Screen().Contains("speechText: \"Now the herald waits for you in the village.\""), 100);
+				game.Run("click skipButton");
+				game.Frames(1);
+				Assert.Null(Dialog2D.Get);
+				Assert.DoesNotContain("Dialog2D", game.Screen());
+				Assert.True(ScreenManager.Get.activeScreen is GlobalMapScreen);
+			}
+		}
+	}
+}
