@@ -427,6 +427,33 @@ namespace Host
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
 			Resources.RegisterPrefab("Halls/FinalGate", Hall);
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
+			Register("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", "BoxCollider", "CinematicManager", "CinematicScoreGestureActivator");
+			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
+		}
+
+		/// <summary>
+		/// A trick zone: its collider across the track, three scoring bands with their captions and
+		/// colours, and the planes that show whether the trick is open.
+		/// </summary>
+		private static void TrickActivator(GameObject zone)
+		{
+			zone.GetComponent<BoxCollider>().size = new Vector3(10f, 2f, 4f);
+			CinematicScoreGestureActivator activator = zone.GetComponent<CinematicScoreGestureActivator>();
+			activator.ZoneList = new ActivatorZone[3];
+			string[] captions = { "Good! %score%", "Perfect! %score%", "Excellent! %score%" };
+			for (int i = 0; i < activator.ZoneList.Length; i++)
+			{
+				activator.ZoneList[i] = new ActivatorZone();
+				activator.ZoneList[i].Length = i == 1 ? 40f : 30f;
+				activator.ZoneList[i].Penalty = 0.5f - 0.25f * i;
+				activator.ZoneList[i].Caption = captions[i];
+			}
+			activator.FailCaption = "Missed!";
+			activator.scoreTextColor = new[] { Color.white, Color.yellow, Color.red };
+			activator.FloorPlane = Child(zone, "FloorPlane", "MeshRenderer");
+			activator.BackgroundPlane = Child(zone, "BackgroundPlane", "MeshRenderer");
+			activator.TrickPlane = Child(zone, "TrickPlane", "MeshRenderer");
+			activator.ActivateEmitter = new GameObject[0];
 		}
 
 		/// <summary>
@@ -440,7 +467,7 @@ namespace Host
 			AddScripts(hero, "CharacterController", "Animator", "AudioPointer", "PlayerBuffsContainer", "PlayerEffectPoints", "PlayerPuppetMaterials",
 				"MeleeWeaponControl", "DistanceWeaponControl", "PlayerTrickManager", "BattleItemsManager", "PlayerAnimation", "PlayerInput", "PlayerMotor");
 			Child(hero, "CheckForNearEnemies", "SphereCollider", "CheckForNearEnemies");
-			Child(hero, "CheckForFarEnemies", "SphereCollider", "CheckForFarEnemies");
+			Child(hero, "ColliderForFarEnemy", "SphereCollider", "CheckForFarEnemies");
 			Child(hero, "CheckForScoreItems", "SphereCollider", "CheckForScoreItems");
 			Child(hero, "SideDamageCheckerLeft", "BoxCollider", "SideDamageChecker");
 			Child(hero, "SideDamageCheckerRight", "BoxCollider", "SideDamageChecker");
@@ -450,7 +477,6 @@ namespace Host
 			PlayerMotor motor = hero.GetComponent<PlayerMotor>();
 			motor.Speeds = new float[] { 0f, 0f, 2f, 4f, 10f, 14f };
 			motor.gravityAcceleration = 30f;
-			hero.GetComponent<CharacterController>().isGrounded = true;
 			motor.Eagle = eagle;
 			motor.CinematicFollowObject = Child(hero, "CinematicFollowObject");
 			motor.DustObject = (GameObject)Resources.Load("Effects/Dust");

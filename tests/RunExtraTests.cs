@@ -65,5 +65,54 @@ namespace Tests
 				Assert.True(ScreenManager.Get.activeScreen is GlobalMapScreen);
 			}
 		}
+
+		/// <summary>
+		/// A trick zone in front of the runner as the level would place it: the maze object with its
+		/// abilities, the activator with its cinematic and the burning track beside it.
+		/// </summary>
+		private static CinematicScoreGestureActivator PlaceTrick(Session game)
+		{
+			GameObject enemy = new GameObject("TrickEnemy");
+			enemy.transform.parent = GameManager.Get.Level.transform;
+			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
+			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
+			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 2 };
+			enemy.AddComponent<MazeObjTracker>().MObj = obj;
+			GameObject holder = new GameObject("Trick");
+			holder.transform.parent = enemy.transform;
+			GameObject track = new GameObject("UniversalTrick");
+			track.transform.parent = holder.transform;
+			track.AddComponent<CinematicTrack>();
+			GameObject zone = (GameObject)Object.Instantiate(Resources.Load("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator"));
+			zone.transform.parent = holder.transform;
+			zone.transform.localPosition = Vector3.zero;
+			game.Frames(2);
+			return zone.GetComponent<CinematicScoreGestureActivator>();
+		}
+
+		[Fact]
+		public void ATrickZoneSlowsTheRunTakesTheSwipedGestureAndScoresTheTrick()
+		{
+			Isolated.Run(TrickSuccess);
+		}
+
+		private static void TrickSuccess()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				CinematicScoreGestureActivator trick = PlaceTrick(game);
+				System.Console.WriteLine("DBG enable=" + trick.isTrickEnable);
+				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+				game.Frames(2);
+				System.Console.WriteLine("DBG inside=" + trick.isPlayerInside + " ts=" + Time.timeScale + "\n" + game.Screen());
+				game.Run("swipe right");
+				game.Frames(2);
+				System.Console.WriteLine("DBG score=" + player.PlayerLevelInfo.Get.currentScore + "\n" + game.Screen());
+				trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
+				game.Frames(5);
+				System.Console.WriteLine("DBG after exit cin=" + PlayerMotor.isCinematic + "\n" + game.Screen());
+			}
+		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine colliders, CharacterController and Rigidbody: they keep their settings; nothing collides.
+// Stand-in for UnityEngine colliders, CharacterController and Rigidbody: they keep their settings; nothing collides, but a CharacterController stands on a flat floor.
 namespace UnityEngine
 {
 	public enum CollisionFlags
