@@ -427,8 +427,8 @@ namespace Host
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
 			Resources.RegisterPrefab("Halls/FinalGate", Hall);
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
-			Register("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", "BoxCollider", "CinematicManager", "CinematicScoreGestureActivator");
 			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
+			Resources.RegisterPathType("Locations/Items/Active/CinematicScenes/Tricks/Texures/", typeof(Texture2D));
 		}
 
 		/// <summary>
@@ -437,6 +437,7 @@ namespace Host
 		/// </summary>
 		private static void TrickActivator(GameObject zone)
 		{
+			AddScripts(zone, "BoxCollider", "CinematicManager", "CinematicScoreGestureActivator");
 			zone.GetComponent<BoxCollider>().size = new Vector3(10f, 2f, 4f);
 			CinematicScoreGestureActivator activator = zone.GetComponent<CinematicScoreGestureActivator>();
 			activator.ZoneList = new ActivatorZone[3];
@@ -454,6 +455,11 @@ namespace Host
 			activator.BackgroundPlane = Child(zone, "BackgroundPlane", "MeshRenderer");
 			activator.TrickPlane = Child(zone, "TrickPlane", "MeshRenderer");
 			activator.ActivateEmitter = new GameObject[0];
+			CinematicManager cinematic = zone.GetComponent<CinematicManager>();
+			cinematic.CinematicName = "jump_over";
+			cinematic.cameraController = Missing<CameraController>();
+			cinematic.PlayerAnimator = Missing<Animator>();
+			activator.tutorialGesture = Missing<TutorialGesture>();
 		}
 
 		/// <summary>
@@ -479,6 +485,8 @@ namespace Host
 			motor.gravityAcceleration = 30f;
 			motor.Eagle = eagle;
 			motor.CinematicFollowObject = Child(hero, "CinematicFollowObject");
+			PlayerTrickFlame flame = Child(hero, "TrickFlame", "PlayerTrickFlame").GetComponent<PlayerTrickFlame>();
+			flame.Flames = new[] { Child(flame.gameObject, "Flame0"), Child(flame.gameObject, "Flame1"), Child(flame.gameObject, "Flame2") };
 			motor.DustObject = (GameObject)Resources.Load("Effects/Dust");
 			motor.WaterObject = (GameObject)Resources.Load("Effects/Water");
 			PlayerPuppetMaterials materials = hero.GetComponent<PlayerPuppetMaterials>();

@@ -61,7 +61,8 @@ namespace Host
 			audioManager.AudioSettingIdList = new AudioSettingId[] { Music("Setting1Music", 1) };
 			audioManager.MenuMusic = Music("MenuMusic", 0);
 			audioManager.RageMusic = Music("RageMusic", -1);
-			Make("AnimationManager", null, "AnimationManager");
+			AnimationManager animations = Make("AnimationManager", null, "AnimationManager").GetComponent<AnimationManager>();
+			animations.cinematicEnableNames = new[] { Trick("jump_over"), Trick("spin") };
 			CutSceneHUD cutSceneHud = Make("CutScenesPlayer", null, "CutScenesPlayer").GetComponent<CutScenesPlayer>().hud;
 			cutSceneHud.skipLabel.transform.parent = cutSceneHud.skipButton.transform;
 			cutSceneHud.skipButton.onClick.Add(new EventDelegate(cutSceneHud, "OnSkipButtonClicked"));
@@ -71,6 +72,7 @@ namespace Host
 			manager.SetActive(false);
 			Component gameManager = Add(manager, "GameManager");
 			Set(gameManager, "levelHolder", level);
+			Set(gameManager, "trickSetup", new TrickSetup());
 			Add(manager, "MazeGenerator");
 			Component gestures = Add(manager, "GestureRecognizer");
 			Set(gestures, "gestureSet", new GestureSet());
@@ -78,6 +80,16 @@ namespace Host
 			Set(gameManager, "fontSettings", new[] { Fonts(manager, "en", true), Fonts(manager, "ru", false) });
 			EngineLoop.FillSerializedFields(manager);
 			manager.SetActive(true);
+		}
+
+		/// <summary>
+		/// A trick the player has open from the start, named by its cinematic (the trick's code).
+		/// </summary>
+		private static AnimationManager.CinematicEnableName Trick(string name)
+		{
+			AnimationManager.CinematicEnableName trick = new AnimationManager.CinematicEnableName();
+			trick.Name = name;
+			return trick;
 		}
 
 		/// <summary>

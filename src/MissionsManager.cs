@@ -31,6 +31,7 @@ public class MissionsManager : MonoBehaviour
         _markedQuestObject = new List<GameObject>();
         _gameManager = GameManager.Get;
         _objectsForCollectMission = new List<int>();
+        evbenia.EventManager.Get.AddListener(evbenia.EngineEvent.UPDATE_SCORE, (type, data) => OnCollectScore());
 	}
 
     /// <summary>

@@ -105,6 +105,13 @@ namespace Tests
 			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 30);
 			Assert.Equal(2, UserTutorialsStorage.Get.GetTutorial(tutorial).Step);
 			Assert.True(PlayerTutorials.Instance.IsTutorialNeedShow(tutorial));
+
+			// The play button's own report of its step: the last step ends the tutorial for good.
+			PlayerTutorials.Instance.CheckUpdateTutorialMetaGame("point_on_start_button");
+			Assert.False(ScreenManager.Get.tutorial.IsShow());
+			Assert.Equal(-1, UserTutorialsStorage.Get.GetTutorial(tutorial).Step);
+			Assert.False(PlayerTutorials.Instance.CheckLocationTutorWithAndroidTv());
+			Assert.False(ScreenManager.Get.tutorial.IsShow());
 		}
 
 		/// <summary>

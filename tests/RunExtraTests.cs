@@ -76,13 +76,13 @@ namespace Tests
 			enemy.transform.parent = GameManager.Get.Level.transform;
 			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
 			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
-			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 2 };
+			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 20 };
 			enemy.AddComponent<MazeObjTracker>().MObj = obj;
 			GameObject holder = new GameObject("Trick");
 			holder.transform.parent = enemy.transform;
 			GameObject track = new GameObject("UniversalTrick");
 			track.transform.parent = holder.transform;
-			track.AddComponent<CinematicTrack>();
+			track.AddComponent("CinematicTrack");
 			GameObject zone = (GameObject)Object.Instantiate(Resources.Load("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator"));
 			zone.transform.parent = holder.transform;
 			zone.transform.localPosition = Vector3.zero;
@@ -102,13 +102,13 @@ namespace Tests
 			{
 				StartIntroRun(game);
 				CinematicScoreGestureActivator trick = PlaceTrick(game);
-				System.Console.WriteLine("DBG enable=" + trick.isTrickEnable);
+				System.Console.WriteLine("DBG enable=" + trick.isTrickEnable + " cc=" + (PlayerMotor.Get.GetComponent<CharacterController>() == null) + " " + PlayerMotor.Get.name + " " + PlayerMotor.Get.GetComponent("CharacterController"));
 				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(2);
 				System.Console.WriteLine("DBG inside=" + trick.isPlayerInside + " ts=" + Time.timeScale + "\n" + game.Screen());
 				game.Run("swipe right");
 				game.Frames(2);
-				System.Console.WriteLine("DBG score=" + player.PlayerLevelInfo.Get.currentScore + "\n" + game.Screen());
+				System.Console.WriteLine("DBG score=" + player.PlayerLevelInfo.Get.currentScore + " ts=" + Time.timeScale + " fail=" + trick.isTrickAlreadyFailed + "\n" + game.Screen());
 				trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(5);
 				System.Console.WriteLine("DBG after exit cin=" + PlayerMotor.isCinematic + "\n" + game.Screen());
