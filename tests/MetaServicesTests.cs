@@ -45,7 +45,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void EnvironmentTracksFollowOneAnotherAndThunderPlaysItsSound()
+		public void EnvironmentAndThunderPlayAndRegisteredSoundsFollowTheSoundSwitch()
 		{
 			Isolated.OnMap(EnvironmentAndThunder);
 		}
@@ -87,7 +87,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TutorialPointsAtTheRoomThenAtTheStartButton()
+		public void TutorialPointsAtTheRoomThenAtTheStartButtonThenEnds()
 		{
 			Isolated.OnMap(Tutorial);
 		}
@@ -331,7 +331,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void DebugArtikulDialogAddsTheTypedArtikul()
+		public void DebugArtikulAndFloorDialogsApplyTheTypedId()
 		{
 			Isolated.OnMap(ArtikulDialog);
 		}
@@ -344,6 +344,14 @@ namespace Tests
 			game.Run("click BtnOk");
 			game.WaitFor(() => !(WindowManager.Get.activeWindow is InputDialog), 30);
 			Assert.Equal(1, PlayerInventory.Get.ItemCount(533));
+
+			HouseFloorGradeData next = PlayerHouse.GetNextFloorGradeData(4);
+			UpgradeFloorDialog.Show();
+			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			game.Run("input InputDialog/Input 4");
+			game.Run("click BtnOk");
+			GameServerPlayer server = game.Server.GetPlayerByUdid(GameInfo.Get.udid);
+			game.WaitFor(() => server.floors.ContainsKey(4) && server.floors[4] == next.grade, 300);
 		}
 
 		[Fact]

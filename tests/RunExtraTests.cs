@@ -76,7 +76,7 @@ namespace Tests
 			enemy.transform.parent = GameManager.Get.Level.transform;
 			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
 			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
-			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 20 };
+			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 3 };
 			enemy.AddComponent<MazeObjTracker>().MObj = obj;
 			GameObject holder = new GameObject("Trick");
 			holder.transform.parent = enemy.transform;
@@ -91,7 +91,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ATrickZoneSlowsTheRunTakesTheSwipedGestureAndScoresTheTrick()
+		public void ATrickZoneSlowsTheRunAndTheSwipedGestureFiresTheTrick()
 		{
 			Isolated.Run(TrickSuccess);
 		}
@@ -102,16 +102,44 @@ namespace Tests
 			{
 				StartIntroRun(game);
 				CinematicScoreGestureActivator trick = PlaceTrick(game);
-				System.Console.WriteLine("DBG enable=" + trick.isTrickEnable + " cc=" + (PlayerMotor.Get.GetComponent<CharacterController>() == null) + " " + PlayerMotor.Get.name + " " + PlayerMotor.Get.GetComponent("CharacterController"));
+				Assert.True(trick.isTrickEnable);
 				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(2);
-				System.Console.WriteLine("DBG inside=" + trick.isPlayerInside + " ts=" + Time.timeScale + "\n" + game.Screen());
+				Assert.True(trick.isPlayerInside);
+				Assert.True(Time.timeScale < 1f);
+				Assert.True(((Behaviour)GameManager.Get.GetComponent("GestureRecognizer")).enabled);
+
+				// A line is the gesture of the zone's "Dash" ability: the trick fires and time runs again.
 				game.Run("swipe right");
 				game.Frames(2);
-				System.Console.WriteLine("DBG score=" + player.PlayerLevelInfo.Get.currentScore + " ts=" + Time.timeScale + " fail=" + trick.isTrickAlreadyFailed + "\n" + game.Screen());
+				Assert.Equal(1f, Time.timeScale);
 				trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(5);
-				System.Console.WriteLine("DBG after exit cin=" + PlayerMotor.isCinematic + "\n" + game.Screen());
+				Assert.False(trick.isTrickAlreadyFailed);
+				Assert.DoesNotContain("Missed!", game.Screen());
+			}
+		}
+
+		[Fact]
+		public void LeavingATrickZoneWithoutAGestureFailsTheTrick()
+		{
+			Isolated.Run(TrickFailure);
+		}
+
+		private static void TrickFailure()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				CinematicScoreGestureActivator trick = PlaceTrick(game);
+				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+				game.Frames(2);
+				trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
+				game.Frames(2);
+				Assert.True(trick.isTrickAlreadyFailed);
+				Assert.Equal(1f, Time.timeScale);
+				Assert.False(((Behaviour)GameManager.Get.GetComponent("GestureRecognizer")).enabled);
+				Assert.Contains("RunHUD/redLabel: \"Missed!\"", game.Screen());
 			}
 		}
 	}
