@@ -142,5 +142,38 @@ namespace Tests
 				Assert.Contains("RunHUD/redLabel: \"Missed!\"", game.Screen());
 			}
 		}
+
+		[Fact]
+		public void AnInvulnerabilityTalismanGivesItsBuffAndScoreAndTheBuffRunsOut()
+		{
+			Isolated.Run(Talisman);
+		}
+
+		private static void Talisman()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				GameObject container = new GameObject("Talisman");
+				container.transform.parent = GameManager.Get.Level.transform;
+				GameObject pickup = new GameObject("TalismanItem");
+				pickup.transform.parent = container.transform;
+				pickup.AddComponent<BoxCollider>();
+				InvulnerabilityBonus bonus = pickup.AddComponent<InvulnerabilityBonus>();
+				bonus.ScoreCost = 25;
+				game.Frames(1);
+
+				pickup.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+				Assert.NotNull(PlayerBuffsContainer.get.GetBuff(typeof(Invulnerability)));
+				Assert.Equal(25, player.PlayerLevelInfo.Get.currentScore);
+				Assert.True(PlayerBuffsContainer.get.GetTimeToEndBuffByType(typeof(Invulnerability)) > 4f);
+
+				// A second contact with the taken talisman gives nothing more.
+				pickup.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+				Assert.Equal(25, player.PlayerLevelInfo.Get.currentScore);
+
+				game.WaitFor(() => PlayerBuffsContainer.get.GetBuff(typeof(Invulnerability)) == null, 1000);
+			}
+		}
 	}
 }
