@@ -653,6 +653,9 @@ namespace Host
 			stone.runeCentral = Widgets(new RunRuneStone.RuneCentral(), Child(prefab, "runeCentral"));
 			LinkToRoot(prefab);
 			Child(prefab, "pauseButton", "UIButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<RunHUD>(), "OnBtnPauseClicked"));
+			RunSlotButton slot = prefab.GetComponent<RunSlotButton>();
+			slot.btnRunSlot = Child(prefab, "btnRunSlot", "UISprite", "BoxCollider", "UIButton").GetComponent<UIWidget>();
+			slot.btnRunSlot.GetComponent<UIButton>().onClick.Add(new EventDelegate(slot, "OnBtnActionClicked"));
 		}
 
 		/// <summary>

@@ -175,5 +175,25 @@ namespace Tests
 				game.WaitFor(() => PlayerBuffsContainer.get.GetBuff(typeof(Invulnerability)) == null, 1000);
 			}
 		}
+
+		[Fact]
+		public void TheHealthPotionSlotHealsTheRunnerAndCountsDown()
+		{
+			Isolated.Run(HealthPotion);
+		}
+
+		private static void HealthPotion()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				player.PlayerLevelInfo.Get.HitPoints = 40;
+				System.Console.WriteLine("DBG mv=" + PlayerMotor.Get.GetComponent<PlayerMotor>().ModelView + " st=" + PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController.State + " n=" + PlayerMotor.Get.GetComponent<BattleItemsManager>().Get(BattleItemType.Health).CurrentCount);
+				game.Run("click btnRunSlot");
+				Assert.Equal(90, player.PlayerLevelInfo.Get.HitPoints);
+				Assert.Equal(2, PlayerMotor.Get.GetComponent<BattleItemsManager>().Get(BattleItemType.Health).CurrentCount);
+				Assert.Contains("RunHUD/amountLabel: \"2\"", game.Screen());
+			}
+		}
 	}
 }
