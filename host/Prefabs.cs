@@ -391,6 +391,13 @@ namespace Host
 			if (buy)
 			{
 				Button(prefab, "BtnAdd", window, "OnAddClick", out window.addBtnLabel);
+				window.itemHolder = Child(prefab, "ItemImage", "UITexture").GetComponent<UITexture>();
+				window.itemBackground = Child(prefab, "ItemBackground", "UISprite").GetComponent<UISprite>();
+				window.itemName = Child(prefab, "ItemName", "UILabel").GetComponent<UILabel>();
+				window.itemNameBackground = Child(prefab, "ItemNameBackground", "UISprite").GetComponent<UISprite>();
+				window.priceLabel = Child(prefab, "Price", "UILabel").GetComponent<UILabel>();
+				window.priceGoldIcon = Child(prefab, "PriceGold", "UISprite").GetComponent<UISprite>();
+				window.priceRubyIcon = Child(prefab, "PriceRuby", "UISprite").GetComponent<UISprite>();
 			}
 		}
 
@@ -651,11 +658,11 @@ namespace Host
 				stone.runes[i] = Widgets(new RunRuneStone.Rune(), Child(prefab, "rune" + i));
 			}
 			stone.runeCentral = Widgets(new RunRuneStone.RuneCentral(), Child(prefab, "runeCentral"));
-			LinkToRoot(prefab);
-			Child(prefab, "pauseButton", "UIButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<RunHUD>(), "OnBtnPauseClicked"));
 			RunSlotButton slot = prefab.GetComponent<RunSlotButton>();
 			slot.btnRunSlot = Child(prefab, "btnRunSlot", "UISprite", "BoxCollider", "UIButton").GetComponent<UIWidget>();
 			slot.btnRunSlot.GetComponent<UIButton>().onClick.Add(new EventDelegate(slot, "OnBtnActionClicked"));
+			LinkToRoot(prefab);
+			Child(prefab, "pauseButton", "UIButton").GetComponent<UIButton>().onClick.Add(new EventDelegate(prefab.GetComponent<RunHUD>(), "OnBtnPauseClicked"));
 		}
 
 		/// <summary>

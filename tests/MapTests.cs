@@ -364,5 +364,47 @@ namespace Tests
 			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 			Assert.NotEqual(EnterLocationHUD.EnterLocationStates.LOCKED_BY_TIME, EnterLocationHUD.Get.State);
 		}
+
+		[Fact]
+		public void LockedLocationOpensForGemsWithTheItemItNeeds()
+		{
+			Isolated.OnMap(UnlockForGems);
+		}
+
+		private static void UnlockForGems(Session game)
+		{
+			FinishTutorials(game);
+			MapAnchor lake = Anchor(3);
+			Assert.True(lake.LocationButton.Locked);
+			Assert.Equal(1f, lake.LocationButton.btnEnterPayLabel.alpha);
+			// what a tap on the location's marker does (the stand-in casts no rays): fly to it and show its button
+			GlobalMap.Get.MoveToMapAnchor(lake);
+			WaitForCamera(game);
+			int items = player.PlayerInventory.Get.ItemCount(601);
+			PlayerMoney.Get.AddRealMoney(-PlayerMoney.Get.GetRealMoney() + 29);
+			System.Console.Error.WriteLine("DBG vis=" + lake.LocationButton.IsVisible + " en=" + lake.LocationButton.btnEnter.isEnabled + " block=" + ScreenManager.Get.tutorial.BlockLocationEnter());
+			game.Run("click Locations/Location_3/BtnEnter");
+			game.Frames(3);
+			System.Console.Error.WriteLine("DBG win=" + WindowManager.Get.activeWindow + " " + InfoWindow.Get);
+			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
+			Assert.Equal("open_room_for_real", info.infoWindowParameters.wndCode);
+			Assert.Equal("30", info.priceLabel.text);
+			game.Run("click BtnOk");
+			game.Frames(5);
+			Assert.True(lake.LocationButton.Locked);
+			Assert.Null(UserLocationsStorage.Get.getLocation(3));
+			Assert.Equal(29, PlayerMoney.Get.GetRealMoney());
+			Assert.Equal(items, player.PlayerInventory.Get.ItemCount(601));
+			WindowManager.Get.HideAllWindow();
+			game.Frames(2);
+			PlayerMoney.Get.AddRealMoney(1);
+			game.Run("click Locations/Location_3/BtnEnter");
+			game.Run("click BtnOk");
+			game.Frames(5);
+			Assert.NotNull(UserLocationsStorage.Get.getLocation(3));
+			Assert.False(lake.LocationButton.Locked);
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			Assert.Equal(items + 1, player.PlayerInventory.Get.ItemCount(601));
+		}
 	}
 }

@@ -101,7 +101,7 @@ namespace Tests
 			game.Run("click Location_1/BtnEnter");
 			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
 			Assert.False(ScreenManager.Get.tutorial.IsShow());
-			EnterLocationHUD.Get.SwitchScreenState();
+			game.Run("click backgroundTouchCatcher");
 			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 30);
 			Assert.Equal(2, UserTutorialsStorage.Get.GetTutorial(tutorial).Step);
 			Assert.True(PlayerTutorials.Instance.IsTutorialNeedShow(tutorial));

@@ -188,7 +188,6 @@ namespace Tests
 			{
 				StartIntroRun(game);
 				player.PlayerLevelInfo.Get.HitPoints = 40;
-				System.Console.WriteLine("DBG mv=" + PlayerMotor.Get.GetComponent<PlayerMotor>().ModelView + " st=" + PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController.State + " n=" + PlayerMotor.Get.GetComponent<BattleItemsManager>().Get(BattleItemType.Health).CurrentCount);
 				game.Run("click btnRunSlot");
 				Assert.Equal(90, player.PlayerLevelInfo.Get.HitPoints);
 				Assert.Equal(2, PlayerMotor.Get.GetComponent<BattleItemsManager>().Get(BattleItemType.Health).CurrentCount);
