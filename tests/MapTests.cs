@@ -382,10 +382,7 @@ namespace Tests
 			WaitForCamera(game);
 			int items = player.PlayerInventory.Get.ItemCount(601);
 			PlayerMoney.Get.AddRealMoney(-PlayerMoney.Get.GetRealMoney() + 29);
-			System.Console.Error.WriteLine("DBG vis=" + lake.LocationButton.IsVisible + " en=" + lake.LocationButton.btnEnter.isEnabled + " block=" + ScreenManager.Get.tutorial.BlockLocationEnter());
 			game.Run("click Locations/Location_3/BtnEnter");
-			game.Frames(3);
-			System.Console.Error.WriteLine("DBG win=" + WindowManager.Get.activeWindow + " " + InfoWindow.Get);
 			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
 			Assert.Equal("open_room_for_real", info.infoWindowParameters.wndCode);
 			Assert.Equal("30", info.priceLabel.text);
