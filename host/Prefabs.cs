@@ -119,6 +119,44 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/BackupListWindow@phone", BackupList);
 			Resources.RegisterPrefab("UI/tablet/Dialog2D", Dialog2DPrefab);
 			Resources.RegisterPrefab("UI/phone/Dialog2D@phone", Dialog2DPrefab);
+			Resources.RegisterPrefab("UI/tablet/Dialog3D", Dialog3DPrefab);
+			Resources.RegisterPrefab("UI/phone/Dialog3D@phone", Dialog3DPrefab);
+		}
+
+		/// <summary>
+		/// The in-run dialog: the shutters (no tween of their own, so they open and close at once),
+		/// the tap catcher, the skip button, the TV next button, and the two speakers with their
+		/// picture and line.
+		/// </summary>
+		private static void Dialog3DPrefab(GameObject prefab)
+		{
+			Window(prefab);
+			Dialog3D dialog = prefab.GetComponent<Dialog3D>();
+			dialog.ShuttersAnimation = Child(prefab, "shutters", "UIPlayTween").GetComponent<UIPlayTween>();
+			dialog.BottomShutter = Child(dialog.ShuttersAnimation.gameObject, "bottomShutter", "UISprite", "TweenPosition").GetComponent<UIWidget>();
+			dialog.clickCacher = Child(prefab, "clickCacher", "UIWidget", "BoxCollider", "UIButton").GetComponent<UIButton>();
+			dialog.clickCacher.onClick.Add(new EventDelegate(dialog, "OnClickCacherTouch"));
+			Button(prefab, "skipButton", dialog, "SkipAll", out dialog.SkipButtonLabel);
+			dialog.DialogSkipText = Child(prefab, "skipText", "UILabel").GetComponent<UILabel>();
+			dialog.btnNext = Button(prefab, "btnNext", dialog, "OnClickCacherTouch", out dialog.btnNextLabel).gameObject;
+			AddScripts(dialog.btnNext, "FrameSelection");
+			dialog.PrepareToStart = Child(prefab, "prepareToStart", "UIWidget").GetComponent<UIWidget>();
+			dialog.StartCounter = Child(dialog.PrepareToStart.gameObject, "startCounter", "UILabel").GetComponent<UILabel>();
+			foreach (string side in new[] { "leftNpc", "rightNpc" })
+			{
+				Dialog3DNpc npc = Child(prefab, side, "Dialog3DNpc").GetComponent<Dialog3DNpc>();
+				npc.npcImage = Child(npc.gameObject, "npcImage", "UITexture").GetComponent<UITexture>();
+				npc.npcText = Child(npc.gameObject, "npcText", "UILabel").GetComponent<UILabel>();
+				npc.npcText.width = 400;
+				if (side == "leftNpc")
+				{
+					dialog.LeftNpc = npc;
+				}
+				else
+				{
+					dialog.RightNpc = npc;
+				}
+			}
 		}
 
 		/// <summary>
@@ -427,8 +465,11 @@ namespace Host
 			Register("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", "BaseDistanceWeapon");
 			Resources.RegisterPrefab("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", Crossbow);
 			Register("PC/Weapon/Distance/Shells/Bolt/Prefabs/Bolt", "CrossbowArrow");
+			Register("PC/Weapon/Distance/Shells/CrossbowArrow/Prefabs/CrossbowArrow", "CrossbowArrow");
 			Resources.RegisterBuiltPrefab("Objects/Barrel", Barrel);
 			Resources.RegisterBuiltPrefab("Enemies/Rat", Rat);
+			Resources.RegisterBuiltPrefab("Enemies/Guard", Guard);
+			Resources.RegisterBuiltPrefab("Objects/Gate", Gate);
 			Register("Enemies/MOBFloorPlane", "MOBFloorPlane");
 			Register("Enemies/MOBHealthBar", "MOBHealthBar");
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
@@ -436,6 +477,63 @@ namespace Host
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
 			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
 			Resources.RegisterPathType("Locations/Items/Active/CinematicScenes/Tricks/Texures/", typeof(Texture2D));
+			Resources.RegisterPrefab("Objects/ArrowQTE", ArrowQte);
+			Resources.RegisterPrefab("Objects/UniversalTrick", UniversalTrick);
+			Resources.RegisterAsset("Cinematics/spin/spin", new TextAsset(
+				"<cinematic><objects><obj name=\"[PC]\"/></objects>" +
+				"<actions><obj name=\"start\" id=\"0\"/><obj name=\"strike\" id=\"1\"/><obj name=\"win\" id=\"2\"/><obj name=\"fall\" id=\"3\"/></actions>" +
+				"<rounds><round id=\"0\"><animation name=\"start\" next=\"strike\"/>" +
+				"<animation name=\"strike\"><qte name=\"Arrow\" time=\"0.2\" duration=\"2\" time_scale=\"0.5\" direction=\"270\" success=\"win\" fail=\"fall\"/></animation>" +
+				"<animation name=\"win\" win=\"1\" next=\"[EXIT]\"/><animation name=\"fall\" next=\"[EXIT]\"/></round></rounds></cinematic>"));
+		}
+
+		/// <summary>
+		/// The pooled trick a trap or an enemy places: the cinematic on the root, the trick zone and
+		/// the burning track along it, with the cell templates the track clones for each band.
+		/// </summary>
+		private static void UniversalTrick(GameObject root)
+		{
+			GameObject zone = Child(root, "TrickActivator");
+			TrickActivator(zone);
+			UnityEngine.Object.DestroyImmediate(zone.GetComponent<CinematicManager>());
+			AddScripts(root, "CinematicManager");
+			CinematicManager cinematic = root.GetComponent<CinematicManager>();
+			cinematic.CinematicName = "jump_over";
+			cinematic.cameraController = Missing<CameraController>();
+			cinematic.PlayerAnimator = Missing<Animator>();
+			GameObject track = Child(root, "UniversalTrick", "CinematicTrack");
+			Component script = track.GetComponent("CinematicTrack");
+			Scenes.Set(script, "gestureActivator", zone.GetComponent<CinematicScoreGestureActivator>());
+			Scenes.Set(script, "boxCollider", zone.GetComponent<BoxCollider>());
+			GameObject[] normal = new GameObject[3];
+			GameObject[] burning = new GameObject[3];
+			GameObject[] zoneFx = new GameObject[3];
+			for (int i = 0; i < 3; i++)
+			{
+				normal[i] = Child(track, "Cell" + i, "MeshRenderer");
+				burning[i] = Child(track, "BurningCell" + i, "ParticleSystem");
+				zoneFx[i] = Child(track, "ZoneFx" + i, "ParticleSystem");
+			}
+			Scenes.Set(script, "normalCell", normal);
+			Scenes.Set(script, "burningCell", burning);
+			Scenes.Set(script, "zoneBurningFx", zoneFx);
+			Scenes.Set(script, "defaultBurningFx", Child(track, "BurningFx", "ParticleSystem"));
+			Scenes.Set(script, "trickSword", Child(track, "TrickSword", "MeshRenderer").renderer);
+			Scenes.Set(script, "normalTexture", new Texture2D(64, 64));
+			Scenes.Set(script, "disabledTexture", new Texture2D(64, 64));
+		}
+
+		/// <summary>
+		/// The arrow of a QTE: the quad it draws with the start, success and fail materials.
+		/// </summary>
+		private static void ArrowQte(GameObject arrow)
+		{
+			AddScripts(arrow, "MeshFilter", "MeshRenderer", "ArrowQTEBehaviour");
+			ArrowQTEBehaviour behaviour = arrow.GetComponent<ArrowQTEBehaviour>();
+			behaviour.StartMaterial = new Material((Shader)null);
+			behaviour.StartMaterial.mainTexture = new Texture2D(128, 128);
+			behaviour.SuccessMaterial = new Material(behaviour.StartMaterial);
+			behaviour.FailMaterial = new Material(behaviour.StartMaterial);
 		}
 
 		/// <summary>
@@ -531,6 +629,35 @@ namespace Host
 			AddScripts(rat, "CharacterController", "AudioPointer", "MOBEffects", "BaseEnemyAnimation", "RatMotor", "RatAI");
 			Child(rat, "Model", "Animator");
 			Child(rat, "ColliderDamage", "BoxCollider", "Damage");
+		}
+
+		/// <summary>
+		/// A guard: the enemy a level names as its persecutor, chasing the runner with its sword.
+		/// </summary>
+		private static void Guard(GameObject guard)
+		{
+			guard.tag = "EnemyMOB";
+			AddScripts(guard, "CharacterController", "AudioPointer", "MOBEffects", "MeleeWeaponControl", "BaseEnemyAnimation", "GuardMotor", "GuardAI", "GuardAIPersecutor");
+			guard.GetComponent<MeleeWeaponControl>().weaponStruct = new WeaponStruct[0];
+			GuardAI mind = guard.GetComponent<GuardAI>();
+			mind.Life = 5;
+			mind.MaxLife = 5;
+			Child(guard, "Model", "Animator");
+			Child(guard, "ColliderDamage", "BoxCollider", "Damage");
+		}
+
+		/// <summary>
+		/// A gate: its leaves with the "Opening" animation, the zone before it that opens it for
+		/// the key it asks for (or turns the runner back) and the zone behind it that closes it.
+		/// </summary>
+		private static void Gate(GameObject gate)
+		{
+			GameObject mesh = Child(gate, "Mesh", "Animator", "Animation");
+			AnimationClip opening = new AnimationClip();
+			opening.length = 1f;
+			mesh.GetComponent<Animation>().AddClip(opening, "Opening");
+			Child(gate, "GateOpen", "BoxCollider", "AudioPointer", "GateOpen");
+			Child(gate, "GateClose", "BoxCollider", "GateClose");
 		}
 
 		/// <summary>
@@ -1152,6 +1279,8 @@ namespace Host
 			frame.height = 768;
 			hud.backgroundImage = Child(frame.gameObject, "BackgroundImage", "UITexture").GetComponent<UIWidget>();
 			hud.backgroundImage.bottomAnchor.target = frame.transform;
+			hud.backgroundTouchCatcher = Child(frame.gameObject, "backgroundTouchCatcher", "UIWidget", "BoxCollider", "EnterLocationBackgroundTouchCatcher").GetComponent<EnterLocationBackgroundTouchCatcher>();
+			hud.backgroundTouchCatcher.enterLocationHUD = hud;
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
 			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };

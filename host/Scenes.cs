@@ -63,6 +63,7 @@ namespace Host
 			audioManager.RageMusic = Music("RageMusic", -1);
 			AnimationManager animations = Make("AnimationManager", null, "AnimationManager").GetComponent<AnimationManager>();
 			animations.cinematicEnableNames = new[] { Trick("jump_over"), Trick("spin") };
+			animations.cinematicNames = new[] { string.Empty, "Cinematic.spin" };
 			CutSceneHUD cutSceneHud = Make("CutScenesPlayer", null, "CutScenesPlayer").GetComponent<CutScenesPlayer>().hud;
 			cutSceneHud.skipLabel.transform.parent = cutSceneHud.skipButton.transform;
 			cutSceneHud.skipButton.onClick.Add(new EventDelegate(cutSceneHud, "OnSkipButtonClicked"));

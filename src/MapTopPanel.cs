@@ -71,7 +71,7 @@ public class MapTopPanel : MonoBehaviour
 
         EventManager.Get.AddListener(EngineEvent.USER_FLOW_SKILL_ADD, _onEventDelegate);
         EventManager.Get.AddListener(EngineEvent.USER_FLOW_SKILL_CHANGE_MAXIMUM_VALUE, _onEventDelegate);
-        EventManager.Get.AddListener(EngineEvent.EARNED_RESOURCES, _onEventDelegate);
+        EventManager.Get.AddListener(EngineEvent.MONEY, _onEventDelegate);
         EventManager.Get.AddListener(EngineEvent.QUEST_COMPLETE, _onEventDelegate);
         EventManager.Get.AddListener(EngineEvent.USER_FLOW_PRODUCT_GOT, _onEventDelegate);
         EventManager.Get.AddListener(EngineEvent.EQUIPMENT_POCKET_UPDATED, _onEventDelegate);
@@ -88,7 +88,7 @@ public class MapTopPanel : MonoBehaviour
     {
         EventManager.Get.RemoveListener(EngineEvent.USER_FLOW_SKILL_ADD, _onEventDelegate);
         EventManager.Get.RemoveListener(EngineEvent.USER_FLOW_SKILL_CHANGE_MAXIMUM_VALUE, _onEventDelegate);
-        EventManager.Get.RemoveListener(EngineEvent.EARNED_RESOURCES, _onEventDelegate);
+        EventManager.Get.RemoveListener(EngineEvent.MONEY, _onEventDelegate);
         EventManager.Get.RemoveListener(EngineEvent.QUEST_COMPLETE, _onEventDelegate);
         EventManager.Get.RemoveListener(EngineEvent.USER_FLOW_PRODUCT_GOT, _onEventDelegate);
         EventManager.Get.RemoveListener(EngineEvent.EQUIPMENT_POCKET_UPDATED, _onEventDelegate);
@@ -307,7 +307,7 @@ public class MapTopPanel : MonoBehaviour
             UpdateLivesRestoreTimer();
             UpdateShield();
         }
-        if (eventType == EngineEvent.EARNED_RESOURCES)
+        if (eventType == EngineEvent.MONEY)
         {
             UpdateMoney();
         }

@@ -382,6 +382,7 @@ namespace Tests
 			WaitForCamera(game);
 			int items = player.PlayerInventory.Get.ItemCount(601);
 			PlayerMoney.Get.AddRealMoney(-PlayerMoney.Get.GetRealMoney() + 29);
+			Assert.Equal("29", MapHUD.Get.GetComponent<MapTopPanel>().diamondsCount.text);
 			game.Run("click Locations/Location_3/BtnEnter");
 			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
 			Assert.Equal("open_room_for_real", info.infoWindowParameters.wndCode);
@@ -402,6 +403,27 @@ namespace Tests
 			Assert.False(lake.LocationButton.Locked);
 			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 			Assert.Equal(items + 1, player.PlayerInventory.Get.ItemCount(601));
+			Assert.Equal("0", MapHUD.Get.GetComponent<MapTopPanel>().diamondsCount.text);
+		}
+
+		[Fact]
+		public void TopPanelGoldFollowsAQuestReward()
+		{
+			Isolated.OnMap(TopPanelMoney);
+		}
+
+		private static void TopPanelMoney(Session game)
+		{
+			MapTopPanel top = MapHUD.Get.GetComponent<MapTopPanel>();
+			int gold = PlayerMoney.Get.GetGameMoney();
+			UserMetaQuestData quest = UserMetaQuestStorage.Get.GetUserQuest(1);
+			quest.state = (int)MetaQuestState.Complete;
+			UserMetaQuestStorage.Get.SaveObject(quest);
+			MapHUD.Get.UpdateQuestPanel();
+			game.Frames(1);
+			game.Run("click QuestPanel/grid/0");
+			game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 100, 600);
+			Assert.Equal((gold + 100).ToString(), top.goldCount.text);
 		}
 	}
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Animator (Mecanim): keeps parameters, layer weights, the state each layer was put in and IK goals; no state machine runs.
+// Stand-in for UnityEngine.Animator (Mecanim): keeps parameters, layer weights, the state each layer was put in (CrossFade: after its transition) and IK goals; no state machine runs.
 using System.Collections.Generic;
 using System.Text;
 
@@ -62,6 +62,9 @@ namespace UnityEngine
 			public int nameHash;
 			public float enterTime;
 			public float weight;
+			public bool inTransition;
+			public int nextHash;
+			public float transitionEnd;
 		}
 
 		// readonly: an instantiated copy starts with fresh parameters and states, as in Unity
@@ -126,7 +129,14 @@ namespace UnityEngine
 				index = 0;
 			while (m_Layers.Count <= index)
 				m_Layers.Add(new LayerState { weight = m_Layers.Count == 0 ? 1f : 0f });
-			return m_Layers[index];
+			LayerState l = m_Layers[index];
+			if (l.inTransition && Time.time >= l.transitionEnd)
+			{
+				l.inTransition = false;
+				l.nameHash = l.nextHash;
+				l.enterTime = l.transitionEnd;
+			}
+			return l;
 		}
 
 		public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
@@ -181,15 +191,16 @@ namespace UnityEngine
 			return new AnimatorStateInfo(l.nameHash, t < 0f ? 0f : t, StateLength);
 		}
 
-		// no transitions run: there is never a next state
+		// only a CrossFade makes a transition: its target is the next state until it ends
 		public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex)
 		{
-			return new AnimatorStateInfo(0, 0f, 0f);
+			LayerState l = Layer(layerIndex);
+			return l.inTransition ? new AnimatorStateInfo(l.nextHash, 0f, StateLength) : new AnimatorStateInfo(0, 0f, 0f);
 		}
 
 		public bool IsInTransition(int layerIndex)
 		{
-			return false;
+			return Layer(layerIndex).inTransition;
 		}
 
 		public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
@@ -200,15 +211,30 @@ namespace UnityEngine
 		public void Play(int stateNameHash, int layer, float normalizedTime)
 		{
 			LayerState l = Layer(layer);
+			l.inTransition = false;
 			l.nameHash = stateNameHash;
 			float nt = float.IsNegativeInfinity(normalizedTime) ? 0f : normalizedTime;
 			l.enterTime = Time.time - nt * StateLength;
 		}
 
-		public void CrossFade(string stateName, float transitionDuration) { Play(stateName, -1); }
-		public void CrossFade(string stateName, float transitionDuration, int layer) { Play(stateName, layer); }
-		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { Play(stateName, layer, normalizedTime); }
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime) { Play(stateNameHash, layer, normalizedTime); }
+		public void CrossFade(string stateName, float transitionDuration) { CrossFade(StringToHash(stateName), transitionDuration, -1, float.NegativeInfinity); }
+		public void CrossFade(string stateName, float transitionDuration, int layer) { CrossFade(StringToHash(stateName), transitionDuration, layer, float.NegativeInfinity); }
+		public void CrossFade(string stateName, float transitionDuration, int layer, float normalizedTime) { CrossFade(StringToHash(stateName), transitionDuration, layer, normalizedTime); }
+		// the layer stays in its state for the transition (seconds: a blank state lasts one), then enters the new one
+		public void CrossFade(int stateNameHash, float transitionDuration, int layer, float normalizedTime)
+		{
+			LayerState l = Layer(layer);
+			int current = l.nameHash;
+			float entered = l.enterTime;
+			Play(stateNameHash, layer, normalizedTime);
+			if (transitionDuration <= 0f)
+				return;
+			l.nextHash = stateNameHash;
+			l.nameHash = current;
+			l.transitionEnd = l.enterTime + transitionDuration;
+			l.enterTime = entered;
+			l.inTransition = true;
+		}
 
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition)
 		{

@@ -1,0 +1,146 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// A trick fired in its zone plays its cinematic: the runner's arrow QTE, won or lost by the
+	/// swipe, leads to the animation that ends it.
+	/// </summary>
+	public class RunTrickTests
+	{
+		private static void StartIntroRun(Session game)
+		{
+			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
+			game.Run("click Skip");
+			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
+		}
+
+		/// <summary>
+		/// The pooled trick in front of the runner as a trap places it: the zone, its cinematic and
+		/// the burning track beside it.
+		/// </summary>
+		private static CinematicScoreGestureActivator PlaceTrick(Session game)
+		{
+			GameObject enemy = new GameObject("TrickEnemy");
+			enemy.transform.parent = GameManager.Get.Level.transform;
+			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
+			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
+			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 3 };
+			enemy.AddComponent<MazeObjTracker>().MObj = obj;
+			GameObject trick = LevelResourcePool.GetItemPrefabByType(PrefabStorage.Get.GetPrefabByName("UniversalTrick").Id.ToString(), null);
+			trick.transform.parent = enemy.transform;
+			trick.transform.localPosition = Vector3.zero;
+			trick.SetActive(true);
+			LevelResourcePool.ActivateMessage(trick);
+			GameObject zone = trick.transform.FindChild("TrickActivator").gameObject;
+			game.Frames(2);
+			return zone.GetComponent<CinematicScoreGestureActivator>();
+		}
+
+		/// <summary>
+		/// The "Dash" swipe in the zone, then the end of the zone: the "spin" cinematic starts and
+		/// runs into its strike animation (the state the animator controller would enter).
+		/// </summary>
+		private static CinematicManager StartTrickCinematic(Session game)
+		{
+			StartIntroRun(game);
+			CinematicScoreGestureActivator trick = PlaceTrick(game);
+			trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+			game.Frames(2);
+			game.Run("swipe right");
+			Assert.InRange(player.PlayerLevelInfo.Get.currentScore, 100, 200);
+			trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
+			CinematicManager cinematic = trick.transform.parent.GetComponent<CinematicManager>();
+			Assert.Equal("spin", cinematic.CinematicName);
+			// The track lays its unburnt cells along the 10 m zone, 0.3 m each, by the bands' shares.
+			int cells = 0;
+			foreach (Transform cell in cinematic.transform.FindChild("UniversalTrick"))
+			{
+				cells += cell.name.StartsWith("Cell") && cell.gameObject.activeSelf ? 1 : 0;
+			}
+			Assert.Equal(6 + 10 + 16, cells);
+			game.WaitFor(() => cinematic.isStarted, 20);
+			Assert.True(PlayerMotor.isCinematic);
+			game.WaitFor(() => cinematic.CinematicInsideId == 1, 20);
+			cinematic.PlayerAnimator.Play("spin.strike");
+			game.WaitFor(() => CinematicRound.qte is ArrowQTE, 100);
+			Assert.Equal(0.5f, Time.timeScale);
+			return cinematic;
+		}
+
+		/// <summary>
+		/// The exit animation plays and the animator leaves it (the transition the controller
+		/// would start at its end).
+		/// </summary>
+		private static void PlayExit(Session game, CinematicManager cinematic, string animation)
+		{
+			game.WaitFor(() => cinematic.ExitAfterAnimation == animation, 100);
+			cinematic.PlayerAnimator.Play("spin." + animation);
+			cinematic.PlayerAnimator.CrossFade("Run", 0.2f);
+			game.WaitFor(() => !cinematic.isStarted, 100);
+		}
+
+		[Fact]
+		public void TheTrickCinematicsArrowSwipedRightWinsIt()
+		{
+			Isolated.Run(ArrowWon);
+		}
+
+		private static void ArrowWon()
+		{
+			using (Session game = new Session())
+			{
+				CinematicManager cinematic = StartTrickCinematic(game);
+				game.Run("swipe right");
+				game.WaitFor(() => CinematicRound.qte == null, 100);
+				Assert.True(ArrowQTEBehaviour.IsOk);
+				Assert.Equal(2, cinematic.CinematicInsideId);
+				Assert.Equal(1f, Time.timeScale);
+				PlayExit(game, cinematic, "win");
+				Assert.True(cinematic.WinState);
+				Assert.False(PlayerMotor.isCinematic);
+				Assert.Equal(0, cinematic.PlayerAnimator.GetInteger("CinematicId"));
+			}
+		}
+
+		[Fact]
+		public void TheTrickCinematicsArrowSwipedTheWrongWayLosesIt()
+		{
+			Isolated.Run(ArrowLost);
+		}
+
+		private static void ArrowLost()
+		{
+			using (Session game = new Session())
+			{
+				CinematicManager cinematic = StartTrickCinematic(game);
+				game.Run("swipe left");
+				game.WaitFor(() => CinematicRound.qte == null, 100);
+				Assert.False(ArrowQTEBehaviour.IsOk);
+				Assert.Equal(3, cinematic.CinematicInsideId);
+				Assert.Equal(1f, Time.timeScale);
+				PlayExit(game, cinematic, "fall");
+				Assert.False(cinematic.WinState);
+				Assert.False(PlayerMotor.isCinematic);
+			}
+		}
+
+		[Fact]
+		public void TheTrickCinematicsArrowLeftUntilItsTimeRunsOutLosesIt()
+		{
+			Isolated.Run(ArrowTimedOut);
+		}
+
+		private static void ArrowTimedOut()
+		{
+			using (Session game = new Session())
+			{
+				CinematicManager cinematic = StartTrickCinematic(game);
+				game.WaitFor(() => CinematicRound.qte == null, 200);
+				Assert.False(ArrowQTEBehaviour.IsOk);
+				Assert.Equal(3, cinematic.CinematicInsideId);
+			}
+		}
+	}
+}
