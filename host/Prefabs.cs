@@ -511,13 +511,13 @@ namespace Host
 			for (int i = 0; i < 3; i++)
 			{
 				normal[i] = Child(track, "Cell" + i, "MeshRenderer");
-				burning[i] = Child(track, "BurningCell" + i, "ParticleSystem");
-				zoneFx[i] = Child(track, "ZoneFx" + i, "ParticleSystem");
+				burning[i] = Child(track, "BurningCell" + i, "ParticleSystem", "MeshRenderer");
+				zoneFx[i] = Child(track, "ZoneFx" + i, "ParticleSystem", "MeshRenderer");
 			}
 			Scenes.Set(script, "normalCell", normal);
 			Scenes.Set(script, "burningCell", burning);
 			Scenes.Set(script, "zoneBurningFx", zoneFx);
-			Scenes.Set(script, "defaultBurningFx", Child(track, "BurningFx", "ParticleSystem"));
+			Scenes.Set(script, "defaultBurningFx", Child(track, "BurningFx", "ParticleSystem", "MeshRenderer"));
 			Scenes.Set(script, "trickSword", Child(track, "TrickSword", "MeshRenderer").renderer);
 			Scenes.Set(script, "normalTexture", new Texture2D(64, 64));
 			Scenes.Set(script, "disabledTexture", new Texture2D(64, 64));

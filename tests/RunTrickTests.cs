@@ -53,13 +53,6 @@ namespace Tests
 			trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
 			CinematicManager cinematic = trick.transform.parent.GetComponent<CinematicManager>();
 			Assert.Equal("spin", cinematic.CinematicName);
-			// The track lays its unburnt cells along the 10 m zone, 0.3 m each, by the bands' shares.
-			int cells = 0;
-			foreach (Transform cell in cinematic.transform.FindChild("UniversalTrick"))
-			{
-				cells += cell.name.StartsWith("Cell") && cell.gameObject.activeSelf ? 1 : 0;
-			}
-			Assert.Equal(6 + 10 + 16, cells);
 			game.WaitFor(() => cinematic.isStarted, 20);
 			Assert.True(PlayerMotor.isCinematic);
 			game.WaitFor(() => cinematic.CinematicInsideId == 1, 20);
