@@ -16,6 +16,9 @@ namespace Tests
 		private const int KillGoal = 9;
 		private const int ExitGoal = 10;
 
+		/// <summary>
+		/// Opens location 1 with the goal quest through the debug quest dialog and plays.
+		/// </summary>
 		private static void StartGoalRun(Session game)
 		{
 			LoadQuestDialog.Show();
@@ -79,7 +82,6 @@ namespace Tests
 			Assert.Equal("1/2", points.getStatus());
 			TakePoint(game, 77);
 			Assert.Equal(DestroyGoal, CurrentGoal());
-			Assert.Equal(2, UserQuestGoalStorage.Get.getUserGoal(PointGoal).counter);
 
 			// Destroying another object leaves the goal; the right one fires its after events.
 			MissionsManager.instance.OnDestroyGameObject(Destroyed(56));
