@@ -106,24 +106,6 @@ namespace UnityEngine
 			LifeCycle.LoadScene(index, builder, !first);
 		}
 
-		public static void RunFrames(int count)
-		{
-			for (int i = 0; i < count; i++)
-				RunFrame();
-		}
-
-		// Runs frames until the condition holds; false if it did not within maxFrames.
-		public static bool RunUntil(Func<bool> condition, int maxFrames)
-		{
-			for (int i = 0; i < maxFrames; i++)
-			{
-				if (condition())
-					return true;
-				RunFrame();
-			}
-			return condition();
-		}
-
 		public static void RunFrame()
 		{
 			LifeCycle.s_InFrame = true;
