@@ -466,6 +466,7 @@ namespace Host
 			Resources.RegisterPrefab("PC/Weapon/Distance/Crossbow/Prefabs/Crossbow", Crossbow);
 			Register("PC/Weapon/Distance/Shells/Bolt/Prefabs/Bolt", "CrossbowArrow");
 			Register("PC/Weapon/Distance/Shells/CrossbowArrow/Prefabs/CrossbowArrow", "CrossbowArrow");
+			Resources.RegisterPrefab("PC/Weapon/Distance/Shells/CrossbowArrow/Prefabs/CrossbowArrow", Shell);
 			Resources.RegisterBuiltPrefab("Objects/Barrel", Barrel);
 			Resources.RegisterBuiltPrefab("Enemies/Rat", Rat);
 			Resources.RegisterBuiltPrefab("Enemies/Guard", Guard);
@@ -474,6 +475,9 @@ namespace Host
 			Register("Enemies/MOBHealthBar", "MOBHealthBar");
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
 			Resources.RegisterPrefab("Halls/FinalGate", Hall);
+			Resources.RegisterBuiltPrefab("Halls/HallCorner", CornerHall);
+			Resources.RegisterBuiltPrefab("Halls/HallCrossGate", GateHall);
+			Resources.RegisterBuiltPrefab("Halls/HallCrossBar", CrossBarHall);
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
 			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
 			Resources.RegisterPathType("Locations/Items/Active/CinematicScenes/Tricks/Texures/", typeof(Texture2D));
@@ -501,7 +505,9 @@ namespace Host
 			cinematic.CinematicName = "jump_over";
 			cinematic.cameraController = Missing<CameraController>();
 			cinematic.PlayerAnimator = Missing<Animator>();
+			// The track lays its cells along its own Z, turned onto the zone's X.
 			GameObject track = Child(root, "UniversalTrick", "CinematicTrack");
+			track.transform.localEulerAngles = new Vector3(0f, 90f, 0f);
 			Component script = track.GetComponent("CinematicTrack");
 			Scenes.Set(script, "gestureActivator", zone.GetComponent<CinematicScoreGestureActivator>());
 			Scenes.Set(script, "boxCollider", zone.GetComponent<BoxCollider>());
@@ -612,11 +618,13 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A barrel: the obstacle that hurts the runner who runs into it.
+		/// A barrel: the obstacle that hurts the runner who runs into it, and the setup that places
+		/// the tricks its maze entry holds in front of it and behind it.
 		/// </summary>
 		private static void Barrel(GameObject barrel)
 		{
 			Child(barrel, "ColliderDamage", "BoxCollider", "AudioPointer", "Damage");
+			Child(barrel, "TrickSetup", "CinematicOnTrap");
 		}
 
 		/// <summary>
@@ -672,6 +680,17 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The shell the battle items throw (a knife, a bomb): one damage point, a second's flight
+		/// when it has no target.
+		/// </summary>
+		private static void Shell(GameObject shell)
+		{
+			BaseShell script = shell.GetComponent<BaseShell>();
+			script.Damage = 1;
+			script.LifeTime = 1f;
+		}
+
+		/// <summary>
 		/// A weapon slot of the hero: the holders of the drawn and the sheathed weapon.
 		/// </summary>
 		private static WeaponStruct Weapon(GameObject hero, string name)
@@ -691,6 +710,58 @@ namespace Host
 		{
 			AddScripts(hall, "BoxCollider");
 			Child(hall, "InitMaze", "BoxCollider", "InitMaze");
+		}
+
+		/// <summary>
+		/// A corner hall: the zone that arms the turn and the zone at the corner itself.
+		/// </summary>
+		private static void CornerHall(GameObject hall)
+		{
+			Hall(hall);
+			HallZone(hall, "PrepareTurning", ColliderType.Corner_Prepare);
+			HallZone(hall, "Turning", ColliderType.Corner);
+		}
+
+		/// <summary>
+		/// A hall with a gate in its side: the leaves with their animations, the zone that opens
+		/// them for the key the hall asks for, the corner zone and the zone behind the gate.
+		/// </summary>
+		private static void GateHall(GameObject hall)
+		{
+			Hall(hall);
+			Animation leaves = Child(hall, "Mesh", "Animator", "Animation").GetComponent<Animation>();
+			foreach (string name in new[] { "Closed", "Opening" })
+			{
+				AnimationClip clip = new AnimationClip();
+				clip.length = 1f;
+				leaves.AddClip(clip, name);
+			}
+			HallZone(hall, "PrepareTurningWithGate", ColliderType.Corner_Prepare);
+			HallZone(hall, "Turning", ColliderType.Corner);
+			Child(hall, "CrossGateClose", "BoxCollider", "CrossGateClose");
+		}
+
+		/// <summary>
+		/// A cross bar hall: the zone before the bar that stops the runner, and the bar above with
+		/// its grip.
+		/// </summary>
+		private static void CrossBarHall(GameObject hall)
+		{
+			Hall(hall);
+			HallZone(hall, "CrossbarStart", ColliderType.CrossBar);
+			GameObject bar = Child(hall, "CrossBar", "BoxCollider", "CrossBar");
+			bar.transform.localPosition = new Vector3(0f, 4f, 0f);
+			Child(bar, "Hand");
+		}
+
+		/// <summary>
+		/// A zone of a hall, fired for a runner that comes in along the hall.
+		/// </summary>
+		private static void HallZone(GameObject hall, string script, ColliderType type)
+		{
+			CommonCollider zone = Child(hall, script, "BoxCollider", script).GetComponent<CommonCollider>();
+			zone.type = type;
+			zone.ColliderDirections = new List<int> { 0 };
 		}
 
 		/// <summary>

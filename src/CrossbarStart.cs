@@ -10,7 +10,7 @@ public class CrossbarStart : CommonCollider
 		if (playerMotor.PlayerController.State == PlayerState.Default)
 		{
 			playerMotor.ChangeMovement(PlayerMotor.MovementType.IdleNormal, 3f);
-			playerMotor.PlayerController.ChangeState((int)PlayerState.Idle);
+			playerMotor.PlayerController.ChangeState((int)RunPlayerStateProcessor.StateType.WaitingStop);
 		}
 	}
 	

@@ -25,8 +25,8 @@ public enum PlayerState
 		Pitfall,
 		DamageWithFall,
 		Dead,
-		Default,
-		Idle,
+		Default = Run,
+		Idle = CrossBar,
 		PlayerState_Running = Run
 }
 

@@ -510,7 +510,7 @@ namespace player
             for (int i = 0;i < quest.goalsList.Count;i++)
             {
                 QuestGoalData goal = quest.goalsList[i];
-                if (goal.goalType == (int)QuestGoalType.EXIT_FROM_LOCATION)
+                if (goal.GetGoalType() == (int)QuestGoalType.EXIT_FROM_LOCATION)
                 {
                     return goal;
                 }

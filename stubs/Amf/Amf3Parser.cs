@@ -24,10 +24,13 @@ namespace Amf
 		private List<string> _strings = new List<string>();
 		private List<object> _objects = new List<object>();
 		private List<Traits> _traits = new List<Traits>();
+		private bool _plainObjects;
 
-		public Amf3Parser(Stream stream)
+		// plainObjects: every object, typed or not, is read as a plain Amf3Array of its members; no class of a loaded assembly is made.
+		public Amf3Parser(Stream stream, bool plainObjects = false)
 		{
 			_stream = stream;
+			_plainObjects = plainObjects;
 		}
 
 		// Reads one value; each top-level value has its own reference tables.
@@ -207,7 +210,7 @@ namespace Amf
 				_traits.Add(traits);
 			}
 
-			Amf3Array typed = CreateTypedArray(traits.className);
+			Amf3Array typed = _plainObjects ? new Amf3Array() : CreateTypedArray(traits.className);
 			if (traits.externalizable)
 			{
 				// Externalized body: one value (an Amf3Array subclass is written as its array).

@@ -29,7 +29,7 @@ public sealed partial class GameServer
 
 		Amf3Array request;
 		using (MemoryStream ms = new MemoryStream(body))
-			request = new AmfRequestReader(ms).Read() as Amf3Array;
+			request = new Amf3Parser(ms, true).ReadNextObject() as Amf3Array;
 		if (request == null)
 			return new byte[] { 0 };
 		lock (_lock)
