@@ -66,6 +66,14 @@ namespace Host
 					Find(input[0]).GetComponent<UIInput>().value = input.Length > 1 ? input[1] : string.Empty;
 					GameHost.RunFrame();
 					break;
+				case "reach":
+					GameObject reached = Find(Rest(words));
+					CharacterController runner = PlayerMotor.Get.GetComponent<CharacterController>();
+					reached.SendMessage("OnTriggerEnter", runner);
+					GameHost.RunFrame();
+					reached.SendMessage("OnTriggerExit", runner, SendMessageOptions.DontRequireReceiver);
+					GameHost.RunFrame();
+					break;
 				case "screen":
 					Console.Write(Screen());
 					break;

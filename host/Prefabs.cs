@@ -474,7 +474,7 @@ namespace Host
 			Register("Enemies/MOBFloorPlane", "MOBFloorPlane");
 			Register("Enemies/MOBHealthBar", "MOBHealthBar");
 			Resources.RegisterPrefab("Halls/Hall1", Hall);
-			Resources.RegisterPrefab("Halls/FinalGate", Hall);
+			Resources.RegisterPrefab("Halls/FinalGate", FinalGate);
 			Resources.RegisterBuiltPrefab("Halls/HallCorner", CornerHall);
 			Resources.RegisterBuiltPrefab("Halls/HallCrossGate", GateHall);
 			Resources.RegisterBuiltPrefab("Halls/HallCrossBar", CrossBarHall);
@@ -710,6 +710,15 @@ namespace Host
 		{
 			AddScripts(hall, "BoxCollider");
 			Child(hall, "InitMaze", "BoxCollider", "InitMaze");
+		}
+
+		/// <summary>
+		/// The level's exit: a hall with the gate whose animation opens it.
+		/// </summary>
+		private static void FinalGate(GameObject hall)
+		{
+			Hall(hall);
+			hall.GetComponent<HallFinalGateOpen>().Gate = Child(hall, "Gate", "Animation");
 		}
 
 		/// <summary>

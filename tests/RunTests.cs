@@ -38,8 +38,8 @@ namespace Tests
 			{
 				PlayerMotor runner = StartRun(game);
 				MazeGenerator maze = MazeGenerator.Get;
-				// Three blocks of four halls, each 40 long, one after another.
-				Assert.Equal(12, maze.MazeElements.Count);
+				// Three blocks of four halls, each 40 long, one after another, then the exit hall.
+				Assert.Equal(13, maze.MazeElements.Count);
 				Assert.Equal(new List<float> { 0f, 40f }, Built(maze));
 				MazeElement first = maze.MazeInitElements[0];
 				Assert.Equal("Hall1", first.go.name);
