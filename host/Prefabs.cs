@@ -1147,6 +1147,8 @@ namespace Host
 					container.items.Add(item);
 				}
 			}
+			window.lockPanel = Child(root, "LockPanel", "UIWidget", "TweenAlpha", "EquipLockInfoPanel").GetComponent<EquipLockInfoPanel>();
+			window.lockPanel.gameObject.SetActive(false);
 			LinkToRoot(root);
 		}
 
@@ -1490,7 +1492,7 @@ namespace Host
 			GameObject quests = Child(root, "QuestContainer", "UIWidget");
 			hud.questContainer = quests.GetComponent<UIWidget>();
 			hud.mapQuestPanel = Child(quests, "QuestPanel", "MapQuestPanel").GetComponent<MapQuestPanel>();
-			hud.mapQuestPanel.scrollElement = Child(hud.mapQuestPanel.gameObject, "QuestItem", "UISprite", "MapQuestScrollElement").GetComponent<UIWidget>();
+			hud.mapQuestPanel.scrollElement = Child(hud.mapQuestPanel.gameObject, "QuestItem", "UISprite", "UIPlayTween", "MapQuestScrollElement").GetComponent<UIWidget>();
 			GameObject events = Child(root, "EventContainer", "UIWidget");
 			hud.eventContainer = events.GetComponent<UIWidget>();
 			MapEventPanel offers = Child(events, "EventPanel", "MapEventPanel").GetComponent<MapEventPanel>();

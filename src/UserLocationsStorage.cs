@@ -66,7 +66,8 @@ public sealed class UserLocationsStorage : AbstractWriteableStorage<UserLocation
 	}
 
 	/// <summary>
-	/// Counts a finished run of the location; result is the quest reward of the run.
+	/// Counts a finished run of the location; the run's gold, experience and items and result, the
+	/// quest reward, fly to the map's counters and are paid when they land.
 	/// </summary>
 	public void complete(int locationId, CommandResult result)
 	{
@@ -77,5 +78,19 @@ public sealed class UserLocationsStorage : AbstractWriteableStorage<UserLocation
 		}
 		location.completeCount++;
 		SaveObject(location);
+		CommandResult reward = new CommandResult(0);
+		reward.changeMoney(1, GoldDropManager.Get.GetFinalGold());
+		reward.changeSkill("EXP", ExperienceDropController.Get.GetFinalExperience(), true);
+		CommandResult gathered = RunModeBonusManager.Get.GetAllGatheredItems(true);
+		if (gathered != null)
+		{
+			reward.add(gathered);
+		}
+		if (result != null)
+		{
+			reward.add(result);
+		}
+		DropManager.Get.addCommandResult(reward);
+		DropManager.Get.startDropItems(DropManager.Get.getDefaultDropParams(), reward);
 	}
 }

@@ -134,11 +134,15 @@ namespace player
 		}
 
 		/// <summary>
-		/// The location's base reward (its 0-star gold and experience) for a finished fight.
+		/// Pays the run's gold and experience (pools, pickups, star and gear bonuses) and returns them.
 		/// </summary>
 		public CommandResult ApplyMoneyAndExirienceForComplete()
 		{
-			return new CommandResult(0);
+			CommandResult result = new CommandResult(0);
+			result.changeMoney(1, GoldDropManager.Get.GetFinalGold());
+			result.changeSkill("EXP", ExperienceDropController.Get.GetFinalExperience(), true);
+			result.apply(CommandResult.defaultApplyParams);
+			return result;
 		}
 
 		/// <summary>
