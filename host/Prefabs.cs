@@ -1100,8 +1100,8 @@ namespace Host
 		/// <summary>
 		/// The equipment window: five tabs in section order (dress, weapon, suit, mask, gloves),
 		/// the parameters and exit buttons, the hero preview, and a picker of three rows of three
-		/// gear cards, each card with its buy, equip, take off, upgrade, unlock and info buttons;
-		/// the cards point back at the window.
+		/// gear cards, each card with its buy, equip, take off, upgrade, unlock and info buttons
+		/// and a back side with a button that turns it over; the cards point back at the window.
 		/// </summary>
 		private static void Equipment(GameObject root)
 		{
@@ -1144,11 +1144,15 @@ namespace Host
 					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.infoButton = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).GetComponent<UIButton>();
+					item.slotBack = Child(item.gameObject, "Back", "UIWidget").GetComponent<UIWidget>();
+					Button(item.slotBack.gameObject, "BtnBack", item, "OnBackBtnClick", out label);
 					container.items.Add(item);
 				}
 			}
 			window.lockPanel = Child(root, "LockPanel", "UIWidget", "TweenAlpha", "EquipLockInfoPanel").GetComponent<EquipLockInfoPanel>();
 			window.lockPanel.gameObject.SetActive(false);
+			window.equipInfoPanel = Child(root, "InfoPanel", "UIWidget", "TweenAlpha", "EquipInfoPanel").GetComponent<EquipInfoPanel>();
+			window.equipInfoPanel.gameObject.SetActive(false);
 			LinkToRoot(root);
 		}
 
@@ -1363,6 +1367,7 @@ namespace Host
 			hud.backgroundImage.bottomAnchor.target = frame.transform;
 			hud.backgroundTouchCatcher = Child(frame.gameObject, "backgroundTouchCatcher", "UIWidget", "BoxCollider", "EnterLocationBackgroundTouchCatcher").GetComponent<EnterLocationBackgroundTouchCatcher>();
 			hud.backgroundTouchCatcher.enterLocationHUD = hud;
+			hud.whitePlayAnimation = Child(frame.gameObject, "WhitePlayAnimation", "UISprite", "UIPlayTween").GetComponent<UIPlayTween>();
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
 			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };

@@ -252,6 +252,7 @@ namespace Tests
 			Assert.Equal(40, PlayerMoney.Get.GetGameMoney());
 
 			PlayerMoney.Get.AddGameMoney(20);
+			game.Run("click Row0/Item0/Back/BtnBack");
 			game.Run("click " + Gear(157, "BtnUpgrade"));
 			game.WaitFor(() => UpgradeItemWindow.Get != null);
 			game.Run("click BtnOk");
