@@ -2,5 +2,5 @@ using evbenia;
 
 public static class InGameEvents
 {
-	public const EngineEvent ARTIFACTS_DROP__ENERGY_CREATED = (EngineEvent)1306;
+	public const EngineEvent ARTIFACTS_DROP__ENERGY_CREATED = EngineEvent.ARTIFACTS_DROP_SCORE;
 }

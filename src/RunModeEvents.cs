@@ -2,5 +2,5 @@ using evbenia;
 
 public static class RunModeEvents
 {
-	public const EngineEvent AddItemScore = (EngineEvent)1307;
+	public const EngineEvent AddItemScore = EngineEvent.ARTIFACTS_DROP_SCORE;
 }

@@ -244,7 +244,7 @@ namespace player {
             // bonusResult if they keep them past the synchronous commit.
             _useAbilityEventData.Data = ability;
             _useAbilityEventData.bonusResult = bonusCommandResult;
-            EventManager.Get.FireEvent(EngineEvent.PLAYER_USED_ABILITY, _useAbilityEventData);
+            EventManager.Get.FireEvent(EngineEvent.ABILITY_USED, _useAbilityEventData);
             EventManager.Get.CommitSyncEvents();
 
 			return true;

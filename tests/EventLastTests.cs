@@ -1,0 +1,125 @@
+using evbenia;
+using evbenia.network;
+using player;
+using Host;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	public class EventLastTests
+	{
+		private static void StartIntroRun(Session game)
+		{
+			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
+			game.Run("click Skip");
+			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
+		}
+
+		// A trick's burning track hides while rage is on and shows again when rage ends.
+		[Fact]
+		public void TrickTrackHidesWhileRageIsOn()
+		{
+			Isolated.Run(TrackRage);
+		}
+
+		private static void TrackRage()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				GameObject trick = (GameObject)Object.Instantiate(Resources.Load("Objects/UniversalTrick"));
+				trick.transform.parent = GameManager.Get.Level.transform;
+				game.Frames(2);
+				LevelResourcePool.ActivateMessage(trick);
+				Renderer sword = trick.transform.Find("UniversalTrick/TrickSword").renderer;
+				Assert.True(sword.enabled);
+				PlayerSkills.Get.SetSkill("MAX_RAGE", 100);
+				PlayerLevelInfo.Get.ModifyAllPlayerStats();
+				PlayerLevelInfo.Get.currentRage = PlayerLevelInfo.Get.MaxRage;
+				PlayerLevelInfo.Get.ActivateRage(new AbilityData { NeedRage = 1, Duration = 5 });
+				game.Frames(2);
+				Assert.False(sword.enabled);
+				PlayerLevelInfo.Get.TurnOffRage(true);
+				game.Frames(2);
+				Assert.True(sword.enabled);
+			}
+		}
+
+		// A used ability puts its effect on the hero; the end of its boost takes it off.
+		[Fact]
+		public void AbilityEffectComesWithUseAndGoesAtItsEnd()
+		{
+			Isolated.Run(AbilityEffect);
+		}
+
+		private static void AbilityEffect()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				PlayerEffectPoints points = (PlayerEffectPoints)Object.FindObjectOfType(typeof(PlayerEffectPoints));
+				points.AblityFx = new[] { new GameObject("AbilityFx") };
+				AbilityStorage.Get.GetAbility(1).EffectId = 1;
+				int before = points.UpperPoint.transform.childCount;
+				Assert.True(PlayerAbilities.Get.UseAbilityById(1));
+				game.Frames(1);
+				Assert.Equal(before + 1, points.UpperPoint.transform.childCount);
+				EventManager.Get.FireEvent(EngineEvent.SKIll_USE_END, new EventData(1));
+				EventManager.Get.CommitSyncEvents();
+				game.Frames(2);
+				Assert.Equal(before, points.UpperPoint.transform.childCount);
+			}
+		}
+
+		// A coin taken in the run shows the gold counter of the drop row.
+		[Fact]
+		public void TakenCoinShowsTheGoldCounter()
+		{
+			Isolated.Run(CoinCounter);
+		}
+
+		private static void CoinCounter()
+		{
+			using (Session game = new Session())
+			{
+				StartIntroRun(game);
+				GameObject container = new GameObject("Coin");
+				container.transform.parent = GameManager.Get.Level.transform;
+				container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
+				GameObject coin = new GameObject("CoinItem");
+				coin.transform.parent = container.transform;
+				coin.transform.localPosition = Vector3.zero;
+				ScoreItem item = coin.AddComponent<ScoreItem>();
+				item.ForcedObjectId = UniversalBonusWave.COIN_ID;
+				item.ScoreCost = 10;
+				item.MinXZMagnetRadius = 1f;
+				game.WaitFor(() => container == null, 30);
+				RunElementsDrop drops = RunModeScreen.runHUD.GetComponent<RunElementsDrop>();
+				string gold = GoldDropManager.Get.earnedGold.ToString();
+				Assert.Contains(drops.elementsHolder.GetComponentsInChildren<RunElementDrop>(), e => e.elementLabel.text == gold && e.self.alpha > 0f);
+			}
+		}
+
+		// A charged collection goes to the server's event log.
+		[Fact]
+		public void ChargedCollectionReachesTheEventLog()
+		{
+			Isolated.OnMap(ChargeLogged);
+		}
+
+		private static void ChargeLogged(Session game)
+		{
+			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+			for (int id = 610; id < 615; id++)
+			{
+				PlayerInventory.Get.CreateArtikul(id, 1);
+			}
+			PlayerInventory.Get.CreateArtikul(603, 1);
+			PlayerCollections.Get.ChargeCollection(2);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(602));
+			GameServerPlayer server = game.Server.GetPlayer(DRNetworkClient.Get.session.uid);
+			game.WaitFor(() => server.events.Exists(e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_ARTIFACT_SET_CHARGE && (string)e.AssociativeArray["key1"] == "2"));
+		}
+	}
+}
