@@ -9,13 +9,6 @@ namespace Tests
 {
 	public class EventLastTests
 	{
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
 		// A trick's burning track hides while rage is on and shows again when rage ends.
 		[Fact]
 		public void TrickTrackHidesWhileRageIsOn()
@@ -27,7 +20,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				GameObject trick = (GameObject)Object.Instantiate(Resources.Load("Objects/UniversalTrick"));
 				trick.transform.parent = GameManager.Get.Level.transform;
 				game.Frames(2);
@@ -57,7 +50,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				PlayerEffectPoints points = (PlayerEffectPoints)Object.FindObjectOfType(typeof(PlayerEffectPoints));
 				points.AblityFx = new[] { new GameObject("AbilityFx") };
 				AbilityStorage.Get.GetAbility(1).EffectId = 1;
@@ -83,18 +76,8 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
-				GameObject container = new GameObject("Coin");
-				container.transform.parent = GameManager.Get.Level.transform;
-				container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
-				GameObject coin = new GameObject("CoinItem");
-				coin.transform.parent = container.transform;
-				coin.transform.localPosition = Vector3.zero;
-				ScoreItem item = coin.AddComponent<ScoreItem>();
-				item.ForcedObjectId = UniversalBonusWave.COIN_ID;
-				item.ScoreCost = 10;
-				item.MinXZMagnetRadius = 1f;
-				game.WaitFor(() => container == null, 30);
+				game.StartIntroRun();
+				game.TakeCoin();
 				RunElementsDrop drops = RunModeScreen.runHUD.GetComponent<RunElementsDrop>();
 				string gold = GoldDropManager.Get.earnedGold.ToString();
 				Assert.Contains(drops.elementsHolder.GetComponentsInChildren<RunElementDrop>(), e => e.elementLabel.text == gold && e.self.alpha > 0f);

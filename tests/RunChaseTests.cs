@@ -160,11 +160,6 @@ namespace Tests
 			return gate;
 		}
 
-		private static void Touch(Component trigger, PlayerMotor runner, string message)
-		{
-			trigger.gameObject.SendMessage(message, runner.GetComponent<CharacterController>());
-		}
-
 		[Fact]
 		public void TheRunnersKeyOpensItsGateAndAOnceGateShutsBehindIt()
 		{
@@ -181,16 +176,16 @@ namespace Tests
 				runner.GetComponent<PlayerBuffsContainer>().AddBuff(new Key(7, false));
 				int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
 				GateOpen open = gate.GetComponentInChildren<GateOpen>();
-				Touch(open, runner, "OnTriggerEnter");
+				Session.Touch(open, runner, "OnTriggerEnter");
 				Assert.True(leaves.IsPlaying("Opening"));
-				Touch(open, runner, "OnTriggerExit");
+				Session.Touch(open, runner, "OnTriggerExit");
 				Assert.Equal(heading, Mathf.RoundToInt(runner.transform.eulerAngles.y));
 				// Through it, a gate that opens once shuts for good: the key no longer opens it.
 				MazeObj obj = gate.GetComponent<MazeObjTracker>().MObj;
-				Touch(gate.GetComponentInChildren<GateClose>(), runner, "OnTriggerExit");
+				Session.Touch(gate.GetComponentInChildren<GateClose>(), runner, "OnTriggerExit");
 				Assert.False(obj.GateEnabled);
 				leaves.Stop();
-				Touch(open, runner, "OnTriggerEnter");
+				Session.Touch(open, runner, "OnTriggerEnter");
 				Assert.False(leaves.IsPlaying("Opening"));
 			}
 		}
@@ -212,16 +207,16 @@ namespace Tests
 				runner.GetComponent<PlayerBuffsContainer>().AddBuff(new Key(3, false));
 				int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
 				GateOpen open = gate.GetComponentInChildren<GateOpen>();
-				Touch(open, runner, "OnTriggerEnter");
+				Session.Touch(open, runner, "OnTriggerEnter");
 				Assert.False(leaves.IsPlaying("Opening"));
-				Touch(open, runner, "OnTriggerExit");
+				Session.Touch(open, runner, "OnTriggerExit");
 				Assert.Equal(((heading + 180) % 360), Mathf.RoundToInt(runner.transform.eulerAngles.y) % 360);
 				// A gate that asks for no key opens for anyone, and a gate not once-only stays usable.
 				GameObject free = PlaceGate(game, runner, 0, false);
 				Animation freeLeaves = free.GetComponentInChildren<Animation>();
-				Touch(free.GetComponentInChildren<GateClose>(), runner, "OnTriggerExit");
+				Session.Touch(free.GetComponentInChildren<GateClose>(), runner, "OnTriggerExit");
 				Assert.True(free.GetComponent<MazeObjTracker>().MObj.GateEnabled);
-				Touch(free.GetComponentInChildren<GateOpen>(), runner, "OnTriggerEnter");
+				Session.Touch(free.GetComponentInChildren<GateOpen>(), runner, "OnTriggerEnter");
 				Assert.True(freeLeaves.IsPlaying("Opening"));
 			}
 		}

@@ -11,13 +11,6 @@ namespace Tests
 	/// </summary>
 	public class RunCinematicTests
 	{
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
 		/// <summary>
 		/// The "spin" cinematic with a cloud QTE in its strike instead of the arrow: tapped in time
 		/// it wins, else it falls. With a target the cloud sits on the runner's upper point.
@@ -145,18 +138,6 @@ namespace Tests
 			return cinematic;
 		}
 
-		/// <summary>
-		/// The exit animation plays and the animator leaves it (the transition the controller
-		/// would start at its end): the cinematic ends.
-		/// </summary>
-		private static void PlayExit(Session game, CinematicManager cinematic, string animation)
-		{
-			game.WaitFor(() => cinematic.ExitAfterAnimation == animation, 100);
-			cinematic.PlayerAnimator.Play("spin." + animation);
-			cinematic.PlayerAnimator.CrossFade("Run", 0.2f);
-			game.WaitFor(() => !cinematic.isStarted, 100);
-		}
-
 		[Fact]
 		public void ATrapsTrickPlacedByItsSetupPlaysItsCloudCinematicWonByATap()
 		{
@@ -167,7 +148,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				CloudCinematic(null);
 				MazeObj barrel = PlaceBarrel(game, true, 12f);
 				GameObject marker = Marker(barrel, 0);
@@ -181,7 +162,7 @@ namespace Tests
 				Assert.True(BaseQTE.Result);
 				Assert.Equal(2, cinematic.CinematicInsideId);
 				Assert.Equal(1f, Time.timeScale);
-				PlayExit(game, cinematic, "win");
+				game.PlayExit(cinematic, "win");
 				Assert.True(cinematic.WinState);
 				Assert.False(PlayerMotor.isCinematic);
 			}
@@ -197,7 +178,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				CloudCinematic("chest");
 				MazeObj barrel = PlaceBarrel(game, true, 12f);
 				CinematicManager cinematic = RunThroughTrick(game, Marker(barrel, 0));
@@ -209,7 +190,7 @@ namespace Tests
 				Assert.False(BaseQTE.Result);
 				Assert.Equal(3, cinematic.CinematicInsideId);
 				Assert.Equal(1f, Time.timeScale);
-				PlayExit(game, cinematic, "fall");
+				game.PlayExit(cinematic, "fall");
 				Assert.False(cinematic.WinState);
 				Assert.False(PlayerMotor.isCinematic);
 			}
@@ -225,7 +206,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				MazeObj first = PlaceBarrel(game, false, 30f);
 				GameObject front = Marker(first, 0);
 				GameObject back = Marker(first, 1);
@@ -297,7 +278,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				PlayerMotor runner = PlayerMotor.Get.GetComponent<PlayerMotor>();
 				TrapSword trap = SwordTrap(game, runner);
 				Animation swing = trap.transform.parent.FindChild("hall_trap").GetComponent<Animation>();

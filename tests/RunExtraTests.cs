@@ -10,22 +10,12 @@ namespace Tests
 	public class RunExtraTests
 	{
 		/// <summary>
-		/// A first start up to the run, past the intro cut scene.
-		/// </summary>
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
-		/// <summary>
 		/// The intro run ended through its final gate (the contact the engine stand-in does not
 		/// make) and its results closed, back on the map.
 		/// </summary>
 		private static void FinishIntroRun(Session game)
 		{
-			StartIntroRun(game);
+			game.StartIntroRun();
 			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
 			part.transform.parent = GameManager.Get.Level.transform;
 			game.Frames(1);
@@ -100,7 +90,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				CinematicScoreGestureActivator trick = PlaceTrick(game);
 				Assert.True(trick.isTrickEnable);
 				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
@@ -130,7 +120,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				CinematicScoreGestureActivator trick = PlaceTrick(game);
 				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(2);
@@ -153,7 +143,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				GameObject container = new GameObject("Talisman");
 				container.transform.parent = GameManager.Get.Level.transform;
 				GameObject pickup = new GameObject("TalismanItem");
@@ -186,7 +176,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				player.PlayerLevelInfo.Get.HitPoints = 40;
 				game.Run("click btnRunSlot");
 				Assert.Equal(90, player.PlayerLevelInfo.Get.HitPoints);

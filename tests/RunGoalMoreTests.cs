@@ -106,16 +106,6 @@ namespace Tests
 			Assert.False(MissionsManager.instance.IsMissionsComplete());
 		}
 
-		/// <summary>
-		/// A first start up to the intro run, past its cut scene.
-		/// </summary>
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
 		[Fact]
 		public void TheIntroRunHasNoGoldPoolSoAGoldBonusPaysNothing()
 		{
@@ -126,7 +116,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				Assert.Equal(0, GoldDropManager.Get.avalibleGold);
 				Assert.False(GoldDropManager.Get.IsAvalibleGold());
 				RunModeBonusManager.Get.SaveResultByBonus(BonusesStorage.Get.run(4));
@@ -145,7 +135,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				BattleItemsManager items = PlayerMotor.Get.GetComponent<BattleItemsManager>();
 				items.Add(BattleItemType.Knife, 2, 0);
 				items.Add(BattleItemType.Knife, 1, 0);

@@ -43,24 +43,6 @@ namespace Tests
 			return UserQuestGoalStorage.Get.getUserGoal(goalId);
 		}
 
-		/// <summary>
-		/// A coin of 10 score points at the runner, taken by its magnet.
-		/// </summary>
-		private static void TakeCoin(Session game)
-		{
-			GameObject container = new GameObject("Coin");
-			container.transform.parent = GameManager.Get.Level.transform;
-			container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
-			GameObject coin = new GameObject("CoinItem");
-			coin.transform.parent = container.transform;
-			coin.transform.localPosition = Vector3.zero;
-			ScoreItem item = coin.AddComponent<ScoreItem>();
-			item.ForcedObjectId = UniversalBonusWave.COIN_ID;
-			item.ScoreCost = 10;
-			item.MinXZMagnetRadius = 1f;
-			game.WaitFor(() => container == null, 30);
-		}
-
 		private static void EnterFinalGate(Session game)
 		{
 			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
@@ -91,13 +73,13 @@ namespace Tests
 			Assert.Contains("RunHUD/missionInfo/value: \"0/20\"", screen);
 			Assert.Contains("RunHUD/redLabel: \"The path opens\"", screen);
 
-			TakeCoin(game);
+			game.TakeCoin();
 			game.Frames(2);
 			Assert.Contains("RunHUD/missionInfo/value: \"10/20\"", game.Screen());
 			Assert.Equal(ScoreGoal, CurrentGoal());
 			Assert.Equal(0, Saved(ScoreGoal).counter);
 
-			TakeCoin(game);
+			game.TakeCoin();
 			Assert.Equal(ExitGoal, CurrentGoal());
 			Assert.Equal(20, Saved(ScoreGoal).counter);
 			Assert.Equal((int)UserQuestGoalData.Status.SUCCESS, Saved(ScoreGoal).status);

@@ -12,19 +12,6 @@ namespace Tests
 	/// </summary>
 	public class RunHallTests
 	{
-		private static PlayerMotor StartRun(Session game)
-		{
-			game.WaitFor(() => PlayerMotor.Get != null && PlayerMotor.Get.activeInHierarchy
-				&& PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController != null && !LevelResourceManager.isLoading
-				&& InitMaze.LastInitMaze != null);
-			return PlayerMotor.Get.GetComponent<PlayerMotor>();
-		}
-
-		private static void Touch(Component trigger, PlayerMotor runner, string message = "OnTriggerEnter")
-		{
-			trigger.gameObject.SendMessage(message, runner.GetComponent<CharacterController>());
-		}
-
 		private static int Normal(int angle)
 		{
 			return ((angle % 360) + 360) % 360;
@@ -71,8 +58,8 @@ namespace Tests
 			GameObject hall = HallOf("HallCrossBar").go;
 			Assert.NotNull(hall);
 			CrossbarStart start = hall.GetComponentInChildren<CrossbarStart>();
-			Touch(start, runner);
-			Touch(start, runner, "OnTriggerExit");
+			Session.Touch(start, runner);
+			Session.Touch(start, runner, "OnTriggerExit");
 			Assert.True(runner.PlayerController.isStopping());
 			Assert.Equal(PlayerMotor.MovementType.IdleNormal, runner.Movement);
 			// While it slows down it neither changes lanes nor jumps.
@@ -88,7 +75,7 @@ namespace Tests
 			game.WaitFor(() => runner.transform.position.y > 1f, 60);
 			Assert.Equal((int)CrossBarPlayerStateProcessor.StateType.CrossBar, runner.PlayerController.GetState());
 			CrossBar bar = hall.GetComponentInChildren<CrossBar>();
-			Touch(bar, runner);
+			Session.Touch(bar, runner);
 			Assert.Equal(bar.transform.position.y - 1.7f, runner.transform.position.y, 2);
 			Assert.False(runner.gravity);
 			Assert.False(runner.jumpToNextCrossBar);
@@ -104,11 +91,11 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				runner.PlayerController.State = PlayerState.CrossBar;
 				// A bar for runners heading its own way, met from its side.
 				CrossBar bar = Bar(runner, 2, runner.transform.eulerAngles.y + 90f);
-				Touch(bar, runner);
+				Session.Touch(bar, runner);
 				Assert.False(runner.jumpToNextCrossBar);
 				runner.JumpFromCrossBar();
 				Assert.Equal(new Vector3(-11f, 4f, 0f), runner.MoveVector);
@@ -118,7 +105,7 @@ namespace Tests
 				runner.PlayerController.State = PlayerState.CrossBar;
 				CrossBar runOn = Bar(runner, 2, runner.transform.eulerAngles.y + 90f);
 				runOn.RunAfterCrossBar = true;
-				Touch(runOn, runner);
+				Session.Touch(runOn, runner);
 				runner.JumpFromCrossBar();
 				game.WaitFor(() => runner.PlayerController.State == PlayerState.Run, 300);
 				Assert.Equal(PlayerMotor.MovementType.Run, runner.Movement);
@@ -132,8 +119,8 @@ namespace Tests
 		{
 			CrossbarStart start = Zone<CrossbarStart>(runner);
 			game.Frames(1);
-			Touch(start, runner);
-			Touch(start, runner, "OnTriggerExit");
+			Session.Touch(start, runner);
+			Session.Touch(start, runner, "OnTriggerExit");
 			game.WaitFor(() => runner.PlayerController.State == PlayerState.CrossBar, 600);
 		}
 
@@ -160,7 +147,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				StopUnderBar(game, runner);
 				BattleItemsManager items = runner.GetComponent<BattleItemsManager>();
 				items.Add(BattleItemType.Bomb, 2, 0);
@@ -191,7 +178,7 @@ namespace Tests
 		private static void BombAtGuard(Session game)
 		{
 			player.PlayerLocation.instance.StartLocationByCheat(2, 2);
-			PlayerMotor runner = StartRun(game);
+			PlayerMotor runner = game.StartRun();
 			StopUnderBar(game, runner);
 			GuardAIPersecutor guard = runner.PersecutorAI;
 			BaseEnemyAI mind = guard.GetComponent<BaseEnemyAI>();
@@ -220,7 +207,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				StopUnderBar(game, runner);
 				BattleItemsManager items = runner.GetComponent<BattleItemsManager>();
 				items.Add(BattleItemType.Bomb, 1, 0);
@@ -249,7 +236,7 @@ namespace Tests
 		private static PlayerMotor StartHalls(Session game)
 		{
 			player.PlayerLocation.instance.StartLocationByCheat(3, 3);
-			return StartRun(game);
+			return game.StartRun();
 		}
 
 		private static MazeElement HallOf(string type)
@@ -282,7 +269,7 @@ namespace Tests
 			game.WaitFor(() => corner.go != null, 900);
 			Assert.Equal("HallCorner", corner.go.name);
 			int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
-			Touch(corner.go.GetComponentInChildren<PrepareTurning>(), runner);
+			Session.Touch(corner.go.GetComponentInChildren<PrepareTurning>(), runner);
 			Assert.Equal(PlayerState.Turning, runner.PlayerController.State);
 			game.Run("swipe right");
 			game.WaitFor(() => runner.PlayerController.State == PlayerState.Run, 600);
@@ -312,19 +299,19 @@ namespace Tests
 			int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
 
 			// Without key 7 the side stays shut and the runner goes on straight.
-			Touch(open, runner);
+			Session.Touch(open, runner);
 			Assert.False(leaves.IsPlaying("Opening"));
 			Assert.False(gate.AvailableDirections[1].EnableExit);
-			Touch(turning, runner);
-			Touch(turning, runner, "OnTriggerExit");
-			Touch(open, runner, "OnTriggerExit");
+			Session.Touch(turning, runner);
+			Session.Touch(turning, runner, "OnTriggerExit");
+			Session.Touch(open, runner, "OnTriggerExit");
 			Assert.Equal(PlayerState.Run, runner.PlayerController.State);
 			Assert.Equal(heading, Mathf.RoundToInt(runner.transform.eulerAngles.y));
 
 			// With it the leaves open and the runner turns through the side.
 			PlayerBuffsContainer buffs = runner.GetComponent<PlayerBuffsContainer>();
 			buffs.AddBuff(new Key(7, false));
-			Touch(open, runner);
+			Session.Touch(open, runner);
 			Assert.True(leaves.IsPlaying("Opening"));
 			Assert.True(gate.AvailableDirections[1].EnableExit);
 			game.Run("swipe right");

@@ -51,18 +51,6 @@ namespace Tests
 			game.WaitFor(() => container == null, 30);
 		}
 
-		private static void TakeCoin(Session game)
-		{
-			GameObject container = new GameObject("Coin");
-			GameObject coin = new GameObject("CoinItem");
-			coin.transform.parent = container.transform;
-			ScoreItem item = coin.AddComponent<ScoreItem>();
-			item.ForcedObjectId = UniversalBonusWave.COIN_ID;
-			item.ScoreCost = 10;
-			item.MinXZMagnetRadius = 1f;
-			Take(game, container);
-		}
-
 		private static void TakeQuestItem(Session game)
 		{
 			GameObject container = new GameObject("QuestItem");
@@ -99,10 +87,10 @@ namespace Tests
 			Assert.True(MissionsManager.instance.IsExistEventLoadGroupPart());
 			Assert.Equal(0, LevelTreeNode.CurrentGroupId);
 
-			TakeCoin(game);
-			TakeCoin(game);
+			game.TakeCoin();
+			game.TakeCoin();
 			Assert.Equal("2/3", MissionsManager.instance.GetCurrentMission().getStatus());
-			TakeCoin(game);
+			game.TakeCoin();
 			Assert.Equal(ItemGoal, CurrentGoal());
 			Assert.Equal(2, LevelTreeNode.CurrentGroupId);
 
@@ -136,14 +124,14 @@ namespace Tests
 			Assert.Equal(3, GoldDropManager.Get.earnedGold);
 			Assert.Equal(0, GoldDropManager.Get.avalibleGold);
 
-			TakeCoin(game);
+			game.TakeCoin();
 			Assert.Equal(4, GoldDropManager.Get.earnedGold);
 			RunModeBonusManager.Get.SaveResultByBonus(BonusesStorage.Get.run(4));
 			Assert.Equal(6, GoldDropManager.Get.earnedGold);
 
 			// Once the goal is done, nothing more is paid.
-			TakeCoin(game);
-			TakeCoin(game);
+			game.TakeCoin();
+			game.TakeCoin();
 			Assert.Equal(ItemGoal, CurrentGoal());
 			Assert.False(GoldDropManager.Get.IsAvalibleGold());
 			RunModeBonusManager.Get.SaveResultByBonus(BonusesStorage.Get.run(4));
@@ -163,9 +151,9 @@ namespace Tests
 			Assert.Equal(GoldGoal, CurrentGoal());
 			Assert.Equal("0/3", MissionsManager.instance.GetCurrentMission().getStatus());
 
-			TakeCoin(game);
-			TakeCoin(game);
-			TakeCoin(game);
+			game.TakeCoin();
+			game.TakeCoin();
+			game.TakeCoin();
 			Mission items = MissionsManager.instance.GetCurrentMission();
 			Assert.Equal("0/2", items.getStatus());
 			TakeQuestItem(game);

@@ -11,19 +11,6 @@ namespace Tests
 	/// </summary>
 	public class RunMoreTests
 	{
-		private static PlayerMotor StartRun(Session game)
-		{
-			game.WaitFor(() => PlayerMotor.Get != null && PlayerMotor.Get.activeInHierarchy
-				&& PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController != null && !LevelResourceManager.isLoading
-				&& InitMaze.LastInitMaze != null);
-			return PlayerMotor.Get.GetComponent<PlayerMotor>();
-		}
-
-		private static void Touch(Component trigger, PlayerMotor runner, string message = "OnTriggerEnter")
-		{
-			trigger.gameObject.SendMessage(message, runner.GetComponent<CharacterController>());
-		}
-
 		private static int Heading(Component c)
 		{
 			return Mathf.RoundToInt(c.transform.eulerAngles.y);
@@ -68,11 +55,11 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				int heading = Heading(runner);
 				int right = Normal(heading + 90);
 				PrepareTurning prepare = CornerZone<PrepareTurning>(runner, ColliderType.Corner_Prepare, right);
-				Touch(prepare, runner);
+				Session.Touch(prepare, runner);
 				Assert.Equal(PlayerState.Turning, runner.PlayerController.State);
 				game.Run("swipe right");
 				game.WaitFor(() => runner.PlayerController.State == PlayerState.Run, 600);
@@ -95,14 +82,14 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				int heading = Heading(runner);
 				int left = Normal(heading - 90);
 				PrepareTurning prepare = CornerZone<PrepareTurning>(runner, ColliderType.Corner_Prepare, left);
 				Turning corner = CornerZone<Turning>(runner, ColliderType.Corner, left);
 				int hitPoints = player.PlayerLevelInfo.Get.HitPoints;
-				Touch(prepare, runner);
-				Touch(corner, runner);
+				Session.Touch(prepare, runner);
+				Session.Touch(corner, runner);
 				game.WaitFor(() => runner.PlayerController.State == PlayerState.Run, 600);
 				Assert.Equal(left, Heading(runner));
 				Assert.Equal(PlayerMotor.StrafePosition.Right, runner.CurrentStrafePosition);
@@ -120,7 +107,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				int heading = Heading(runner);
 				game.Run("swipe left");
 				game.Frames(30);
@@ -129,7 +116,7 @@ namespace Tests
 				{
 					direction.EnableEnter = Normal(direction.Angle + Heading(prepare)) != heading;
 				}
-				Touch(prepare, runner);
+				Session.Touch(prepare, runner);
 				Assert.Equal(Normal(heading + 180), Heading(runner));
 				Assert.Equal(PlayerMotor.StrafePosition.Right, runner.CurrentStrafePosition);
 				Assert.Equal(PlayerState.Run, runner.PlayerController.State);
@@ -145,7 +132,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				// The runner has stopped under the bar, as the run state hands it over.
 				runner.PlayerController.State = PlayerState.CrossBar;
 				GameObject bar = new GameObject("CrossBar");
@@ -156,7 +143,7 @@ namespace Tests
 				hand.transform.localPosition = new Vector3(0f, 0f, 0.5f);
 				CrossBar crossBar = bar.AddComponent<CrossBar>();
 				crossBar.direction = 4;
-				Touch(crossBar, runner);
+				Session.Touch(crossBar, runner);
 				CrossBarPlayerStateProcessor.StateType hanging = CrossBarPlayerStateProcessor.StateType.CrossBar;
 				Assert.Equal((int)hanging, runner.PlayerController.GetState());
 				Assert.Equal(bar.transform.position.y - 1.7f, runner.transform.position.y, 2);
@@ -204,23 +191,23 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				MazeElement hall = MazeGenerator.Get.MazeElements[1];
 				Assert.False(hall.EnterOnce);
 				TrapRocks trap = RockTrap(game, runner, hall);
 				ParticleSystem dust = hall.go.transform.FindChild("pitfall_S").FindChild("HitEffect_rock_top").GetComponent<ParticleSystem>();
-				Touch(trap, runner);
+				Session.Touch(trap, runner);
 				Assert.True(runner.existColliderByType(ColliderType.Jump_big));
 				Assert.True(dust.isPlaying);
 				Assert.True(hall.go.transform.FindChild("pitfall_S").GetComponent<Animation>().IsPlaying("HitEffect_rock_top"));
-				Touch(trap, runner, "OnTriggerExit");
+				Session.Touch(trap, runner, "OnTriggerExit");
 				Assert.False(runner.existColliderByType(ColliderType.Jump_big));
 
 				// The hall the runner has already been through drops nothing.
 				MazeElement first = MazeGenerator.Get.MazeElements[0];
 				Assert.True(first.EnterOnce);
 				TrapRocks again = RockTrap(game, runner, first);
-				Touch(again, runner);
+				Session.Touch(again, runner);
 				Assert.False(runner.existColliderByType(ColliderType.Jump_big));
 				Assert.False(again.isTriggered);
 			}
@@ -265,7 +252,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartRun(game);
+				game.StartRun();
 				MazeElement hall = MazeGenerator.Get.MazeElements[0];
 				TrapDragon attack = PlaceDragon(hall, Behavior(RunnerLevelBlockElementBehaviorData.ObjectsBehaviors.IDLE, "0"),
 					Behavior(RunnerLevelBlockElementBehaviorData.ObjectsBehaviors.ATTACK, "3"));

@@ -10,16 +10,6 @@ namespace Tests
 	public class RunStoryTests
 	{
 		/// <summary>
-		/// A first start up to the run, past the intro cut scene.
-		/// </summary>
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
-		/// <summary>
 		/// The runner enters the level's final gate (the contact the engine stand-in does not make).
 		/// </summary>
 		private static void EnterFinalGate(Session game)
@@ -69,7 +59,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				game.WaitFor(() => game.Screen().Contains("RunHUD/missionInfoGold/title: \"Find the exit\""));
 				string screen = game.Screen();
 				Assert.Contains("abilityName: \"Jump over\"", screen);
@@ -91,7 +81,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				Assert.False(MissionsManager.instance.IsMissionsComplete());
 				EnterFinalGate(game);
 				Assert.True(MissionsManager.instance.IsMissionsComplete());
@@ -128,7 +118,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				GameObject container = new GameObject("Coin");
 				container.transform.parent = GameManager.Get.Level.transform;
 				container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
@@ -157,7 +147,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				Component recognizer = GameManager.Get.GetComponent("GestureRecognizer");
 				System.Type type = recognizer.GetType();
 				string recognized = "none";
@@ -189,7 +179,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				game.Run("click pauseButton");
 				game.WaitFor(() => RunWndPauseBuy.Get != null);
 				game.Run("click BtnExit");

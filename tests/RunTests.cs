@@ -10,17 +10,6 @@ namespace Tests
 	/// </summary>
 	public class RunTests
 	{
-		/// <summary>
-		/// Runs until the intro level is built and the runner is on its way.
-		/// </summary>
-		private static PlayerMotor StartRun(Session game)
-		{
-			game.WaitFor(() => PlayerMotor.Get != null && PlayerMotor.Get.activeInHierarchy
-				&& PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController != null && !LevelResourceManager.isLoading
-				&& InitMaze.LastInitMaze != null);
-			return PlayerMotor.Get.GetComponent<PlayerMotor>();
-		}
-
 		private static List<float> Built(MazeGenerator maze)
 		{
 			return maze.MazeInitElements.ConvertAll(e => e.Position.z);
@@ -36,7 +25,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				MazeGenerator maze = MazeGenerator.Get;
 				// Three blocks of four halls, each 40 long, one after another, then the exit hall.
 				Assert.Equal(13, maze.MazeElements.Count);
@@ -64,7 +53,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				float start = runner.transform.position.z;
 				Assert.True(runner.currentSpeed < -1f);
 				Assert.Equal(PlayerMotor.StrafePosition.Center, runner.CurrentStrafePosition);
@@ -97,14 +86,6 @@ namespace Tests
 			return first.ObjList[0].go.GetComponentInChildren<Damage>();
 		}
 
-		/// <summary>
-		/// The runner's body touching the trigger, as the physics engine would report it.
-		/// </summary>
-		private static void Touch(Component trigger, PlayerMotor runner, string message = "OnTriggerEnter")
-		{
-			trigger.gameObject.SendMessage(message, runner.GetComponent<CharacterController>());
-		}
-
 		[Fact]
 		public void ABarrelHurtsOncePerContactAndBreaksInKillAllMode()
 		{
@@ -115,22 +96,22 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				Damage barrel = FirstBarrel(game);
 				barrel.DamageValue = 10;
 				int full = player.PlayerLevelInfo.Get.HitPoints;
-				Touch(barrel, runner);
+				Session.Touch(barrel, runner);
 				Assert.Equal(full - 10, player.PlayerLevelInfo.Get.HitPoints);
 				// Still touching: no second hit until the runner has left it.
-				Touch(barrel, runner);
+				Session.Touch(barrel, runner);
 				Assert.Equal(full - 10, player.PlayerLevelInfo.Get.HitPoints);
-				Touch(barrel, runner, "OnTriggerExit");
-				Touch(barrel, runner);
+				Session.Touch(barrel, runner, "OnTriggerExit");
+				Session.Touch(barrel, runner);
 				Assert.Equal(full - 20, player.PlayerLevelInfo.Get.HitPoints);
-				Touch(barrel, runner, "OnTriggerExit");
+				Session.Touch(barrel, runner, "OnTriggerExit");
 				// In kill-all mode the runner breaks it instead.
 				runner.isKillAllMode = true;
-				Touch(barrel, runner);
+				Session.Touch(barrel, runner);
 				Assert.Equal(full - 20, player.PlayerLevelInfo.Get.HitPoints);
 				Assert.True(barrel.IsEffectComplete);
 			}
@@ -141,10 +122,10 @@ namespace Tests
 		/// </summary>
 		private static PlayerMotor Die(Session game)
 		{
-			PlayerMotor runner = StartRun(game);
+			PlayerMotor runner = game.StartRun();
 			Damage barrel = FirstBarrel(game);
 			barrel.DamageValue = player.PlayerLevelInfo.Get.HitPoints;
-			Touch(barrel, runner);
+			Session.Touch(barrel, runner);
 			Assert.Equal(0, player.PlayerLevelInfo.Get.HitPoints);
 			Assert.Equal(PlayerState.Dead, runner.PlayerController.State);
 			game.WaitFor(() => RunWndSimple.Get != null && RunWndSimple.Get.gameObject.activeInHierarchy, 100);
@@ -203,7 +184,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				// The second block's halls hold a rat each.
 				MazeElement hall = MazeGenerator.Get.MazeElements[4];
 				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
@@ -220,7 +201,7 @@ namespace Tests
 				Damage bite = rat.GetComponentInChildren<Damage>();
 				int hitPoints = player.PlayerLevelInfo.Get.HitPoints;
 				bite.DamageValue = 5;
-				Touch(bite, runner);
+				Session.Touch(bite, runner);
 				Assert.Equal(hitPoints - 5, player.PlayerLevelInfo.Get.HitPoints);
 			}
 		}
@@ -235,7 +216,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				CharacterController body = runner.GetComponent<CharacterController>();
 				game.Run("swipe down");
 				Assert.Equal(runner.SubRollHeight, body.height);
@@ -254,7 +235,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				game.Run("click pauseButton");
 				game.WaitFor(() => RunWndPauseBuy.Get != null, 100);
 				Assert.Equal(0f, Time.timeScale);
@@ -279,7 +260,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				// A blade trap's zone in the first hall, as a hall prefab holds it: dangerous for a
 				// runner heading the way this one runs, or the opposite way.
 				GameObject hall = MazeGenerator.Get.MazeElements[0].go;
@@ -290,16 +271,16 @@ namespace Tests
 				int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
 				trap.ColliderDirections = new List<int> { (heading + 180) % 360 };
 				game.Frames(1);
-				Touch(trap, runner);
+				Session.Touch(trap, runner);
 				Assert.False(trap.isTriggered);
 				Assert.False(runner.existColliderByType(ColliderType.Jump_middle));
 
 				trap.ColliderDirections.Add(heading);
-				Touch(trap, runner);
+				Session.Touch(trap, runner);
 				Assert.True(trap.isTriggered);
 				Assert.True(runner.existColliderByType(ColliderType.Jump_middle));
 				int colliders = runner.CurrentColliders.Count;
-				Touch(trap, runner);
+				Session.Touch(trap, runner);
 				Assert.Equal(colliders, runner.CurrentColliders.Count);
 			}
 		}
@@ -326,19 +307,19 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				int heading = Mathf.RoundToInt(runner.transform.eulerAngles.y);
 				ChangeMovingType slow = Zone<ChangeMovingType>(runner);
 				slow.FireDirection = heading;
 				game.Frames(1);
-				Touch(slow, runner);
+				Session.Touch(slow, runner);
 				Assert.Equal(PlayerMotor.MovementType.Walk, runner.Movement);
 				game.Run("wait 2");
 				Assert.Equal(-runner.Speeds[(int)PlayerMotor.MovementType.Walk], runner.currentSpeed, 1);
 				ChangeMovingType fast = Zone<ChangeMovingType>(runner);
 				fast.FireDirection = heading + 180;
 				game.Frames(1);
-				Touch(fast, runner);
+				Session.Touch(fast, runner);
 				Assert.Equal(PlayerMotor.MovementType.Run, runner.Movement);
 				game.Run("wait 3");
 				Assert.True(runner.currentSpeed < -runner.Speeds[(int)PlayerMotor.MovementType.Walk] - 1f);
@@ -355,7 +336,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				MazeElement hall = MazeGenerator.Get.MazeElements[4];
 				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
 				GameObject rat = hall.ObjList[0].go;
@@ -383,7 +364,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				PlayerMotor runner = StartRun(game);
+				PlayerMotor runner = game.StartRun();
 				game.Run("swipe up");
 				game.WaitFor(() => runner.transform.position.y > 1.5f, 30);
 				game.WaitFor(() => runner.GetComponent<CharacterController>().isGrounded, 60);

@@ -9,13 +9,6 @@ namespace Tests
 	/// </summary>
 	public class RunTrickTests
 	{
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
 		/// <summary>
 		/// The pooled trick in front of the runner as a trap places it: the zone, its cinematic and
 		/// the burning track beside it.
@@ -44,7 +37,7 @@ namespace Tests
 		/// </summary>
 		private static CinematicManager StartTrickCinematic(Session game)
 		{
-			StartIntroRun(game);
+			game.StartIntroRun();
 			CinematicScoreGestureActivator trick = PlaceTrick(game);
 			trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 			game.Frames(2);
@@ -60,18 +53,6 @@ namespace Tests
 			game.WaitFor(() => CinematicRound.qte is ArrowQTE, 100);
 			Assert.Equal(0.5f, Time.timeScale);
 			return cinematic;
-		}
-
-		/// <summary>
-		/// The exit animation plays and the animator leaves it (the transition the controller
-		/// would start at its end).
-		/// </summary>
-		private static void PlayExit(Session game, CinematicManager cinematic, string animation)
-		{
-			game.WaitFor(() => cinematic.ExitAfterAnimation == animation, 100);
-			cinematic.PlayerAnimator.Play("spin." + animation);
-			cinematic.PlayerAnimator.CrossFade("Run", 0.2f);
-			game.WaitFor(() => !cinematic.isStarted, 100);
 		}
 
 		[Fact]
@@ -90,7 +71,7 @@ namespace Tests
 				Assert.True(ArrowQTEBehaviour.IsOk);
 				Assert.Equal(2, cinematic.CinematicInsideId);
 				Assert.Equal(1f, Time.timeScale);
-				PlayExit(game, cinematic, "win");
+				game.PlayExit(cinematic, "win");
 				Assert.True(cinematic.WinState);
 				Assert.False(PlayerMotor.isCinematic);
 				Assert.Equal(0, cinematic.PlayerAnimator.GetInteger("CinematicId"));
@@ -113,7 +94,7 @@ namespace Tests
 				Assert.False(ArrowQTEBehaviour.IsOk);
 				Assert.Equal(3, cinematic.CinematicInsideId);
 				Assert.Equal(1f, Time.timeScale);
-				PlayExit(game, cinematic, "fall");
+				game.PlayExit(cinematic, "fall");
 				Assert.False(cinematic.WinState);
 				Assert.False(PlayerMotor.isCinematic);
 			}

@@ -86,5 +86,64 @@ namespace Tests
 		{
 			return Commands.Screen();
 		}
+
+		/// <summary>
+		/// A first start: the intro's cut scene skipped, the run's HUD up.
+		/// </summary>
+		public void StartIntroRun()
+		{
+			WaitFor(() => Screen().Contains("skipButton/skipLabel: \"Skip\""));
+			Run("click Skip");
+			WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
+		}
+
+		/// <summary>
+		/// Runs until the runner stands in a built level and returns it.
+		/// </summary>
+		public PlayerMotor StartRun()
+		{
+			WaitFor(() => PlayerMotor.Get != null && PlayerMotor.Get.activeInHierarchy
+				&& PlayerMotor.Get.GetComponent<PlayerMotor>().PlayerController != null && !LevelResourceManager.isLoading
+				&& InitMaze.LastInitMaze != null);
+			return PlayerMotor.Get.GetComponent<PlayerMotor>();
+		}
+
+		/// <summary>
+		/// The runner's contact with a trigger (the contact the engine stand-in does not make).
+		/// </summary>
+		public static void Touch(Component trigger, PlayerMotor runner, string message = "OnTriggerEnter")
+		{
+			trigger.gameObject.SendMessage(message, runner.GetComponent<CharacterController>());
+		}
+
+		/// <summary>
+		/// A coin of 10 score points at the runner, taken by its magnet.
+		/// </summary>
+		public void TakeCoin()
+		{
+			GameObject container = new GameObject("Coin");
+			container.transform.parent = GameManager.Get.Level.transform;
+			container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
+			GameObject coin = new GameObject("CoinItem");
+			coin.transform.parent = container.transform;
+			coin.transform.localPosition = Vector3.zero;
+			ScoreItem item = coin.AddComponent<ScoreItem>();
+			item.ForcedObjectId = UniversalBonusWave.COIN_ID;
+			item.ScoreCost = 10;
+			item.MinXZMagnetRadius = 1f;
+			WaitFor(() => container == null, 30);
+		}
+
+		/// <summary>
+		/// The trick cinematic's exit animation plays and the animator leaves it (the transition
+		/// the controller would start at its end): the cinematic ends.
+		/// </summary>
+		public void PlayExit(CinematicManager cinematic, string animation)
+		{
+			WaitFor(() => cinematic.ExitAfterAnimation == animation, 100);
+			cinematic.PlayerAnimator.Play("spin." + animation);
+			cinematic.PlayerAnimator.CrossFade("Run", 0.2f);
+			WaitFor(() => !cinematic.isStarted, 100);
+		}
 	}
 }

@@ -10,16 +10,6 @@ namespace Tests
 	public class StoryMoreTests
 	{
 		/// <summary>
-		/// A first start up to the run, past the intro cut scene.
-		/// </summary>
-		private static void StartIntroRun(Session game)
-		{
-			game.WaitFor(() => game.Screen().Contains("skipButton/skipLabel: \"Skip\""));
-			game.Run("click Skip");
-			game.WaitFor(() => !CutScenesPlayer.Get.IsPlay && RunModeScreen.runHUD.activeSelf);
-		}
-
-		/// <summary>
 		/// The run's quest given a first goal "play dialog 2", its goals rebuilt as a level start
 		/// builds them.
 		/// </summary>
@@ -62,7 +52,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				AddDialogGoal();
 				Assert.Equal(2, MissionsManager.instance.GetDialogIdForCurrentMission());
 
@@ -99,7 +89,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				Assert.Equal(-1, MissionsManager.instance.GetDialogIdForCurrentMission());
 				EnterDialogTrigger(game, PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(1);
@@ -138,7 +128,7 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				StartIntroRun(game);
+				game.StartIntroRun();
 				GameObject holder = new GameObject("Cinematic");
 				holder.transform.parent = GameManager.Get.Level.transform;
 				CinematicManager manager = holder.AddComponent<CinematicManager>();
