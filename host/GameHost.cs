@@ -35,6 +35,7 @@ namespace Host
 			if (_server == null)
 			{
 				_server = new GameServer();
+				_server.StatePath = Environment.GetEnvironmentVariable("GAME_SERVER_STATE") ?? (dataPath == null ? null : Path.Combine(dataPath, "server.json"));
 				Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Start(ServerPort(dataPath)));
 			}
 

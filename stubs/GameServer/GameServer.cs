@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -64,6 +65,11 @@ public sealed partial class GameServer
 	public double ContentGroupOverrideTime = -1;
 	public List<Amf3Array> ContentGroupOverrides = new List<Amf3Array>();
 
+	// The JSON file the state is kept in: loaded at start when it is there, written after each request; none keeps it in memory only.
+	public string StatePath { get; set; }
+
+	private static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true, Converters = { new Amf3JsonConverter() } };
+
 	public string BaseUrl
 	{
 		get { return _baseUrl; }
@@ -83,6 +89,11 @@ public sealed partial class GameServer
 	// The same, on the given port when it is free (the game keeps the server's address in its own checks, as a device's is fixed).
 	public string Start(int preferredPort)
 	{
+		lock (_lock)
+		{
+			LoadState();
+			SaveState();
+		}
 		for (int attempt = 0; ; attempt++)
 		{
 			int port = preferredPort;
@@ -134,6 +145,43 @@ public sealed partial class GameServer
 		catch (Exception)
 		{
 		}
+	}
+
+	private void LoadState()
+	{
+		if (string.IsNullOrEmpty(StatePath) || !File.Exists(StatePath))
+			return;
+		GameServerSaved saved = JsonSerializer.Deserialize<GameServerSaved>(File.ReadAllText(StatePath), StateJson);
+		BannedUids = new HashSet<int>(saved.bannedUids);
+		BannedUdids = new HashSet<string>(saved.bannedUdids);
+		MinVercode = saved.minVercode;
+		BankVersion = saved.bankVersion;
+		ContentGroupOverrideTime = saved.contentGroupOverrideTime;
+		ContentGroupOverrides = saved.contentGroupOverrides;
+		_players = saved.players.ToDictionary(p => p.uid);
+		_nextUid = saved.nextUid;
+		_nextBattleId = saved.nextBattleId;
+		_nextBackupId = saved.nextBackupId;
+	}
+
+	private void SaveState()
+	{
+		if (string.IsNullOrEmpty(StatePath))
+			return;
+		GameServerSaved saved = new GameServerSaved();
+		saved.bannedUids.AddRange(BannedUids);
+		saved.bannedUdids.AddRange(BannedUdids);
+		saved.minVercode = MinVercode;
+		saved.bankVersion = BankVersion;
+		saved.contentGroupOverrideTime = ContentGroupOverrideTime;
+		saved.contentGroupOverrides = ContentGroupOverrides;
+		saved.players.AddRange(_players.Values);
+		saved.nextUid = _nextUid;
+		saved.nextBattleId = _nextBattleId;
+		saved.nextBackupId = _nextBackupId;
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(StatePath)));
+		File.WriteAllText(StatePath + ".tmp", JsonSerializer.Serialize(saved, StateJson));
+		File.Move(StatePath + ".tmp", StatePath, true);
 	}
 
 	// A stored player that others can meet in PvP.
@@ -250,6 +298,11 @@ public sealed partial class GameServer
 						reply = null;
 						break;
 				}
+			}
+			if (!path.StartsWith("deploy/", StringComparison.Ordinal))
+			{
+				lock (_lock)
+					SaveState();
 			}
 			if (reply == null)
 			{

@@ -132,8 +132,7 @@ public sealed partial class GameServer
 		if (!string.IsNullOrEmpty(error))
 			frame.AssociativeArray["error"] = error;
 		frame.AssociativeArray["ts"] = Now();
-		if (_deploy != null)
-			frame.AssociativeArray["deploy_version"] = _deploy.version;
+		frame.AssociativeArray["deploy_version"] = Deploy().version;
 		frame.AssociativeArray["bank_version"] = BankVersion;
 		if (player != null)
 		{
@@ -604,28 +603,16 @@ public sealed partial class GameServer
 		return ids;
 	}
 
-	// The bank: the catalogue's bank_positions and bank_inapp tables (values sent as text, as the client parses them), or one gem pack.
+	// The bank: the catalogue's bank_positions and bank_inapp tables (values sent as text, as the client parses them).
 	private Amf3Array BankInfo()
 	{
 		Amf3Array positions = new Amf3Array();
 		Amf3Array inapp = new Amf3Array();
-		GameServerDeploy deploy = _deploy ?? GameServerDeploy.Build(null, null);
+		GameServerDeploy deploy = Deploy();
 		foreach (Amf3Array row in deploy.Rows("bank_positions"))
 			positions.DenseArray.Add(AsText(row));
 		foreach (Amf3Array row in deploy.Rows("bank_inapp"))
 			inapp.DenseArray.Add(AsText(row));
-		if (positions.DenseArray.Count == 0)
-		{
-			Amf3Array row = new Amf3Array();
-			string[][] values = {
-				new[] { "id", "1" }, new[] { "inapp", "gems_pack_1" }, new[] { "currency_type", "USD" }, new[] { "currency", "0.99" },
-				new[] { "money_type", "2" }, new[] { "money", "100" }, new[] { "money_add", "0" }, new[] { "bonus_id", "0" },
-				new[] { "bonus_time_end", "0" }, new[] { "artikul_id", "0" }, new[] { "splashscreen_id", "0" }, new[] { "action", "0" },
-				new[] { "title", "Gems" }, new[] { "description", "100 gems" } };
-			foreach (string[] pair in values)
-				row.AssociativeArray[pair[0]] = pair[1];
-			positions.DenseArray.Add(row);
-		}
 		Amf3Array bank = new Amf3Array();
 		bank.AssociativeArray["BANK_VERSION"] = BankVersion;
 		bank.AssociativeArray["BANK_POSITION"] = positions;

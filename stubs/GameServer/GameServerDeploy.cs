@@ -115,7 +115,7 @@ internal sealed class GameServerDeploy
 		}
 	}
 
-	private static object ToAmf(JsonElement e)
+	internal static object ToAmf(JsonElement e)
 	{
 		switch (e.ValueKind)
 		{

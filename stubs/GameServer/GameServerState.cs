@@ -1,5 +1,8 @@
-// Stand-in part of the game server: its small in-memory state (players, their saved profile, house floors and cards, PvP rating, battles and backups, sessions).
+// Stand-in part of the game server: its small state (players, their saved profile, house floors and cards, PvP rating, battles and backups, sessions), and the readable JSON file it is kept in across starts.
+using System;
 using System.Collections.Generic;
+using System.Text.Json;
+using System.Text.Json.Serialization;
 using Amf;
 
 public sealed class GameServerPlayer
@@ -11,11 +14,11 @@ public sealed class GameServerPlayer
 	public int level = 1;
 	public int flags;
 	public int lastRequestId;
-	public Amf3Array profile;
+	[JsonIgnore] public Amf3Array profile;
 	public Amf3Array device;
-	public List<Amf3Array> events = new List<Amf3Array>();
-	public List<Amf3Array> payments = new List<Amf3Array>();
-	public List<Amf3Array> levelStats = new List<Amf3Array>();
+	[JsonIgnore] public List<Amf3Array> events = new List<Amf3Array>();
+	[JsonIgnore] public List<Amf3Array> payments = new List<Amf3Array>();
+	[JsonIgnore] public List<Amf3Array> levelStats = new List<Amf3Array>();
 	public List<Amf3Array> tickets = new List<Amf3Array>();
 	public Dictionary<int, int> floors = new Dictionary<int, int>();
 	public Dictionary<int, int> cards = new Dictionary<int, int>();
@@ -63,4 +66,45 @@ internal sealed class GameServerSession
 	public int uid;
 	public List<Amf3Array> frames = new List<Amf3Array>();
 	public System.Threading.SemaphoreSlim signal = new System.Threading.SemaphoreSlim(0);
+}
+
+// What the state file holds: the answers a user may set (ban, oldest client, bank version, content-group overrides) and the players; the logs the server only collects are left out.
+public sealed class GameServerSaved
+{
+	public List<int> bannedUids = new List<int>();
+	public List<string> bannedUdids = new List<string>();
+	public int minVercode;
+	public int bankVersion = 1;
+	public double contentGroupOverrideTime = -1;
+	public List<Amf3Array> contentGroupOverrides = new List<Amf3Array>();
+	public int nextUid;
+	public int nextBattleId;
+	public int nextBackupId;
+	public List<GameServerPlayer> players = new List<GameServerPlayer>();
+}
+
+// An AMF3 array as JSON: its dense part as a JSON array when it has nothing else, else its associative part as an object.
+internal sealed class Amf3JsonConverter : JsonConverter<Amf3Array>
+{
+	public override Amf3Array Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
+	{
+		using (JsonDocument doc = JsonDocument.ParseValue(ref reader))
+			return GameServerDeploy.ToAmf(doc.RootElement) as Amf3Array;
+	}
+
+	public override void Write(Utf8JsonWriter writer, Amf3Array value, JsonSerializerOptions options)
+	{
+		if (value.AssociativeArray.Count == 0 && value.DenseArray.Count != 0)
+		{
+			JsonSerializer.Serialize(writer, value.DenseArray, options);
+			return;
+		}
+		writer.WriteStartObject();
+		foreach (KeyValuePair<string, object> pair in value.AssociativeArray)
+		{
+			writer.WritePropertyName(pair.Key);
+			JsonSerializer.Serialize(writer, pair.Value, options);
+		}
+		writer.WriteEndObject();
+	}
 }
