@@ -279,6 +279,74 @@ namespace Tests
 			throw new FileNotFoundException("data/catalogue.json");
 		}
 
+		// Job 34 across starts: the server keeps the house in its state file, so a later start finds the floor as it was upgraded.
+		[Fact]
+		public void LaterStartFindsTheHouseAsLeft()
+		{
+			Environment.SetEnvironmentVariable(FolderVariable, Session.NewDataPath());
+			Isolated.Run(FinishIntro);
+			Isolated.Run(UpgradeFloor);
+			Isolated.Run(HouseAsLeft);
+		}
+
+		private static void FinishIntro()
+		{
+			Session.FinishIntro(Folder);
+		}
+
+		private static void UpgradeFloor()
+		{
+			using (Session game = new Session(Folder))
+			{
+				game.WaitForMap();
+				UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+				PlayerMoney.Get.AddGameMoney(500, false);
+				game.Run("click BtnHome");
+				game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+				game.Run("click BtnUpgradeFloor");
+				game.WaitFor(() => game.Screen().Contains("InfoWindowItemBuy/BtnOk"));
+				game.Run("click InfoWindowItemBuy/BtnOk");
+				game.WaitFor(() => ServerPlayer(game).floors[4] == 1);
+			}
+		}
+
+		private static void HouseAsLeft()
+		{
+			using (Session game = new Session(Folder))
+			{
+				game.WaitForMap();
+				game.Run("click BtnHome");
+				game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+				game.Frames(30);
+				Assert.Equal(1, PlayerHouse.GetFloorCurrentGrade(4));
+			}
+		}
+
+		// Job 4 from the state file: the oldest client version set there between starts asks the next start to update.
+		[Fact]
+		public void OldestVersionSetInTheStateFileAsksToUpdate()
+		{
+			TwoStarts(SignInOnce, TooOldByStateFile);
+		}
+
+		private static void SignInOnce()
+		{
+			using (Session game = new Session(Folder))
+			{
+				SignedIn(game);
+			}
+		}
+
+		private static void TooOldByStateFile()
+		{
+			string state = Path.Combine(Folder, "server.json");
+			File.WriteAllText(state, File.ReadAllText(state).Replace("\"minVercode\": 0", "\"minVercode\": 1000"));
+			using (Session game = new Session(Folder))
+			{
+				game.WaitFor(() => WindowShown(InfoWindowParameters.updateGameParameters));
+			}
+		}
+
 		// Job 6: a crash during loading sends the device log now and its stack with the next start's fault check.
 		[Fact]
 		public void CrashIsReportedNowAndAtTheNextStart()
