@@ -36,6 +36,7 @@ namespace Host
 			{
 				_server = new GameServer();
 				_server.StatePath = Environment.GetEnvironmentVariable("GAME_SERVER_STATE") ?? (dataPath == null ? null : Path.Combine(dataPath, "server.json"));
+				_server.CataloguePath = Environment.GetEnvironmentVariable("GAME_CATALOGUE");
 				Environment.SetEnvironmentVariable("GAME_SERVER_URL", _server.Start(ServerPort(dataPath)));
 			}
 

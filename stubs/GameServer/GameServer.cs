@@ -65,6 +65,9 @@ public sealed partial class GameServer
 	public double ContentGroupOverrideTime = -1;
 	public List<Amf3Array> ContentGroupOverrides = new List<Amf3Array>();
 
+	// Seconds the server's clock runs ahead of the real one.
+	public double ClockShift;
+
 	// The JSON file the state is kept in: loaded at start when it is there, written after each request; none keeps it in memory only.
 	public string StatePath { get; set; }
 
@@ -158,6 +161,7 @@ public sealed partial class GameServer
 		BankVersion = saved.bankVersion;
 		ContentGroupOverrideTime = saved.contentGroupOverrideTime;
 		ContentGroupOverrides = saved.contentGroupOverrides;
+		ClockShift = saved.clockShift;
 		_players = saved.players.ToDictionary(p => p.uid);
 		_nextUid = saved.nextUid;
 		_nextBattleId = saved.nextBattleId;
@@ -175,6 +179,7 @@ public sealed partial class GameServer
 		saved.bankVersion = BankVersion;
 		saved.contentGroupOverrideTime = ContentGroupOverrideTime;
 		saved.contentGroupOverrides = ContentGroupOverrides;
+		saved.clockShift = ClockShift;
 		saved.players.AddRange(_players.Values);
 		saved.nextUid = _nextUid;
 		saved.nextBattleId = _nextBattleId;
@@ -226,9 +231,9 @@ public sealed partial class GameServer
 			_players[uid].tickets.Add(ticket);
 	}
 
-	private static double Now()
+	private double Now()
 	{
-		return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+		return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds) + ClockShift;
 	}
 
 	private async Task Listen(HttpListener listener)
@@ -421,7 +426,7 @@ public sealed partial class GameServer
 	}
 
 	// A single (not multipack) answer: {status, ts, error, responce: [data]}; responce always has one element.
-	private static byte[] Answer(int status, string error, Amf3Array data)
+	private byte[] Answer(int status, string error, Amf3Array data)
 	{
 		Amf3Array answer = new Amf3Array();
 		answer.AssociativeArray["status"] = status;
@@ -499,8 +504,9 @@ public sealed partial class GameServer
 		Amf3Array data = new Amf3Array();
 		data.AssociativeArray["deploy_url"] = _baseUrl + "deploy/";
 		data.AssociativeArray["last_version"] = deploy.version;
-		// -1 asks for the update now; the client's own deploy matching the server's needs none.
-		data.AssociativeArray["dtime"] = (form["deploy_version"] ?? string.Empty) == deploy.version ? 0 : -1;
+		// -1 asks for the update now; the client's own deploy matching the server's needs none (no dtime, which the client reads as both int and double).
+		if ((form["deploy_version"] ?? string.Empty) != deploy.version)
+			data.AssociativeArray["dtime"] = -1;
 		return Answer(STATUS_OK, null, data);
 	}
 

@@ -68,7 +68,7 @@ internal sealed class GameServerSession
 	public System.Threading.SemaphoreSlim signal = new System.Threading.SemaphoreSlim(0);
 }
 
-// What the state file holds: the answers a user may set (ban, oldest client, bank version, content-group overrides) and the players; the logs the server only collects are left out.
+// What the state file holds: the answers a user may set (ban, oldest client, bank version, content-group overrides, the clock) and the players; the logs the server only collects are left out.
 public sealed class GameServerSaved
 {
 	public List<int> bannedUids = new List<int>();
@@ -77,6 +77,7 @@ public sealed class GameServerSaved
 	public int bankVersion = 1;
 	public double contentGroupOverrideTime = -1;
 	public List<Amf3Array> contentGroupOverrides = new List<Amf3Array>();
+	public double clockShift;
 	public int nextUid;
 	public int nextBattleId;
 	public int nextBackupId;
