@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
@@ -64,6 +65,14 @@ public sealed partial class GameServer
 	public double ContentGroupOverrideTime = -1;
 	public List<Amf3Array> ContentGroupOverrides = new List<Amf3Array>();
 
+	// Seconds the server's clock runs ahead of the real one.
+	public double ClockShift;
+
+	// The JSON file the state is kept in: loaded at start when it is there, written after each request; none keeps it in memory only.
+	public string StatePath { get; set; }
+
+	private static readonly JsonSerializerOptions StateJson = new JsonSerializerOptions { IncludeFields = true, WriteIndented = true, Converters = { new Amf3JsonConverter() } };
+
 	public string BaseUrl
 	{
 		get { return _baseUrl; }
@@ -83,6 +92,11 @@ public sealed partial class GameServer
 	// The same, on the given port when it is free (the game keeps the server's address in its own checks, as a device's is fixed).
 	public string Start(int preferredPort)
 	{
+		lock (_lock)
+		{
+			LoadState();
+			SaveState();
+		}
 		for (int attempt = 0; ; attempt++)
 		{
 			int port = preferredPort;
@@ -136,6 +150,45 @@ public sealed partial class GameServer
 		}
 	}
 
+	private void LoadState()
+	{
+		if (string.IsNullOrEmpty(StatePath) || !File.Exists(StatePath))
+			return;
+		GameServerSaved saved = JsonSerializer.Deserialize<GameServerSaved>(File.ReadAllText(StatePath), StateJson);
+		BannedUids = new HashSet<int>(saved.bannedUids);
+		BannedUdids = new HashSet<string>(saved.bannedUdids);
+		MinVercode = saved.minVercode;
+		BankVersion = saved.bankVersion;
+		ContentGroupOverrideTime = saved.contentGroupOverrideTime;
+		ContentGroupOverrides = saved.contentGroupOverrides;
+		ClockShift = saved.clockShift;
+		_players = saved.players.ToDictionary(p => p.uid);
+		_nextUid = saved.nextUid;
+		_nextBattleId = saved.nextBattleId;
+		_nextBackupId = saved.nextBackupId;
+	}
+
+	private void SaveState()
+	{
+		if (string.IsNullOrEmpty(StatePath))
+			return;
+		GameServerSaved saved = new GameServerSaved();
+		saved.bannedUids.AddRange(BannedUids);
+		saved.bannedUdids.AddRange(BannedUdids);
+		saved.minVercode = MinVercode;
+		saved.bankVersion = BankVersion;
+		saved.contentGroupOverrideTime = ContentGroupOverrideTime;
+		saved.contentGroupOverrides = ContentGroupOverrides;
+		saved.clockShift = ClockShift;
+		saved.players.AddRange(_players.Values);
+		saved.nextUid = _nextUid;
+		saved.nextBattleId = _nextBattleId;
+		saved.nextBackupId = _nextBackupId;
+		Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(StatePath)));
+		File.WriteAllText(StatePath + ".tmp", JsonSerializer.Serialize(saved, StateJson));
+		File.Move(StatePath + ".tmp", StatePath, true);
+	}
+
 	// A stored player that others can meet in PvP.
 	public GameServerPlayer AddPlayer(string name, int level, int floorGrade)
 	{
@@ -178,9 +231,9 @@ public sealed partial class GameServer
 			_players[uid].tickets.Add(ticket);
 	}
 
-	private static double Now()
+	private double Now()
 	{
-		return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
+		return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds) + ClockShift;
 	}
 
 	private async Task Listen(HttpListener listener)
@@ -250,6 +303,11 @@ public sealed partial class GameServer
 						reply = null;
 						break;
 				}
+			}
+			if (!path.StartsWith("deploy/", StringComparison.Ordinal))
+			{
+				lock (_lock)
+					SaveState();
 			}
 			if (reply == null)
 			{
@@ -368,7 +426,7 @@ public sealed partial class GameServer
 	}
 
 	// A single (not multipack) answer: {status, ts, error, responce: [data]}; responce always has one element.
-	private static byte[] Answer(int status, string error, Amf3Array data)
+	private byte[] Answer(int status, string error, Amf3Array data)
 	{
 		Amf3Array answer = new Amf3Array();
 		answer.AssociativeArray["status"] = status;
@@ -446,8 +504,9 @@ public sealed partial class GameServer
 		Amf3Array data = new Amf3Array();
 		data.AssociativeArray["deploy_url"] = _baseUrl + "deploy/";
 		data.AssociativeArray["last_version"] = deploy.version;
-		// -1 asks for the update now; the client's own deploy matching the server's needs none.
-		data.AssociativeArray["dtime"] = (form["deploy_version"] ?? string.Empty) == deploy.version ? 0 : -1;
+		// -1 asks for the update now; the client's own deploy matching the server's needs none (no dtime, which the client reads as both int and double).
+		if ((form["deploy_version"] ?? string.Empty) != deploy.version)
+			data.AssociativeArray["dtime"] = -1;
 		return Answer(STATUS_OK, null, data);
 	}
 
