@@ -56,10 +56,9 @@ namespace evbenia.network
                 else
                 {
                     // Only the first frame supplies the status. When its "status" field is missing
-                    // or is not a bool, the raw value is cast to int. A real bool false gives 1005
-                    // instead.
-                    object status = getField(mainData, "status");
-                    if(!(status is bool) || (bool)status)
+                    // or is not a bool, getValue returns true and the raw value is cast to int. A
+                    // real bool false gives 1005 instead.
+                    if(getValue<bool>(mainData, "status", true))
                     {
                         _status = (int)mainData.AssociativeArray["status"];
                     }
