@@ -195,6 +195,11 @@ public class ExitLocationHUD : BaseWindow2
 		// so they are set first.
 		this._isPVPfinish = MazeGenerator.Get.PvPLoadInfo != null;
 		this._isPVPfake = IsPvPFake();
+		if (_isPVPfinish)
+		{
+			EventManager.Get.FireEvent(EngineEvent.RUN_PVP_SCORE, new EventData(new KeyValuePair<int, int>(locationId, PlayerLevelInfo.Get.currentScore)));
+			EventManager.Get.CommitSyncEvents();
+		}
 
 		RSNGUITools.SetActive(gameObject, true);
 

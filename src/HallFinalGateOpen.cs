@@ -197,6 +197,8 @@ public class HallFinalGateOpen : MonoBehaviour
 					long _timeRun	= (long)player.LevelState.Get.RunTime;
 					int _locationId	= player.PlayerLevelInfo.Get.CurrentLocationId;
 					int _FindExit	= MazeGenerator.MazeGen.GetLastLevelId;
+					evbenia.EventManager.Get.FireEvent(evbenia.EngineEvent.RUN_STATE, new evbenia.EventData(_locationId));
+					evbenia.EventManager.Get.CommitSyncEvents();
 					ExitLocationHUD.Show(_questId, _locationId, _FindExit, _timeRun, false);	
 				}
 				

@@ -116,6 +116,8 @@ namespace player
 		public void CancelLocation()
 		{
 			_isLocationStarted = false;
+			EventManager.Get.FireEvent(EngineEvent.LEAVE_RUN);
+			EventManager.Get.CommitSyncEvents();
 		}
 
 		public void ForcedStop()
