@@ -37,6 +37,7 @@ public class PlayerMetaQuest
 		EventManager.Get.AddListener(EngineEvent.LEAVE_RUN, OnMetaQuestStateUpdate);
 		EventManager.Get.AddListener(EngineEvent.RUN_PVP_SCORE, OnMetaQuestStateUpdate);
 		EventManager.Get.AddListener(EngineEvent.RUN_STATE, OnMetaQuestStateUpdate);
+		EventManager.Get.AddListener(EngineEvent.HOUSE_INFO_CHANGED, OnMetaQuestStateUpdate);
 		EventManager.Get.AddListener(EngineEvent.GROUP_CONENT_STATUS_UPDATE, OnUpdateUserMetaQuestByGroupContent);
 	}
 
@@ -99,8 +100,8 @@ public class PlayerMetaQuest
 
 	/// <summary>
 	/// PvP-style quests complete on a matching event. LEAVE_RUN completes EnterForTime,
-	/// RUN_PVP_SCORE needs both location and score to match exactly, and RUN_STATE needs the
-	/// cleared location id to match.
+	/// RUN_PVP_SCORE needs both location and score to match exactly, RUN_STATE needs the
+	/// cleared location id to match, and the house's answer completes a card or floor reached.
 	/// </summary>
 	private void CheckCompletePvPMetaQuests(EngineEvent eventType, EventData eventParams, MetaQuestData metaQuest)
 	{
@@ -133,6 +134,11 @@ public class PlayerMetaQuest
 				if (metaQuest.value != locationId)
 					break;
 				CompleteQuest(metaQuest.id);
+				break;
+
+			case EngineEvent.HOUSE_INFO_CHANGED:
+				if (IsQuestCompleteNow(metaQuest))
+					CompleteQuest(metaQuest.id);
 				break;
 		}
 	}
