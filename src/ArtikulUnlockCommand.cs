@@ -52,6 +52,8 @@ public class ArtikulUnlockCommand : BuyCommand
             if (UserUnlockStorage.Get.UnlockItem(_artikul))
             {
                 base.Buy();
+                evbenia.EventManager.Get.FireEvent(evbenia.EngineEvent.UNLOCK_ARTIKUL, new evbenia.EventData(_artikul));
+                evbenia.EventManager.Get.CommitSyncEvents();
             }
         }
 
