@@ -468,6 +468,7 @@ namespace Host
 			Register("PC/Weapon/Distance/Shells/CrossbowArrow/Prefabs/CrossbowArrow", "CrossbowArrow");
 			Resources.RegisterPrefab("PC/Weapon/Distance/Shells/CrossbowArrow/Prefabs/CrossbowArrow", Shell);
 			Resources.RegisterBuiltPrefab("Objects/Barrel", Barrel);
+			Resources.RegisterPrefab("Objects/AmuletDrop", AmuletDrop);
 			Resources.RegisterBuiltPrefab("Enemies/Rat", Rat);
 			Resources.RegisterBuiltPrefab("Enemies/Guard", Guard);
 			Resources.RegisterBuiltPrefab("Objects/Gate", Gate);
@@ -625,6 +626,14 @@ namespace Host
 		{
 			Child(barrel, "ColliderDamage", "BoxCollider", "AudioPointer", "Damage");
 			Child(barrel, "TrickSetup", "CinematicOnTrap");
+		}
+
+		/// <summary>
+		/// The pickup of a run's extra drop (a holiday event's part), taken when the runner passes it.
+		/// </summary>
+		private static void AmuletDrop(GameObject drop)
+		{
+			Child(drop, "Item", "AdditionalLevelDropItem").GetComponent<Item>().MinXZMagnetRadius = 2f;
 		}
 
 		/// <summary>

@@ -88,6 +88,25 @@ namespace Tests
 			Assert.Equal("Location_1", Commands.Find("ArrowContainer(Clone)").transform.parent.parent.name);
 		}
 
+		/// <summary>
+		/// A Forest run passes the level's amulet drop: the part lands in the run's bonus.
+		/// </summary>
+		[Fact]
+		public void ForestRunDropsAnAmuletPart()
+		{
+			Isolated.OnMap(AmuletDrop);
+		}
+
+		private static void AmuletDrop(Session game)
+		{
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.Run("click backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.StartRun();
+			game.WaitFor(() => RunModeBonusManager.Get.GetCountItemsInResultBonus(600) == 1);
+		}
+
 		[Fact]
 		public void EndedHolidayEventIsClosed()
 		{
