@@ -261,6 +261,37 @@ namespace Tests
 			Assert.Equal(8, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
 		}
 
+		/// <summary>
+		/// The Forest's quest rewards the five trophies: the collection's find leads there, and
+		/// finishing its goals gives them.
+		/// </summary>
+		[Fact]
+		public void ForestQuestGivesTheTrophies()
+		{
+			Isolated.OnMap(TrophiesFromPlay);
+		}
+
+		private static void TrophiesFromPlay(Session game)
+		{
+			Assert.Equal(1, PlayerLocation.instance.GetLocationIdForSearchCollectionItem(614));
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.Run("click backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.StartRun();
+			game.Run("click BtnContinue");
+			HallFinalGateOpen gate = null;
+			game.WaitFor(() => (gate = Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen) != null);
+			Session.Touch(gate, PlayerMotor.Get.GetComponent<PlayerMotor>());
+			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+			game.Run("click backgroundTouchCatcher");
+			game.Frames(40);
+			game.Run("click backgroundTouchCatcher");
+			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
+			game.Run("click btnGetReward");
+			game.WaitFor(() => PlayerInventory.Get.ItemCount(614) == 1, 600);
+		}
+
 		private static void GiveTrophies(int count)
 		{
 			for (int id = 610; id < 610 + count; id++)
