@@ -292,6 +292,29 @@ namespace Tests
 			game.WaitFor(() => PlayerInventory.Get.ItemCount(614) == 1, 600);
 		}
 
+		/// <summary>
+		/// Gear above the player's level shows Unlock in the equipment window; its gems open it
+		/// before that level.
+		/// </summary>
+		[Fact]
+		public void LockedGearIsUnlockedForGems()
+		{
+			Isolated.OnMap(UnlockGear);
+		}
+
+		private static void UnlockGear(Session game)
+		{
+			PlayerMoney.Get.AddRealMoney(3);
+			OpenEquipmentTab(game, 5);
+			Assert.Contains("Item2/ribbonLockedLabel: \"Needs level 4\"", game.Screen());
+			game.Run("click " + Gear(473, "BtnUnlock"));
+			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
+			game.Run("click BtnOk");
+			Assert.True(UserUnlockStorage.Get.ItemUnlocked(473));
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			Assert.Contains("Item2/Face/BtnBuy [button]", game.Screen());
+		}
+
 		private static void GiveTrophies(int count)
 		{
 			for (int id = 610; id < 610 + count; id++)
