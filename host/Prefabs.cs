@@ -474,7 +474,7 @@ namespace Host
 			Resources.RegisterBuiltPrefab("Objects/Gate", Gate);
 			Register("Enemies/MOBFloorPlane", "MOBFloorPlane");
 			Register("Enemies/MOBHealthBar", "MOBHealthBar");
-			Resources.RegisterPrefab("Halls/Hall1", Hall);
+			Resources.RegisterPrefab("Halls/Hall1", ForestHall);
 			Resources.RegisterPrefab("Halls/FinalGate", FinalGate);
 			Resources.RegisterBuiltPrefab("Halls/HallCorner", CornerHall);
 			Resources.RegisterBuiltPrefab("Halls/HallCrossGate", GateHall);
@@ -589,7 +589,10 @@ namespace Host
 			Child(hero, "CheckForScoreItems", "SphereCollider", "CheckForScoreItems");
 			Child(hero, "SideDamageCheckerLeft", "BoxCollider", "SideDamageChecker");
 			Child(hero, "SideDamageCheckerRight", "BoxCollider", "SideDamageChecker");
-			Child(hero, "DamageForwardEnemy", "BoxCollider", "AudioPointer", "DamageForwardEnemy");
+			SoundNames(Child(hero, "DamageForwardEnemy", "BoxCollider", "AudioPointer", "DamageForwardEnemy"), "SwordHit");
+			SoundNames(hero, "Step", "Step2", "StepWater", "StepWater2", "StepWood", "StepWood2", "StepStone", "StepStone2", "JumpEnd", "Strafe",
+				"JumpMiddle", "JumpBig", "SwordAttack", "SubRoll", "SubRollTurn", "Damage", "DamageVoice", "Dead", "MagnetLoop", "ShieldLoop",
+				"InvulnerabilityLoop", "BulletTime", "UseHealthPotion", "Dagger_Throw", "Bomb_Throw");
 			GameObject eagle = Child(hero, "Eagle", "Animator", "Eagle");
 			eagle.SetActive(false);
 			PlayerMotor motor = hero.GetComponent<PlayerMotor>();
@@ -644,6 +647,7 @@ namespace Host
 		{
 			rat.tag = "EnemyMOB";
 			AddScripts(rat, "CharacterController", "AudioPointer", "MOBEffects", "BaseEnemyAnimation", "RatMotor", "RatAI");
+			SoundNames(rat, "Step", "AttackNear", "AttackJump", "Death");
 			Child(rat, "Model", "Animator");
 			Child(rat, "ColliderDamage", "BoxCollider", "Damage");
 		}
@@ -655,6 +659,7 @@ namespace Host
 		{
 			guard.tag = "EnemyMOB";
 			AddScripts(guard, "CharacterController", "AudioPointer", "MOBEffects", "MeleeWeaponControl", "BaseEnemyAnimation", "GuardMotor", "GuardAI", "GuardAIPersecutor");
+			SoundNames(guard, "Step", "Jump", "AttackSimple", "AttackNear", "AttackWide", "AttackJump", "Death", "PersecutorStart");
 			guard.GetComponent<MeleeWeaponControl>().weaponStruct = new WeaponStruct[0];
 			GuardAI mind = guard.GetComponent<GuardAI>();
 			mind.Life = 5;
@@ -722,12 +727,35 @@ namespace Host
 		}
 
 		/// <summary>
+		/// The forest's hall: a hall under thunder, with the forest's reverb.
+		/// </summary>
+		private static void ForestHall(GameObject hall)
+		{
+			Hall(hall);
+			AddScripts(hall, "ReverbZonePointer");
+			hall.GetComponent<ReverbZonePointer>().ReverZoneName = new[] { "Forest" };
+			Thunder thunder = Child(hall, "Thunder", "ParticleSystem", "AudioPointer", "Thunder").GetComponent<Thunder>();
+			thunder.MinActivationTime = 5f;
+			thunder.MaxActivationTime = 15f;
+			SoundNames(thunder.gameObject, "Thunder");
+		}
+
+		/// <summary>
+		/// The sounds an AudioPointer spawns by name ("Sounds/AudioSources/name").
+		/// </summary>
+		public static void SoundNames(GameObject go, params string[] names)
+		{
+			go.GetComponent<AudioPointer>().AudioSourceName = names;
+		}
+
+		/// <summary>
 		/// The level's exit: a hall with the gate whose animation opens it.
 		/// </summary>
 		private static void FinalGate(GameObject hall)
 		{
 			Hall(hall);
 			hall.GetComponent<HallFinalGateOpen>().Gate = Child(hall, "Gate", "Animation");
+			SoundNames(hall, "Open", "Close");
 		}
 
 		/// <summary>

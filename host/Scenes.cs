@@ -51,6 +51,7 @@ namespace Host
 			rig.GetComponent<CameraController>().blackPlane.AddComponent<MeshRenderer>();
 			GameObject mainCamera = Make("Camera", rig.GetComponent<CameraController>().cameraDummy.transform, "Camera", "AudioListener");
 			mainCamera.tag = "MainCamera";
+			Registered(mainCamera, "Shuffle", "TurnRight", "TurnLeft", "SkipTrick", "NoMana", "Man_Trick_perfect", "Man_Trick_good", "Man_Trick_excellent", "BonusGet");
 
 			// The tutorial overlay is not in the scene: ScreenManager loads its prefab.
 			ScreenManager screens = Make("ScreenManager", guiCamera.transform, "ScreenManager").GetComponent<ScreenManager>();
@@ -61,6 +62,10 @@ namespace Host
 			audioManager.AudioSettingIdList = new AudioSettingId[] { Music("Setting1Music", 1) };
 			audioManager.MenuMusic = Music("MenuMusic", 0);
 			audioManager.RageMusic = Music("RageMusic", -1);
+			Registered(Make("InterfaceAudio", null), "ButtonClick", "TabClick", "TakeOf", "BuySound", "GetEnergy", "ShowLoot", "MainMenuAmbient",
+				"MapZoomIn", "MapZoomOut", "LocationClick", "EnterLocationWindowOpen", "EnterLocationWindowScroll", "EnterLocationNPCShown",
+				"PauseCounter", "PauseCounterRun", "Dialog2DNextReplica", "ExitLocationOpen", "ExitLocationYouLose", "ExitLocationChest",
+				"ExitLocationMedalShow", "ExitLocationMedalFly", "Reword_Male_Gold", "Reward_Male_Silver", "Reword_Male_Bronze");
 			AnimationManager animations = Make("AnimationManager", null, "AnimationManager").GetComponent<AnimationManager>();
 			animations.cinematicEnableNames = new[] { Trick("jump_over"), Trick("spin") };
 			animations.cinematicNames = new[] { string.Empty, "Cinematic.spin" };
@@ -108,6 +113,16 @@ namespace Host
 			setting.font32 = Make("Font32_" + lang, go.transform, "UIFont").GetComponent<UIFont>();
 			setting.font64 = Make("Font64_" + lang, go.transform, "UIFont").GetComponent<UIFont>();
 			return setting;
+		}
+
+		/// <summary>
+		/// An object whose sounds the audio manager plays by the object's name and the sound's
+		/// ("InterfaceAudioButtonClick").
+		/// </summary>
+		private static void Registered(GameObject go, params string[] names)
+		{
+			go.AddComponent<AudioPointer>().isNeedRegisterInAudioManager = true;
+			Prefabs.SoundNames(go, names);
 		}
 
 		/// <summary>

@@ -61,29 +61,21 @@ namespace Tests
 			environment.continuePlay();
 			Assert.False(environment.audio.mute);
 
-			GameObject storm = new GameObject("Storm");
-			storm.SetActive(false);
-			storm.AddComponent<ParticleSystem>();
-			AudioPointer pointer = storm.AddComponent<AudioPointer>();
-			pointer.AudioSourceName = new[] { "Thunder" };
-			pointer.isNeedRegisterInAudioManager = true;
-			storm.AddComponent<ReverbZonePointer>().ReverZoneName = new[] { "Cave", "" };
-			Thunder thunder = storm.AddComponent<Thunder>();
-			thunder.MinActivationTime = 0.5f;
-			thunder.MaxActivationTime = 0.5f;
-			storm.SetActive(true);
+			// the forest's hall: thunder and the forest's reverb
+			GameObject hall = (GameObject)Object.Instantiate(Resources.Load("Halls/Hall1"));
 			game.Frames(2);
-			Assert.Equal(2, storm.transform.childCount);
-			AudioSource sound = storm.transform.Find("Thunder").GetComponent<AudioSource>();
-			Assert.False(sound.isPlaying);
-			game.WaitFor(() => sound.isPlaying, 60);
+			Assert.NotNull(hall.transform.Find("Forest"));
+			AudioSource sound = hall.transform.Find("Thunder/Thunder").GetComponent<AudioSource>();
+			game.WaitFor(() => sound.isPlaying, 600);
 
+			// the interface's sounds, registered with the audio manager by name
+			AudioSource click = GameObject.Find("InterfaceAudio").transform.Find("ButtonClick").GetComponent<AudioSource>();
+			AudioManager.Play("InterfaceAudioButtonClick");
+			Assert.True(click.isPlaying);
 			game.Run("click BtnSettings");
 			game.Run("click BtnSound");
-			Assert.True(sound.mute);
-			sound.Stop();
-			AudioManager.Play("StormThunder");
-			Assert.True(sound.isPlaying);
+			Assert.True(click.mute);
+			Assert.NotNull(GameObject.Find("Camera").transform.Find("Shuffle"));
 		}
 
 		[Fact]
