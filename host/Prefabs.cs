@@ -636,7 +636,9 @@ namespace Host
 		/// </summary>
 		private static void AmuletDrop(GameObject drop)
 		{
-			Child(drop, "Item", "AdditionalLevelDropItem").GetComponent<Item>().MinXZMagnetRadius = 2f;
+			AdditionalLevelDropItem item = Child(drop, "Item", "AdditionalLevelDropItem").GetComponent<AdditionalLevelDropItem>();
+			item.MinXZMagnetRadius = 2f;
+			item.Partikles = Child(item.gameObject, "Partikles", "ParticleSystem", "MeshRenderer").GetComponent<ParticleSystem>();
 		}
 
 		/// <summary>

@@ -313,7 +313,7 @@ namespace Tests
 			game.WaitFor(() => EnterPVPWindow.Get != null);
 			game.Server.GetPlayer(1001).shieldEnd = Now() + 3600;
 			game.Run("click BtnStart");
-			game.WaitFor(() => game.Screen().Contains("pvp.shiled_is_active"));
+			game.WaitFor(() => game.Screen().Contains("Your shield is on"));
 			Assert.Equal(30, PlayerSkills.Get.CurrentStars);
 			Assert.Empty(Me(game).battleLog);
 			Assert.Null(MazeGenerator.Get.PvPLoadInfo);
@@ -332,7 +332,7 @@ namespace Tests
 			game.WaitFor(() => EnterPvPNameWindow.Get != null);
 			game.Run("input InputName Abc");
 			game.Run("click BtnOk");
-			game.WaitFor(() => game.Screen().Contains("Enter_name_pvp.error"));
+			game.WaitFor(() => game.Screen().Contains("This name cannot be used"));
 			game.Frames(30);
 			Assert.NotNull(EnterPvPNameWindow.Get);
 			Assert.False(Player.Get.IsNamePlayerChangeForPvP());

@@ -299,7 +299,7 @@ namespace Tests
 			Assert.False(GooglePlayGameServices.Get.IsConnected());
 			Assert.Contains("GpgsDialog/BtnAchievements [button, disabled]", game.Screen());
 			Assert.Contains("GpgsDialog/BtnLeaderboards [button, disabled]", game.Screen());
-			Assert.Equal("gpgs.enter", GpgsWindow.Get.enterLabel.text);
+			Assert.Equal("Sign in", GpgsWindow.Get.enterLabel.text);
 
 			game.Run("click GpgsDialog/BtnExit");
 			game.WaitFor(() => GpgsWindow.Get == null, 30);

@@ -74,6 +74,29 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The map and its main windows show no raw text key.
+		/// </summary>
+		[Fact]
+		public void MainScreensShowNoRawTextKey()
+		{
+			Isolated.OnMap(NoRawKeys);
+		}
+
+		private static void NoRawKeys(Session game)
+		{
+			string seen = game.Screen();
+			foreach (string button in new[] { "BtnEquipment", "BtnShop", "BtnCollections", "BtnEvent", "BtnSettings", "Locations/Location_1/BtnEnter" })
+			{
+				game.Run("click " + button);
+				game.Frames(10);
+				seen += game.Screen();
+				WindowManager.Get.HideAllWindow();
+				game.Frames(2);
+			}
+			Assert.DoesNotMatch(": \"[A-Za-z_]+[._][A-Za-z0-9_.]+\"", seen);
+		}
+
+		/// <summary>
 		/// Upgrading gear before its level shows the equipment window's lock panel with the level it
 		/// needs.
 		/// </summary>
