@@ -51,6 +51,7 @@ namespace Tests
 			ScoreItem item = point.AddComponent<ScoreItem>();
 			item.ForcedObjectId = objectId;
 			item.ManaCost = 1;
+			item.SoundGet = string.Empty;
 			item.MinXZMagnetRadius = 1f;
 			game.WaitFor(() => container == null, 30);
 		}

@@ -62,6 +62,7 @@ namespace Tests
 			QuestObjectItem item = quest.AddComponent<QuestObjectItem>();
 			item.Partikles = particles.AddComponent<ParticleSystem>();
 			item.inWave = new GameObject("inWave");
+			item.SoundGet = string.Empty;
 			item.inWave.transform.parent = quest.transform;
 			item.MinXZMagnetRadius = 1f;
 			// The item looks up the current goal while the runner is still away from it.

@@ -128,6 +128,7 @@ namespace Tests
 				ScoreItem item = coin.AddComponent<ScoreItem>();
 				item.ForcedObjectId = UniversalBonusWave.COIN_ID;
 				item.ScoreCost = 10;
+				item.SoundGet = string.Empty;
 				item.MinXZMagnetRadius = 1f;
 
 				game.WaitFor(() => container == null, 10);
