@@ -378,7 +378,7 @@ namespace Tests
 			Me(game).battleLog.Add(battle);
 			OpenRating(game);
 			game.Run("click BtnLog");
-			game.WaitFor(() => game.Screen().Contains("pvp_log.title"));
+			game.WaitFor(() => game.Screen().Contains("Battle log"));
 			string screen = game.Screen();
 			Assert.Contains("attacker_name: Freya", screen);
 			Assert.Contains("money: 25", screen);
