@@ -88,6 +88,25 @@ namespace Tests
 			Assert.Equal("Location_1", Commands.Find("ArrowContainer(Clone)").transform.parent.parent.name);
 		}
 
+		/// <summary>
+		/// A Forest run passes the level's amulet drop: the part lands in the run's bonus.
+		/// </summary>
+		[Fact]
+		public void ForestRunDropsAnAmuletPart()
+		{
+			Isolated.OnMap(AmuletDrop);
+		}
+
+		private static void AmuletDrop(Session game)
+		{
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.Run("click backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.StartRun();
+			game.WaitFor(() => RunModeBonusManager.Get.GetCountItemsInResultBonus(600) == 1);
+		}
+
 		[Fact]
 		public void EndedHolidayEventIsClosed()
 		{
@@ -294,7 +313,7 @@ namespace Tests
 			game.WaitFor(() => EnterPVPWindow.Get != null);
 			game.Server.GetPlayer(1001).shieldEnd = Now() + 3600;
 			game.Run("click BtnStart");
-			game.WaitFor(() => game.Screen().Contains("pvp.shiled_is_active"));
+			game.WaitFor(() => game.Screen().Contains("Your shield is on"));
 			Assert.Equal(30, PlayerSkills.Get.CurrentStars);
 			Assert.Empty(Me(game).battleLog);
 			Assert.Null(MazeGenerator.Get.PvPLoadInfo);
@@ -313,7 +332,7 @@ namespace Tests
 			game.WaitFor(() => EnterPvPNameWindow.Get != null);
 			game.Run("input InputName Abc");
 			game.Run("click BtnOk");
-			game.WaitFor(() => game.Screen().Contains("Enter_name_pvp.error"));
+			game.WaitFor(() => game.Screen().Contains("This name cannot be used"));
 			game.Frames(30);
 			Assert.NotNull(EnterPvPNameWindow.Get);
 			Assert.False(Player.Get.IsNamePlayerChangeForPvP());
@@ -359,7 +378,7 @@ namespace Tests
 			Me(game).battleLog.Add(battle);
 			OpenRating(game);
 			game.Run("click BtnLog");
-			game.WaitFor(() => game.Screen().Contains("pvp_log.title"));
+			game.WaitFor(() => game.Screen().Contains("Battle log"));
 			string screen = game.Screen();
 			Assert.Contains("attacker_name: Freya", screen);
 			Assert.Contains("money: 25", screen);

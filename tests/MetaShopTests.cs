@@ -261,6 +261,60 @@ namespace Tests
 			Assert.Equal(8, PlayerSkills.Get.GetSkillByEquipedArtifacts("DAMAGE"));
 		}
 
+		/// <summary>
+		/// The Forest's quest rewards the five trophies: the collection's find leads there, and
+		/// finishing its goals gives them.
+		/// </summary>
+		[Fact]
+		public void ForestQuestGivesTheTrophies()
+		{
+			Isolated.OnMap(TrophiesFromPlay);
+		}
+
+		private static void TrophiesFromPlay(Session game)
+		{
+			Assert.Equal(1, PlayerLocation.instance.GetLocationIdForSearchCollectionItem(614));
+			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.Run("click backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.StartRun();
+			game.Run("click BtnContinue");
+			HallFinalGateOpen gate = null;
+			game.WaitFor(() => (gate = Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen) != null);
+			Session.Touch(gate, PlayerMotor.Get.GetComponent<PlayerMotor>());
+			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+			game.Run("click backgroundTouchCatcher");
+			game.Frames(40);
+			game.Run("click backgroundTouchCatcher");
+			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
+			game.Run("click btnGetReward");
+			game.WaitFor(() => PlayerInventory.Get.ItemCount(614) == 1, 600);
+		}
+
+		/// <summary>
+		/// Gear above the player's level shows Unlock in the equipment window; its gems open it
+		/// before that level.
+		/// </summary>
+		[Fact]
+		public void LockedGearIsUnlockedForGems()
+		{
+			Isolated.OnMap(UnlockGear);
+		}
+
+		private static void UnlockGear(Session game)
+		{
+			PlayerMoney.Get.AddRealMoney(3);
+			OpenEquipmentTab(game, 5);
+			Assert.Contains("Item2/ribbonLockedLabel: \"Needs level 4\"", game.Screen());
+			game.Run("click " + Gear(473, "BtnUnlock"));
+			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
+			game.Run("click BtnOk");
+			Assert.True(UserUnlockStorage.Get.ItemUnlocked(473));
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			Assert.Contains("Item2/Face/BtnBuy [button]", game.Screen());
+		}
+
 		private static void GiveTrophies(int count)
 		{
 			for (int id = 610; id < 610 + count; id++)
