@@ -237,6 +237,28 @@ namespace Tests
 			}
 		}
 
+		[Fact]
+		public void TrapTricksPlacedOneAfterAnotherEachLayOutTheirTrack()
+		{
+			Isolated.Run(TrackCellsReused);
+		}
+
+		private static void TrackCellsReused()
+		{
+			using (Session game = new Session())
+			{
+				game.StartIntroRun();
+				for (int i = 0; i < 5; i++)
+				{
+					MazeObj barrel = PlaceBarrel(game, true, 12f);
+					Assert.True(Cells(Marker(barrel, 0), false) > 20);
+					LevelResourcePool.HideItemPrefab(barrel.go);
+					game.Frames(2);
+				}
+				Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("CinematicTrack"));
+			}
+		}
+
 		/// <summary>
 		/// A sword trap as its hall prefab holds it, just ahead of the runner: the swinging blade
 		/// ("hall_trap", its animation and the edge that kills) and the zone before it where the
