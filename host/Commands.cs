@@ -47,10 +47,15 @@ namespace Host
 					Swipe(words[1]);
 					break;
 				case "tap":
-					Vector2 at = new Vector2(Number(words[1]), Number(words[2]));
-					Touch(at, TouchPhase.Began);
-					Touch(at, TouchPhase.Ended);
-					Input.SetTouches();
+					float x;
+					if (float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
+					{
+						Tap(new Vector2(x, Number(words[2])), null);
+					}
+					else
+					{
+						Tap(OnScreen(Find(words[1])), words.Length > 2 ? Find(words[2]) : null);
+					}
 					break;
 				case "button":
 					Input.PressButton(Rest(words));
@@ -68,10 +73,21 @@ namespace Host
 					break;
 				case "reach":
 					GameObject reached = Find(Rest(words));
-					CharacterController runner = PlayerMotor.Get.GetComponent<CharacterController>();
-					reached.SendMessage("OnTriggerEnter", runner);
+					Contact(reached, "OnTriggerEnter");
 					GameHost.RunFrame();
-					reached.SendMessage("OnTriggerExit", runner, SendMessageOptions.DontRequireReceiver);
+					Contact(reached, "OnTriggerExit");
+					GameHost.RunFrame();
+					break;
+				case "enter":
+					Contact(Find(Rest(words)), "OnTriggerEnter");
+					GameHost.RunFrame();
+					break;
+				case "leave":
+					Contact(Find(Rest(words)), "OnTriggerExit");
+					GameHost.RunFrame();
+					break;
+				case "state":
+					PlayerMotor.Get.GetComponent<Animator>().CrossFade(Rest(words), 0.2f);
 					GameHost.RunFrame();
 					break;
 				case "screen":
@@ -96,6 +112,47 @@ namespace Host
 		private static float Number(string text)
 		{
 			return float.Parse(text, CultureInfo.InvariantCulture);
+		}
+
+		/// <summary>
+		/// A finger pressed and lifted at that point, with NGUI's press and release on the widget
+		/// under it when one is named.
+		/// </summary>
+		private static void Tap(Vector2 at, GameObject widget)
+		{
+			foreach (TouchPhase phase in new[] { TouchPhase.Began, TouchPhase.Ended })
+			{
+				Input.SetTouches(NewTouch(at, phase));
+				if (widget != null)
+				{
+					UICamera.Press(widget, phase == TouchPhase.Began);
+				}
+				GameHost.RunFrame();
+			}
+			Input.SetTouches();
+		}
+
+		/// <summary>
+		/// Where an object shows on the screen through the camera of its scene root (the map's
+		/// markers through the map camera), else the main camera.
+		/// </summary>
+		private static Vector2 OnScreen(GameObject target)
+		{
+			Camera camera = target.transform.root.GetComponentInChildren<Camera>();
+			return (camera != null ? camera : Camera.main).WorldToScreenPoint(target.transform.position);
+		}
+
+		/// <summary>
+		/// The runner's colliders meet the object's trigger: as the engine does, each side's
+		/// scripts get the other's collider.
+		/// </summary>
+		private static void Contact(GameObject reached, string message)
+		{
+			foreach (Collider runner in PlayerMotor.Get.GetComponentsInChildren<Collider>())
+			{
+				reached.SendMessage(message, runner, SendMessageOptions.DontRequireReceiver);
+				runner.SendMessage(message, reached.collider, SendMessageOptions.DontRequireReceiver);
+			}
 		}
 
 		private static void Key(KeyCode key)
