@@ -206,6 +206,35 @@ namespace Tests
 			}
 		}
 
+		/// <summary>
+		/// The runner meets the rat (a contact both sides see) and the swiped attack kills it.
+		/// </summary>
+		[Fact]
+		public void ARatTheRunnerMeetsIsKilledByTheSwipedAttack()
+		{
+			Isolated.Run(RatKill);
+		}
+
+		private static void RatKill()
+		{
+			using (Session game = new Session())
+			{
+				PlayerMotor runner = game.StartRun();
+				MazeElement hall = MazeGenerator.Get.MazeElements[4];
+				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
+				GameObject rat = hall.ObjList[0].go;
+				BaseEnemyAI ai = rat.GetComponent<BaseEnemyAI>();
+				game.WaitFor(() => rat.GetComponent<BaseEnemyMotor>().State == BaseEnemyMotor.RunState && rat.transform.position.z < 159f, 300);
+				Assert.Same(rat, Host.Commands.Find("Rat"));
+				// The contact reaches the runner's checkers too: the rat is their target.
+				game.Run("enter Rat");
+				Assert.Same(rat, runner.TargetForAttack);
+				Assert.Contains(ai, runner.Enemies);
+				game.Run("swipe up");
+				game.WaitFor(() => ai.Life <= 0, 100);
+			}
+		}
+
 		[Fact]
 		public void SwipeDownRollsTheRunnerUnderAndItStandsUpAgain()
 		{

@@ -32,24 +32,23 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The "Dash" swipe in the zone, then the end of the zone: the "spin" cinematic starts and
-		/// runs into its strike animation (the state the animator controller would enter).
+		/// The "Dash" swipe typed in the zone, then the end of the zone: the "spin" cinematic starts
+		/// and the runner's animator is put in its strike state, where the arrow QTE opens.
 		/// </summary>
 		private static CinematicManager StartTrickCinematic(Session game)
 		{
 			game.StartIntroRun();
 			CinematicScoreGestureActivator trick = PlaceTrick(game);
-			trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
-			game.Frames(2);
+			game.Run("enter TrickActivator");
 			game.Run("swipe right");
 			Assert.InRange(player.PlayerLevelInfo.Get.currentScore, 100, 200);
-			trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());
+			game.Run("leave TrickActivator");
 			CinematicManager cinematic = trick.transform.parent.GetComponent<CinematicManager>();
 			Assert.Equal("spin", cinematic.CinematicName);
 			game.WaitFor(() => cinematic.isStarted, 20);
 			Assert.True(PlayerMotor.isCinematic);
 			game.WaitFor(() => cinematic.CinematicInsideId == 1, 20);
-			cinematic.PlayerAnimator.Play("spin.strike");
+			game.Run("state spin.strike");
 			game.WaitFor(() => CinematicRound.qte is ArrowQTE, 100);
 			Assert.Equal(0.5f, Time.timeScale);
 			return cinematic;
