@@ -377,13 +377,14 @@ namespace Tests
 			MapAnchor lake = Anchor(3);
 			Assert.True(lake.LocationButton.Locked);
 			Assert.Equal(1f, lake.LocationButton.btnEnterPayLabel.alpha);
-			// what a tap on the location's marker does (the stand-in casts no rays): fly to it and show its button
-			GlobalMap.Get.MoveToMapAnchor(lake);
+			// a tap on the location's marker flies to it, a second one enters it
+			game.Run("tap _map_button_3 MapInput");
 			WaitForCamera(game);
+			Assert.Same(lake, GlobalMap.Get.MapAnchorInZoom);
 			int items = player.PlayerInventory.Get.ItemCount(601);
 			PlayerMoney.Get.AddRealMoney(-PlayerMoney.Get.GetRealMoney() + 29);
 			Assert.Equal("29", MapHUD.Get.GetComponent<MapTopPanel>().diamondsCount.text);
-			game.Run("click Locations/Location_3/BtnEnter");
+			game.Run("tap _map_button_3 MapInput");
 			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
 			Assert.Equal("open_room_for_real", info.infoWindowParameters.wndCode);
 			Assert.Equal("30", info.priceLabel.text);
