@@ -16,8 +16,6 @@ public class CameraController : MonoBehaviour
 
 	public GameObject blackPlane;
 
-	public FOVPreset[] fovPresets = new FOVPreset[0];
-
 	public GameObject[] skyboxes = new GameObject[0];
 
 	private ViewState _cameraViewState = ViewState.Start;
@@ -106,11 +104,6 @@ public class CameraController : MonoBehaviour
 	public void playAnimation(CameraAnimations animationName, float blendTime)
 	{
 		playAnimation(animationName.ToString(), blendTime);
-	}
-
-	public void playAnimation(string animationName)
-	{
-		playAnimation(animationName, 0f);
 	}
 
 	/// <summary>

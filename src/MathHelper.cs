@@ -14,13 +14,4 @@ public static class MathHelper
 			angle += 360;
 		}
 	}
-
-	public static void normalizeAngle(ref float angle)
-	{
-		angle %= 360f;
-		if (angle < 0f)
-		{
-			angle += 360f;
-		}
-	}
 }

@@ -97,11 +97,6 @@ public class Mission
 		_bonusId = bonusId;
 	}
 
-	public int GetBonusId()
-	{
-		return _bonusId;
-	}
-
 	/// <summary>
 	/// The goal's probability is given in percent; 0 or less means always.
 	/// </summary>

@@ -33,11 +33,6 @@ public class MissionCollectObject : Mission
 		_countMetersForShow = meters;
 	}
 
-	public bool IsObjectShowByMeters()
-	{
-		return CountRunMetersInMission >= _countMetersForShow;
-	}
-
 	public virtual void ChangeState()
 	{
 		if (isComplete())

@@ -39,15 +39,6 @@ public class Need
 		Value = value;
 	}
 
-	public bool IsComplete()
-	{
-		if (Type == NeedsType.NeedSkill)
-		{
-			return PlayerSkills.Get.getSkill(Sid) >= Value;
-		}
-		return CheckNeed(Type, Id, Value);
-	}
-
 	private static int GetRunValue(int value, int relative, int max)
 	{
 		return relative > 0 ? value * max / 100 : value;

@@ -30,11 +30,6 @@ public sealed class PuppetSlotStorage : AbstractDataStorage<PuppetSlotData>
 		AddIndex(new PuppetSlotIdIndex());
 	}
 
-	public PuppetSlotData GetObjectById(int id)
-	{
-		return SearchItemIntKey(0, id);
-	}
-
 	/// <summary>
 	/// The slot of that type with that order (0 for the first slot of the type).
 	/// </summary>

@@ -11,11 +11,6 @@ public class QTEButtonRecognizer : MonoBehaviour
 	private List<AbilityData> _abilities;
 	private System.Action<int> _callback;
 
-	public bool IsRecognize
-	{
-		get { return _callback != null; }
-	}
-
 	public void StartRecognize(List<AbilityData> abilities, System.Action<int> callback)
 	{
 		_abilities = abilities;

@@ -44,7 +44,6 @@ namespace Holoville.HOTween
 			if (p_twMember == null)
 				return _duration;
 			HOTween.Remove(p_twMember);
-			p_twMember.owner = this;
 			p_twMember.isPaused = false;
 			Item item = new Item();
 			item.start = p_time;

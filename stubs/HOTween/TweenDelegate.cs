@@ -13,18 +13,11 @@ namespace Holoville.HOTween
 	// Stand-in for Holoville.HOTween.TweenEvent: what a callback with parameters receives.
 	public class TweenEvent
 	{
-		private readonly ABSTweenComponent _tween;
 		private readonly object[] _parms;
 
-		internal TweenEvent(ABSTweenComponent tween, object[] parms)
+		internal TweenEvent(object[] parms)
 		{
-			_tween = tween;
 			_parms = parms;
-		}
-
-		public ABSTweenComponent tween
-		{
-			get { return _tween; }
 		}
 
 		public object[] parms

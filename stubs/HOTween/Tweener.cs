@@ -13,7 +13,6 @@ namespace Holoville.HOTween
 		internal bool isPaused;
 		internal bool isComplete;
 		internal bool autoKillOnComplete = true;
-		internal Sequence owner;
 		private bool _destroyed;
 
 		public bool destroyed
@@ -26,11 +25,6 @@ namespace Holoville.HOTween
 			if (_destroyed)
 				return;
 			isPaused = false;
-		}
-
-		public void Pause()
-		{
-			isPaused = true;
 		}
 
 		public void Kill()
@@ -88,11 +82,6 @@ namespace Holoville.HOTween
 						Debug.LogWarning("HOTween: " + target.GetType().Name + " has no field or property named " + p.Key);
 				}
 			}
-		}
-
-		public object target
-		{
-			get { return _target; }
 		}
 
 		public bool IsTweening(object p_target)
@@ -161,7 +150,7 @@ namespace Holoville.HOTween
 					if (_onComplete != null)
 						_onComplete();
 					if (_onCompleteWParms != null)
-						_onCompleteWParms(new TweenEvent(this, _onCompleteParms));
+						_onCompleteWParms(new TweenEvent(_onCompleteParms));
 				}
 			}
 			else

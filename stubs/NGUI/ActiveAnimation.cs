@@ -17,12 +17,6 @@ public class ActiveAnimation : MonoBehaviour
 	private bool mNotify;
 	private int mStartFrame;
 
-	public static ActiveAnimation Play<TDirection>(Animation anim, string clipName, TDirection playDirection)
-		where TDirection : struct, System.Enum
-	{
-		return Play(anim, clipName, System.Convert.ToInt32(playDirection), 0, 0);
-	}
-
 	public static ActiveAnimation Play<TDirection, TEnable>(Animation anim, string clipName, TDirection playDirection, TEnable enableBeforePlay)
 		where TDirection : struct, System.Enum
 		where TEnable : struct, System.Enum

@@ -1,5 +1,4 @@
 // Stand-in for NGUI's BetterList: a list with a public size and buffer.
-using System.Collections.Generic;
 
 public class BetterList<T>
 {
@@ -12,29 +11,10 @@ public class BetterList<T>
 		set { buffer[i] = value; }
 	}
 
-	public IEnumerator<T> GetEnumerator()
-	{
-		for (int i = 0; i < size; i++)
-			yield return buffer[i];
-	}
-
 	public void Add(T item)
 	{
 		if (buffer == null || size == buffer.Length)
 			System.Array.Resize(ref buffer, buffer == null ? 32 : buffer.Length * 2);
 		buffer[size++] = item;
-	}
-
-	public void Clear()
-	{
-		size = 0;
-	}
-
-	public T[] ToArray()
-	{
-		T[] arr = new T[size];
-		if (size > 0)
-			System.Array.Copy(buffer, arr, size);
-		return arr;
 	}
 }

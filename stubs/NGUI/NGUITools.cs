@@ -83,24 +83,4 @@ public static class NGUITools
 		}
 		return null;
 	}
-
-	public static void Destroy(Object obj)
-	{
-		if (obj == null)
-			return;
-		GameObject go = obj as GameObject;
-		if (go != null)
-			go.transform.parent = null;
-		Object.Destroy(obj);
-	}
-
-	public static AudioSource PlaySound(AudioClip clip)
-	{
-		return null;
-	}
-
-	public static AudioSource PlaySound(AudioClip clip, float volume)
-	{
-		return null;
-	}
 }

@@ -1,21 +1,10 @@
-// Stand-in for NGUI's UIGrid: places its children in rows or columns of cellWidth by cellHeight.
-using System.Collections.Generic;
+// Stand-in for NGUI's UIGrid: places its active children in a row of cellWidth.
 using UnityEngine;
 
 public class UIGrid : MonoBehaviour
 {
-	public enum Arrangement
-	{
-		Horizontal,
-		Vertical,
-	}
-
-	public Arrangement arrangement = Arrangement.Horizontal;
-	public int maxPerLine = 0;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
-	public bool repositionNow = false;
 
 	public BetterList<Transform> GetChildList()
 	{
@@ -24,7 +13,7 @@ public class UIGrid : MonoBehaviour
 		for (int i = 0; i < t.childCount; i++)
 		{
 			Transform child = t.GetChild(i);
-			if (!hideInactive || (child != null && child.gameObject.activeSelf))
+			if (child != null && child.gameObject.activeSelf)
 				list.Add(child);
 		}
 		return list;
@@ -38,35 +27,16 @@ public class UIGrid : MonoBehaviour
 
 	public void Reposition()
 	{
-		repositionNow = false;
 		BetterList<Transform> list = GetChildList();
-		int x = 0;
-		int y = 0;
 		for (int i = 0; i < list.size; i++)
 		{
 			Transform t = list[i];
-			Vector3 pos = t.localPosition;
-			float depth = pos.z;
-			pos = arrangement == Arrangement.Horizontal
-				? new Vector3(cellWidth * x, 0f - cellHeight * y, depth)
-				: new Vector3(cellWidth * y, 0f - cellHeight * x, depth);
-			t.localPosition = pos;
-			if (++x >= maxPerLine && maxPerLine > 0)
-			{
-				x = 0;
-				++y;
-			}
+			t.localPosition = new Vector3(cellWidth * i, 0f, t.localPosition.z);
 		}
 	}
 
 	private void Start()
 	{
 		Reposition();
-	}
-
-	private void Update()
-	{
-		if (repositionNow)
-			Reposition();
 	}
 }

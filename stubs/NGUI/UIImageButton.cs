@@ -1,10 +1,6 @@
-// Stand-in for NGUI's UIImageButton: a button that shows one of its sprite names on its target sprite.
+// Stand-in for NGUI's UIImageButton: a component the game only looks up; none of its members is called.
 using UnityEngine;
 
 public class UIImageButton : MonoBehaviour
 {
-	public string normalSprite;
-	public string hoverSprite;
-	public string pressedSprite;
-	public string disabledSprite;
 }

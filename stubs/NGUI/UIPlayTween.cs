@@ -17,12 +17,6 @@ public class UIPlayTween : MonoBehaviour
 	private int mActive = 0;
 	private bool mLastForward = true;
 
-	public GameObject tweenTarget
-	{
-		get { return mTweenTarget; }
-		set { mTweenTarget = value; }
-	}
-
 	public void Play(bool forward)
 	{
 		mActive = 0;

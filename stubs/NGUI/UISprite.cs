@@ -1,11 +1,10 @@
-// Stand-in for NGUI's UISprite: a widget that keeps its atlas, sprite name and fill amount.
+// Stand-in for NGUI's UISprite: a widget that keeps its sprite name and fill amount.
 using UnityEngine;
 
 public class UISprite : UIWidget
 {
 	[SerializeField] private string mSpriteName = "";
 	[SerializeField] private float mFillAmount = 1f;
-	private UIAtlas mAtlas;
 
 	public string spriteName
 	{
@@ -15,12 +14,6 @@ public class UISprite : UIWidget
 			mSpriteName = value;
 			MarkAsChanged();
 		}
-	}
-
-	public UIAtlas atlas
-	{
-		get { return mAtlas; }
-		set { mAtlas = value; }
 	}
 
 	public float fillAmount

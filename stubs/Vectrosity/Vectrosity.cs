@@ -4,7 +4,6 @@ using UnityEngine;
 
 public class VectorLine
 {
-	public string name;
 	public bool active = true;
 }
 

@@ -19,31 +19,15 @@ public abstract class USEventBase : MonoBehaviour
 [System.AttributeUsage(System.AttributeTargets.Class)]
 public class USequencerEventAttribute : System.Attribute
 {
-	private readonly string mEventPath;
-
 	public USequencerEventAttribute(string eventPath)
 	{
-		mEventPath = eventPath;
-	}
-
-	public string EventPath
-	{
-		get { return mEventPath; }
 	}
 }
 
 [System.AttributeUsage(System.AttributeTargets.Class)]
 public class USequencerFriendlyNameAttribute : System.Attribute
 {
-	private readonly string mFriendlyName;
-
 	public USequencerFriendlyNameAttribute(string friendlyName)
 	{
-		mFriendlyName = friendlyName;
-	}
-
-	public string FriendlyName
-	{
-		get { return mFriendlyName; }
 	}
 }

@@ -1,27 +1,13 @@
-// Stand-in for uSequencer's USSequencer: a plain holder of the sequence's play state.
+// Stand-in for uSequencer's USSequencer: takes Pause and Stop; nothing plays.
 using UnityEngine;
 
 public class USSequencer : MonoBehaviour
 {
-	private bool mPlaying;
-
-	public bool IsPlaying
-	{
-		get { return mPlaying; }
-	}
-
-	public void Play()
-	{
-		mPlaying = true;
-	}
-
 	public void Pause()
 	{
-		mPlaying = false;
 	}
 
 	public void Stop()
 	{
-		mPlaying = false;
 	}
 }

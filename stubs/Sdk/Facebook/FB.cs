@@ -11,8 +11,6 @@ public delegate void FacebookDelegate(FBResult result);
 
 public sealed class FB
 {
-	private const string NotLoggedIn = "Not logged in (stand-in)";
-
 	public static bool IsLoggedIn
 	{
 		get { return false; }
@@ -33,7 +31,7 @@ public sealed class FB
 	public static void Login(string scope = "", FacebookDelegate callback = null)
 	{
 		Debug.Log("FB (stand-in) | Login " + scope);
-		Answer(callback, NotLoggedIn);
+		Answer(callback);
 	}
 
 	public static void Logout()
@@ -44,25 +42,25 @@ public sealed class FB
 	public static void API(string query, HttpMethod method, FacebookDelegate callback = null, Dictionary<string, string> formData = null)
 	{
 		Debug.Log(string.Format("FB (stand-in) | API {0} {1}", method, query));
-		Answer(callback, NotLoggedIn);
+		Answer(callback);
 	}
 
 	public static void GetDeepLink(FacebookDelegate callback)
 	{
 		Debug.Log("FB (stand-in) | GetDeepLink");
-		Answer(callback, null);
+		Answer(callback);
 	}
 
 	public static void PublishInstall(FacebookDelegate callback = null)
 	{
 		Debug.Log("FB (stand-in) | PublishInstall");
-		Answer(callback, null);
+		Answer(callback);
 	}
 
-	private static void Answer(FacebookDelegate callback, string error)
+	private static void Answer(FacebookDelegate callback)
 	{
 		if (callback != null)
-			callback(new FBResult(string.Empty, error));
+			callback(new FBResult(string.Empty));
 	}
 
 	public static class AppEvents

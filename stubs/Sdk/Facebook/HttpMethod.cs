@@ -5,6 +5,5 @@ namespace Facebook
 	{
 		GET,
 		POST,
-		DELETE
 	}
 }

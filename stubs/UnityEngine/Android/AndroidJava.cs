@@ -7,16 +7,12 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
-		readonly string m_ClassName;
-
 		internal AndroidJavaObject()
 		{
-			m_ClassName = "";
 		}
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
-			m_ClassName = className ?? "";
 		}
 
 		// a Java call on this device: nothing answers, so an object result is a blank object and any other result is default
@@ -45,32 +41,9 @@ namespace UnityEngine
 			return Nothing<ReturnType>();
 		}
 
-		public FieldType Get<FieldType>(string fieldName)
-		{
-			return Nothing<FieldType>();
-		}
-
-		public void Set<FieldType>(string fieldName, FieldType val)
-		{
-		}
-
 		public FieldType GetStatic<FieldType>(string fieldName)
 		{
 			return Nothing<FieldType>();
-		}
-
-		public void SetStatic<FieldType>(string fieldName, FieldType val)
-		{
-		}
-
-		public IntPtr GetRawObject()
-		{
-			return IntPtr.Zero;
-		}
-
-		public IntPtr GetRawClass()
-		{
-			return IntPtr.Zero;
 		}
 
 		public void Dispose()
@@ -98,16 +71,6 @@ namespace UnityEngine
 		public AndroidJavaProxy(AndroidJavaClass javaInterface)
 		{
 			this.javaInterface = javaInterface;
-		}
-
-		public virtual AndroidJavaObject Invoke(string methodName, object[] args)
-		{
-			return null;
-		}
-
-		public virtual AndroidJavaObject Invoke(string methodName, AndroidJavaObject[] javaArgs)
-		{
-			return null;
 		}
 	}
 }

@@ -8,7 +8,6 @@ namespace UnityEngine
 	{
 		Default = 0,
 		Once = 1,
-		Clamp = 1,
 		Loop = 2,
 		PingPong = 4,
 		ClampForever = 8
@@ -23,19 +22,6 @@ namespace UnityEngine
 	public enum QueueMode
 	{
 		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1
 	}
 
 	public sealed class AnimationState
@@ -60,18 +46,7 @@ namespace UnityEngine
 		public AnimationClip clip { get; private set; }
 		public int layer { get; set; }
 		public float weight { get; set; }
-		public AnimationBlendMode blendMode { get; set; }
 		public WrapMode wrapMode { get; set; }
-
-		public bool enabled
-		{
-			get { return m_Enabled; }
-			set
-			{
-				Sync();
-				m_Enabled = value;
-			}
-		}
 
 		public float speed
 		{
@@ -100,16 +75,6 @@ namespace UnityEngine
 				Sync();
 				m_Time = value;
 			}
-		}
-
-		public float normalizedTime
-		{
-			get
-			{
-				float len = length;
-				return len > 0f ? time / len : (m_Enabled ? 1f : 0f);
-			}
-			set { time = value * length; }
 		}
 
 		internal WrapMode EffectiveWrap
@@ -176,7 +141,6 @@ namespace UnityEngine
 		// readonly: an instantiated copy starts with its own states
 		readonly List<AnimationState> m_States = new List<AnimationState>();
 		AnimationClip m_Clip;
-		bool m_PlayAutomatically = true;
 
 		List<AnimationState> States
 		{
@@ -199,16 +163,7 @@ namespace UnityEngine
 			}
 		}
 
-		public bool playAutomatically
-		{
-			get { return m_PlayAutomatically; }
-			set { m_PlayAutomatically = value; }
-		}
-
 		public WrapMode wrapMode { get; set; }
-		public bool animatePhysics { get; set; }
-		public AnimationCullingType cullingType { get; set; }
-		public Bounds localBounds { get; set; }
 
 		// clips are blank stand-ins, so a state asked for by name is there
 		public AnimationState this[string name]
@@ -294,21 +249,6 @@ namespace UnityEngine
 			Play(animation, mode);
 		}
 
-		public void Blend(string animation)
-		{
-			GetState(animation, true).Start();
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-			GetState(animation, true).Start();
-		}
-
-		public void Blend(string animation, float targetWeight, float fadeLength)
-		{
-			GetState(animation, true).Start();
-		}
-
 		public AnimationState PlayQueued(string animation)
 		{
 			return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
@@ -349,23 +289,6 @@ namespace UnityEngine
 				s.Stop();
 		}
 
-		public void Rewind()
-		{
-			foreach (AnimationState s in States)
-				s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState s = GetState(name, false);
-			if (s != null)
-				s.time = 0f;
-		}
-
-		public void Sample()
-		{
-		}
-
 		public bool IsPlaying(string name)
 		{
 			AnimationState s = GetState(name, false);
@@ -378,34 +301,6 @@ namespace UnityEngine
 			if (s != null)
 				States.Remove(s);
 			States.Add(new AnimationState(this, newName, clip));
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-		{
-			AddClip(clip, newName);
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			AnimationState s = GetState(clipName, false);
-			if (s != null)
-				States.Remove(s);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			States.RemoveAll(s => (object)s.clip == (object)clip);
-		}
-
-		public int GetClipCount()
-		{
-			return States.Count;
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			AnimationState s = GetState(name, false);
-			return s != null ? s.clip : null;
 		}
 
 		public IEnumerator GetEnumerator()

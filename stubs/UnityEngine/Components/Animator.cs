@@ -6,16 +6,8 @@ namespace UnityEngine
 {
 	public enum AvatarIKGoal
 	{
-		LeftFoot = 0,
-		RightFoot = 1,
 		LeftHand = 2,
 		RightHand = 3
-	}
-
-	public enum AnimatorCullingMode
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1
 	}
 
 	public struct AnimatorStateInfo
@@ -75,7 +67,6 @@ namespace UnityEngine
 		readonly Dictionary<AvatarIKGoal, Vector3> m_IKPositions = new Dictionary<AvatarIKGoal, Vector3>();
 		readonly Dictionary<AvatarIKGoal, Quaternion> m_IKRotations = new Dictionary<AvatarIKGoal, Quaternion>();
 		readonly Dictionary<AvatarIKGoal, float> m_IKPositionWeights = new Dictionary<AvatarIKGoal, float>();
-		readonly Dictionary<AvatarIKGoal, float> m_IKRotationWeights = new Dictionary<AvatarIKGoal, float>();
 		RuntimeAnimatorController m_Controller = new RuntimeAnimatorController();
 		float m_Speed = 1f;
 
@@ -86,11 +77,6 @@ namespace UnityEngine
 		}
 
 		public bool applyRootMotion { get; set; }
-		public AnimatorCullingMode cullingMode { get; set; }
-		public bool stabilizeFeet { get; set; }
-		public bool isHuman { get { return true; } }
-		public Vector3 deltaPosition { get { return Vector3.zero; } }
-		public Quaternion deltaRotation { get { return Quaternion.identity; } }
 
 		// an animator starts with a blank controller, as a placeholder prefab's would have
 		public RuntimeAnimatorController runtimeAnimatorController
@@ -148,8 +134,6 @@ namespace UnityEngine
 		}
 		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { m_Floats[id] = value; }
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(name, value); }
-		public void SetFloat(int id, float value, float dampTime, float deltaTime) { SetFloat(id, value); }
 
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 		public int GetInteger(int id)
@@ -175,14 +159,7 @@ namespace UnityEngine
 		public void SetTrigger(int id) { SetBool(id, true); }
 		public void ResetTrigger(string name) { SetBool(name, false); }
 		public void ResetTrigger(int id) { SetBool(id, false); }
-
-		public float GetLayerWeight(int layerIndex) { return Layer(layerIndex).weight; }
 		public void SetLayerWeight(int layerIndex, float weight) { Layer(layerIndex).weight = weight; }
-
-		public string GetLayerName(int layerIndex)
-		{
-			return layerIndex == 0 ? "Base Layer" : "Layer " + layerIndex;
-		}
 
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
 		{
@@ -241,64 +218,14 @@ namespace UnityEngine
 			m_IKPositions[goal] = goalPosition;
 		}
 
-		public Vector3 GetIKPosition(AvatarIKGoal goal)
-		{
-			Vector3 v;
-			if (m_IKPositions.TryGetValue(goal, out v))
-				return v;
-			return Vector3.zero;
-		}
-
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation)
 		{
 			m_IKRotations[goal] = goalRotation;
 		}
 
-		public Quaternion GetIKRotation(AvatarIKGoal goal)
-		{
-			Quaternion q;
-			if (m_IKRotations.TryGetValue(goal, out q))
-				return q;
-			return Quaternion.identity;
-		}
-
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value)
 		{
 			m_IKPositionWeights[goal] = value;
-		}
-
-		public float GetIKPositionWeight(AvatarIKGoal goal)
-		{
-			float w;
-			if (m_IKPositionWeights.TryGetValue(goal, out w))
-				return w;
-			return 0f;
-		}
-
-		public void SetIKRotationWeight(AvatarIKGoal goal, float value)
-		{
-			m_IKRotationWeights[goal] = value;
-		}
-
-		public float GetIKRotationWeight(AvatarIKGoal goal)
-		{
-			float w;
-			if (m_IKRotationWeights.TryGetValue(goal, out w))
-				return w;
-			return 0f;
-		}
-
-		public void SetLookAtPosition(Vector3 lookAtPosition)
-		{
-		}
-
-		public void SetLookAtWeight(float weight)
-		{
-		}
-
-		public void Rebind()
-		{
-			m_Layers.Clear();
 		}
 
 		public void Update(float deltaTime)

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's plain assets (Mesh, AudioClip, AnimationClip, TextAsset, Font, RuntimeAnimatorController, PhysicMaterial): blank objects that keep what is set.
+// Stand-in for UnityEngine's plain assets (Mesh, AudioClip, AnimationClip, TextAsset, RuntimeAnimatorController, PhysicMaterial): blank objects that keep what is set.
 using System.Text;
 
 namespace UnityEngine
@@ -24,20 +24,6 @@ namespace UnityEngine
 		public Color[] colors { get { return (Color[])m_Colors.Clone(); } set { m_Colors = value != null ? (Color[])value.Clone() : new Color[0]; } }
 		public int[] triangles { get { return (int[])m_Triangles.Clone(); } set { m_Triangles = value != null ? (int[])value.Clone() : new int[0]; } }
 		public Vector4[] tangents { get { return (Vector4[])m_Tangents.Clone(); } set { m_Tangents = value != null ? (Vector4[])value.Clone() : new Vector4[0]; } }
-		public int vertexCount { get { return m_Vertices.Length; } }
-
-		public Bounds bounds
-		{
-			get
-			{
-				if (m_Vertices.Length == 0)
-					return new Bounds(Vector3.zero, Vector3.zero);
-				Bounds b = new Bounds(m_Vertices[0], Vector3.zero);
-				for (int i = 1; i < m_Vertices.Length; i++)
-					b.Encapsulate(m_Vertices[i]);
-				return b;
-			}
-		}
 
 		public void Clear()
 		{
@@ -48,22 +34,6 @@ namespace UnityEngine
 			m_Colors = new Color[0];
 			m_Triangles = new int[0];
 			m_Tangents = new Vector4[0];
-		}
-
-		public void RecalculateNormals()
-		{
-		}
-
-		public void RecalculateBounds()
-		{
-		}
-
-		public void Optimize()
-		{
-		}
-
-		public void MarkDynamic()
-		{
 		}
 	}
 
@@ -79,9 +49,7 @@ namespace UnityEngine
 	public sealed class AnimationClip : Object
 	{
 		public float length { get; set; }
-		public float frameRate { get; set; }
 		public WrapMode wrapMode { get; set; }
-		public bool legacy { get; set; }
 	}
 
 	public class TextAsset : Object
@@ -104,35 +72,19 @@ namespace UnityEngine
 			set { m_Text = value ?? ""; m_Bytes = null; }
 		}
 
-		public byte[] bytes
-		{
-			get { return m_Bytes ?? Encoding.UTF8.GetBytes(m_Text); }
-			set { m_Bytes = value; }
-		}
-
 		public override string ToString()
 		{
 			return text;
 		}
 	}
 
-	public sealed class Font : Object
-	{
-		public Material material { get; set; }
-	}
-
 	public class RuntimeAnimatorController : Object
 	{
 		// stand-in only: how many layers an Animator using this blank controller reports (the hero's controller uses layers 0-2)
 		public int layerCount = 3;
-
-		public AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
 	}
 
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction { get; set; }
-		public float staticFriction { get; set; }
-		public float bounciness { get; set; }
 	}
 }

@@ -6,26 +6,14 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
 		SolidColor = 2,
 		Depth = 3,
-		Nothing = 4
 	}
 
 	[System.Flags]
 	public enum DepthTextureMode
 	{
-		None = 0,
-		Depth = 1,
 		DepthNormals = 2
-	}
-
-	public enum RenderingPath
-	{
-		UsePlayerSettings = -1,
-		VertexLit = 0,
-		Forward = 1,
-		DeferredLighting = 2
 	}
 
 	public sealed class Camera : Behaviour
@@ -65,15 +53,8 @@ namespace UnityEngine
 		}
 
 		public bool orthographic { get; set; }
-		public bool isOrthoGraphic { get { return orthographic; } set { orthographic = value; } }
-		public float depth { get; set; }
-		public Color backgroundColor { get; set; }
 		public RenderTexture targetTexture { get; set; }
 		public DepthTextureMode depthTextureMode { get; set; }
-		public RenderingPath renderingPath { get; set; }
-		public bool useOcclusionCulling { get; set; }
-		public bool hdr { get; set; }
-		public float[] layerCullDistances { get; set; }
 		public int eventMask { get; set; }
 
 		public int cullingMask
@@ -131,11 +112,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void ResetAspect()
-		{
-			m_AspectSet = false;
-		}
-
 		public static Camera main
 		{
 			get
@@ -145,18 +121,6 @@ namespace UnityEngine
 						return c;
 				return null;
 			}
-		}
-
-		public static Camera current { get; internal set; }
-
-		public static Camera[] allCameras
-		{
-			get { return AllEnabled().ToArray(); }
-		}
-
-		public static int allCamerasCount
-		{
-			get { return AllEnabled().Count; }
 		}
 
 		static List<Camera> AllEnabled()
@@ -172,34 +136,6 @@ namespace UnityEngine
 					list.Add(c);
 			}
 			return list;
-		}
-
-		public void Render()
-		{
-		}
-
-		public void CopyFrom(Camera other)
-		{
-			if (other == null)
-				return;
-			fieldOfView = other.fieldOfView;
-			nearClipPlane = other.nearClipPlane;
-			farClipPlane = other.farClipPlane;
-			orthographicSize = other.orthographicSize;
-			orthographic = other.orthographic;
-			depth = other.depth;
-			backgroundColor = other.backgroundColor;
-			cullingMask = other.cullingMask;
-			clearFlags = other.clearFlags;
-			rect = other.rect;
-			targetTexture = other.targetTexture;
-			if (other.m_AspectSet)
-				aspect = other.m_Aspect;
-			if ((object)transform != null && (object)other.transform != null)
-			{
-				transform.position = other.transform.position;
-				transform.rotation = other.transform.rotation;
-			}
 		}
 
 		Vector3 CameraPosition { get { return (object)transform != null ? transform.position : Vector3.zero; } }

@@ -4,34 +4,7 @@ namespace UnityEngine
 	public enum CollisionFlags
 	{
 		None = 0,
-		Sides = 1,
-		CollidedSides = 1,
-		Above = 2,
-		CollidedAbove = 2,
 		Below = 4,
-		CollidedBelow = 4
-	}
-
-	public enum ForceMode
-	{
-		Force = 0,
-		Impulse = 1,
-		VelocityChange = 2,
-		Acceleration = 5
-	}
-
-	public enum RigidbodyConstraints
-	{
-		None = 0,
-		FreezePositionX = 2,
-		FreezePositionY = 4,
-		FreezePositionZ = 8,
-		FreezePosition = 14,
-		FreezeRotationX = 16,
-		FreezeRotationY = 32,
-		FreezeRotationZ = 64,
-		FreezeRotation = 112,
-		FreezeAll = 126
 	}
 
 	public class Collider : Component
@@ -119,51 +92,15 @@ namespace UnityEngine
 		public override Bounds bounds { get { return WorldBox(center, Vector3.one * (m_Radius * 2f)); } }
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		float m_Radius = 0.5f;
-		float m_Height = 2f;
-		int m_Direction = 1;
-
-		public Vector3 center { get; set; }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-		public int direction { get { return m_Direction; } set { m_Direction = value; } }
-
-		public override Bounds bounds
-		{
-			get
-			{
-				Vector3 size = Vector3.one * (m_Radius * 2f);
-				size[Mathf.Clamp(m_Direction, 0, 2)] = Mathf.Max(m_Height, m_Radius * 2f);
-				return WorldBox(center, size);
-			}
-		}
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
-		public bool smoothSphereCollisions { get; set; }
-	}
-
 	public class CharacterController : Collider
 	{
 		float m_Height = 2f;
 		float m_Radius = 0.5f;
 		bool m_IsGrounded = true;
-		Vector3 m_Velocity;
-		float m_SlopeLimit = 45f;
-		float m_StepOffset = 0.3f;
 
 		public float height { get { return m_Height; } set { m_Height = value; } }
 		public float radius { get { return m_Radius; } set { m_Radius = value; } }
 		public Vector3 center { get; set; }
-		public float slopeLimit { get { return m_SlopeLimit; } set { m_SlopeLimit = value; } }
-		public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
-		public bool detectCollisions { get; set; }
-		public Vector3 velocity { get { return m_Velocity; } }
 		public CollisionFlags collisionFlags { get; private set; }
 
 		// No physics: a flat floor at the height where the controller first moves while grounded;
@@ -196,16 +133,8 @@ namespace UnityEngine
 				}
 				t.position = position;
 			}
-			float dt = Time.deltaTime;
-			m_Velocity = dt > 0f ? motion / dt : Vector3.zero;
 			collisionFlags = m_IsGrounded ? CollisionFlags.Below : CollisionFlags.None;
 			return collisionFlags;
-		}
-
-		public bool SimpleMove(Vector3 speed)
-		{
-			Move(new Vector3(speed.x, 0f, speed.z) * Time.deltaTime);
-			return m_IsGrounded;
 		}
 
 		public override Bounds bounds { get { return WorldBox(center, new Vector3(m_Radius * 2f, m_Height, m_Radius * 2f)); } }
@@ -213,19 +142,7 @@ namespace UnityEngine
 
 	public class Rigidbody : Component
 	{
-		float m_Mass = 1f;
-		bool m_UseGravity = true;
-
 		public bool isKinematic { get; set; }
-		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
-		public float drag { get; set; }
-		public float angularDrag { get; set; }
-		public Vector3 velocity { get; set; }
-		public Vector3 angularVelocity { get; set; }
-		public RigidbodyConstraints constraints { get; set; }
-		public bool freezeRotation { get; set; }
-		public bool detectCollisions { get; set; }
 
 		public Vector3 position
 		{
@@ -238,17 +155,5 @@ namespace UnityEngine
 			get { Transform t = transform; return (object)t != null ? t.rotation : Quaternion.identity; }
 			set { Transform t = transform; if ((object)t != null) t.rotation = value; }
 		}
-
-		public void MovePosition(Vector3 position) { this.position = position; }
-		public void MoveRotation(Quaternion rot) { rotation = rot; }
-		public void AddForce(Vector3 force) { }
-		public void AddForce(Vector3 force, ForceMode mode) { }
-		public void AddForce(float x, float y, float z) { }
-		public void AddRelativeForce(Vector3 force) { }
-		public void AddTorque(Vector3 torque) { }
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius) { }
-		public void Sleep() { }
-		public void WakeUp() { }
-		public bool IsSleeping() { return false; }
 	}
 }

@@ -6,22 +6,6 @@ namespace UnityEngine
 	public class Shader : Object
 	{
 		public static int globalMaximumLOD { get; set; }
-
-		public int maximumLOD { get; set; }
-
-		public bool isSupported { get { return true; } }
-
-		public static Shader Find(string name)
-		{
-			Shader shader = new Shader();
-			shader.name = name;
-			return shader;
-		}
-
-		public static int PropertyToID(string name)
-		{
-			return Animator.StringToHash(name);
-		}
 	}
 
 	public class Material : Object
@@ -36,11 +20,6 @@ namespace UnityEngine
 
 		public Material()
 		{
-		}
-
-		public Material(string contents)
-		{
-			m_Shader = Shader.Find(contents);
 		}
 
 		public Material(Shader shader)
@@ -89,23 +68,6 @@ namespace UnityEngine
 			set { SetTexture("_MainTex", value); }
 		}
 
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
-		}
-
-		public bool HasProperty(string propertyName)
-		{
-			return m_Colors.ContainsKey(propertyName) || m_Textures.ContainsKey(propertyName) || m_Floats.ContainsKey(propertyName) || m_Vectors.ContainsKey(propertyName);
-		}
-
 		public void SetColor(string propertyName, Color color) { m_Colors[propertyName] = color; }
 
 		public Color GetColor(string propertyName)
@@ -127,56 +89,6 @@ namespace UnityEngine
 
 		public void SetFloat(string propertyName, float value) { m_Floats[propertyName] = value; }
 
-		public float GetFloat(string propertyName)
-		{
-			float f;
-			m_Floats.TryGetValue(propertyName, out f);
-			return f;
-		}
-
-		public void SetInt(string propertyName, int value) { m_Floats[propertyName] = value; }
-
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-
 		public void SetVector(string propertyName, Vector4 vector) { m_Vectors[propertyName] = vector; }
-
-		public Vector4 GetVector(string propertyName)
-		{
-			Vector4 v;
-			m_Vectors.TryGetValue(propertyName, out v);
-			return v;
-		}
-
-		public void SetTextureOffset(string propertyName, Vector2 offset) { m_Offsets[propertyName] = offset; }
-
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			m_Offsets.TryGetValue(propertyName, out v);
-			return v;
-		}
-
-		public void SetTextureScale(string propertyName, Vector2 scale) { m_Scales[propertyName] = scale; }
-
-		public Vector2 GetTextureScale(string propertyName)
-		{
-			Vector2 v;
-			if (m_Scales.TryGetValue(propertyName, out v))
-				return v;
-			return Vector2.one;
-		}
-
-		public void CopyPropertiesFromMaterial(Material mat)
-		{
-			Material copy = new Material(mat);
-			foreach (KeyValuePair<string, Color> p in copy.m_Colors)
-				m_Colors[p.Key] = p.Value;
-			foreach (KeyValuePair<string, Texture> p in copy.m_Textures)
-				m_Textures[p.Key] = p.Value;
-			foreach (KeyValuePair<string, float> p in copy.m_Floats)
-				m_Floats[p.Key] = p.Value;
-			foreach (KeyValuePair<string, Vector4> p in copy.m_Vectors)
-				m_Vectors[p.Key] = p.Value;
-		}
 	}
 }

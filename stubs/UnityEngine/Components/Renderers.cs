@@ -22,17 +22,6 @@ namespace UnityEngine
 		}
 
 		public bool useLightProbes { get; set; }
-		public bool castShadows { get; set; }
-		public bool receiveShadows { get; set; }
-		public int lightmapIndex { get; set; }
-		public int sortingOrder { get; set; }
-		public string sortingLayerName { get; set; }
-		public Transform probeAnchor { get; set; }
-
-		public bool isVisible
-		{
-			get { return enabled && gameObject != null && gameObject.activeInHierarchy; }
-		}
 
 		public Bounds bounds
 		{
@@ -135,15 +124,6 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh { get; set; }
-		public Transform[] bones { get; set; }
-		public Transform rootBone { get; set; }
-		public bool updateWhenOffscreen { get; set; }
-		public Bounds localBounds { get; set; }
-
-		public void BakeMesh(Mesh mesh)
-		{
-		}
 	}
 
 	public sealed class LineRenderer : Renderer
@@ -153,9 +133,6 @@ namespace UnityEngine
 		public bool useWorldSpace { get; set; }
 		public float startWidth { get; private set; }
 		public float endWidth { get; private set; }
-		public Color startColor { get; private set; }
-		public Color endColor { get; private set; }
-		public int positionCount { get { return Positions.Length; } }
 
 		Vector3[] Positions
 		{
@@ -175,31 +152,16 @@ namespace UnityEngine
 				m_Positions[index] = position;
 		}
 
-		public Vector3 GetPosition(int index)
-		{
-			return index >= 0 && index < Positions.Length ? m_Positions[index] : Vector3.zero;
-		}
-
 		public void SetWidth(float start, float end)
 		{
 			startWidth = start;
 			endWidth = end;
 		}
-
-		public void SetColors(Color start, Color end)
-		{
-			startColor = start;
-			endColor = end;
-		}
 	}
 
 	public sealed class TrailRenderer : Renderer
 	{
-		public float time { get; set; }
 		public float startWidth { get; set; }
-		public float endWidth { get; set; }
-		public bool autodestruct { get; set; }
-		public float minVertexDistance { get; set; }
 	}
 
 	public sealed class MeshFilter : Component

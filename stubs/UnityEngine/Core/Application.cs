@@ -8,31 +8,10 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
 		OSXPlayer = 1,
 		WindowsPlayer = 2,
-		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5,
-		WindowsEditor = 7,
-		IPhonePlayer = 8,
-		PS3 = 9,
-		XBOX360 = 10,
 		Android = 11,
-		NaCl = 12,
 		LinuxPlayer = 13,
-		FlashPlayer = 15,
-		WebGLPlayer = 17,
-		MetroPlayerX86 = 18,
-		MetroPlayerX64 = 19,
-		MetroPlayerARM = 20,
-		WP8Player = 21,
-		BB10Player = 22,
-		TizenPlayer = 23,
-		PSP2 = 24,
-		PS4 = 25,
-		PSM = 26,
-		XboxOne = 27
 	}
 
 	public enum NetworkReachability
@@ -44,9 +23,7 @@ namespace UnityEngine
 
 	public enum ThreadPriority
 	{
-		Low = 0,
 		BelowNormal = 1,
-		Normal = 2,
 		High = 4
 	}
 
@@ -56,7 +33,6 @@ namespace UnityEngine
 		internal static string s_StreamingAssetsPath;
 		internal static NetworkReachability s_Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		internal static int s_LoadedLevel = -1;
-		internal static string s_LoadedLevelName = "";
 		internal static bool s_QuitRequested;
 		internal static List<string> s_OpenedUrls = new List<string>();
 		static ThreadPriority s_BackgroundLoadingPriority = ThreadPriority.BelowNormal;
@@ -66,7 +42,6 @@ namespace UnityEngine
 		internal static void Reset()
 		{
 			s_LoadedLevel = -1;
-			s_LoadedLevelName = "";
 			s_QuitRequested = false;
 			s_OpenedUrls.Clear();
 			s_PendingLoads.Clear();
@@ -92,16 +67,6 @@ namespace UnityEngine
 			EngineLoop.SetPersistentDataPath(path);
 		}
 
-		public static string temporaryCachePath
-		{
-			get
-			{
-				string path = Path.Combine(Path.GetTempPath(), "unity-standin", "cache");
-				Directory.CreateDirectory(path);
-				return path.Replace('\\', '/');
-			}
-		}
-
 		public static string streamingAssetsPath
 		{
 			get
@@ -110,11 +75,6 @@ namespace UnityEngine
 					s_StreamingAssetsPath = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
 				return s_StreamingAssetsPath.Replace('\\', '/');
 			}
-		}
-
-		public static string dataPath
-		{
-			get { return AppContext.BaseDirectory.TrimEnd('/', '\\').Replace('\\', '/'); }
 		}
 
 		public static RuntimePlatform platform
@@ -127,16 +87,6 @@ namespace UnityEngine
 					return RuntimePlatform.OSXPlayer;
 				return RuntimePlatform.LinuxPlayer;
 			}
-		}
-
-		public static bool isEditor
-		{
-			get { return false; }
-		}
-
-		public static bool isPlaying
-		{
-			get { return true; }
 		}
 
 		public static NetworkReachability internetReachability
@@ -156,21 +106,6 @@ namespace UnityEngine
 			set { s_TargetFrameRate = value; }
 		}
 
-		public static int loadedLevel
-		{
-			get { return s_LoadedLevel; }
-		}
-
-		public static string loadedLevelName
-		{
-			get { return s_LoadedLevelName; }
-		}
-
-		public static bool isLoadingLevel
-		{
-			get { return s_PendingLoads.Count > 0; }
-		}
-
 		public static void OpenURL(string url)
 		{
 			s_OpenedUrls.Add(url);
@@ -183,29 +118,11 @@ namespace UnityEngine
 			Debug.Log("Application.Quit");
 		}
 
-		public static void LoadLevel(int index)
-		{
-			if (LifeCycle.s_InFrame)
-				s_PendingLoads.Add(new KeyValuePair<int, AsyncOperation>(index, null));
-			else
-				EngineLoop.LoadScene(index);
-		}
-
-		public static void LoadLevel(string name)
-		{
-			LoadLevel(EngineLoop.SceneIndex(name));
-		}
-
 		public static AsyncOperation LoadLevelAsync(int index)
 		{
 			AsyncOperation op = new AsyncOperation();
 			s_PendingLoads.Add(new KeyValuePair<int, AsyncOperation>(index, op));
 			return op;
-		}
-
-		public static AsyncOperation LoadLevelAsync(string name)
-		{
-			return LoadLevelAsync(EngineLoop.SceneIndex(name));
 		}
 
 		// At the end of a frame: the requested scene loads (an async one when its activation is allowed).

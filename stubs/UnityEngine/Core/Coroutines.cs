@@ -1,8 +1,7 @@
-// Stand-in for UnityEngine yield instructions, Coroutine and AsyncOperation, with the scheduler that runs coroutines and Invoke.
+// Stand-in for UnityEngine yield instructions, Coroutine and AsyncOperation, with the scheduler that runs coroutines.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -61,8 +60,6 @@ namespace UnityEngine
 			get { return m_Progress; }
 		}
 
-		public int priority { get; set; }
-
 		public bool allowSceneActivation
 		{
 			get { return m_AllowSceneActivation; }
@@ -79,27 +76,14 @@ namespace UnityEngine
 		Done
 	}
 
-	internal sealed class InvokeEntry
-	{
-		public MonoBehaviour Owner;
-		public string Name;
-		public MethodInfo Method;
-		public float Due;
-		public float Rate;
-		public int Frame;
-		public bool Cancelled;
-	}
-
-	// Runs coroutines and Invoke calls in the phases of the frame.
+	// Runs coroutines in the phases of the frame.
 	internal static class Scheduler
 	{
 		static List<Coroutine> s_Routines = new List<Coroutine>();
-		static List<InvokeEntry> s_Invokes = new List<InvokeEntry>();
 
 		internal static void Reset()
 		{
 			s_Routines.Clear();
-			s_Invokes.Clear();
 		}
 
 		internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine, string methodName)
@@ -254,67 +238,6 @@ namespace UnityEngine
 				if (c.m_Owner == (object)owner)
 					Finish(c);
 			}
-		}
-
-		internal static void AddInvoke(MonoBehaviour owner, string methodName, float time, float rate)
-		{
-			MethodInfo mi = ScriptMethods.Find(owner.GetType(), methodName, 0);
-			if (mi == null)
-			{
-				Debug.LogError("Trying to Invoke method: " + owner.GetType().Name + "." + methodName + " couldn't be called.");
-				return;
-			}
-			InvokeEntry e = new InvokeEntry();
-			e.Owner = owner;
-			e.Name = methodName;
-			e.Method = mi;
-			e.Due = Time.time + time;
-			e.Rate = rate;
-			e.Frame = Time.frameCount;
-			s_Invokes.Add(e);
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-			{
-				if (e.Owner == (object)owner && (methodName == null || e.Name == methodName))
-					e.Cancelled = true;
-			}
-			s_Invokes.RemoveAll(x => x.Cancelled);
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName)
-		{
-			foreach (InvokeEntry e in s_Invokes)
-			{
-				if (!e.Cancelled && e.Owner == (object)owner && (methodName == null || e.Name == methodName))
-					return true;
-			}
-			return false;
-		}
-
-		internal static void RunInvokes()
-		{
-			InvokeEntry[] snapshot = s_Invokes.ToArray();
-			foreach (InvokeEntry e in snapshot)
-			{
-				int guard = 0;
-				while (!e.Cancelled && Time.frameCount > e.Frame && Time.time >= e.Due && guard++ < 100)
-				{
-					if (e.Owner.m_Destroyed)
-					{
-						e.Cancelled = true;
-						break;
-					}
-					if (e.Rate > 0f)
-						e.Due += e.Rate;
-					else
-						e.Cancelled = true;
-					LifeCycle.Call(e.Owner, e.Method, null);
-				}
-			}
-			s_Invokes.RemoveAll(x => x.Cancelled);
 		}
 	}
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
 	public enum LogType
 	{
 		Error = 0,
-		Assert = 1,
 		Warning = 2,
 		Log = 3,
 		Exception = 4
@@ -45,11 +44,6 @@ namespace UnityEngine
 			Write(LogType.Log, message);
 		}
 
-		public static void Log(object message, Object context)
-		{
-			Write(LogType.Log, message);
-		}
-
 		public static void LogWarning(object message)
 		{
 			Write(LogType.Warning, message);
@@ -65,39 +59,9 @@ namespace UnityEngine
 			Write(LogType.Error, message);
 		}
 
-		public static void LogError(object message, Object context)
-		{
-			Write(LogType.Error, message);
-		}
-
 		public static void LogException(Exception exception)
 		{
 			Write(LogType.Exception, exception);
-		}
-
-		public static void LogException(Exception exception, Object context)
-		{
-			Write(LogType.Exception, exception);
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end)
-		{
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir)
-		{
-		}
-
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-		{
-		}
-
-		public static void Break()
-		{
 		}
 	}
 }

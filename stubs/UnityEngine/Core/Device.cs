@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Screen, SystemInfo, QualitySettings, Handheld and SleepTimeout: plain answers for a device that is not Android.
-using System;
 
 namespace UnityEngine
 {
@@ -19,27 +18,15 @@ namespace UnityEngine
 			get { return s_Height; }
 		}
 
-		public static float dpi
-		{
-			get { return 160f; }
-		}
-
 		public static int sleepTimeout
 		{
 			get { return s_SleepTimeout; }
 			set { s_SleepTimeout = value; }
 		}
-
-		public static void SetResolution(int width, int height, bool fullscreen)
-		{
-			s_Width = width;
-			s_Height = height;
-		}
 	}
 
 	public sealed class SleepTimeout
 	{
-		public const int NeverSleep = -1;
 		public const int SystemSetting = -2;
 	}
 
@@ -49,55 +36,15 @@ namespace UnityEngine
 		{
 			get { return "Stand-in Graphics Device"; }
 		}
-
-		public static string deviceUniqueIdentifier
-		{
-			get { return "standin-" + Environment.MachineName.ToLowerInvariant(); }
-		}
-
-		public static string deviceModel
-		{
-			get { return "Stand-in PC"; }
-		}
-
-		public static string deviceName
-		{
-			get { return Environment.MachineName; }
-		}
-
-		public static string operatingSystem
-		{
-			get { return Environment.OSVersion.ToString(); }
-		}
-
-		public static int systemMemorySize
-		{
-			get { return 4096; }
-		}
-
-		public static int processorCount
-		{
-			get { return Environment.ProcessorCount; }
-		}
 	}
 
 	public sealed class QualitySettings
 	{
 		static int s_Level = 0;
 
-		public static string[] names
-		{
-			get { return new string[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; }
-		}
-
 		public static int GetQualityLevel()
 		{
 			return s_Level;
-		}
-
-		public static void SetQualityLevel(int index)
-		{
-			s_Level = index;
 		}
 
 		public static void SetQualityLevel(int index, bool applyExpensiveChanges)
@@ -112,10 +59,6 @@ namespace UnityEngine
 		{
 			Debug.Log("Handheld.PlayFullScreenMovie: " + path);
 			return true;
-		}
-
-		public static void Vibrate()
-		{
 		}
 	}
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
 	public static class EngineLoop
 	{
 		static Dictionary<int, System.Action> s_Scenes = new Dictionary<int, System.Action>();
-		static Dictionary<string, int> s_SceneNames = new Dictionary<string, int>();
 
 		// Exceptions thrown by scripts (logged and swallowed as Unity does), for the host and tests to read.
 		public static List<Exception> Exceptions
@@ -67,31 +66,9 @@ namespace UnityEngine
 			get { return Application.s_OpenedUrls; }
 		}
 
-		public static void RegisterScene(int index, System.Action builder)
-		{
-			s_Scenes[index] = builder;
-		}
-
 		public static void RegisterScene(int index, string name, System.Action builder)
 		{
 			s_Scenes[index] = builder;
-			s_SceneNames[name] = index;
-		}
-
-		internal static int SceneIndex(string name)
-		{
-			int index;
-			return s_SceneNames.TryGetValue(name, out index) ? index : -1;
-		}
-
-		internal static string SceneName(int index)
-		{
-			foreach (KeyValuePair<string, int> pair in s_SceneNames)
-			{
-				if (pair.Value == index)
-					return pair.Key;
-			}
-			return "Level" + index;
 		}
 
 		// Loads a scene now (Application.LoadLevel called outside a frame does the same).
@@ -101,8 +78,6 @@ namespace UnityEngine
 			s_Scenes.TryGetValue(index, out builder);
 			bool first = Application.s_LoadedLevel < 0;
 			Application.s_LoadedLevel = index;
-			Application.s_LoadedLevelName = SceneName(index);
-			Time.s_LevelLoadTime = Time.s_Time;
 			LifeCycle.LoadScene(index, builder, !first);
 		}
 
@@ -130,7 +105,6 @@ namespace UnityEngine
 				}
 				LifeCycle.RunStarts();
 				LifeCycle.RunUpdate(1);
-				Scheduler.RunInvokes();
 				Scheduler.Run(WaitKind.NextFrame);
 				LifeCycle.RunUpdate(2);
 				Scheduler.Run(WaitKind.EndOfFrame);
@@ -196,7 +170,6 @@ namespace UnityEngine
 			Screen.s_Width = 1280;
 			Screen.s_Height = 720;
 			s_Scenes.Clear();
-			s_SceneNames.Clear();
 		}
 	}
 }

@@ -18,7 +18,6 @@ namespace UnityEngine
 		internal bool m_ActiveSelf = true;
 		internal bool m_InScene;
 		internal bool m_DontDestroyOnLoad;
-		internal bool m_Placeholder;
 		internal bool m_Dying;
 		string m_Tag = "Untagged";
 		int m_Layer;
@@ -31,13 +30,6 @@ namespace UnityEngine
 		public GameObject(string name)
 			: this(name, true)
 		{
-		}
-
-		public GameObject(string name, params Type[] components)
-			: this(name, true)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
 		}
 
 		internal GameObject(string name, bool inScene)
@@ -237,41 +229,10 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			foreach (Component c in m_Components)
-			{
-				if (type.IsInstanceOfType(c))
-					result.Add(c);
-			}
-			return result.ToArray();
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			T[] all = GetComponentsInChildren<T>(false);
 			return all.Length > 0 ? all[0] : default(T);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			List<Component> result = new List<Component>();
-			CollectInChildren(this, type, false, result);
-			return result.Count > 0 ? result[0] : null;
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-			{
-				if (!t.m_GameObject.activeInHierarchy)
-					continue;
-				T c = t.m_GameObject.GetComponent<T>();
-				if (c != null)
-					return c;
-			}
-			return default(T);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -287,13 +248,6 @@ namespace UnityEngine
 			for (int i = 0; i < found.Count; i++)
 				result[i] = (T)(object)found[i];
 			return result;
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> found = new List<Component>();
-			CollectInChildren(this, type, includeInactive, found);
-			return found.ToArray();
 		}
 
 		static void CollectInChildren(GameObject go, Type type, bool includeInactive, List<Component> result)
@@ -319,34 +273,10 @@ namespace UnityEngine
 			SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
-		public void SendMessage(string methodName, SendMessageOptions options)
-		{
-			SendMessage(methodName, null, options);
-		}
-
 		public void SendMessage(string methodName, object value, SendMessageOptions options)
 		{
 			if (!LifeCycle.Send(this, methodName, value) && options == SendMessageOptions.RequireReceiver)
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			bool received = false;
-			for (Transform t = m_Transform; t != null; t = t.m_Parent)
-				received |= LifeCycle.Send(t.m_GameObject, methodName, value);
-			if (!received && options == SendMessageOptions.RequireReceiver)
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options)
@@ -392,28 +322,6 @@ namespace UnityEngine
 					return t.m_GameObject;
 			}
 			return null;
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			foreach (GameObject go in LifeCycle.SceneObjects())
-			{
-				if (go.m_Tag == tag && go.activeInHierarchy)
-					result.Add(go);
-			}
-			return result.ToArray();
 		}
 	}
 }

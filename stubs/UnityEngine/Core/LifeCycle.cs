@@ -206,18 +206,6 @@ namespace UnityEngine
 				RefreshTree(child.m_GameObject);
 		}
 
-		internal static void RefreshObject(GameObject go)
-		{
-			if (s_Suspend > 0)
-				return;
-			foreach (Component c in go.m_Components.ToArray())
-			{
-				MonoBehaviour mb = c as MonoBehaviour;
-				if ((object)mb != null)
-					RefreshBehaviour(mb, go.IsLive);
-			}
-		}
-
 		// Brings one behaviour's Awake/OnEnable/OnDisable state in line with its object.
 		internal static void RefreshBehaviour(MonoBehaviour mb, bool live)
 		{
@@ -404,7 +392,6 @@ namespace UnityEngine
 				Call(mb, Methods(mb).OnDestroy, null);
 			mb.m_Destroyed = true;
 			Scheduler.StopAll(mb);
-			Scheduler.CancelInvoke(mb, null);
 		}
 
 		static void DestroyGameObject(GameObject go, bool detach)

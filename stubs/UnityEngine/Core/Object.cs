@@ -26,11 +26,6 @@ namespace UnityEngine
 			set { m_Name = value; }
 		}
 
-		public int GetInstanceID()
-		{
-			return m_InstanceID;
-		}
-
 		public override int GetHashCode()
 		{
 			return m_InstanceID;

@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Resources: blank placeholder prefabs and assets, with the components the host registers per path.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -150,7 +149,6 @@ namespace UnityEngine
 		static GameObject BuildPrefab(string path, string name)
 		{
 			GameObject prefab = new GameObject(name, false);
-			prefab.m_Placeholder = true;
 			Type[] types;
 			if (s_PrefabTypes.TryGetValue(path, out types))
 			{
@@ -170,10 +168,6 @@ namespace UnityEngine
 			op.m_IsDone = true;
 			op.m_Progress = 1f;
 			return op;
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
 		}
 	}
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 		internal static float s_MaximumDeltaTime = 1f / 3f;
 		internal static int s_FrameCount;
 		internal static bool s_InFixedStep;
-		internal static float s_LevelLoadTime;
 		static float s_LastRealtime;
 		static Stopwatch s_FrameClock = Stopwatch.StartNew();
 
@@ -33,7 +32,6 @@ namespace UnityEngine
 			s_MaximumDeltaTime = 1f / 3f;
 			s_FrameCount = 0;
 			s_InFixedStep = false;
-			s_LevelLoadTime = 0f;
 			s_LastRealtime = 0f;
 			s_FrameClock.Restart();
 		}
@@ -59,24 +57,9 @@ namespace UnityEngine
 			get { return s_InFixedStep ? s_FixedDeltaTime : s_DeltaTime; }
 		}
 
-		public static float unscaledTime
-		{
-			get { return s_UnscaledTime; }
-		}
-
 		public static float unscaledDeltaTime
 		{
 			get { return s_UnscaledDeltaTime; }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return s_DeltaTime; }
-		}
-
-		public static float timeSinceLevelLoad
-		{
-			get { return s_Time - s_LevelLoadTime; }
 		}
 
 		public static float fixedTime

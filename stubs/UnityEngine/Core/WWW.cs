@@ -12,25 +12,15 @@ namespace UnityEngine
 {
 	public sealed class AssetBundle : Object
 	{
-		public Object mainAsset
-		{
-			get { return null; }
-		}
-
-		public void Unload(bool unloadAllLoadedObjects)
-		{
-		}
 	}
 
 	public sealed class WWW : IDisposable
 	{
 		static readonly HttpClient s_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 
-		readonly string m_Url;
 		volatile bool m_Done;
 		byte[] m_Bytes = new byte[0];
 		string m_Error;
-		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		CancellationTokenSource m_Cancel = new CancellationTokenSource();
 
 		public WWW(string url)
@@ -38,14 +28,8 @@ namespace UnityEngine
 		{
 		}
 
-		public WWW(string url, byte[] postData)
-			: this(url, postData, null)
-		{
-		}
-
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			m_Url = url;
 			Task.Run(() => Fetch(url, postData, headers));
 		}
 
@@ -82,13 +66,6 @@ namespace UnityEngine
 				using (HttpResponseMessage response = await s_Client.SendAsync(request, m_Cancel.Token).ConfigureAwait(false))
 				{
 					m_Bytes = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
-					Dictionary<string, string> rh = new Dictionary<string, string>();
-					rh["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Headers)
-						rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					foreach (KeyValuePair<string, IEnumerable<string>> h in response.Content.Headers)
-						rh[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
-					m_ResponseHeaders = rh;
 					if ((int)response.StatusCode >= 400)
 						m_Error = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
@@ -117,22 +94,12 @@ namespace UnityEngine
 			return url;
 		}
 
-		public string url
-		{
-			get { return m_Url; }
-		}
-
 		public bool isDone
 		{
 			get { return m_Done; }
 		}
 
 		public float progress
-		{
-			get { return m_Done ? 1f : 0f; }
-		}
-
-		public float uploadProgress
 		{
 			get { return m_Done ? 1f : 0f; }
 		}
@@ -159,11 +126,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Dictionary<string, string> responseHeaders
-		{
-			get { return m_ResponseHeaders; }
-		}
-
 		public AssetBundle assetBundle
 		{
 			get { return null; }
@@ -186,11 +148,6 @@ namespace UnityEngine
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, int version)
-		{
-			return new WWW(url);
-		}
-
-		public static WWW LoadFromCacheOrDownload(string url, int version, uint crc)
 		{
 			return new WWW(url);
 		}

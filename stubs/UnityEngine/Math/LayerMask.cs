@@ -16,30 +16,6 @@ namespace UnityEngine
 			s_Names[5] = "UI";
 		}
 
-		int m_Mask;
-
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
-		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-
-		public static implicit operator LayerMask(int intVal)
-		{
-			LayerMask m;
-			m.m_Mask = intVal;
-			return m;
-		}
-
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= 32)
-				return "";
-			return s_Names[layer] ?? "";
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName))
@@ -59,18 +35,6 @@ namespace UnityEngine
 				}
 			}
 			return -1;
-		}
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string n in layerNames)
-			{
-				int layer = NameToLayer(n);
-				if (layer != -1)
-					mask |= 1 << layer;
-			}
-			return mask;
 		}
 	}
 }
