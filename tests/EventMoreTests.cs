@@ -1,4 +1,3 @@
-using evbenia;
 using player;
 using Host;
 using UnityEngine;
@@ -46,10 +45,7 @@ namespace Tests
 
 		private static void HomeFloor(Session game)
 		{
-			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
-			PlayerMoney.Get.AddGameMoney(500, false);
-			game.Run("click BtnHome");
-			game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+			game.OpenHome(500);
 			HomeWindow.Get.produceValue.text = "-";
 			game.Server.GetPlayer(Player.Get.GetUserId()).floors[4] = 1;
 			PlayerHouseNetwork.Get.GetUserHouseData();
@@ -67,10 +63,7 @@ namespace Tests
 
 		private static void BuyWindowMoney(Session game)
 		{
-			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
-			PlayerMoney.Get.AddGameMoney(500, false);
-			game.Run("click BtnHome");
-			game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+			game.OpenHome(500);
 			game.Run("click BtnUpgradeFloor");
 			game.WaitFor(() => game.Screen().Contains("InfoWindowItemBuy/BtnOk"));
 			InfoWindow window = (InfoWindow)Object.FindObjectOfType(typeof(InfoWindow));

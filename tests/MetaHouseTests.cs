@@ -139,10 +139,7 @@ namespace Tests
 
 		private static void FloorUpgrade(Session game)
 		{
-			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
-			PlayerMoney.Get.AddGameMoney(500, false);
-			game.Run("click BtnHome");
-			game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+			game.OpenHome(500);
 			game.Run("click BtnUpgradeFloor");
 			game.WaitFor(() => game.Screen().Contains("InfoWindowItemBuy/BtnOk"));
 			game.Run("click InfoWindowItemBuy/BtnOk");
@@ -159,10 +156,7 @@ namespace Tests
 
 		private static void CardBuyTooPoor(Session game)
 		{
-			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
-			PlayerMoney.Get.AddGameMoney(10, false);
-			game.Run("click BtnHome");
-			game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+			game.OpenHome(10);
 			game.Run("click Home/Picker/Row1/Card2/BtnBuy");
 			game.Frames(60);
 			Assert.False(Me(game).cards.ContainsKey(11));

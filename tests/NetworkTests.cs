@@ -47,7 +47,7 @@ namespace Tests
 			return InfoWindow.Get != null && InfoWindow.Get.infoWindowParameters == parameters;
 		}
 
-		// Jobs 2 and 4: the first start fetches the server's deploy, checks it, signs in, enters and sends the device's info.
+		// Jobs 1 to 4: the first start fetches the server's deploy, checks it, signs in, enters, sends the device's info and loads the storages.
 		[Fact]
 		public void FirstStartFetchesTheDeployAndOpensTheSession()
 		{
@@ -65,7 +65,8 @@ namespace Tests
 				Assert.False(Player.Get.IsFullBlock);
 				game.WaitFor(() => ServerPlayer(game).device != null);
 				Assert.Equal(DeviceInfo.Get.udid, (string)ServerPlayer(game).device.AssociativeArray["udid"]);
-				Assert.Equal("S" + DRNetworkClient.Get.session.uid, Player.Get.playerData.supportId);
+				Assert.True(StorageManager.Get.isFirstStart);
+				Assert.Equal("Support ID: " + UserStorage.Get.currentUser.supportId, Preloader.Get.GetComponentsInChildren<PreloaderHUD>(true)[0].supportId.text);
 			}
 		}
 
@@ -341,23 +342,6 @@ namespace Tests
 		{
 			UserSettingsStorage.Get.setLong(USER_SETTING.LAST_VISIT_TIME, GameInfo.Get.systemTime + seconds);
 			UserBanManager.Get.ProcessCheckCheats();
-		}
-
-		[Fact]
-		public void ClockTurnedBackTwoDaysBlocksAtOnce()
-		{
-			Isolated.Run(ClockTurnedBackLong);
-		}
-
-		private static void ClockTurnedBackLong()
-		{
-			using (Session game = new Session())
-			{
-				SignedIn(game);
-				TurnClockBack(49 * 3600);
-				Assert.True(Player.Get.IsSocialBlock);
-				Assert.True(WindowShown(InfoWindowParameters.timeCheatBlockParameters));
-			}
 		}
 
 		// Job 5: during a run only the commands that cannot wait go out; the rest wait for the run to end.

@@ -56,30 +56,6 @@ namespace Tests
 			}
 		}
 
-		/// <summary>
-		/// A trick zone in front of the runner as the level would place it: the maze object with its
-		/// abilities, the activator with its cinematic and the burning track beside it.
-		/// </summary>
-		private static CinematicScoreGestureActivator PlaceTrick(Session game)
-		{
-			GameObject enemy = new GameObject("TrickEnemy");
-			enemy.transform.parent = GameManager.Get.Level.transform;
-			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
-			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
-			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 3 };
-			enemy.AddComponent<MazeObjTracker>().MObj = obj;
-			GameObject holder = new GameObject("Trick");
-			holder.transform.parent = enemy.transform;
-			GameObject track = new GameObject("UniversalTrick");
-			track.transform.parent = holder.transform;
-			track.AddComponent("CinematicTrack");
-			GameObject zone = (GameObject)Object.Instantiate(Resources.Load("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator"));
-			zone.transform.parent = holder.transform;
-			zone.transform.localPosition = Vector3.zero;
-			game.Frames(2);
-			return zone.GetComponent<CinematicScoreGestureActivator>();
-		}
-
 		[Fact]
 		public void ATrickZoneSlowsTheRunAndTheSwipedGestureFiresTheTrick()
 		{
@@ -91,7 +67,7 @@ namespace Tests
 			using (Session game = new Session())
 			{
 				game.StartIntroRun();
-				CinematicScoreGestureActivator trick = PlaceTrick(game);
+				CinematicScoreGestureActivator trick = game.PlaceTrick();
 				Assert.True(trick.isTrickEnable);
 				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(2);
@@ -121,7 +97,7 @@ namespace Tests
 			using (Session game = new Session())
 			{
 				game.StartIntroRun();
-				CinematicScoreGestureActivator trick = PlaceTrick(game);
+				CinematicScoreGestureActivator trick = game.PlaceTrick();
 				trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 				game.Frames(2);
 				trick.SendMessage("OnTriggerExit", PlayerMotor.Get.GetComponent<CharacterController>());

@@ -17,27 +17,6 @@ namespace Tests
 		private const int ExitGoal = 10;
 
 		/// <summary>
-		/// Opens location 1 with the goal quest through the debug quest dialog and plays.
-		/// </summary>
-		private static void StartGoalRun(Session game)
-		{
-			LoadQuestDialog.Show();
-			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
-			game.Run("input InputDialog/Input " + Quest + ",1");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
-			game.Run("click backgroundTouchCatcher");
-			game.Run("click BtnPlay");
-			game.WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == Quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
-		}
-
-		private static int CurrentGoal()
-		{
-			Mission mission = MissionsManager.instance.GetCurrentMission();
-			return mission == null ? -1 : mission.getID();
-		}
-
-		/// <summary>
 		/// A mana point pickup of the given object id at the runner, taken by its magnet.
 		/// </summary>
 		private static void TakePoint(Session game, int objectId)
@@ -70,8 +49,8 @@ namespace Tests
 
 		private static void GoalChain(Session game)
 		{
-			StartGoalRun(game);
-			Assert.Equal(PointGoal, CurrentGoal());
+			game.StartQuestRun(Quest);
+			Assert.Equal(PointGoal, Session.CurrentGoal());
 			Mission points = MissionsManager.instance.GetCurrentMission();
 			Assert.Equal("0/2", points.getStatus());
 
@@ -81,17 +60,17 @@ namespace Tests
 			TakePoint(game, 77);
 			Assert.Equal("1/2", points.getStatus());
 			TakePoint(game, 77);
-			Assert.Equal(DestroyGoal, CurrentGoal());
+			Assert.Equal(DestroyGoal, Session.CurrentGoal());
 
 			// Destroying another object leaves the goal; the right one fires its after events.
 			MissionsManager.instance.OnDestroyGameObject(Destroyed(56));
-			Assert.Equal(DestroyGoal, CurrentGoal());
+			Assert.Equal(DestroyGoal, Session.CurrentGoal());
 			Assert.Null(PlayerBuffsContainer.get.GetBuff(typeof(Key)));
 			int pool = GoldDropManager.Get.avalibleGold;
 			Assert.True(pool >= 20);
 			Assert.Equal(0, GoldDropManager.Get.earnedGold);
 			MissionsManager.instance.OnDestroyGameObject(Destroyed(55));
-			Assert.Equal(KillGoal, CurrentGoal());
+			Assert.Equal(KillGoal, Session.CurrentGoal());
 			Assert.NotNull(PlayerBuffsContainer.get.GetBuff(typeof(Key)));
 			Assert.Equal(3, LevelTreeNode.NextPartId);
 			// The bonus holds 200 gold, but a run pays out no more than its pool.
@@ -100,9 +79,9 @@ namespace Tests
 
 			// The typed kill counts only an enemy of the goal's difficulty.
 			MissionsManager.instance.CheckMissionKillTypedEnemy(1, 4, 1, 0);
-			Assert.Equal(KillGoal, CurrentGoal());
+			Assert.Equal(KillGoal, Session.CurrentGoal());
 			MissionsManager.instance.CheckMissionKillTypedEnemy(2, 4, 1, 0);
-			Assert.Equal(ExitGoal, CurrentGoal());
+			Assert.Equal(ExitGoal, Session.CurrentGoal());
 			Assert.False(MissionsManager.instance.IsMissionsComplete());
 		}
 

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -16,39 +15,17 @@ namespace Tests
 		private const int ExitGoal = 6;
 
 		/// <summary>
-		/// Closes the story quest before the goal quest, which starts it, then opens location 1 with
-		/// it through the debug quest dialog and plays.
+		/// Closes the story quest before the goal quest, which starts it, then plays the goal quest.
 		/// </summary>
 		private static void StartGoalRun(Session game)
 		{
 			player.PlayerQuest.Instance.FinalUserQuest(3);
-			LoadQuestDialog.Show();
-			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
-			game.Run("input InputDialog/Input " + Quest + ",1");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
-			game.Run("click backgroundTouchCatcher");
-			game.Run("click BtnPlay");
-			game.WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == Quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
-		}
-
-		private static int CurrentGoal()
-		{
-			Mission mission = MissionsManager.instance.GetCurrentMission();
-			return mission == null ? -1 : mission.getID();
+			game.StartQuestRun(Quest);
 		}
 
 		private static UserQuestGoalData Saved(int goalId)
 		{
 			return UserQuestGoalStorage.Get.getUserGoal(goalId);
-		}
-
-		private static void EnterFinalGate(Session game)
-		{
-			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
-			part.transform.parent = GameManager.Get.Level.transform;
-			game.Frames(1);
-			part.GetComponent<HallFinalGateOpen>().SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 		}
 
 		[Fact]
@@ -60,12 +37,12 @@ namespace Tests
 		private static void GoalChain(Session game)
 		{
 			StartGoalRun(game);
-			Assert.Equal(RunGoal, CurrentGoal());
+			Assert.Equal(RunGoal, Session.CurrentGoal());
 			game.WaitFor(() => game.Screen().Contains("RunHUD/missionInfoGold/title: \"Run 30 meters\""), 30);
 
 			// Running completes the distance goal: its after event shows its message and the score
 			// goal follows in the HUD.
-			game.WaitFor(() => CurrentGoal() == ScoreGoal, 1000);
+			game.WaitFor(() => Session.CurrentGoal() == ScoreGoal, 1000);
 			Assert.Equal(30, Saved(RunGoal).counter);
 			Assert.Equal((int)UserQuestGoalData.Status.SUCCESS, Saved(RunGoal).status);
 			game.WaitFor(() => game.Screen().Contains("RunHUD/missionInfo/title: \"Score 20 points\""), 300);
@@ -76,16 +53,16 @@ namespace Tests
 			game.TakeCoin();
 			game.Frames(2);
 			Assert.Contains("RunHUD/missionInfo/value: \"10/20\"", game.Screen());
-			Assert.Equal(ScoreGoal, CurrentGoal());
+			Assert.Equal(ScoreGoal, Session.CurrentGoal());
 			Assert.Equal(0, Saved(ScoreGoal).counter);
 
 			game.TakeCoin();
-			Assert.Equal(ExitGoal, CurrentGoal());
+			Assert.Equal(ExitGoal, Session.CurrentGoal());
 			Assert.Equal(20, Saved(ScoreGoal).counter);
 			Assert.Equal((int)UserQuestGoalData.Status.SUCCESS, Saved(ScoreGoal).status);
 			Assert.False(MissionsManager.instance.IsMissionsComplete());
 
-			EnterFinalGate(game);
+			game.EnterFinalGate();
 			Assert.True(MissionsManager.instance.IsMissionsComplete());
 			Assert.Null(MissionsManager.instance.GetCurrentMission());
 		}
@@ -100,9 +77,9 @@ namespace Tests
 		{
 			StartGoalRun(game);
 			player.PlayerLevelInfo.Get.currentScore += 25;
-			Assert.Equal(RunGoal, CurrentGoal());
+			Assert.Equal(RunGoal, Session.CurrentGoal());
 
-			game.WaitFor(() => CurrentGoal() == ScoreGoal, 1000);
+			game.WaitFor(() => Session.CurrentGoal() == ScoreGoal, 1000);
 			Mission score = MissionsManager.instance.GetCurrentMission();
 			Assert.Equal("0/20", score.getStatus());
 
@@ -111,7 +88,7 @@ namespace Tests
 			Assert.Equal("19/20", score.getStatus());
 			player.PlayerLevelInfo.Get.currentScore += 1;
 			Assert.True(score.isComplete());
-			Assert.Equal(ExitGoal, CurrentGoal());
+			Assert.Equal(ExitGoal, Session.CurrentGoal());
 		}
 
 		[Fact]
@@ -124,8 +101,8 @@ namespace Tests
 		{
 			StartGoalRun(game);
 			Assert.True(player.PlayerLevelInfo.Get.CurrentMeters < 30);
-			EnterFinalGate(game);
-			Assert.Equal(RunGoal, CurrentGoal());
+			game.EnterFinalGate();
+			Assert.Equal(RunGoal, Session.CurrentGoal());
 			Assert.False(MissionsManager.instance.IsMissionsComplete());
 			Assert.Equal(0, Saved(ExitGoal).counter);
 			Assert.NotEqual((int)UserQuestGoalData.Status.SUCCESS, Saved(ExitGoal).status);

@@ -15,30 +15,16 @@ namespace Tests
 		private const int ExitGoal = 23;
 
 		/// <summary>
-		/// Opens location 1 with the quest through the debug quest dialog and plays.
+		/// Plays the quest; its enter window shows the location's picture.
 		/// </summary>
 		private static void StartQuestRun(Session game)
 		{
-			LoadQuestDialog.Show();
-			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
-			game.Run("input InputDialog/Input " + Quest + ",1");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
-			game.Run("click backgroundTouchCatcher");
-			Assert.Equal("forest", TextureName(EnterLocationHUD.Get.backgroundImage));
-			game.Run("click BtnPlay");
-			game.WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == Quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
+			game.StartQuestRun(Quest, () => Assert.Equal("forest", TextureName(EnterLocationHUD.Get.backgroundImage)));
 		}
 
 		private static string TextureName(UIWidget widget)
 		{
 			return widget.mainTexture == null ? null : widget.mainTexture.name;
-		}
-
-		private static int CurrentGoal()
-		{
-			Mission mission = MissionsManager.instance.GetCurrentMission();
-			return mission == null ? -1 : mission.getID();
 		}
 
 		/// <summary>
@@ -80,7 +66,7 @@ namespace Tests
 		private static void GoalChain(Session game)
 		{
 			StartQuestRun(game);
-			Assert.Equal(GoldGoal, CurrentGoal());
+			Assert.Equal(GoldGoal, Session.CurrentGoal());
 			Assert.Equal(0, GoldDropManager.Get.avalibleGold);
 			game.WaitFor(() => game.Screen().Contains("RunHUD/missionInfoGold/value: \"0/3\""), 30);
 			// The gold goal's after event picks the maze group, so the level keeps its parts in groups.
@@ -91,13 +77,13 @@ namespace Tests
 			game.TakeCoin();
 			Assert.Equal("2/3", MissionsManager.instance.GetCurrentMission().getStatus());
 			game.TakeCoin();
-			Assert.Equal(ItemGoal, CurrentGoal());
+			Assert.Equal(ItemGoal, Session.CurrentGoal());
 			Assert.Equal(2, LevelTreeNode.CurrentGroupId);
 
 			TakeQuestItem(game);
 			Assert.Equal("1/2", MissionsManager.instance.GetCurrentMission().getStatus());
 			TakeQuestItem(game);
-			Assert.Equal(ExitGoal, CurrentGoal());
+			Assert.Equal(ExitGoal, Session.CurrentGoal());
 
 			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
 			part.transform.parent = GameManager.Get.Level.transform;
@@ -132,7 +118,7 @@ namespace Tests
 			// Once the goal is done, nothing more is paid.
 			game.TakeCoin();
 			game.TakeCoin();
-			Assert.Equal(ItemGoal, CurrentGoal());
+			Assert.Equal(ItemGoal, Session.CurrentGoal());
 			Assert.False(GoldDropManager.Get.IsAvalibleGold());
 			RunModeBonusManager.Get.SaveResultByBonus(BonusesStorage.Get.run(4));
 			Assert.Equal(8, GoldDropManager.Get.earnedGold);
@@ -148,7 +134,7 @@ namespace Tests
 		{
 			StartQuestRun(game);
 			TakeQuestItem(game);
-			Assert.Equal(GoldGoal, CurrentGoal());
+			Assert.Equal(GoldGoal, Session.CurrentGoal());
 			Assert.Equal("0/3", MissionsManager.instance.GetCurrentMission().getStatus());
 
 			game.TakeCoin();
@@ -161,7 +147,7 @@ namespace Tests
 			TakeQuestItem(game);
 			Assert.Equal("2/2", items.getStatus());
 			Assert.True(items.isComplete());
-			Assert.Equal(ExitGoal, CurrentGoal());
+			Assert.Equal(ExitGoal, Session.CurrentGoal());
 		}
 
 		[Fact]

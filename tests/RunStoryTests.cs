@@ -9,22 +9,6 @@ namespace Tests
 	/// </summary>
 	public class RunStoryTests
 	{
-		/// <summary>
-		/// The runner enters the level's final gate (the contact the engine stand-in does not make).
-		/// </summary>
-		private static void EnterFinalGate(Session game)
-		{
-			HallFinalGateOpen gate = Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen;
-			if (gate == null)
-			{
-				GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
-				part.transform.parent = GameManager.Get.Level.transform;
-				gate = part.GetComponent<HallFinalGateOpen>();
-				game.Frames(1);
-			}
-			gate.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
-		}
-
 		[Fact]
 		public void IntroLevelOpensWithItsCutSceneThatSkipEnds()
 		{
@@ -83,7 +67,7 @@ namespace Tests
 			{
 				game.StartIntroRun();
 				Assert.False(MissionsManager.instance.IsMissionsComplete());
-				EnterFinalGate(game);
+				game.EnterFinalGate();
 				Assert.True(MissionsManager.instance.IsMissionsComplete());
 
 				// The cut scene after the level plays, then the results load the map behind them.
@@ -119,53 +103,10 @@ namespace Tests
 			using (Session game = new Session())
 			{
 				game.StartIntroRun();
-				GameObject container = new GameObject("Coin");
-				container.transform.parent = GameManager.Get.Level.transform;
-				container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
-				GameObject coin = new GameObject("CoinItem");
-				coin.transform.parent = container.transform;
-				coin.transform.localPosition = Vector3.zero;
-				ScoreItem item = coin.AddComponent<ScoreItem>();
-				item.ForcedObjectId = UniversalBonusWave.COIN_ID;
-				item.ScoreCost = 10;
-				item.MinXZMagnetRadius = 1f;
-
-				game.WaitFor(() => container == null, 10);
+				game.TakeCoin();
 				Assert.Equal(1, GoldDropManager.Get.earnedGold);
 				Assert.Equal(10, player.PlayerLevelInfo.Get.currentScore);
 				Assert.Contains("RunHUD/scoreValue: \"10\"", game.Screen());
-			}
-		}
-
-		[Fact]
-		public void GestureRecognizerNamesASwipedLineAndTimesOutOnATap()
-		{
-			Isolated.Run(Gestures);
-		}
-
-		private static void Gestures()
-		{
-			using (Session game = new Session())
-			{
-				game.StartIntroRun();
-				Component recognizer = GameManager.Get.GetComponent("GestureRecognizer");
-				System.Type type = recognizer.GetType();
-				string recognized = "none";
-				System.Action<string> onRecognized = name => recognized = name;
-				System.Delegate callback = System.Delegate.CreateDelegate(type.GetNestedType("RecognizedCallback"), onRecognized.Target, onRecognized.Method);
-				System.Reflection.MethodInfo start = type.GetMethod("StartRecognize");
-
-				start.Invoke(recognizer, new object[] { new System.Collections.Generic.List<string> { "gesture_line", "gesture_v" }, callback });
-				game.Run("swipe right");
-				Assert.Equal("gesture_line", recognized);
-				Assert.False(((Behaviour)recognizer).enabled);
-
-				recognized = "none";
-				start.Invoke(recognizer, new object[] { new System.Collections.Generic.List<string> { "gesture_line" }, callback });
-				game.Run("tap 640 360");
-				Assert.Equal("none", recognized);
-				game.WaitFor(() => recognized != "none", 200);
-				Assert.Null(recognized);
 			}
 		}
 

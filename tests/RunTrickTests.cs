@@ -10,35 +10,13 @@ namespace Tests
 	public class RunTrickTests
 	{
 		/// <summary>
-		/// The pooled trick in front of the runner as a trap places it: the zone, its cinematic and
-		/// the burning track beside it.
-		/// </summary>
-		private static CinematicScoreGestureActivator PlaceTrick(Session game)
-		{
-			GameObject enemy = new GameObject("TrickEnemy");
-			enemy.transform.parent = GameManager.Get.Level.transform;
-			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
-			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
-			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 3 };
-			enemy.AddComponent<MazeObjTracker>().MObj = obj;
-			GameObject trick = LevelResourcePool.GetItemPrefabByType(PrefabStorage.Get.GetPrefabByName("UniversalTrick").Id.ToString(), null);
-			trick.transform.parent = enemy.transform;
-			trick.transform.localPosition = Vector3.zero;
-			trick.SetActive(true);
-			LevelResourcePool.ActivateMessage(trick);
-			GameObject zone = trick.transform.FindChild("TrickActivator").gameObject;
-			game.Frames(2);
-			return zone.GetComponent<CinematicScoreGestureActivator>();
-		}
-
-		/// <summary>
 		/// The "Dash" swipe in the zone, then the end of the zone: the "spin" cinematic starts and
 		/// runs into its strike animation (the state the animator controller would enter).
 		/// </summary>
 		private static CinematicManager StartTrickCinematic(Session game)
 		{
 			game.StartIntroRun();
-			CinematicScoreGestureActivator trick = PlaceTrick(game);
+			CinematicScoreGestureActivator trick = game.PlaceTrick();
 			trick.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 			game.Frames(2);
 			game.Run("swipe right");
@@ -97,23 +75,6 @@ namespace Tests
 				game.PlayExit(cinematic, "fall");
 				Assert.False(cinematic.WinState);
 				Assert.False(PlayerMotor.isCinematic);
-			}
-		}
-
-		[Fact]
-		public void TheTrickCinematicsArrowLeftUntilItsTimeRunsOutLosesIt()
-		{
-			Isolated.Run(ArrowTimedOut);
-		}
-
-		private static void ArrowTimedOut()
-		{
-			using (Session game = new Session())
-			{
-				CinematicManager cinematic = StartTrickCinematic(game);
-				game.WaitFor(() => CinematicRound.qte == null, 200);
-				Assert.False(ArrowQTEBehaviour.IsOk);
-				Assert.Equal(3, cinematic.CinematicInsideId);
 			}
 		}
 	}

@@ -145,5 +145,80 @@ namespace Tests
 			cinematic.PlayerAnimator.CrossFade("Run", 0.2f);
 			WaitFor(() => !cinematic.isStarted, 100);
 		}
+
+		/// <summary>
+		/// The pooled trick in front of the runner as a trap places it: the zone, its cinematic and
+		/// the burning track beside it.
+		/// </summary>
+		public CinematicScoreGestureActivator PlaceTrick()
+		{
+			GameObject enemy = new GameObject("TrickEnemy");
+			enemy.transform.parent = GameManager.Get.Level.transform;
+			enemy.transform.position = PlayerMotor.Get.transform.position + PlayerMotor.Get.transform.forward * 5f;
+			MazeObj obj = new MazeObj(null, "TrickEnemy", enemy.transform.position, 0);
+			obj.AbilityIds = new System.Collections.Generic.List<int> { 1, 3 };
+			enemy.AddComponent<MazeObjTracker>().MObj = obj;
+			GameObject trick = LevelResourcePool.GetItemPrefabByType(PrefabStorage.Get.GetPrefabByName("UniversalTrick").Id.ToString(), null);
+			trick.transform.parent = enemy.transform;
+			trick.transform.localPosition = Vector3.zero;
+			trick.SetActive(true);
+			LevelResourcePool.ActivateMessage(trick);
+			GameObject zone = trick.transform.FindChild("TrickActivator").gameObject;
+			Frames(2);
+			return zone.GetComponent<CinematicScoreGestureActivator>();
+		}
+
+		/// <summary>
+		/// Opens the player's own home from the map, its tutorial done, with that much more gold.
+		/// </summary>
+		public void OpenHome(int gold)
+		{
+			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
+			player.PlayerMoney.Get.AddGameMoney(gold, false);
+			Run("click BtnHome");
+			WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
+		}
+
+		/// <summary>
+		/// Opens location 1 with the quest through the debug quest dialog (then looks at the enter
+		/// window if asked) and plays.
+		/// </summary>
+		public void StartQuestRun(int quest, System.Action onEnterWindow = null)
+		{
+			LoadQuestDialog.Show();
+			WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			Run("input InputDialog/Input " + quest + ",1");
+			Run("click BtnOk");
+			WaitFor(() => EnterLocationHUD.Get != null, 30);
+			Run("click backgroundTouchCatcher");
+			if (onEnterWindow != null)
+			{
+				onEnterWindow();
+			}
+			Run("click BtnPlay");
+			WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
+		}
+
+		public static int CurrentGoal()
+		{
+			Mission mission = MissionsManager.instance.GetCurrentMission();
+			return mission == null ? -1 : mission.getID();
+		}
+
+		/// <summary>
+		/// The runner enters the level's final gate (the contact the engine stand-in does not make).
+		/// </summary>
+		public void EnterFinalGate()
+		{
+			HallFinalGateOpen gate = UnityEngine.Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen;
+			if (gate == null)
+			{
+				GameObject part = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Halls/FinalGate"));
+				part.transform.parent = GameManager.Get.Level.transform;
+				gate = part.GetComponent<HallFinalGateOpen>();
+				Frames(1);
+			}
+			gate.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+		}
 	}
 }

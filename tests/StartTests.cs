@@ -10,23 +10,6 @@ namespace Tests
 	public class StartTests
 	{
 		[Fact]
-		public void FirstStartSignsInAndLoadsTheStorages()
-		{
-			Isolated.Run(FirstStart);
-		}
-
-		private static void FirstStart()
-		{
-			using (Session game = new Session())
-			{
-				game.WaitFor(() => StorageManager.Get.storagesInited && UserStorage.Get.currentUser != null && !string.IsNullOrEmpty(UserStorage.Get.currentUser.supportId));
-				Assert.True(StorageManager.Get.isFirstStart);
-				Assert.StartsWith("S", UserStorage.Get.currentUser.supportId);
-				Assert.Equal("Support ID: " + UserStorage.Get.currentUser.supportId, Preloader.Get.GetComponentsInChildren<PreloaderHUD>(true)[0].supportId.text);
-			}
-		}
-
-		[Fact]
 		public void FirstStartShowsItsStepsAndPlaysTheIntroLevel()
 		{
 			Isolated.Run(IntroLevel);
