@@ -3,6 +3,9 @@ namespace UnityEngine
 {
 	public enum AudioRolloffMode
 	{
+		Logarithmic = 0,
+		Linear = 1,
+		Custom = 2
 	}
 
 	public sealed class AudioSource : Behaviour
