@@ -71,7 +71,7 @@ namespace UnityEngine
 			s_Scenes[index] = builder;
 		}
 
-		// Loads a scene now (Application.LoadLevel called outside a frame does the same).
+		// Loads a scene now.
 		public static void LoadScene(int index)
 		{
 			System.Action builder;
