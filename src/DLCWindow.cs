@@ -60,7 +60,7 @@ public class DLCWindow : BaseWindow2 {
 	}
 
 	public void OnCloseButton () {
-		OnHide();
+		Hide();
 	}
 
 	public override void OnHide()

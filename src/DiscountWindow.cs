@@ -78,7 +78,7 @@ public class DiscountWindow : BaseWindow2
 
     public void OnCloseButton()
     {
-        OnHide();
+        Hide();
     }
 
     public override void OnHide()
