@@ -43,6 +43,7 @@ namespace Host
 			{ "DLCWindow", "DLCWindow" },
 			{ "RobberyNotify", "RobberyNotifyPanel" },
 			{ "InputDialog", "InputDialog" },
+			{ "CheatPanel", "CheatPanel" },
 			{ "MapMenu", "MapMenu" },
 			{ "MiniBankWindow", "MiniBankWindow" },
 			{ "Spinner", "SpinnerWindow" },
@@ -374,7 +375,8 @@ namespace Host
 
 		/// <summary>
 		/// The run's pause window: the exit, continue and add-money buttons with their labels, the
-		/// counter before the run goes on, and the four shop items under the shop panel.
+		/// counter before the run goes on, and the four shop items under the shop panel, each with
+		/// its buy, use, cancel and info buttons.
 		/// </summary>
 		private static void PausePrefab(GameObject prefab)
 		{
@@ -388,13 +390,29 @@ namespace Host
 			window.items = new List<RunWndPauseBuyItem>();
 			for (int i = 0; i < 4; i++)
 			{
-				window.items.Add(Child(window.shopItems, "item" + i, "RunWndPauseBuyItem").GetComponent<RunWndPauseBuyItem>());
+				RunWndPauseBuyItem item = Child(window.shopItems, "item" + i, "RunWndPauseBuyItem").GetComponent<RunWndPauseBuyItem>();
+				item.btnBuyContainer = Button(item.gameObject, "BtnBuy", item, "OnBtnBuyClick", out item.btnBuyLabel).gameObject;
+				item.priceGold = Child(item.btnBuyContainer, "priceGold");
+				item.priceGoldValue = Child(item.priceGold, "Value", "UILabel").GetComponent<UILabel>();
+				item.priceDiamonds = Child(item.btnBuyContainer, "priceDiamonds");
+				item.priceDiamondsValue = Child(item.priceDiamonds, "Value", "UILabel").GetComponent<UILabel>();
+				item.priceReal = Child(item.btnBuyContainer, "priceReal");
+				item.priceRealValue = Child(item.priceReal, "Value", "UILabel").GetComponent<UILabel>();
+				item.btnUseContainer = Button(item.gameObject, "BtnUse", item, "OnBtnUseClick", out item.btnUseLabel).gameObject;
+				item.btnUseItemCount = Child(item.btnUseContainer, "Count", "UILabel").GetComponent<UILabel>();
+				item.btnCancelContainer = Button(item.gameObject, "BtnCancel", item, "OnBtnCancelClick", out item.btnCancelLabel).gameObject;
+				item.btnCancelItemCount = Child(item.btnCancelContainer, "Count", "UILabel").GetComponent<UILabel>();
+				item.description = Child(item.gameObject, "description", "UIWidget").GetComponent<UIWidget>();
+				item.descriptionText = Child(item.description.gameObject, "Text", "UILabel").GetComponent<UILabel>();
+				UILabel info;
+				item.btnInfo = Button(item.gameObject, "BtnInfo", item, "OnBtnInfoClick", out info).gameObject;
+				window.items.Add(item);
 			}
 		}
 
 		/// <summary>
-		/// The settings window: a switch button for music, sound, mask and blood, each with its
-		/// label, and the close button.
+		/// The settings window: a switch button for music, sound, mask, blood and score, a volume
+		/// button for music and sound, each with its label, and the close button.
 		/// </summary>
 		private static void SettingsPrefab(GameObject prefab)
 		{
@@ -404,6 +422,9 @@ namespace Host
 			Button(prefab, "BtnSound", window, "OnSoundClick", out window.soundLabel);
 			Button(prefab, "BtnMask", window, "OnMaskClick", out window.maskLabel);
 			Button(prefab, "BtnBlood", window, "OnBloodClick", out window.bloodLabel);
+			Button(prefab, "BtnMusicVolume", window, "OnMusicVolumeClick", out window.musicVolumeLabel);
+			Button(prefab, "BtnSoundVolume", window, "OnSoundVolumeClick", out window.soundVolumeLabel);
+			Button(prefab, "BtnScore", window, "OnScoreClick", out window.scoreLabel);
 			UILabel label;
 			Button(prefab, "BtnClose", window, "OnCloseClick", out label);
 		}
@@ -958,6 +979,8 @@ namespace Host
 			Resources.RegisterPrefab("UI/phone/MiniBankWindow@phone", MiniBank);
 			Resources.RegisterPrefab("UI/tablet/InputDialog", Input);
 			Resources.RegisterPrefab("UI/phone/InputDialog@phone", Input);
+			Resources.RegisterPrefab("UI/tablet/CheatPanel", Cheats);
+			Resources.RegisterPrefab("UI/phone/CheatPanel@phone", Cheats);
 			Resources.RegisterPrefab("UI/tablet/TutorialHUD", Tutorial);
 			Resources.RegisterPrefab("UI/phone/TutorialHUD@phone", Tutorial);
 			Resources.RegisterPrefab("UI/tablet/DiscountWindow", Discount);
@@ -1018,6 +1041,21 @@ namespace Host
 			UILabel label;
 			Button(root, "BtnOk", window, "OnBtnOkClick", out label);
 			Button(root, "BtnCancel", window, "OnBtnCancelClick", out label);
+		}
+
+		/// <summary>
+		/// The debug panel: a button for each debug input dialog, and the close button.
+		/// </summary>
+		private static void Cheats(GameObject root)
+		{
+			Window(root);
+			CheatPanel window = root.GetComponent<CheatPanel>();
+			UILabel label;
+			foreach (string dialog in new[] { "LoadLevel", "LoadQuest", "LoadArtikul", "UpgradeFloor", "UpgradeCard" })
+			{
+				Button(root, "Btn" + dialog, window, "On" + dialog + "Click", out label);
+			}
+			Button(root, "BtnClose", window, "OnCloseClick", out label);
 		}
 
 		/// <summary>
@@ -1444,6 +1482,11 @@ namespace Host
 		private static void MapHud(GameObject root)
 		{
 			AddScripts(root, "MapDebugInfo", "MapTopPanel");
+			MapDebugInfo debug = root.GetComponent<MapDebugInfo>();
+			debug.debugInfoContainer = Child(root, "DebugInfo", "UIWidget");
+			debug.debugInfoLabel = Child(debug.debugInfoContainer, "debugInfoLabel", "UILabel").GetComponent<UILabel>();
+			UILabel cheats;
+			Button(debug.debugInfoContainer, "BtnCheats", debug, "OnCheatPanelClick", out cheats);
 			MapHUD hud = root.GetComponent<MapHUD>();
 			MapTopPanel top = root.GetComponent<MapTopPanel>();
 			Child(root, "MapInput", "UIWidget", "BoxCollider", "MapInputEvents");

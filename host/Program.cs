@@ -19,6 +19,7 @@ namespace Host
 			string dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH")
 				?? Path.Combine(Path.GetTempPath(), "game-host", "persistent");
 			EngineLoop.EchoLog = Environment.GetEnvironmentVariable("GAME_LOG") == "1";
+			GameManager.needDebug = Environment.GetEnvironmentVariable("GAME_DEBUG") == "1";
 			string speed = Environment.GetEnvironmentVariable("GAME_SPEED");
 			if (speed != null)
 			{

@@ -12,6 +12,20 @@ public class CheatPanel : BaseWindow2
 		get { return _instance; }
 	}
 
+	/// <summary>
+	/// Opens only while the game runs with debugging on (GameManager.needDebug).
+	/// </summary>
+	public static void ShowWindow()
+	{
+		if (!GameManager.needDebug)
+		{
+			return;
+		}
+		CheatPanel window = LoadUI("CheatPanel") as CheatPanel;
+		window.windowParams.layer = (int) WindowLayer2.Top;
+		window.Show();
+	}
+
 	public override void OnShow(object userData)
 	{
 		base.OnShow(userData);

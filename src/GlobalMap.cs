@@ -162,6 +162,10 @@ public class GlobalMap : MonoBehaviour
 	{
 		_locationPointerController = new LocationPointerController(this,_mapCameraController,_mapInputController);
 		_locationPointerController.Show(false);
+		if (_storyMapAnchor != null)
+		{
+			_locationPointerController.UpdateTarget(_storyMapAnchor);
+		}
 	}
 	
 	
@@ -264,6 +268,10 @@ public class GlobalMap : MonoBehaviour
 					_storyMapAnchor = anchors[i];
 				}
 			}
+		}
+		if (_storyMapAnchor != null && _locationPointerController != null)
+		{
+			_locationPointerController.UpdateTarget(_storyMapAnchor);
 		}
 	}
 	
@@ -444,6 +452,10 @@ public class GlobalMap : MonoBehaviour
 			Vector2 b = ConvertFromAnchorToNGUI(anchor,anchor.locationTitlePivot);
 			Vector2 e = ConvertFromAnchorToNGUI(anchor,anchor.btnEnterPivot);
 			anchor.LocationButton.SetTitleBtnEnterPosition(b, e);
+		}
+		if (_locationPointerController != null)
+		{
+			_locationPointerController.Update();
 		}
 	}
 	

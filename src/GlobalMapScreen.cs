@@ -121,7 +121,7 @@ public class GlobalMapScreen : BaseScreen
         _globalMap.Initialize();
         
         RSNGUITools.SetActive(_mapHUD, true);
-        _mapHUD.GetComponent<MapDebugInfo>().SetVisible(false);
+        _mapHUD.GetComponent<MapDebugInfo>().SetVisible(GameManager.needDebug);
 
         _globalMap.InitializeLinks();
 

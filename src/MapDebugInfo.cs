@@ -87,6 +87,11 @@ public class MapDebugInfo : MonoBehaviour
 	
 	
 	
+	public void OnCheatPanelClick()
+	{
+		CheatPanel.ShowWindow();
+	}
+	
 	public void UpdateDeployVersion()
 	{
 		deployVersionLabel.text = "dep. " + DRNetworkClient.Get.deployManager.version;
