@@ -35,7 +35,7 @@ namespace Host
 		/// </summary>
 		private static void BuildMainScene()
 		{
-			GameObject guiCamera = Make("GUICamera", null, "Camera", "UICamera");
+			GameObject guiCamera = Make("GUICamera", null, "Camera", "UICamera", "GUICameraResolution");
 			Make("GlobalMapQuad", null);
 			GameObject level = Make("Level", null);
 

@@ -1,0 +1,132 @@
+using evbenia;
+using player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// An offer's close button, the settings' volumes and score, the debug panel, the pre-run shop
+	/// and the map's pointer.
+	/// </summary>
+	public class WindowMoreTests
+	{
+		[Fact]
+		public void AnOffersCloseButtonLeavesTheMapFree()
+		{
+			Isolated.OnMap(CloseOffer);
+		}
+
+		private static void CloseOffer(Session game)
+		{
+			PlayerSkills.Get.AddSkill("EXP", 100, 0);
+			game.WaitFor(() => PlayerDiscounts.HaveNewDiscounts() && WindowManager.Get.activeWindow is LevelUpWindow, 120);
+			game.Run("click LevelUpWindow/BtnOk");
+			EventManager.Get.FireEvent(EngineEvent.CHECK_DIALOG);
+			EventManager.Get.CommitSyncEvents();
+			game.WaitFor(() => DiscountWindow.Get != null, 60);
+
+			game.Run("click DiscountWindow/BtnClose");
+			game.Frames(2);
+			Assert.True(ReferenceEquals(WindowManager.Get.activeWindow, null));
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
+		}
+
+		[Fact]
+		public void SettingsSetTheVolumesAndTheScore()
+		{
+			Isolated.OnMap(Volumes);
+		}
+
+		private static void Volumes(Session game)
+		{
+			game.Run("click BtnSettings");
+			game.Run("click BtnSoundVolume");
+			game.Run("click BtnMusicVolume");
+			game.Run("click BtnScore");
+			Assert.Contains("Sound volume: 75%", game.Screen());
+			Assert.Equal(0.75f, AudioManager.SoundVolume);
+			Assert.Equal(0.75f, PlayerSettings.MusicVolume);
+			Assert.False(PlayerSettings.IsScoreOn);
+		}
+
+		[Fact]
+		public void TheDebugPanelOpensOnlyWhileDebuggingAndItsDialogsWork()
+		{
+			Isolated.OnMap(Cheats);
+		}
+
+		private static void Cheats(Session game)
+		{
+			Assert.DoesNotContain("debugInfoLabel", game.Screen());
+			Assert.DoesNotContain("BtnCheats", game.Screen());
+			GameManager.needDebug = true;
+			GameManager.Get.RestartGame();
+			game.WaitForMap();
+			Assert.Contains("DebugInfo/debugInfoLabel", game.Screen());
+
+			game.Run("click BtnCheats");
+			game.Run("click BtnLoadArtikul");
+			game.Run("input InputDialog/Input ");
+			game.Run("click InputDialog/BtnOk");
+			Assert.IsType<InputDialog>(WindowManager.Get.activeWindow);
+			game.Run("input InputDialog/Input 20");
+			game.Run("click InputDialog/BtnOk");
+			game.Frames(2);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(20));
+			Assert.Null(CheatPanel.Get);
+
+			game.Run("click BtnCheats");
+			game.Run("click BtnLoadLevel");
+			game.Run("input InputDialog/Input 1");
+			game.Run("click InputDialog/BtnOk");
+			game.StartRun();
+		}
+
+		[Fact]
+		public void ThePreRunShopBuysAndMarksABuffForUse()
+		{
+			Isolated.OnMap(PreRunShop);
+		}
+
+		private static void PreRunShop(Session game)
+		{
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
+			game.Run("click backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.WaitFor(() => InfoWindow.Get != null || RunWndPauseBuy.Get != null, 300);
+			if (InfoWindow.Get != null)
+			{
+				game.Run("click BtnRight");
+			}
+			game.WaitFor(() => RunWndPauseBuy.Get != null, 600);
+			PlayerMoney.Get.SetMoneyTyped((int)MoneyType.Gold, 60);
+
+			game.Run("click item0/BtnBuy");
+			game.Frames(2);
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(20));
+			Assert.Equal(10, PlayerMoney.Get.GetGameMoney());
+			game.Run("click item0/BtnUse");
+			Assert.True(PlayerSettings.IsNeedComplexBuffAutoBuy(20));
+			Assert.Contains("item0/BtnCancel [button]", game.Screen());
+		}
+
+		[Fact]
+		public void TheMapPointerShowsTheWayToTheStoryLocation()
+		{
+			Isolated.OnMap(Pointer);
+		}
+
+		private static void Pointer(Session game)
+		{
+			GameObject pointer = MapHUD.Get.pointer.gameObject;
+			Assert.False(pointer.activeSelf);
+			GameObject.Find("Location_1").transform.position = new Vector3(5000f, 0f, 0f);
+			game.Frames(2);
+			Assert.True(pointer.activeSelf);
+			Assert.True(pointer.transform.localPosition.x > 0f);
+		}
+	}
+}
