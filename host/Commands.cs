@@ -23,11 +23,11 @@ namespace Host
 					GameHost.RunFrames(Mathf.CeilToInt(Number(words[1]) / EngineLoop.FrameStep));
 					break;
 				case "click":
-					UICamera.Click(Find(Rest(words)));
+					UICamera.Click(Uncovered(Find(Rest(words))));
 					GameHost.RunFrame();
 					break;
 				case "press":
-					GameObject pressed = Find(Rest(words));
+					GameObject pressed = Uncovered(Find(Rest(words)));
 					UICamera.Press(pressed, true);
 					GameHost.RunFrame();
 					UICamera.Press(pressed, false);
@@ -223,6 +223,20 @@ namespace Host
 		/// The active object with that name or path ("Window/Panel/Button"); a button may also be
 		/// named by its label's text.
 		/// </summary>
+		/// <summary>
+		/// A window that is shown but not the active one lies under the fader, which takes its taps.
+		/// </summary>
+		private static GameObject Uncovered(GameObject target)
+		{
+			BaseWindow2 window = NGUITools.FindInParents<BaseWindow2>(target);
+			BaseWindow2 active = WindowManager.Get.activeWindow;
+			if (window != null && window.isShown && active != null && window != active)
+			{
+				throw new ArgumentException(target.name + " lies under the window " + active.name);
+			}
+			return target;
+		}
+
 		public static GameObject Find(string name)
 		{
 			GameObject byLabel = null;

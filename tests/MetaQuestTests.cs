@@ -24,14 +24,7 @@ namespace Tests
 			{
 				game.StartIntroRun();
 				Assert.True(PlayerMetaQuest.Get.IsMetaQuestActive(1));
-				game.WaitFor(() => GameObject.Find("FinalGate") != null);
-				game.Run("reach FinalGate");
-				game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
-				game.Run("click backgroundTouchCatcher");
-				game.Frames(40);
-				game.Run("click backgroundTouchCatcher");
-				game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
-				game.Run("click btnGetReward");
+				game.FinishIntroRun();
 				Assert.Equal(MetaQuestState.Complete, PlayerMetaQuest.Get.GetMetaQuestState(1));
 
 				game.Frames(300);

@@ -77,6 +77,8 @@ namespace Tests
 			PlayerMoney.Get.AddGameMoney(20);
 			OpenShopTab(game, 3);
 			game.Run("click " + Card(23, "BtnBuy"));
+			Assert.True(WindowManager.Get.activeWindow is MiniBankWindow);
+			game.Run("click MiniBankWindow/BtnClose");
 			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
 			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
 
@@ -85,7 +87,9 @@ namespace Tests
 			game.Run("click BtnOk");
 			Assert.Equal(0, PlayerInventory.Get.ItemCount(21));
 			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
-			Assert.False(WindowManager.Get.activeWindow is InfoWindow);
+			Assert.True(WindowManager.Get.activeWindow is MiniBankWindow);
+			game.Run("click MiniBankWindow/BtnClose");
+			game.Run("click InfoWindowItemBuy/BtnClose");
 
 			PlayerMoney.Get.AddRealMoney(5);
 			game.Run("click " + Card(21, "BtnBuy"));
@@ -250,6 +254,9 @@ namespace Tests
 			game.Run("click BtnOk");
 			Assert.Equal(0, UserArtikulsStorage.Get.GetArtikul(157).grade);
 			Assert.Equal(40, PlayerMoney.Get.GetGameMoney());
+			Assert.True(WindowManager.Get.activeWindow is MiniBankWindow);
+			game.Run("click MiniBankWindow/BtnClose");
+			game.Run("click UpgradeItemWindow/BtnClose");
 
 			PlayerMoney.Get.AddGameMoney(20);
 			game.Run("click Row0/Item0/Back/BtnBack");

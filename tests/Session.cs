@@ -207,6 +207,21 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The intro run ended at its final gate, through its results to the reward taken.
+		/// </summary>
+		public void FinishIntroRun()
+		{
+			WaitFor(() => GameObject.Find("FinalGate") != null);
+			Run("reach FinalGate");
+			WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+			Run("click backgroundTouchCatcher");
+			Frames(40);
+			Run("click backgroundTouchCatcher");
+			WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
+			Run("click btnGetReward");
+		}
+
+		/// <summary>
 		/// The runner enters the level's final gate (the contact the engine stand-in does not make).
 		/// </summary>
 		public void EnterFinalGate()

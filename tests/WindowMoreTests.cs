@@ -33,6 +33,30 @@ namespace Tests
 			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
 		}
 
+		/// <summary>
+		/// The level-up window stands above the intro's closing story dialog: the dialog takes no
+		/// tap until it is closed, then its last tap closes it.
+		/// </summary>
+		[Fact]
+		public void TheStoryDialogUnderTheLevelUpWindowClosesAfterIt()
+		{
+			Isolated.OnMap(DialogUnderLevelUp);
+		}
+
+		private static void DialogUnderLevelUp(Session game)
+		{
+			Dialog2D.ShowDialog(1);
+			PlayerSkills.Get.AddSkill("EXP", 100, 0);
+			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow, 120);
+			Assert.Throws<System.ArgumentException>(() => game.Run("click Dialog2D/clickCacher"));
+			game.Run("click LevelUpWindow/BtnOk");
+			game.Run("click Dialog2D/clickCacher");
+			game.Frames(30);
+			game.Run("click Dialog2D/clickCacher");
+			game.Frames(30);
+			Assert.Null(Dialog2D.Get);
+		}
+
 		[Fact]
 		public void SettingsSetTheVolumesAndTheScore()
 		{
