@@ -478,6 +478,10 @@ namespace Host
 			Resources.RegisterBuiltPrefab("Halls/HallCorner", CornerHall);
 			Resources.RegisterBuiltPrefab("Halls/HallCrossGate", GateHall);
 			Resources.RegisterBuiltPrefab("Halls/HallCrossBar", CrossBarHall);
+			Resources.RegisterBuiltPrefab("Halls/HallTraps", TrapHall);
+			Resources.RegisterBuiltPrefab("Objects/TrapDragon", Dragon);
+			Resources.RegisterBuiltPrefab("Objects/BarrelWithRedMana", RedManaBarrel);
+			Resources.RegisterBuiltPrefab("Objects/Cash", Cash);
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
 			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
 			Resources.RegisterPathType("Locations/Items/Active/CinematicScenes/Tricks/Texures/", typeof(Texture2D));
@@ -764,13 +768,77 @@ namespace Host
 		}
 
 		/// <summary>
+		/// A hall of traps: the swinging blade ("hall_trap", the edge that kills) and the zone
+		/// before it where the runner must jump, the rock pit with its dust and the zone it drops
+		/// on, the zone that slows the runner to a walk and the one that sets it running again,
+		/// and the trigger of the level's 3D dialog.
+		/// </summary>
+		private static void TrapHall(GameObject hall)
+		{
+			Hall(hall);
+			AnimationClip swing = new AnimationClip();
+			swing.length = 1f;
+			Animation blade = Child(hall, "hall_trap", "Animation").GetComponent<Animation>();
+			blade.AddClip(swing, "swing");
+			blade.clip = swing;
+			Child(blade.gameObject, "Edge", "BoxCollider", "Dead").GetComponent<Dead>().deadType = 1;
+			HallZone(hall, "TrapSword", ColliderType.Jump_middle);
+			GameObject pit = Child(hall, "pitfall_S", "Animation");
+			AnimationClip rocks = new AnimationClip();
+			rocks.length = 1f;
+			pit.GetComponent<Animation>().AddClip(rocks, "HitEffect_rock_top");
+			Child(pit, "HitEffect_rock_top", "ParticleSystem");
+			HallZone(hall, "TrapRocks", ColliderType.Jump_big).transform.localPosition = new Vector3(0f, 0f, 4f);
+			HallZone(hall, "ChangeMovingType", ColliderType.None).transform.localPosition = new Vector3(0f, 0f, 6f);
+			ChangeMovingType back = (ChangeMovingType)HallZone(hall, "ChangeMovingType", ColliderType.None);
+			back.name = "ChangeMovingTypeBack";
+			back.FireDirection = 180;
+			back.transform.localPosition = new Vector3(0f, 0f, 8f);
+			Child(hall, "Dialog3DActivate", "BoxCollider", "Dialog3DActivate");
+		}
+
+		/// <summary>
+		/// The dragon: the flame from above and the flame from below in its own holder, one of
+		/// which its maze entry's weights light.
+		/// </summary>
+		private static void Dragon(GameObject dragon)
+		{
+			TrapDragon trap = Scenes.Add(dragon, "TrapDragon") as TrapDragon;
+			trap.TopObject = Child(dragon, "Top", "BoxCollider", "Damage");
+			trap.BottomObject = Child(Child(dragon, "BottomHolder"), "Bottom", "BoxCollider", "Damage");
+		}
+
+		/// <summary>
+		/// The barrel of red mana: the obstacle, and the zone before it where a roll breaks it.
+		/// </summary>
+		private static void RedManaBarrel(GameObject barrel)
+		{
+			Child(barrel, "ColliderDamage", "BoxCollider", "AudioPointer", "Damage");
+			HallZone(barrel, "BarrelWithRedMana", ColliderType.CanAttackBarrel);
+		}
+
+		/// <summary>
+		/// A coin: the pickup (named as the mana effect knows it) under its container, which the
+		/// runner's magnet draws in, 10 score points.
+		/// </summary>
+		private static void Cash(GameObject coin)
+		{
+			ScoreItem item = Child(coin, "Cash", "ScoreItem").GetComponent<ScoreItem>();
+			item.ReciveEvent = (GameEvent)evbenia.EngineEvent.BONUS_MANA_RECEIVED;
+			item.AffectedByMagnet = true;
+			item.MinXZMagnetRadius = 1f;
+			item.ScoreCost = 10;
+		}
+
+		/// <summary>
 		/// A zone of a hall, fired for a runner that comes in along the hall.
 		/// </summary>
-		private static void HallZone(GameObject hall, string script, ColliderType type)
+		private static CommonCollider HallZone(GameObject hall, string script, ColliderType type)
 		{
 			CommonCollider zone = Child(hall, script, "BoxCollider", script).GetComponent<CommonCollider>();
 			zone.type = type;
 			zone.ColliderDirections = new List<int> { 0 };
+			return zone;
 		}
 
 		/// <summary>

@@ -1,0 +1,44 @@
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// What the catalogue's levels place for a player: the traps and zones of the forest's second
+	/// level.
+	/// </summary>
+	public class LevelDataTests
+	{
+		[Fact]
+		public void TheForestsTrapLevelHoldsEachTrapAndZoneTheRunnerMeets()
+		{
+			Isolated.OnMap(Traps);
+		}
+
+		private static void Traps(Session game)
+		{
+			player.PlayerLocation.instance.StartLocationByCheat(1, 4);
+			PlayerMotor runner = game.StartRun();
+			game.WaitFor(() => Object.FindObjectOfType(typeof(TrapDragon)) != null && Object.FindObjectOfType(typeof(BarrelWithRedMana)) != null, 600);
+			TrapDragon dragon = (TrapDragon)Object.FindObjectOfType(typeof(TrapDragon));
+			Assert.NotEqual(dragon.TopObject.activeSelf, dragon.BottomObject.activeSelf);
+
+			BarrelWithRedMana barrel = (BarrelWithRedMana)Object.FindObjectOfType(typeof(BarrelWithRedMana));
+			Session.Touch(barrel, runner);
+			Assert.True(runner.existColliderByType(ColliderType.CanAttackBarrel));
+			Session.Touch(barrel, runner, "OnTriggerExit");
+
+			game.WaitFor(() => Object.FindObjectOfType(typeof(TrapSword)) != null, 900);
+			game.Frames(1);
+			TrapSword sword = (TrapSword)Object.FindObjectOfType(typeof(TrapSword));
+			game.Run("reach TrapSword");
+			Assert.True(sword.transform.parent.FindChild("hall_trap").GetComponent<Animation>().isPlaying);
+			game.Run("reach TrapRocks");
+			Assert.True(sword.transform.parent.FindChild("pitfall_S/HitEffect_rock_top").GetComponent<ParticleSystem>().isPlaying);
+			game.Run("reach ChangeMovingType");
+			Assert.Equal(PlayerMotor.MovementType.Walk, runner.Movement);
+			game.Run("reach ChangeMovingTypeBack");
+			Assert.Equal(PlayerMotor.MovementType.Run, runner.Movement);
+		}
+	}
+}
