@@ -91,6 +91,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheCoinsTheForestPlacesCompleteTheScoreGoal()
+		{
+			Isolated.OnMap(PlacedCoins);
+		}
+
+		private static void PlacedCoins(Session game)
+		{
+			StartGoalRun(game);
+			game.WaitFor(() => CurrentGoal() == ExitGoal, 1500);
+			Assert.Equal((int)UserQuestGoalData.Status.SUCCESS, Saved(ScoreGoal).status);
+			Assert.True(player.PlayerLevelInfo.Get.currentScore >= 20);
+		}
+
+		[Fact]
 		public void ARelativeScoreGoalCountsOnlyTheScoreMadeAfterItBecomesCurrent()
 		{
 			Isolated.OnMap(RelativeScore);
