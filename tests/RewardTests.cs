@@ -34,18 +34,18 @@ namespace Tests
 				game.Frames(40);
 				game.Run("click backgroundTouchCatcher");
 				game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
-				Assert.Contains("grid/000/specialLabel: \"[ebd9ba]150[-]\"", game.Screen());
+				Assert.Contains("grid/000/specialLabel: \"[ebd9ba]156[-]\"", game.Screen());
 
 				game.Run("click btnGetReward");
 				Assert.Null(ExitLocationHUD.Get);
 				// Paid when the reward lands on the map; 150 exp passes level 1's 100, so level 2
-				// comes with its 100 gold bonus.
+				// comes with its 100 gold bonus; the 6 coins of the way add 6 gold.
 				game.WaitFor(() => player.PlayerMoney.Get.GetGameMoney() > 0, 600);
-				Assert.Equal(250, player.PlayerMoney.Get.GetGameMoney());
+				Assert.Equal(256, player.PlayerMoney.Get.GetGameMoney());
 				Assert.Equal(150, player.PlayerSkills.Get.getSkill("EXP"));
 				Assert.Equal(2, player.Player.Get.GetUserLevel());
 				string screen = game.Screen();
-				Assert.Contains("TopPanel/BtnAddGold/Label: \"250\"", screen);
+				Assert.Contains("TopPanel/BtnAddGold/Label: \"256\"", screen);
 				Assert.Contains("MapHUD/experienceValue: \"50[9cffb3]/200[-]\"", screen);
 				Assert.Contains("LevelUpWindow/levelLabel: \"2\"", screen);
 			}
@@ -56,7 +56,7 @@ namespace Tests
 			using (Session game = new Session(System.Environment.GetEnvironmentVariable(FolderVariable)))
 			{
 				game.WaitForMap();
-				Assert.Equal(250, player.PlayerMoney.Get.GetGameMoney());
+				Assert.Equal(256, player.PlayerMoney.Get.GetGameMoney());
 				Assert.Contains("MapHUD/experienceValue: \"50[9cffb3]/200[-]\"", game.Screen());
 			}
 		}
