@@ -482,6 +482,7 @@ namespace Host
 			Resources.RegisterBuiltPrefab("Objects/TrapDragon", Dragon);
 			Resources.RegisterBuiltPrefab("Objects/BarrelWithRedMana", RedManaBarrel);
 			Resources.RegisterBuiltPrefab("Objects/Cash", Cash);
+			Resources.RegisterBuiltPrefab("Objects/TutorialGesture", Gesture);
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
 			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
 			Resources.RegisterPathType("Locations/Items/Active/CinematicScenes/Tricks/Texures/", typeof(Texture2D));
@@ -828,6 +829,18 @@ namespace Host
 			item.AffectedByMagnet = true;
 			item.MinXZMagnetRadius = 1f;
 			item.ScoreCost = 10;
+		}
+
+		/// <summary>
+		/// The in-run tutorial's marker: the run slows down for the swipes its maze entry's value
+		/// names.
+		/// </summary>
+		private static void Gesture(GameObject marker)
+		{
+			AddScripts(marker, "BoxCollider", "TutorialGesture");
+			TutorialGesture gesture = marker.GetComponent<TutorialGesture>();
+			gesture.tutorialGestureType = TutorialGestureType.Swipe;
+			gesture.needSlowMotion = true;
 		}
 
 		/// <summary>

@@ -148,7 +148,11 @@ namespace Tests
 					&& InitMaze.LastInitMaze != null);
 				PlayerMotor runner = PlayerMotor.Get.GetComponent<PlayerMotor>();
 
-				TutorialGesture good = Gesture(game, runner, SwipeGesture.Up, SwipeGesture.Left);
+				// The intro level's own marker, met on the way: up, then left.
+				TutorialGesture good = null;
+				game.WaitFor(() => (good = Object.FindObjectOfType(typeof(TutorialGesture)) as TutorialGesture) != null, 900);
+				game.Frames(1);
+				Session.Touch(good, runner);
 				Assert.True(runner.isTutorial);
 				game.WaitFor(() => Time.timeScale == good.SlowMotionValue, 120);
 				game.Run("swipe up");

@@ -38,6 +38,8 @@ namespace Tests
 
 				game.Run("click btnGetReward");
 				Assert.Null(ExitLocationHUD.Get);
+				// The level's end is the in-run tutorial's last step.
+				Assert.Equal(-1, UserTutorialsStorage.Get.GetTutorial((int)player.TutorialNumber.HARD_TUTOR).Step);
 				// Paid when the reward lands on the map; 150 exp passes level 1's 100, so level 2
 				// comes with its 100 gold bonus; the 6 coins of the way add 6 gold.
 				game.WaitFor(() => player.PlayerMoney.Get.GetGameMoney() > 0, 600);
