@@ -244,6 +244,38 @@ namespace Tests
 			return MazeGenerator.Get.MazeElements.Find(e => e.MazeElementTypeString == type);
 		}
 
+		/// <summary>
+		/// The debug level dialog starts a level by location and level, as its panel's player types it.
+		/// </summary>
+		private static PlayerMotor StartByDialog(Session game, string input)
+		{
+			LoadLevelDialog.Show();
+			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			game.Run("input InputDialog/Input " + input);
+			game.Run("click BtnOk");
+			PlayerMotor runner = game.StartRun();
+			float z = runner.transform.position.z;
+			game.WaitFor(() => runner.transform.position.z > z + 5f, 300);
+			return runner;
+		}
+
+		[Fact]
+		public void TheDebugLevelDialogStartsTheHallsAndTheCavesLevelsAndTheyPlay()
+		{
+			Isolated.OnMap(LevelsByDialog);
+		}
+
+		private static void LevelsByDialog(Session game)
+		{
+			StartByDialog(game, "3,3");
+			Assert.NotNull(HallOf("HallCrossBar"));
+			Assert.NotNull(HallOf("HallCrossGate"));
+			Assert.NotNull(HallOf("HallCorner"));
+			PlayerMotor runner = StartByDialog(game, "2,2");
+			game.WaitFor(() => runner.PersecutorAI != null, 300);
+			Assert.IsType<GuardAIPersecutor>(runner.PersecutorAI);
+		}
+
 		[Fact]
 		public void TheHallsLevelBuildsItsCrossBarGateAndCornerHallsAndTheCornerTurnsTheRunner()
 		{
