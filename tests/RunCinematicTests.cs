@@ -238,34 +238,17 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A sword trap as its hall prefab holds it, just ahead of the runner: the swinging blade
-		/// ("hall_trap", its animation and the edge that kills) and the zone before it where the
-		/// runner must jump.
+		/// The game's trap hall just ahead of the runner: the swinging blade ("hall_trap", its
+		/// animation and the edge that kills) and the zone before it where the runner must jump.
 		/// </summary>
 		private static TrapSword SwordTrap(Session game, PlayerMotor runner)
 		{
-			GameObject hall = MazeGenerator.Get.MazeElements[0].go;
-			GameObject trapHall = new GameObject("TrapSwordHall");
-			trapHall.transform.parent = hall.transform;
-			GameObject blade = new GameObject("hall_trap");
-			blade.transform.parent = trapHall.transform;
-			AnimationClip swing = new AnimationClip();
-			swing.length = 1f;
-			blade.AddComponent<Animation>().AddClip(swing, "swing");
-			blade.GetComponent<Animation>().clip = swing;
-			GameObject edge = new GameObject("Edge");
-			edge.transform.parent = blade.transform;
-			edge.AddComponent<BoxCollider>();
-			edge.AddComponent<Dead>().deadType = 1;
-			GameObject zone = new GameObject("TrapSword");
-			zone.transform.parent = trapHall.transform;
-			TrapSword trap = zone.AddComponent<TrapSword>();
-			trap.type = ColliderType.Jump_middle;
-			trap.ColliderDirections = new List<int> { 0 };
+			GameObject trapHall = (GameObject)Object.Instantiate(Resources.Load("Halls/HallTraps"));
+			trapHall.transform.parent = MazeGenerator.Get.MazeElements[0].go.transform;
 			trapHall.transform.position = runner.transform.position - runner.transform.right * 3f;
 			trapHall.transform.rotation = runner.transform.rotation;
 			game.Frames(1);
-			return trap;
+			return trapHall.GetComponentInChildren<TrapSword>();
 		}
 
 		[Fact]

@@ -166,22 +166,18 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A rock trap as its hall prefab holds it: the rock pit with its animation and dust, and the
-		/// zone that drops the rocks on a runner heading this way.
+		/// The game's trap hall laid in the given maze hall, facing the runner's way: the rock pit
+		/// with its animation and dust, and the zone that drops the rocks.
 		/// </summary>
 		private static TrapRocks RockTrap(Session game, PlayerMotor runner, MazeElement hall)
 		{
-			GameObject pit = new GameObject("pitfall_S");
-			pit.transform.parent = hall.go.transform;
-			pit.AddComponent<Animation>();
-			GameObject dust = new GameObject("HitEffect_rock_top");
-			dust.transform.parent = pit.transform;
-			dust.AddComponent<ParticleSystem>();
-			GameObject zone = new GameObject("TrapRocks");
-			zone.transform.parent = hall.go.transform;
-			TrapRocks trap = zone.AddComponent<TrapRocks>();
-			trap.type = ColliderType.Jump_big;
-			trap.ColliderDirections = new List<int> { Normal(Heading(runner) - Heading(zone.transform)) };
+			GameObject traps = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Halls/HallTraps"));
+			traps.transform.parent = hall.go.transform;
+			traps.transform.rotation = runner.transform.rotation;
+			// The maze hall keeps its own maze trigger.
+			UnityEngine.Object.DestroyImmediate(traps.GetComponentInChildren<InitMaze>().gameObject);
+			traps.AddComponent<MazeElementTracker>().MElement = hall;
+			TrapRocks trap = traps.GetComponentInChildren<TrapRocks>();
 			trap.OnPoolActivate();
 			game.Frames(1);
 			return trap;
@@ -195,11 +191,12 @@ namespace Tests
 				MazeElement hall = MazeGenerator.Get.MazeElements[1];
 				Assert.False(hall.EnterOnce);
 				TrapRocks trap = RockTrap(game, runner, hall);
-				ParticleSystem dust = hall.go.transform.FindChild("pitfall_S").FindChild("HitEffect_rock_top").GetComponent<ParticleSystem>();
+				Transform pit = trap.transform.parent.FindChild("pitfall_S");
+				ParticleSystem dust = pit.FindChild("HitEffect_rock_top").GetComponent<ParticleSystem>();
 				Session.Touch(trap, runner);
 				Assert.True(runner.existColliderByType(ColliderType.Jump_big));
 				Assert.True(dust.isPlaying);
-				Assert.True(hall.go.transform.FindChild("pitfall_S").GetComponent<Animation>().IsPlaying("HitEffect_rock_top"));
+				Assert.True(pit.GetComponent<Animation>().IsPlaying("HitEffect_rock_top"));
 				Session.Touch(trap, runner, "OnTriggerExit");
 				Assert.False(runner.existColliderByType(ColliderType.Jump_big));
 
@@ -228,24 +225,17 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A dragon as a level object is placed: its prefab (the flame from above, and the flame
-		/// from below in its own holder) made live for its maze entry, as MazeObj.InitObj does.
+		/// The game's dragon prefab made live for a maze entry with these weights, as MazeObj.InitObj
+		/// does.
 		/// </summary>
 		private static TrapDragon PlaceDragon(MazeElement hall, params RunnerLevelBlockElementBehaviorData[] behaviors)
 		{
-			GameObject dragon = new GameObject("TrapDragon");
-			TrapDragon trap = dragon.AddComponent<TrapDragon>();
-			trap.TopObject = new GameObject("Top");
-			trap.TopObject.transform.parent = dragon.transform;
-			GameObject holder = new GameObject("BottomHolder");
-			holder.transform.parent = dragon.transform;
-			trap.BottomObject = new GameObject("Bottom");
-			trap.BottomObject.transform.parent = holder.transform;
+			GameObject dragon = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Objects/TrapDragon"));
 			MazeObj entry = new MazeObj(hall, "TrapDragon", hall.Position, 1);
 			entry.Behaviors = new List<RunnerLevelBlockElementBehaviorData>(behaviors);
 			dragon.AddComponent<MazeObjTracker>().MObj = entry;
 			dragon.BroadcastMessage("OnObjectActivate", SendMessageOptions.DontRequireReceiver);
-			return trap;
+			return dragon.GetComponent<TrapDragon>();
 		}
 
 		private static void Dragon()
