@@ -117,21 +117,15 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A coin of 10 score points at the runner, taken by its magnet.
+		/// The game's coin (10 score points) at the runner, taken by its magnet.
 		/// </summary>
 		public void TakeCoin()
 		{
-			GameObject container = new GameObject("Coin");
+			GameObject container = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Objects/Cash"));
 			container.transform.parent = GameManager.Get.Level.transform;
 			container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
-			GameObject coin = new GameObject("CoinItem");
-			coin.transform.parent = container.transform;
-			coin.transform.localPosition = Vector3.zero;
-			ScoreItem item = coin.AddComponent<ScoreItem>();
-			item.ForcedObjectId = UniversalBonusWave.COIN_ID;
-			item.ScoreCost = 10;
-			item.MinXZMagnetRadius = 1f;
-			WaitFor(() => container == null, 30);
+			container.GetComponentInChildren<ScoreItem>().ForcedObjectId = UniversalBonusWave.COIN_ID;
+			WaitFor(() => container == null || !container.activeSelf, 30);
 		}
 
 		/// <summary>
