@@ -1139,12 +1139,12 @@ namespace Host
 
 		/// <summary>
 		/// The tutorial overlay: the collider that takes the clicks around the spot, the arrow with
-		/// its tween and the fading background.
+		/// its tween and the fading background; a tap on it steps the tutorials that wait for one.
 		/// </summary>
 		private static void Tutorial(GameObject root)
 		{
 			TutorialHUD hud = root.GetComponent<TutorialHUD>();
-			AddScripts(root, "BoxCollider");
+			AddScripts(root, "BoxCollider", "TutorialClickController");
 			hud.TutorialArrow = Child(root, "TutorialArrow", "UISprite", "TweenPosition").GetComponent<UISprite>();
 			hud.Background = Child(root, "Background", "UIWidget", "TweenAlpha").GetComponent<UIWidget>();
 		}

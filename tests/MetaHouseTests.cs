@@ -218,10 +218,12 @@ namespace Tests
 		// ---- 35: PvP
 
 		/// <summary>
-		/// Opens the PvP rating from the map, giving the player a PvP name first.
+		/// Opens the PvP rating from the map, giving the player a PvP name first; the robbery
+		/// tutorial, which sends a first PvP straight into a robbery, is done.
 		/// </summary>
 		private static void OpenRating(Session game)
 		{
+			PlayerTutorials.Instance.ForceFinilizeTutorial(TutorialStorage.Get.GetTutorialData("pvp_robbery").Id);
 			game.Run("click BtnPVP");
 			game.WaitFor(() => EnterPvPNameWindow.Get != null);
 			game.Run("input InputName Tester");
@@ -234,6 +236,29 @@ namespace Tests
 			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
 			PlayerSkills.Get.SetSkill("STAR_MAX", stars);
 			PlayerSkills.Get.CurrentStars = stars;
+		}
+
+		[Fact]
+		public void FirstPvPIsARobberyWhoseTutorialPointsAtItsStart()
+		{
+			Isolated.OnMap(RobberyTutorial);
+		}
+
+		private static void RobberyTutorial(Session game)
+		{
+			// the map's first tutorial, the room's, is done
+			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 300);
+			ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+			GiveStars(30);
+			game.Run("click BtnPVP");
+			game.WaitFor(() => EnterPvPNameWindow.Get != null);
+			game.Run("input InputName Tester");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterPVPWindow.Get != null && ScreenManager.Get.tutorial.IsShow());
+			Assert.Contains("TutorialText: \"Start the robbery\"", game.Screen());
+			game.Run("click BtnStart");
+			Assert.False(ScreenManager.Get.tutorial.IsShow());
+			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("pvp_robbery"));
 		}
 
 		[Fact]
