@@ -259,6 +259,8 @@ namespace Tests
 			game.Run("click BtnStart");
 			Assert.False(ScreenManager.Get.tutorial.IsShow());
 			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("pvp_robbery"));
+			// the tutorial's robbery runs the level its fake house names
+			game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
 		}
 
 		[Fact]
