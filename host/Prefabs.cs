@@ -286,6 +286,7 @@ namespace Host
 				window.tabs.tabs[i].tabName = label;
 			}
 			window.upgradeButton = (UISprite)Button(prefab, "BtnUpgradeFloor", window, "OnUpgradeFloorClick", out window.upgradeBtnLabel);
+			window.upgradeButtonArea = window.upgradeButton;
 			window.CloseButton = (UISprite)Button(prefab, "BtnClose", window, "OnExitClick", out label);
 			Button(prefab, "BtnEnterHome", window, "OnEnterHomeClick", out window.btnEnterHomeButtonLabel);
 			window.picker = Child(prefab, "Picker", "HomeScrollPicker").GetComponent<HomeScrollPicker>();
@@ -303,6 +304,7 @@ namespace Host
 					item.btnBuyNormal = (UISprite)Button(item.gameObject, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
 					item.btnUnlock = (UISprite)Button(item.gameObject, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.btnUpgrade = (UISprite)Button(item.gameObject, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
+					item.btnUpgradeArea = item.btnUpgrade;
 					container.items.Add(item);
 				}
 			}
