@@ -1528,6 +1528,10 @@ namespace Host
 			hud.backgroundTouchCatcher = Child(frame.gameObject, "backgroundTouchCatcher", "UIWidget", "BoxCollider", "EnterLocationBackgroundTouchCatcher").GetComponent<EnterLocationBackgroundTouchCatcher>();
 			hud.backgroundTouchCatcher.enterLocationHUD = hud;
 			hud.whitePlayAnimation = Child(frame.gameObject, "WhitePlayAnimation", "UISprite", "UIPlayTween").GetComponent<UIPlayTween>();
+			// the swipe between the panels: its tween's end switches the scrolls
+			hud.spritePlayAnimation = Child(frame.gameObject, "SpritePlayAnimation", "UISprite", "TweenAlpha", "UIPlayTween").GetComponent<UIPlayTween>();
+			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.3f;
+			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
 			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };
