@@ -1451,6 +1451,8 @@ namespace Host
 			shop.storeItem = StoreCard(root);
 			shop.buyAllAndChangeButtonObject = Button(root, "BtnBuyAll", shop, "BuyAllAndCharge", out shop.buyAll);
 			shop.changeButtonObject = Button(root, "BtnCharge", shop, "ChangeCollectionNow", out shop.changeButtonLabel);
+			UILabel label;
+			Button(root, "BtnClose", shop, "Hide", out label);
 		}
 
 		/// <summary>
