@@ -1280,6 +1280,7 @@ namespace Host
 				GameObject tab = Button(window.tabs.gameObject, "Tab" + (i + 1), window, handlers[i], out name).gameObject;
 				window.tabs.tabs[i] = (EquipmentTab)Scenes.Add(tab, "EquipmentTab");
 				window.tabs.tabs[i].tabName = name;
+				Child(tab, "TabIcon", "UISprite");
 			}
 			window.picker = Child(root, "Picker", "EquipScrollPicker").GetComponent<EquipScrollPicker>();
 			window.picker.scrollView = Child(window.picker.gameObject, "ScrollView", "UIScrollView", "RSScrollView").GetComponent<RSScrollView>();
