@@ -286,6 +286,7 @@ namespace Host
 				window.tabs.tabs[i].tabName = label;
 			}
 			window.upgradeButton = (UISprite)Button(prefab, "BtnUpgradeFloor", window, "OnUpgradeFloorClick", out window.upgradeBtnLabel);
+			window.upgradeButtonArea = window.upgradeButton;
 			window.CloseButton = (UISprite)Button(prefab, "BtnClose", window, "OnExitClick", out label);
 			Button(prefab, "BtnEnterHome", window, "OnEnterHomeClick", out window.btnEnterHomeButtonLabel);
 			window.picker = Child(prefab, "Picker", "HomeScrollPicker").GetComponent<HomeScrollPicker>();
@@ -303,6 +304,7 @@ namespace Host
 					item.btnBuyNormal = (UISprite)Button(item.gameObject, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
 					item.btnUnlock = (UISprite)Button(item.gameObject, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.btnUpgrade = (UISprite)Button(item.gameObject, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
+					item.btnUpgradeArea = item.btnUpgrade;
 					container.items.Add(item);
 				}
 			}
@@ -1139,12 +1141,12 @@ namespace Host
 
 		/// <summary>
 		/// The tutorial overlay: the collider that takes the clicks around the spot, the arrow with
-		/// its tween and the fading background.
+		/// its tween and the fading background; a tap on it steps the tutorials that wait for one.
 		/// </summary>
 		private static void Tutorial(GameObject root)
 		{
 			TutorialHUD hud = root.GetComponent<TutorialHUD>();
-			AddScripts(root, "BoxCollider");
+			AddScripts(root, "BoxCollider", "TutorialClickController");
 			hud.TutorialArrow = Child(root, "TutorialArrow", "UISprite", "TweenPosition").GetComponent<UISprite>();
 			hud.Background = Child(root, "Background", "UIWidget", "TweenAlpha").GetComponent<UIWidget>();
 		}
@@ -1278,6 +1280,7 @@ namespace Host
 				GameObject tab = Button(window.tabs.gameObject, "Tab" + (i + 1), window, handlers[i], out name).gameObject;
 				window.tabs.tabs[i] = (EquipmentTab)Scenes.Add(tab, "EquipmentTab");
 				window.tabs.tabs[i].tabName = name;
+				Child(tab, "TabIcon", "UISprite");
 			}
 			window.picker = Child(root, "Picker", "EquipScrollPicker").GetComponent<EquipScrollPicker>();
 			window.picker.scrollView = Child(window.picker.gameObject, "ScrollView", "UIScrollView", "RSScrollView").GetComponent<RSScrollView>();
@@ -1449,6 +1452,8 @@ namespace Host
 			shop.storeItem = StoreCard(root);
 			shop.buyAllAndChangeButtonObject = Button(root, "BtnBuyAll", shop, "BuyAllAndCharge", out shop.buyAll);
 			shop.changeButtonObject = Button(root, "BtnCharge", shop, "ChangeCollectionNow", out shop.changeButtonLabel);
+			UILabel label;
+			Button(root, "BtnClose", shop, "Hide", out label);
 		}
 
 		/// <summary>
@@ -1526,6 +1531,10 @@ namespace Host
 			hud.backgroundTouchCatcher = Child(frame.gameObject, "backgroundTouchCatcher", "UIWidget", "BoxCollider", "EnterLocationBackgroundTouchCatcher").GetComponent<EnterLocationBackgroundTouchCatcher>();
 			hud.backgroundTouchCatcher.enterLocationHUD = hud;
 			hud.whitePlayAnimation = Child(frame.gameObject, "WhitePlayAnimation", "UISprite", "UIPlayTween").GetComponent<UIPlayTween>();
+			// the swipe between the panels: its tween's end switches the scrolls
+			hud.spritePlayAnimation = Child(frame.gameObject, "SpritePlayAnimation", "UISprite", "TweenAlpha", "UIPlayTween").GetComponent<UIPlayTween>();
+			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.3f;
+			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
 			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };
