@@ -24,7 +24,9 @@ namespace Tests
 			{
 				game.StartIntroRun();
 				Assert.True(PlayerMetaQuest.Get.IsMetaQuestActive(1));
-				game.FinishIntroRun();
+				game.WaitFor(() => GameObject.Find("FinalGate") != null);
+				game.Run("reach FinalGate");
+				game.TakeReward();
 				Assert.Equal(MetaQuestState.Complete, PlayerMetaQuest.Get.GetMetaQuestState(1));
 
 				game.Frames(300);

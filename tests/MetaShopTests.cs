@@ -287,15 +287,9 @@ namespace Tests
 			game.Run("click BtnPlay");
 			game.StartRun();
 			game.Run("click BtnContinue");
-			HallFinalGateOpen gate = null;
-			game.WaitFor(() => (gate = Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen) != null);
-			Session.Touch(gate, PlayerMotor.Get.GetComponent<PlayerMotor>());
-			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
-			game.Run("click backgroundTouchCatcher");
-			game.Frames(40);
-			game.Run("click backgroundTouchCatcher");
-			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
-			game.Run("click btnGetReward");
+			game.WaitFor(() => GameObject.Find("FinalGate") != null);
+			game.Run("reach FinalGate");
+			game.TakeReward();
 			game.WaitFor(() => PlayerInventory.Get.ItemCount(614) == 1, 600);
 		}
 

@@ -9,25 +9,6 @@ namespace Tests
 	/// </summary>
 	public class RunExtraTests
 	{
-		/// <summary>
-		/// The intro run ended through its final gate (the contact the engine stand-in does not
-		/// make) and its results closed, back on the map.
-		/// </summary>
-		private static void FinishIntroRun(Session game)
-		{
-			game.StartIntroRun();
-			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
-			part.transform.parent = GameManager.Get.Level.transform;
-			game.Frames(1);
-			part.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
-			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
-			game.Run("click backgroundTouchCatcher");
-			game.Frames(40);
-			game.Run("click backgroundTouchCatcher");
-			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
-			game.Run("click btnGetReward");
-		}
-
 		[Fact]
 		public void TheStoryDialogOfAFinishedQuestShowsOnTheMapAndTapsCloseIt()
 		{
@@ -38,7 +19,9 @@ namespace Tests
 		{
 			using (Session game = new Session())
 			{
-				FinishIntroRun(game);
+				game.StartIntroRun();
+				game.EnterFinalGate();
+				game.TakeReward();
 				game.WaitFor(() => Dialog2D.Get != null);
 				string screen = game.Screen();
 				Assert.Contains("Dialog2D/speechBubble/speechText: \"You found the way out of the forest.\"", screen);

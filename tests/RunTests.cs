@@ -175,7 +175,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ARatRunsAtTheRunnerIsAttackedBySwipeAndBites()
+		public void ARatTheRunnerMeetsBitesAndIsKilledByTheSwipedAttack()
 		{
 			Isolated.Run(RatFight);
 		}
@@ -192,46 +192,20 @@ namespace Tests
 				BaseEnemyMotor ratMotor = rat.GetComponent<BaseEnemyMotor>();
 				game.WaitFor(() => ratMotor.State == BaseEnemyMotor.RunState && rat.transform.position.z < 159f, 300);
 
-				runner.GetComponentInChildren<CheckForNearEnemies>().gameObject.SendMessage("OnTriggerEnter", rat.GetComponent<CharacterController>());
+				// The contact reaches the runner's checkers too: the rat is their target.
+				game.Run("enter Rat");
 				Assert.Same(rat, runner.TargetForAttack);
+				Assert.Contains(rat.GetComponent<BaseEnemyAI>(), runner.Enemies);
 				Assert.Equal(PlayerInput.APPLY_ATTACK, PlayerInput.ApplyMode);
-				game.Run("swipe up");
-				game.WaitFor(() => runner.damageForwardEnemy.NeedKill == rat, 300);
 
 				Damage bite = rat.GetComponentInChildren<Damage>();
 				int hitPoints = player.PlayerLevelInfo.Get.HitPoints;
 				bite.DamageValue = 5;
 				Session.Touch(bite, runner);
 				Assert.Equal(hitPoints - 5, player.PlayerLevelInfo.Get.HitPoints);
-			}
-		}
 
-		/// <summary>
-		/// The runner meets the rat (a contact both sides see) and the swiped attack kills it.
-		/// </summary>
-		[Fact]
-		public void ARatTheRunnerMeetsIsKilledByTheSwipedAttack()
-		{
-			Isolated.Run(RatKill);
-		}
-
-		private static void RatKill()
-		{
-			using (Session game = new Session())
-			{
-				PlayerMotor runner = game.StartRun();
-				MazeElement hall = MazeGenerator.Get.MazeElements[4];
-				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
-				GameObject rat = hall.ObjList[0].go;
-				BaseEnemyAI ai = rat.GetComponent<BaseEnemyAI>();
-				game.WaitFor(() => rat.GetComponent<BaseEnemyMotor>().State == BaseEnemyMotor.RunState && rat.transform.position.z < 159f, 300);
-				Assert.Same(rat, Host.Commands.Find("Rat"));
-				// The contact reaches the runner's checkers too: the rat is their target.
-				game.Run("enter Rat");
-				Assert.Same(rat, runner.TargetForAttack);
-				Assert.Contains(ai, runner.Enemies);
 				game.Run("swipe up");
-				game.WaitFor(() => ai.Life <= 0, 100);
+				game.WaitFor(() => rat.GetComponent<BaseEnemyAI>().Life <= 0, 100);
 			}
 		}
 

@@ -200,12 +200,10 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The intro run ended at its final gate, through its results to the reward taken.
+		/// The run's results, from their first tap to the reward taken.
 		/// </summary>
-		public void FinishIntroRun()
+		public void TakeReward()
 		{
-			WaitFor(() => GameObject.Find("FinalGate") != null);
-			Run("reach FinalGate");
 			WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
 			Run("click backgroundTouchCatcher");
 			Frames(40);
