@@ -220,10 +220,6 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The active object with that name or path ("Window/Panel/Button"); a button may also be
-		/// named by its label's text.
-		/// </summary>
-		/// <summary>
 		/// A window that is shown but not the active one lies under the fader, which takes its taps.
 		/// </summary>
 		private static GameObject Uncovered(GameObject target)
@@ -237,6 +233,10 @@ namespace Host
 			return target;
 		}
 
+		/// <summary>
+		/// The active object with that name or path ("Window/Panel/Button"); a button may also be
+		/// named by its label's text.
+		/// </summary>
 		public static GameObject Find(string name)
 		{
 			GameObject byLabel = null;
