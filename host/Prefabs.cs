@@ -872,11 +872,14 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The barrel of red mana: the obstacle, and the zone before it where a roll breaks it.
+		/// The barrel of red mana: the obstacle that a roll in the zone before it breaks, giving
+		/// its mana, and that hurts the runner otherwise.
 		/// </summary>
 		private static void RedManaBarrel(GameObject barrel)
 		{
-			Child(barrel, "ColliderDamage", "BoxCollider", "AudioPointer", "Damage");
+			DamageExplosionCollectRedMana obstacle = Child(barrel, "ColliderDamage", "BoxCollider", "MeshRenderer", "AudioPointer", "DamageExplosionCollectRedMana").GetComponent<DamageExplosionCollectRedMana>();
+			obstacle.explosion = Resources.Load("Effects/Explosion");
+			obstacle.RedMana = 1;
 			HallZone(barrel, "BarrelWithRedMana", ColliderType.CanAttackBarrel);
 		}
 
