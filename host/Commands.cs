@@ -90,6 +90,11 @@ namespace Host
 					PlayerMotor.Get.GetComponent<Animator>().CrossFade(Rest(words), 0.2f);
 					GameHost.RunFrame();
 					break;
+				case "curve":
+					string[] curve = Rest(words).Split(' ');
+					Find(curve[0]).GetComponentInChildren<Animator>().SetFloat(curve[1], Number(curve[2]));
+					GameHost.RunFrame();
+					break;
 				case "screen":
 					Console.Write(Screen());
 					break;

@@ -12,7 +12,7 @@ namespace Host
 	{
 		private const string Help =
 			"commands: frames N | wait SECONDS | click NAME | press NAME | drag NAME DX DY | key KEYCODE | back"
-			+ " | swipe left|right|up|down | tap X Y | tap NAME [WIDGET] | axis NAME VALUE | input NAME TEXT | reach NAME | enter NAME | leave NAME | state NAME | screen | tree | help | quit";
+			+ " | swipe left|right|up|down | tap X Y | tap NAME [WIDGET] | axis NAME VALUE | input NAME TEXT | reach NAME | enter NAME | leave NAME | state NAME | curve NAME PARAMETER VALUE | screen | tree | help | quit";
 
 		public static int Main(string[] args)
 		{
