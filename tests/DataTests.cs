@@ -149,7 +149,7 @@ namespace Tests
 					Assert.DoesNotContain(item, offered);
 				}
 				Assert.Contains(ArtikulsStorage.Get.artikul(158), offered);
-				Assert.Contains(ArtikulsStorage.Get.artikul(23), offered);
+				Assert.Contains(ArtikulsStorage.Get.artikul(11), offered);
 			}
 		}
 
@@ -183,7 +183,7 @@ namespace Tests
 			{
 				ArtikulData sword = ArtikulsStorage.Get.artikul(157);
 				ArtikulData armour = ArtikulsStorage.Get.artikul(143);
-				ArtikulData potion = ArtikulsStorage.Get.artikul(23);
+				ArtikulData potion = ArtikulsStorage.Get.artikul(11);
 				SkillIndex bySkill = new SkillIndex();
 				bySkill.AddObject(sword);
 				bySkill.AddObject(armour);

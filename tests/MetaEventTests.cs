@@ -35,17 +35,17 @@ namespace Tests
 			game.Run("click BtnShop");
 			game.WaitFor(() => ShopInventoryWindow.Get != null);
 			game.Run("click Tab3");
-			ShopInventoryItem card = ShopCard(23);
+			ShopInventoryItem card = ShopCard(11);
 			Assert.False(card.countSprite.gameObject.activeSelf);
 
-			PlayerInventory.Get.CreateArtikul(23, 2);
+			PlayerInventory.Get.CreateArtikul(11, 2);
 			Assert.True(card.countSprite.gameObject.activeSelf);
 			Assert.Equal("2", card.countLabel.text);
 			Assert.True(card.applyButton.gameObject.activeSelf);
 
-			PlayerInventory.Get.RemoveArtikul(23, 1);
+			PlayerInventory.Get.RemoveArtikul(11, 1);
 			Assert.Equal("1", card.countLabel.text);
-			PlayerInventory.Get.RemoveArtikul(23, 1);
+			PlayerInventory.Get.RemoveArtikul(11, 1);
 			Assert.False(card.countSprite.gameObject.activeSelf);
 			Assert.True(card.buyButton.gameObject.activeSelf);
 		}
@@ -69,7 +69,7 @@ namespace Tests
 			Assert.Equal("[b32304]0[-]", potion.itemRoundTitle.text);
 			Assert.True(potion.buttonBuy.gameObject.activeSelf);
 			game.Run("click MiniShop/Scroller/Grid/000/BtnBuy");
-			game.WaitFor(() => PlayerInventory.Get.ItemCount(23) == 1);
+			game.WaitFor(() => PlayerInventory.Get.ItemCount(11) == 1);
 			Assert.Equal("1", potion.itemRoundTitle.text);
 			Assert.Equal(70, PlayerMoney.Get.GetGameMoney());
 			Assert.False(potion.buttonBuy.gameObject.activeSelf);
@@ -100,7 +100,7 @@ namespace Tests
 
 			PlayerSkills.Get.SetSkill("ENERGY", 4);
 			Assert.Equal(10, needs.needList[0].haveCount);
-			PlayerInventory.Get.CreateArtikul(23, 1);
+			PlayerInventory.Get.CreateArtikul(11, 1);
 			Assert.Equal(4, needs.needList[0].haveCount);
 			Assert.NotEqual(EnterLocationHUD.EnterLocationStates.LOAD, EnterLocationHUD.Get.State);
 		}

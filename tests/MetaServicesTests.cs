@@ -199,7 +199,7 @@ namespace Tests
 			DiscountWindow.Get.OnBuyClick();
 			game.Frames(5);
 			Assert.Equal(1, PlayerInventory.Get.ItemCount(158));
-			Assert.Equal(1, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(11));
 			Assert.Equal(0, PlayerMoney.Get.GetGameMoney());
 			Assert.False(PlayerDiscounts.ArtikulHasActiveDiscounts(158));
 		}

@@ -50,16 +50,16 @@ namespace Tests
 			OpenShopTab(game, 3);
 			Assert.Contains("Name: \"Energy potion\"", game.Screen());
 
-			game.Run("click " + Card(23, "BtnBuy"));
+			game.Run("click " + Card(11, "BtnBuy"));
 			Assert.Equal(70, PlayerMoney.Get.GetGameMoney());
 			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
-			Assert.Equal(1, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(11));
 			Assert.Equal("70", ShopInventoryWindow.Get.goldValue.text);
 
 			PlayerSkills.Get.SetSkill("ENERGY", 2);
-			game.Run("click " + Card(23, "BtnApply"));
+			game.Run("click " + Card(11, "BtnApply"));
 			Assert.Equal(7, PlayerSkills.Get.getSkill("ENERGY"));
-			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(11));
 		}
 
 		/// <summary>
@@ -76,11 +76,11 @@ namespace Tests
 		{
 			PlayerMoney.Get.AddGameMoney(20);
 			OpenShopTab(game, 3);
-			game.Run("click " + Card(23, "BtnBuy"));
+			game.Run("click " + Card(11, "BtnBuy"));
 			Assert.True(WindowManager.Get.activeWindow is MiniBankWindow);
 			game.Run("click MiniBankWindow/BtnClose");
 			Assert.Equal(20, PlayerMoney.Get.GetGameMoney());
-			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(11));
 
 			game.Run("click " + Card(21, "BtnBuy"));
 			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
@@ -409,11 +409,11 @@ namespace Tests
 			Assert.Contains("Grid/000/Name: \"Energy potion\"", game.Screen());
 
 			game.Run("click MiniShop/Scroller/Grid/000/BtnBuy");
-			game.WaitFor(() => PlayerInventory.Get.ItemCount(23) == 1);
+			game.WaitFor(() => PlayerInventory.Get.ItemCount(11) == 1);
 			Assert.Equal(70, PlayerMoney.Get.GetGameMoney());
 			game.Run("click MiniShop/Scroller/Grid/000/BtnApply");
 			Assert.Equal(7, PlayerSkills.Get.getSkill("ENERGY"));
-			Assert.Equal(0, PlayerInventory.Get.ItemCount(23));
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(11));
 		}
 	}
 }
