@@ -945,6 +945,7 @@ public class EnterLocationHUD : BaseWindow2
 		if (start)
 		{
 			PlayerQuest.Instance.PickUpNeedMana(_questId, _locationId);
+			PlayerLocation.instance.PickUpEnterLocationNeeds(_locationId);
 		}
 	}
 

@@ -106,11 +106,54 @@ namespace player
 		}
 
 		/// <summary>
-		/// Event-limited locations allow one try; the rest can always be entered unless time locked.
+		/// A location is entered unless time locked or short of its enter needs; too little energy
+		/// opens the energy shop.
 		/// </summary>
 		public bool CheckStartLocation(int locationId, bool showWindow)
 		{
-			return !IsLocationLockedByTime(locationId);
+			if (IsLocationLockedByTime(locationId))
+			{
+				return false;
+			}
+
+			List<Need> needs = LocationsStorage.Get.getLocation(locationId).EnterLocationNeeds;
+
+			for (int i = 0; i < needs.Count; i++)
+			{
+				if (needs[i].Sid == "ENERGY" && PlayerSkills.Get.Energy < needs[i].Value)
+				{
+					MiniShop.Show(2);
+					return false;
+				}
+
+				if (needs[i].Type == Need.NeedsType.NeedArtikul && !Need.CheckNeed(needs[i].Type, needs[i].Id, needs[i].Value))
+				{
+					return false;
+				}
+			}
+
+			return true;
+		}
+
+		/// <summary>
+		/// Takes the enter needs of a started location: its energy and items.
+		/// </summary>
+		public void PickUpEnterLocationNeeds(int locationId)
+		{
+			List<Need> needs = LocationsStorage.Get.getLocation(locationId).EnterLocationNeeds;
+
+			for (int i = 0; i < needs.Count; i++)
+			{
+				if (needs[i].Sid == "ENERGY")
+				{
+					PlayerSkills.Get.Energy -= needs[i].Value;
+					LevelState.EnergyEnterLevel = needs[i].Value;
+				}
+				else if (needs[i].Type == Need.NeedsType.NeedArtikul)
+				{
+					PlayerInventory.Get.RemoveArtikul(needs[i].Id, needs[i].Value);
+				}
+			}
 		}
 
 		public void CancelLocation()
