@@ -578,8 +578,7 @@ public sealed partial class GameServer
 			data.AssociativeArray["last_request_id"] = player.lastRequestId;
 			data.AssociativeArray["udid_change"] = udidChange;
 			data.AssociativeArray["backup_restore"] = backupRestore;
-			if (player.flags != 0)
-				data.AssociativeArray["flags"] = player.flags;
+			data.AssociativeArray["flags"] = player.flags;
 			Amf3Array settings = new Amf3Array();
 			settings.AssociativeArray["MOBILE_PROFILE_SAVE_TIMEOUT"] = 15 * 60;
 			settings.AssociativeArray["SN_REG_GEMS"] = 0;

@@ -212,6 +212,10 @@ public sealed partial class GameServer
 					if (evnt == null)
 						return "no event";
 					player.events.Add(evnt);
+					// A cheat the client reports (event 1) blocks the player: a time cheat from the
+					// social panels (flag 4), any other fully (flag 8).
+					if (Int(evnt, "event_id") == 1)
+						player.flags |= Str(evnt, "value1") == "1" ? 4 : 8;
 					int level = Int(evnt, "level");
 					if (level > 0)
 						player.level = level;
