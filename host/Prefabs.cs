@@ -243,7 +243,7 @@ namespace Host
 
 		/// <summary>
 		/// The holiday event window: the event card with three step slots (buy and find buttons),
-		/// three reward slots and the take-reward button, and the hero picture.
+		/// three reward slots and the take-reward button, the hero picture and the close button.
 		/// </summary>
 		private static void HolidayEvent(GameObject prefab)
 		{
@@ -265,6 +265,8 @@ namespace Host
 				slot.rewardSlots[i].gameObject.SetActive(false);
 			}
 			slot.slotReward = (UISprite)Button(slot.gameObject, "BtnTakeReward", slot, "OnRewardClick", out slot.buttonRewardLabel);
+			UILabel label;
+			Button(prefab, "BtnClose", window, "Hide", out label);
 		}
 
 		/// <summary>

@@ -203,6 +203,9 @@ namespace evbenia
 			// The user loads first: a cheat found while loading another table blocks that user.
 			if (userStorages.Remove(UserStorage.Get))
 				userStorages.Insert(0, UserStorage.Get);
+			// The content groups load last: loading closes their rows in the other tables.
+			if (deployStorages.Remove(ContentGroupStorage.Get))
+				deployStorages.Add(ContentGroupStorage.Get);
 			_totalStorageForLoadCount = deployStorages.Count + userStorages.Count;
 
 			for (int i = 0; i < deployStorages.Count; ++i)

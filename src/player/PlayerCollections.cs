@@ -135,6 +135,8 @@ public class PlayerCollections
 		EventManager.Get.FireEvent(EngineEvent.SET_CHARGED, _eventData);
 		EventManager.Get.FireEvent(EngineEvent.SELL_ARTIFACT,_eventData);	
 		EventManager.Get.FireEvent(EngineEvent.COLLECTION_CHARGED, _eventData);
+		EventManager.Get.FireEvent(EngineEvent.COLLECTIONS_UPDATE, _eventData);
+		EventManager.Get.FireEvent(EngineEvent.GAME_COLLECTIONS_PROGRESS_HAS_CHANGED, _eventData);
 		EventManager.Get.CommitSyncEvents();	
 	}
 		
