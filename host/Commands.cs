@@ -153,6 +153,11 @@ namespace Host
 		/// </summary>
 		private static void Contact(GameObject reached, string message)
 		{
+			// An object with no collider of its own is reached at the first one under it.
+			if (reached.collider == null)
+			{
+				reached = reached.GetComponentInChildren<Collider>().gameObject;
+			}
 			foreach (Collider runner in PlayerMotor.Get.GetComponentsInChildren<Collider>())
 			{
 				reached.SendMessage(message, runner, SendMessageOptions.DontRequireReceiver);

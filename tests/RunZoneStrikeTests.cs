@@ -27,7 +27,7 @@ namespace Tests
 			game.Run("enter BarrelWithRedMana/BarrelWithRedMana");
 			game.Run("swipe down");
 			game.Run("leave BarrelWithRedMana/BarrelWithRedMana");
-			game.Run("reach BarrelWithRedMana/ColliderDamage");
+			game.Run("reach BarrelWithRedMana");
 			Assert.Equal(hitPoints, player.PlayerLevelInfo.Get.HitPoints);
 			Assert.Equal(1, runner.RedMana);
 		}

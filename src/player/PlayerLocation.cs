@@ -136,11 +136,11 @@ namespace player
 		}
 
 		/// <summary>
-		/// Takes the enter needs of a started location: its energy and items.
+		/// Takes what a started location costs (its escape needs): the energy and the base items.
 		/// </summary>
 		public void PickUpEnterLocationNeeds(int locationId)
 		{
-			List<Need> needs = LocationsStorage.Get.getLocation(locationId).EnterLocationNeeds;
+			List<Need> needs = LocationsStorage.Get.getLocation(locationId).EscapeLocationNeeds;
 
 			for (int i = 0; i < needs.Count; i++)
 			{
