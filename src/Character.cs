@@ -408,14 +408,12 @@ public class DropManager
 	//callend on every drop animation complete
 	private void onDropAnimationComplete(object cnt)
 	{
-        // The pending result is applied only when this counter exactly equals the current number
-        // of HUD drop items. startAnimationDrop resets the counter to 0 before any animation
-        // starts.
+        // The pending result is applied only when this counter exactly equals the number of packs
+        // of the drop; the HUD's items leave its list as each ends its flight, before the last one
+        // lands. startAnimationDrop resets the counter to 0 before any animation starts.
         _dropCnt++;
-
-        MapHUD mapHUD = MapHUD.Get;
 		
-		if(mapHUD.drop.items.Count == _dropCnt)
+		if(currentDrop.Count == _dropCnt)
 		{
 			isPlaying = false;
             // The result is cleared after applying, so it cannot be applied twice.

@@ -1,0 +1,38 @@
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// A run's reward that flies to the map in many packs.
+	/// </summary>
+	public class RunRewardLossTests
+	{
+		/// <summary>
+		/// A run whose reward flies as sixteen packs (its gold, experience, trophies and the amulet
+		/// parts picked up on the way) is paid once its last pack lands, though the first packs have
+		/// ended their flight by then; and it is paid once.
+		/// </summary>
+		[Fact]
+		public void ARunRewardOfSixteenPacksIsPaidOnce()
+		{
+			Isolated.Run(SixteenPacks);
+		}
+
+		private static void SixteenPacks()
+		{
+			using (Session game = new Session())
+			{
+				game.StartIntroRun();
+				// Five amulet parts picked up, as the level's drop items keep them.
+				RunModeBonusManager.Get.SaveArtikul(600, 5);
+				game.EnterFinalGate();
+				game.TakeReward();
+				game.WaitFor(() => player.PlayerMoney.Get.GetGameMoney() > 0, 600);
+				game.Frames(300);
+				Assert.Equal(250, player.PlayerMoney.Get.GetGameMoney());
+				Assert.Equal(150, player.PlayerSkills.Get.getSkill("EXP"));
+				Assert.Equal(5, player.PlayerInventory.Get.ItemCount(600));
+			}
+		}
+	}
+}
