@@ -1,9 +1,10 @@
+using UnityEngine;
 using Xunit;
 
 namespace Tests
 {
 	/// <summary>
-	/// A run's reward that flies to the map in many packs.
+	/// A run's reward that flies to the map in many packs, and the score of a plain enemy.
 	/// </summary>
 	public class RunRewardLossTests
 	{
@@ -32,6 +33,32 @@ namespace Tests
 				Assert.Equal(250, player.PlayerMoney.Get.GetGameMoney());
 				Assert.Equal(150, player.PlayerSkills.Get.getSkill("EXP"));
 				Assert.Equal(5, player.PlayerInventory.Get.ItemCount(600));
+			}
+		}
+
+		/// <summary>
+		/// A rat, a plain enemy, killed by the swiped sword attack scores its points.
+		/// </summary>
+		[Fact]
+		public void ARatKilledByTheSwordScores()
+		{
+			Isolated.Run(RatKill);
+		}
+
+		private static void RatKill()
+		{
+			using (Session game = new Session())
+			{
+				game.StartRun();
+				// The second block's halls hold a rat each.
+				MazeElement hall = MazeGenerator.Get.MazeElements[4];
+				game.WaitFor(() => hall.ObjList[0].go != null, 1500);
+				GameObject rat = hall.ObjList[0].go;
+				game.WaitFor(() => rat.GetComponent<BaseEnemyMotor>().State == BaseEnemyMotor.RunState && rat.transform.position.z < 159f, 300);
+				game.Run("enter Rat");
+				game.Run("swipe up");
+				game.WaitFor(() => rat.GetComponent<BaseEnemyAI>().Life <= 0, 100);
+				Assert.Equal(EnemiesStorage.Get.GetEnemiesDataById(1).score, player.PlayerLevelInfo.Get.GetDetailedScore()[player.PlayerLevelInfo.ScoreSource.ENEMY]);
 			}
 		}
 	}
