@@ -301,10 +301,22 @@ namespace Host
 				{
 					HomeScrollItem item = Child(container.gameObject, "Card" + (i + 1), "UIWidget", "HomeScrollItem").GetComponent<HomeScrollItem>();
 					item.homeWindow = window;
-					item.btnBuyNormal = (UISprite)Button(item.gameObject, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
-					item.btnUnlock = (UISprite)Button(item.gameObject, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
-					item.btnUpgrade = (UISprite)Button(item.gameObject, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
+					GameObject face = Child(item.gameObject, "Face", "UIWidget");
+					item.slotNotEmpty = face.GetComponent<UIWidget>();
+					item.slotBack = Child(item.gameObject, "Back", "UIWidget").GetComponent<UIWidget>();
+					item.btnBuyNormal = (UISprite)Button(face, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
+					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
+					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUpgradeArea = item.btnUpgrade;
+					// the card's other parts on its face, or on its back for the back side's own
+					EngineLoop.FillSerializedFields(item.gameObject);
+					foreach (Transform part in item.GetComponentsInChildren<Transform>(true))
+					{
+						if (part.parent == item.transform && part.name != "slotEmpty" && part != face.transform && part != item.slotBack.transform)
+						{
+							part.parent = part.name.EndsWith("Back") ? item.slotBack.transform : face.transform;
+						}
+					}
 					container.items.Add(item);
 				}
 			}

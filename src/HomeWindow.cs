@@ -592,6 +592,7 @@ public class HomeWindow : BaseWindow2
 	#endregion	
 
 	public void ShowUpgradePanel(HouseCardData houseCardData, HomeScrollItem target) {
+		ShowCardInfoPanel(houseCardData.id, target);
 	}
 
 	public void OnSafetyPanelClick() {

@@ -143,7 +143,7 @@ namespace Tests
 			Assert.Equal(0, Me(game).floors[4]);
 			Assert.Equal(0, Me(game).cards[10]);
 			Assert.Equal(4, UserHouseFloorStorage.Get.ObjectAt(0).floorId);
-			game.Run("click Home/Picker/Row1/Card2/BtnBuy");
+			game.Run("click Home/Picker/Row1/Card2/Face/BtnBuy");
 			game.WaitFor(() => UserHouseCardStorage.Get.GetHouseCardDataByCardId(11) != null);
 			Assert.Equal(0, Me(game).cards[11]);
 			Assert.Equal(gold - 50, PlayerMoney.Get.GetGameMoney());
@@ -176,7 +176,7 @@ namespace Tests
 		private static void CardBuyTooPoor(Session game)
 		{
 			game.OpenHome(10);
-			game.Run("click Home/Picker/Row1/Card2/BtnBuy");
+			game.Run("click Home/Picker/Row1/Card2/Face/BtnBuy");
 			game.Frames(60);
 			Assert.False(Me(game).cards.ContainsKey(11));
 			Assert.Null(UserHouseCardStorage.Get.GetHouseCardDataByCardId(11));
