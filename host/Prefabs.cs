@@ -632,7 +632,7 @@ namespace Host
 			SoundNames(Child(hero, "DamageForwardEnemy", "BoxCollider", "AudioPointer", "DamageForwardEnemy"), "SwordHit");
 			SoundNames(hero, "Step", "Step2", "StepWater", "StepWater2", "StepWood", "StepWood2", "StepStone", "StepStone2", "JumpEnd", "Strafe",
 				"JumpMiddle", "JumpBig", "SwordAttack", "SubRoll", "SubRollTurn", "Damage", "DamageVoice", "Dead", "MagnetLoop", "ShieldLoop",
-				"InvulnerabilityLoop", "BulletTime", "UseHealthPotion", "Dagger_Throw", "Bomb_Throw");
+				"InvulnerabilityLoop", "BulletTime", "UseHealthPotion", "Dagger_Throw", "Bomb_Throw", "GetCoin");
 			GameObject eagle = Child(hero, "Eagle", "Animator", "Eagle");
 			eagle.SetActive(false);
 			PlayerMotor motor = hero.GetComponent<PlayerMotor>();
@@ -903,6 +903,7 @@ namespace Host
 			item.AffectedByMagnet = true;
 			item.MinXZMagnetRadius = 1f;
 			item.ScoreCost = 10;
+			item.SoundGet = "GetCoin";
 		}
 
 		/// <summary>
@@ -1028,11 +1029,15 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The results window: its parts linked to it, and the reward button that closes it.
+		/// The results window: its opening sound, its parts linked to it, and the reward button that
+		/// closes it.
 		/// </summary>
 		private static void ExitLocation(GameObject prefab)
 		{
 			Window(prefab);
+			AddScripts(prefab, "AudioPointer");
+			SoundNames(prefab, "OpenEnterLocationWindow");
+			prefab.GetComponent<AudioPointer>().PlayOnStart = true;
 			LinkToRoot(prefab);
 			ExitLocationHUD hud = prefab.GetComponent<ExitLocationHUD>();
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));

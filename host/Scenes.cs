@@ -46,7 +46,7 @@ namespace Host
 			Add(preloader, "Preloader");
 
 			GameObject rig = Make("CameraRig", null, "CameraController", "EnvironmentPlayer", "AudioListener");
-			rig.GetComponent<EnvironmentPlayer>().TracksToPlay = new AudioClip[] { new AudioClip(), new AudioClip() };
+			rig.GetComponent<EnvironmentPlayer>().TracksToPlay = new AudioClip[] { Track("Environment1"), Track("Environment2") };
 			rig.GetComponent<CameraController>().arrow.gameObject.AddComponent<MeshRenderer>();
 			rig.GetComponent<CameraController>().blackPlane.AddComponent<MeshRenderer>();
 			GameObject mainCamera = Make("Camera", rig.GetComponent<CameraController>().cameraDummy.transform, "Camera", "AudioListener");
@@ -65,7 +65,8 @@ namespace Host
 			Registered(Make("InterfaceAudio", null), "ButtonClick", "TabClick", "TakeOf", "BuySound", "GetEnergy", "ShowLoot", "MainMenuAmbient",
 				"MapZoomIn", "MapZoomOut", "LocationClick", "EnterLocationWindowOpen", "EnterLocationWindowScroll", "EnterLocationNPCShown",
 				"PauseCounter", "PauseCounterRun", "Dialog2DNextReplica", "ExitLocationOpen", "ExitLocationYouLose", "ExitLocationChest",
-				"ExitLocationMedalShow", "ExitLocationMedalFly", "Reword_Male_Gold", "Reward_Male_Silver", "Reword_Male_Bronze");
+				"ExitLocationMedalShow", "ExitLocationMedalFly", "Reword_Male_Gold", "Reward_Male_Silver", "Reword_Male_Bronze", "GetClothes", "GetJewelry",
+				"GetWeapon");
 			AnimationManager animations = Make("AnimationManager", null, "AnimationManager").GetComponent<AnimationManager>();
 			animations.cinematicEnableNames = new[] { Trick("jump_over"), Trick("spin") };
 			animations.cinematicNames = new[] { string.Empty, "Cinematic.spin" };
@@ -123,6 +124,17 @@ namespace Host
 		{
 			go.AddComponent<AudioPointer>().isNeedRegisterInAudioManager = true;
 			Prefabs.SoundNames(go, names);
+		}
+
+		/// <summary>
+		/// A blank track of a minute.
+		/// </summary>
+		private static AudioClip Track(string name)
+		{
+			AudioClip clip = new AudioClip();
+			clip.name = name;
+			clip.length = 60f;
+			return clip;
 		}
 
 		/// <summary>

@@ -74,6 +74,7 @@ namespace UnityEngine
 
 		public void Play()
 		{
+			Debug.Log("AudioSource.Play: " + name + ((object)clip != null ? " " + clip.name : ""));
 			m_Playing = true;
 			m_Paused = false;
 			m_StartTime = Time.time;
