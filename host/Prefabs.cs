@@ -303,10 +303,22 @@ namespace Host
 				{
 					HomeScrollItem item = Child(container.gameObject, "Card" + (i + 1), "UIWidget", "HomeScrollItem").GetComponent<HomeScrollItem>();
 					item.homeWindow = window;
-					item.btnBuyNormal = (UISprite)Button(item.gameObject, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
-					item.btnUnlock = (UISprite)Button(item.gameObject, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
-					item.btnUpgrade = (UISprite)Button(item.gameObject, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
+					GameObject face = Child(item.gameObject, "Face", "UIWidget");
+					item.slotNotEmpty = face.GetComponent<UIWidget>();
+					item.slotBack = Child(item.gameObject, "Back", "UIWidget").GetComponent<UIWidget>();
+					item.btnBuyNormal = (UISprite)Button(face, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
+					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
+					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUpgradeArea = item.btnUpgrade;
+					// the card's other parts on its face, or on its back for the back side's own
+					EngineLoop.FillSerializedFields(item.gameObject);
+					foreach (Transform part in item.GetComponentsInChildren<Transform>(true))
+					{
+						if (part.parent == item.transform && part.name != "slotEmpty" && part != face.transform && part != item.slotBack.transform)
+						{
+							part.parent = part.name.EndsWith("Back") ? item.slotBack.transform : face.transform;
+						}
+					}
 					container.items.Add(item);
 				}
 			}
@@ -622,7 +634,7 @@ namespace Host
 			SoundNames(Child(hero, "DamageForwardEnemy", "BoxCollider", "AudioPointer", "DamageForwardEnemy"), "SwordHit");
 			SoundNames(hero, "Step", "Step2", "StepWater", "StepWater2", "StepWood", "StepWood2", "StepStone", "StepStone2", "JumpEnd", "Strafe",
 				"JumpMiddle", "JumpBig", "SwordAttack", "SubRoll", "SubRollTurn", "Damage", "DamageVoice", "Dead", "MagnetLoop", "ShieldLoop",
-				"InvulnerabilityLoop", "BulletTime", "UseHealthPotion", "Dagger_Throw", "Bomb_Throw");
+				"InvulnerabilityLoop", "BulletTime", "UseHealthPotion", "Dagger_Throw", "Bomb_Throw", "GetCoin");
 			GameObject eagle = Child(hero, "Eagle", "Animator", "Eagle");
 			eagle.SetActive(false);
 			PlayerMotor motor = hero.GetComponent<PlayerMotor>();
@@ -896,6 +908,7 @@ namespace Host
 			item.AffectedByMagnet = true;
 			item.MinXZMagnetRadius = 1f;
 			item.ScoreCost = 10;
+			item.SoundGet = "GetCoin";
 		}
 
 		/// <summary>
@@ -1021,11 +1034,15 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The results window: its parts linked to it, and the reward button that closes it.
+		/// The results window: its opening sound, its parts linked to it, and the reward button that
+		/// closes it.
 		/// </summary>
 		private static void ExitLocation(GameObject prefab)
 		{
 			Window(prefab);
+			AddScripts(prefab, "AudioPointer");
+			SoundNames(prefab, "OpenEnterLocationWindow");
+			prefab.GetComponent<AudioPointer>().PlayOnStart = true;
 			LinkToRoot(prefab);
 			ExitLocationHUD hud = prefab.GetComponent<ExitLocationHUD>();
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));
