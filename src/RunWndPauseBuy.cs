@@ -314,6 +314,7 @@ public class RunWndPauseBuy : BaseWindow2
                 if (isBuy)
                 {
                     player.PlayerInventory.Get.useArtikul(item.ArtikulId, true);
+                    PlayerBuffsContainer.get.AddComplexBuffByArtikulId(item.ArtikulId);
                 }
                 else
                 {
@@ -323,8 +324,10 @@ public class RunWndPauseBuy : BaseWindow2
             else if(item.IsAutoUse)
             {
                 player.PlayerInventory.Get.useArtikul(item.ArtikulId, true);
+                PlayerBuffsContainer.get.AddComplexBuffByArtikulId(item.ArtikulId);
             }
         }
+        player.PlayerInventory.Get.CheckApplyModifier();
     }
 
     public void OnContinueClick()
