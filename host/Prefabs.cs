@@ -889,6 +889,7 @@ namespace Host
 			ScoreItem item = Child(coin, "Cash", "ScoreItem").GetComponent<ScoreItem>();
 			item.ReciveEvent = (GameEvent)evbenia.EngineEvent.BONUS_MANA_RECEIVED;
 			item.AffectedByMagnet = true;
+			item.SpeedAcceleration = 2f;
 			item.MinXZMagnetRadius = 1f;
 			item.ScoreCost = 10;
 		}
