@@ -1036,7 +1036,9 @@ namespace Host
 				chests.stars[i] = Widgets(new ExitLocationChestAnimation.ScoreStarContainer(), Child(chests.gameObject, "star" + i), 0);
 			}
 			ExitLocationResult result = hud.exitLocationResult;
-			result.arrows = new UISprite[] { (UISprite)Part(result.gameObject, "ArrowLeft", typeof(UISprite)), (UISprite)Part(result.gameObject, "ArrowRight", typeof(UISprite)) };
+			result.arrows = new UISprite[] { (UISprite)Part(result.missionReward.gameObject, "ArrowLeft", typeof(UISprite)), (UISprite)Part(result.missionReward.gameObject, "ArrowRight", typeof(UISprite)) };
+			result.arrows[0].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateBackward"));
+			result.arrows[1].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateForward"));
 			AddScripts(result.rewardScroll.gameObject, "UIPanel", "UIScrollView");
 			result.rewardScroll.itemPrefab = Child(result.rewardScroll.gameObject, "itemPrefab", "UIWidget", "ExitLocationScrollElement").GetComponent<UIWidget>();
 			Array sources = Enum.GetValues(typeof(player.PlayerLevelInfo.ScoreSource));

@@ -81,6 +81,12 @@ public sealed class UserLocationsStorage : AbstractWriteableStorage<UserLocation
 		CommandResult reward = new CommandResult(0);
 		reward.changeMoney(1, GoldDropManager.Get.GetFinalGold());
 		reward.changeSkill("EXP", ExperienceDropController.Get.GetFinalExperience(), true);
+		// The results' stars, up to the star maximum.
+		int stars = UnityEngine.Mathf.Min(player.PlayerLevelInfo.Get.GetResultScore().StarCount, player.PlayerSkills.Get.MaxStars - player.PlayerSkills.Get.CurrentStars);
+		if (stars > 0)
+		{
+			reward.changeSkill("CURRENT_STAR", stars, true);
+		}
 		CommandResult gathered = RunModeBonusManager.Get.GetAllGatheredItems(true);
 		if (gathered != null)
 		{
