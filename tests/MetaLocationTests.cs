@@ -1,0 +1,68 @@
+using player;
+using UnityEngine;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The meta game around the locations: stars earned by runs, the Castle's contracts, and the
+	/// enter window's reroll, time lock and locked screen.
+	/// </summary>
+	public class MetaLocationTests
+	{
+		private static void FinishTutorials(Session game)
+		{
+			game.WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
+			while (ScreenManager.Get.tutorial.IsShow())
+			{
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				game.Frames(2);
+			}
+		}
+
+		/// <summary>
+		/// Level 2 raises the star maximum; a run short of three stars shows the stars tutorial on
+		/// its results, and taking the reward pays the stars it earned.
+		/// </summary>
+		[Fact]
+		public void RunsPayTheirStarsUpToTheMaximum()
+		{
+			Isolated.OnMap(Stars);
+		}
+
+		private static void Stars(Session game)
+		{
+			FinishTutorials(game);
+			PlayerLevelup.Get.levelUP(150);
+			game.Frames(2);
+			game.Run("click LevelUpWindow/BtnOk");
+			Assert.Equal(10, PlayerSkills.Get.MaxStars);
+			// the level's gold would buy the trick the enter window offers
+			PlayerMoney.Get.AddGameMoney(-PlayerMoney.Get.GetGameMoney(), false);
+			game.StartQuestRun(3);
+			// the enter window's item tutorial
+			ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+			// the runner keeps off the coins' middle lane
+			game.Run("button Left");
+			game.Frames(600);
+			game.Run("button Right");
+			while (PlayerLevelInfo.Get.GetResultScore().StarCount < 2)
+			{
+				game.TakeCoin();
+			}
+			game.EnterFinalGate();
+			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+			game.Run("click ExitLocation/backgroundTouchCatcher");
+			game.Frames(40);
+			game.Run("click ExitLocation/backgroundTouchCatcher");
+			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
+			game.Frames(2);
+			Assert.Equal(1, PlayerLevelInfo.Get.GetResultScore().StarCount);
+			Assert.Contains("TutorialText: \"See what you missed\"", game.Screen());
+			game.Run("click ArrowRight");
+			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("not_collect_free_star"));
+			game.Run("click btnGetReward");
+			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 1, 600);
+		}
+	}
+}
