@@ -1549,6 +1549,7 @@ namespace Host
 			EnterLocationLocked locked = Child(prefab, "Locked", "EnterLocationLocked").GetComponent<EnterLocationLocked>();
 			hud.enterLocationLocked = locked;
 			locked.itemsScroller = Picker(locked.gameObject, "ItemsScroll", EnterLocationScrollPicker.ScrollType.LOCKED);
+			locked.btnGoTo = (UISprite)Button(locked.gameObject, "BtnGoTo", locked, "GoToTargetQuest", out locked.btnGoToLabel);
 			locked.LocationLockedTime = Child(locked.gameObject, "TimeLock", "LocationLockerTime").GetComponent<LocationLockerTime>();
 			locked.LocationLockedTime.ButtonBuy = Button(locked.LocationLockedTime.gameObject, "BtnBuy", locked.LocationLockedTime, "OnClickButtonBuy", out locked.LocationLockedTime.ButtonLabel).GetComponent<UIButton>();
 			EnterLocationEnterExitButtons buttons = Child(prefab, "Buttons", "EnterLocationEnterExitButtons").GetComponent<EnterLocationEnterExitButtons>();

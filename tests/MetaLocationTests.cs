@@ -64,5 +64,51 @@ namespace Tests
 			game.Run("click btnGetReward");
 			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 1, 600);
 		}
+
+		/// <summary>
+		/// Unlocks the Castle for gems from its map marker; the click that follows enters it.
+		/// </summary>
+		private static void UnlockCastle(Session game)
+		{
+			FinishTutorials(game);
+			PlayerMoney.Get.AddRealMoney(30);
+			game.Run("tap _map_button_3 MapInput");
+			game.WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
+			game.Run("tap _map_button_3 MapInput");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
+		}
+
+		/// <summary>
+		/// The Castle, unlocked for gems, opens its enter window on one of its two contracts; the
+		/// other is a reroll away, and the contract plays on the Castle's level.
+		/// </summary>
+		[Fact]
+		public void CastleOpensOnAContractThatRerollsAndPlays()
+		{
+			Isolated.OnMap(Castle);
+		}
+
+		private static void Castle(Session game)
+		{
+			// the guard heard out, neither contract is locked
+			PlayerQuest.Instance.FinalUserQuest(3);
+			UnlockCastle(game);
+			Assert.Contains(EnterLocationHUD.Get.GetQuestId(), new[] { 350, 351 });
+			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
+			Assert.True(EnterLocationHUD.Get.enterLocationOpened.ButtonRerollQuest.gameObject.activeInHierarchy);
+			PlayerMoney.Get.AddRealMoney(1);
+			game.Run("click BtnRerollQuest");
+			game.Run("click BtnOk");
+			game.WaitFor(() => WindowManager.Get.activeWindow == EnterLocationHUD.Get, 60);
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+			int quest = EnterLocationHUD.Get.GetQuestId();
+			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
+			Assert.Contains(quest, new[] { 350, 351 });
+			Assert.Equal(3, PlayerLevelInfo.Get.CurrentLocationId);
+			Assert.Equal(3, MazeGenerator.MazeGen.GetLastLevelId);
+		}
 	}
 }
