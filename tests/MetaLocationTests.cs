@@ -110,5 +110,74 @@ namespace Tests
 			Assert.Equal(3, PlayerLevelInfo.Get.CurrentLocationId);
 			Assert.Equal(3, MazeGenerator.MazeGen.GetLastLevelId);
 		}
+
+		/// <summary>
+		/// The contract that waits for the guard's quest shows the locked screen, which leads to the
+		/// Forest.
+		/// </summary>
+		[Fact]
+		public void CastleContractLockedByAQuestShowsWhatItNeeds()
+		{
+			Isolated.OnMap(LockedContract);
+		}
+
+		private static void LockedContract(Session game)
+		{
+			UnlockCastle(game);
+			WindowManager.Get.HideAllWindow();
+			LoadQuestDialog.Show();
+			game.Run("input InputDialog/Input 351,3");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == 351, 60);
+			Assert.Contains("questConditionLabel: \"Complete quests [ff5e20]0[-]/1 Hear out the guard\"", game.Screen());
+			game.Run("click BtnGoTo");
+			game.WaitFor(() => EnterLocationHUD.Get == null && GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
+		}
+
+		/// <summary>
+		/// The finished gate contract closes the Castle for its lock time; the enter window shows the
+		/// time lock, whose gems open it at once.
+		/// </summary>
+		[Fact]
+		public void FinishedContractLocksTheCastleUntilGemsOpenIt()
+		{
+			Isolated.OnMap(TimeLock);
+		}
+
+		private static void TimeLock(Session game)
+		{
+			UnlockCastle(game);
+			WindowManager.Get.HideAllWindow();
+			LoadQuestDialog.Show();
+			game.Run("input InputDialog/Input 350,3");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == 350, 60);
+			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
+			game.Run("click BtnPlay");
+			game.StartRun();
+			game.EnterFinalGate();
+			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+			game.Run("click ExitLocation/backgroundTouchCatcher");
+			game.Frames(40);
+			game.Run("click ExitLocation/backgroundTouchCatcher");
+			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
+			game.Run("click btnGetReward");
+			game.WaitFor(() => ScreenManager.Get.activeScreen is GlobalMapScreen && ExitLocationHUD.Get == null);
+			Assert.True(PlayerLocation.instance.IsLocationLockedByTime(3));
+			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow, 300);
+			WindowManager.Get.HideAllWindow();
+			game.Frames(2);
+			LoadQuestDialog.Show();
+			game.Run("input InputDialog/Input 351,3");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == 351, 60);
+			string screen = game.Screen();
+			Assert.Contains("TimeLock/Timer: \"01:00:00\"", screen);
+			Assert.Contains("TimeLock/ButtonPriceLabel: \"120\"", screen);
+			PlayerMoney.Get.AddRealMoney(120);
+			game.Run("click TimeLock/BtnBuy");
+			Assert.False(PlayerLocation.instance.IsLocationLockedByTime(3));
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
+		}
 	}
 }
