@@ -37,11 +37,11 @@ public class BuyQuestRollController : InfoWindowController
 
 		BuyCommand buyCommand = _infoWindow.infoWindowParameters.buyCommand;
 
+		_infoWindow.Close();
+
 		if (buyCommand != null)
 		{
 			buyCommand.Buy();
 		}
-
-		_infoWindow.Close();
 	}
 }
