@@ -1059,7 +1059,9 @@ namespace Host
 				chests.stars[i] = Widgets(new ExitLocationChestAnimation.ScoreStarContainer(), Child(chests.gameObject, "star" + i), 0);
 			}
 			ExitLocationResult result = hud.exitLocationResult;
-			result.arrows = new UISprite[] { (UISprite)Part(result.gameObject, "ArrowLeft", typeof(UISprite)), (UISprite)Part(result.gameObject, "ArrowRight", typeof(UISprite)) };
+			result.arrows = new UISprite[] { (UISprite)Part(result.missionReward.gameObject, "ArrowLeft", typeof(UISprite)), (UISprite)Part(result.missionReward.gameObject, "ArrowRight", typeof(UISprite)) };
+			result.arrows[0].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateBackward"));
+			result.arrows[1].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateForward"));
 			AddScripts(result.rewardScroll.gameObject, "UIPanel", "UIScrollView");
 			result.rewardScroll.itemPrefab = Child(result.rewardScroll.gameObject, "itemPrefab", "UIWidget", "ExitLocationScrollElement").GetComponent<UIWidget>();
 			Array sources = Enum.GetValues(typeof(player.PlayerLevelInfo.ScoreSource));
@@ -1570,6 +1572,7 @@ namespace Host
 			EnterLocationLocked locked = Child(prefab, "Locked", "EnterLocationLocked").GetComponent<EnterLocationLocked>();
 			hud.enterLocationLocked = locked;
 			locked.itemsScroller = Picker(locked.gameObject, "ItemsScroll", EnterLocationScrollPicker.ScrollType.LOCKED);
+			locked.btnGoTo = (UISprite)Button(locked.gameObject, "BtnGoTo", locked, "GoToTargetQuest", out locked.btnGoToLabel);
 			locked.LocationLockedTime = Child(locked.gameObject, "TimeLock", "LocationLockerTime").GetComponent<LocationLockerTime>();
 			locked.LocationLockedTime.ButtonBuy = Button(locked.LocationLockedTime.gameObject, "BtnBuy", locked.LocationLockedTime, "OnClickButtonBuy", out locked.LocationLockedTime.ButtonLabel).GetComponent<UIButton>();
 			EnterLocationEnterExitButtons buttons = Child(prefab, "Buttons", "EnterLocationEnterExitButtons").GetComponent<EnterLocationEnterExitButtons>();

@@ -41,7 +41,7 @@ public class BuyQuestRollController : InfoWindowController
 
 		if (buyCommand != null)
 		{
-			buyCommand.Run();
+			buyCommand.Buy();
 		}
 	}
 }
