@@ -80,8 +80,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The Castle, unlocked for gems, opens its enter window on one of its two contracts; the
-		/// other is a reroll away, and the contract plays on the Castle's level.
+		/// The Castle, unlocked for gems, opens its enter window on one of its two contracts; each
+		/// reroll gives the other, and the contract plays on the Castle's level.
 		/// </summary>
 		[Fact]
 		public void CastleOpensOnAContractThatRerollsAndPlays()
@@ -94,19 +94,23 @@ namespace Tests
 			// the guard heard out, neither contract is locked
 			PlayerQuest.Instance.FinalUserQuest(3);
 			UnlockCastle(game);
-			Assert.Contains(EnterLocationHUD.Get.GetQuestId(), new[] { 350, 351 });
-			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
-			Assert.True(EnterLocationHUD.Get.enterLocationOpened.ButtonRerollQuest.gameObject.activeInHierarchy);
-			PlayerMoney.Get.AddRealMoney(1);
-			game.Run("click BtnRerollQuest");
-			game.Run("click BtnOk");
-			game.WaitFor(() => WindowManager.Get.activeWindow == EnterLocationHUD.Get, 60);
-			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 			int quest = EnterLocationHUD.Get.GetQuestId();
+			Assert.Contains(quest, new[] { 350, 351 });
+			PlayerMoney.Get.AddRealMoney(2);
+			for (int roll = 0; roll < 2; roll++)
+			{
+				game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
+				Assert.True(EnterLocationHUD.Get.enterLocationOpened.ButtonRerollQuest.gameObject.activeInHierarchy);
+				game.Run("click BtnRerollQuest");
+				game.Run("click BtnOk");
+				game.WaitFor(() => WindowManager.Get.activeWindow == EnterLocationHUD.Get, 60);
+				Assert.NotEqual(quest, EnterLocationHUD.Get.GetQuestId());
+				quest = EnterLocationHUD.Get.GetQuestId();
+			}
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
 			game.Run("click BtnPlay");
 			game.WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
-			Assert.Contains(quest, new[] { 350, 351 });
 			Assert.Equal(3, PlayerLevelInfo.Get.CurrentLocationId);
 			Assert.Equal(3, MazeGenerator.MazeGen.GetLastLevelId);
 		}

@@ -21,7 +21,6 @@ namespace player
 		}
 
 		private const string KEY_ROLL_QUEST = "location_roll_quest_";
-		private const string KEY_LAST_ROLL_QUEST = "location_last_roll_quest_";
 		private const string KEY_LOCK_END = "location_lock_end_";
 
 		private static PlayerLocation _instance;
@@ -214,22 +213,15 @@ namespace player
 
 		public void SaveRollQuest(int locationId, int questId)
 		{
-			int current = GetRollQuest(locationId);
-
-			if (current > 0 && current != questId)
-			{
-				UserSettingsStorage.Get.setInt(KEY_LAST_ROLL_QUEST + locationId, current);
-			}
-
 			UserSettingsStorage.Get.setInt(KEY_ROLL_QUEST + locationId, questId);
 		}
 
 		/// <summary>
-		/// True for the quest rolled before the current one, so a reroll does not give it again.
+		/// True for the quest rolled last, so a reroll does not give it again.
 		/// </summary>
 		public bool isQuestLastRoll(int locationId, int questId)
 		{
-			return questId > 0 && UserSettingsStorage.Get.getInt(KEY_LAST_ROLL_QUEST + locationId) == questId;
+			return questId > 0 && GetRollQuest(locationId) == questId;
 		}
 
 		public List<int> GetActiveQuests()
