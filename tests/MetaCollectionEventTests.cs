@@ -40,10 +40,13 @@ namespace Tests
 			MapHUD.Get.UpdateQuestPanel();
 			game.Frames(1);
 			int gold = PlayerMoney.Get.GetGameMoney();
+			int maxStars = PlayerSkills.Get.MaxStars;
 			Assert.Contains("grid/0/questTitle: \"Amulet hunt\"", game.Screen());
 			game.Run("click QuestPanel/grid/0");
 			game.WaitFor(() => PlayerMoney.Get.GetGameMoney() == gold + 100, 600);
 			Assert.Equal(MetaQuestState.CompleteAndTakeReward, PlayerMetaQuest.Get.GetMetaQuestState(2));
+			// the star maximum is level 2's, not a quest's
+			Assert.Equal(maxStars, PlayerSkills.Get.MaxStars);
 		}
 
 		/// <summary>
