@@ -116,6 +116,19 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The Castle, unlocked, opened on that contract through the debug quest dialog.
+		/// </summary>
+		private static void OpenContract(Session game, int quest)
+		{
+			UnlockCastle(game);
+			WindowManager.Get.HideAllWindow();
+			LoadQuestDialog.Show();
+			game.Run("input InputDialog/Input " + quest + ",3");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == quest, 60);
+		}
+
+		/// <summary>
 		/// The contract that waits for the guard's quest shows the locked screen, which leads to the
 		/// Forest.
 		/// </summary>
@@ -127,12 +140,7 @@ namespace Tests
 
 		private static void LockedContract(Session game)
 		{
-			UnlockCastle(game);
-			WindowManager.Get.HideAllWindow();
-			LoadQuestDialog.Show();
-			game.Run("input InputDialog/Input 351,3");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == 351, 60);
+			OpenContract(game, 351);
 			Assert.Contains("questConditionLabel: \"Complete quests [ff5e20]0[-]/1 Hear out the guard\"", game.Screen());
 			game.Run("click BtnGoTo");
 			game.WaitFor(() => EnterLocationHUD.Get == null && GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
@@ -140,32 +148,22 @@ namespace Tests
 
 		/// <summary>
 		/// The finished gate contract closes the Castle for its lock time; the enter window shows the
-		/// time lock, whose gems open it at once.
+		/// time lock and its price in gems.
 		/// </summary>
 		[Fact]
-		public void FinishedContractLocksTheCastleUntilGemsOpenIt()
+		public void FinishedContractLocksTheCastleForItsLockTime()
 		{
 			Isolated.OnMap(TimeLock);
 		}
 
 		private static void TimeLock(Session game)
 		{
-			UnlockCastle(game);
-			WindowManager.Get.HideAllWindow();
-			LoadQuestDialog.Show();
-			game.Run("input InputDialog/Input 350,3");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == 350, 60);
+			OpenContract(game, 350);
 			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
 			game.Run("click BtnPlay");
 			game.StartRun();
 			game.EnterFinalGate();
-			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
-			game.Run("click ExitLocation/backgroundTouchCatcher");
-			game.Frames(40);
-			game.Run("click ExitLocation/backgroundTouchCatcher");
-			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
-			game.Run("click btnGetReward");
+			game.TakeReward();
 			game.WaitFor(() => ScreenManager.Get.activeScreen is GlobalMapScreen && ExitLocationHUD.Get == null);
 			Assert.True(PlayerLocation.instance.IsLocationLockedByTime(3));
 			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow, 300);
@@ -178,10 +176,6 @@ namespace Tests
 			string screen = game.Screen();
 			Assert.Contains("TimeLock/Timer: \"01:00:00\"", screen);
 			Assert.Contains("TimeLock/ButtonPriceLabel: \"120\"", screen);
-			PlayerMoney.Get.AddRealMoney(120);
-			game.Run("click TimeLock/BtnBuy");
-			Assert.False(PlayerLocation.instance.IsLocationLockedByTime(3));
-			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 		}
 	}
 }

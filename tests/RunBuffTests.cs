@@ -71,16 +71,7 @@ namespace Tests
 		private static void Start(Session game, string item)
 		{
 			PlayerMoney.Get.SetMoneyTyped((int)MoneyType.Gold, 200);
-			game.Run("click Locations/Location_1/BtnEnter");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
-			game.Run("click backgroundTouchCatcher");
-			game.Run("click BtnPlay");
-			game.WaitFor(() => InfoWindow.Get != null || RunWndPauseBuy.Get != null, 300);
-			if (InfoWindow.Get != null)
-			{
-				game.Run("click BtnRight");
-			}
-			game.WaitFor(() => RunWndPauseBuy.Get != null, 600);
+			game.OpenPreRunShop();
 			if (item != null)
 			{
 				game.Run("click " + item + "/BtnBuy");

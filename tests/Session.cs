@@ -174,6 +174,24 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// From the map, Play in the Forest without the trick the enter window offers: the pre-run
+		/// shop.
+		/// </summary>
+		public void OpenPreRunShop()
+		{
+			Run("click Locations/Location_1/BtnEnter");
+			WaitFor(() => EnterLocationHUD.Get != null, 60);
+			Run("click backgroundTouchCatcher");
+			Run("click BtnPlay");
+			WaitFor(() => InfoWindow.Get != null || RunWndPauseBuy.Get != null, 300);
+			if (InfoWindow.Get != null)
+			{
+				Run("click BtnRight");
+			}
+			WaitFor(() => RunWndPauseBuy.Get != null, 600);
+		}
+
+		/// <summary>
 		/// Opens location 1 with the quest through the debug quest dialog (then looks at the enter
 		/// window if asked) and plays.
 		/// </summary>
@@ -205,9 +223,9 @@ namespace Tests
 		public void TakeReward()
 		{
 			WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
-			Run("click backgroundTouchCatcher");
+			Run("click ExitLocation/backgroundTouchCatcher");
 			Frames(40);
-			Run("click backgroundTouchCatcher");
+			Run("click ExitLocation/backgroundTouchCatcher");
 			WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
 			Run("click btnGetReward");
 		}

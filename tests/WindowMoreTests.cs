@@ -116,16 +116,7 @@ namespace Tests
 
 		private static void PreRunShop(Session game)
 		{
-			game.Run("click Locations/Location_1/BtnEnter");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
-			game.Run("click backgroundTouchCatcher");
-			game.Run("click BtnPlay");
-			game.WaitFor(() => InfoWindow.Get != null || RunWndPauseBuy.Get != null, 300);
-			if (InfoWindow.Get != null)
-			{
-				game.Run("click BtnRight");
-			}
-			game.WaitFor(() => RunWndPauseBuy.Get != null, 600);
+			game.OpenPreRunShop();
 			PlayerMoney.Get.SetMoneyTyped((int)MoneyType.Gold, 60);
 
 			game.Run("click item0/BtnBuy");
