@@ -959,6 +959,22 @@ namespace Host
 			return holder;
 		}
 
+		/// <summary>
+		/// The parts that the code hides with their holder, made children of it (the holder a child
+		/// of parent where the prefab has none yet), each named after its field.
+		/// </summary>
+		private static void Nest(MonoBehaviour script, GameObject parent, string holder, params string[] parts)
+		{
+			FieldInfo field = script.GetType().GetField(holder);
+			Component outer = field.GetValue(script) as Component ?? Part(parent, holder, field.FieldType);
+			field.SetValue(script, outer);
+			foreach (string part in parts)
+			{
+				FieldInfo inner = script.GetType().GetField(part);
+				inner.SetValue(script, Part(outer.gameObject, part, inner.FieldType));
+			}
+		}
+
 		private static Component Part(GameObject parent, string name, Type type)
 		{
 			GameObject child = Child(parent, name);
@@ -1270,13 +1286,24 @@ namespace Host
 					GameObject face = Child(item.gameObject, "Face", "UIWidget");
 					item.slotNotEmpty = face.GetComponent<UIWidget>();
 					item.itemName = Child(face, "Name", "UILabel").GetComponent<UILabel>();
-					item.itemPriceCost = Child(face, "Price", "UILabel").GetComponent<UILabel>();
 					item.countSprite = Child(face, "CountBadge", "UISprite").GetComponent<UISprite>();
 					item.countLabel = Child(item.countSprite.gameObject, "Count", "UILabel").GetComponent<UILabel>();
 					item.buyButton = (UISprite)Button(face, "BtnBuy", item, "OnBuyButtonClick", out item.buyBtnLabel);
 					item.unlockButton = (UISprite)Button(face, "BtnUnlock", item, "OnUnlockBtnClick", out item.unlockBtnLabel);
 					item.applyButton = (UISprite)Button(face, "BtnApply", item, "OnButtonApplyClick", out item.applyBtnLabel);
 					item.btnInfo = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).gameObject;
+					Nest(item, face, "priceSprite", "itemPriceCost", "itemPriceName");
+					Nest(item, face, "ribbonLocked", "ribbonLockedLabel");
+					Nest(item, face, "ribbonBtnLocked", "ribbonBtnLockedLabel");
+					Nest(item, face, "unlockButton", "unlockPriceCost");
+					Nest(item, face, "completeSprite", "completeLabel");
+					Nest(item, item.gameObject, "slotBack", "itemNameBack", "itemPriceCostBack");
+					GameObject back = item.slotBack.gameObject;
+					Nest(item, back, "buyButtonBack", "buyBtnLabelBack");
+					Nest(item, back, "unlockButtonBack", "unlockBtnLabelBack", "unlockPriceCostBack");
+					Nest(item, back, "applyButtonBack", "applyBtnLabelBack");
+					Nest(item, back, "completeSpriteBack", "completeLabelBack");
+					Nest(item, back, "ribbonBtnLockedBack", "ribbonBtnLockedLabelBack");
 					container.items.Add(item);
 				}
 			}
@@ -1330,8 +1357,25 @@ namespace Host
 					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.infoButton = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).GetComponent<UIButton>();
+					Nest(item, face, "bannerEquipped", "bannerEquippedLabel");
+					Nest(item, face, "upgraded", "upgradedLabel");
+					Nest(item, face, "ribbonNew", "ribbonNewLabel");
+					Nest(item, face, "price", "priceLabel");
+					Nest(item, face, "bannerBuyReal", "bannerBuyRealLabel");
+					Nest(item, face, "bannerLockedEquipment", "bannerLockedEquipmentLabel", "bannerLockedEquipStarLabel");
+					Nest(item, face, "btnUnlock", "btnUnlockValue");
 					item.slotBack = Child(item.gameObject, "Back", "UIWidget").GetComponent<UIWidget>();
 					Button(item.slotBack.gameObject, "BtnBack", item, "OnBackBtnClick", out label);
+					GameObject back = item.slotBack.gameObject;
+					Nest(item, back, "slotBack", "itemNameBack", "ribbonLockedLabelBack", "bannerUpgradeLockedLabelBack");
+					Nest(item, back, "btnBuyNormalBack", "btnBuyNormalLabelBack");
+					Nest(item, back, "btnBuyRealBack", "btnBuyRealLabelBack");
+					Nest(item, back, "btnEquipBack", "btnEquipLabelBack");
+					Nest(item, back, "btnUnequipBack", "btnUnequipLabelBack");
+					Nest(item, back, "btnUpgradeBack", "btnUpgradeLabelBack");
+					Nest(item, back, "btnUnlockBack", "btnUnlockLabelBack", "btnUnlockValueBack");
+					Nest(item, back, "upgradedBack", "upgradedLabelBack");
+					Nest(item, back, "bannerLockedEquipmentBack", "bannerLockedEquipmentLabelBack", "bannerLockedEquipStarLabelBack");
 					container.items.Add(item);
 				}
 			}
@@ -1371,11 +1415,15 @@ namespace Host
 			window.bottomPanel = bottom;
 			bottom.chargeButton = Button(bottom.gameObject, "BtnCharge", bottom, "onChargeButton", out bottom.chargeButtonLabel).GetComponent<UIButton>();
 			Button(bottom.gameObject, "BtnRequisites", bottom, "OnRequisitesClick", out label);
+			Nest(bottom, bottom.gameObject, "statusTape", "statusLabel1", "statusLabel2");
+			Nest(bottom, bottom.gameObject, "finalItem");
+			Nest(bottom.finalItem, bottom.finalItem.gameObject, "countSprite", "countLabel");
 			bottom.itemSlots = new List<CollectionItemSlot>();
 			for (int i = 0; i < 5; i++)
 			{
 				bottom.itemSlots.Add(Child(bottom.gameObject, "Item" + i, "CollectionItemSlot").GetComponent<CollectionItemSlot>());
 				bottom.itemSlots[i].bottomPanel = bottom;
+				Nest(bottom.itemSlots[i], bottom.itemSlots[i].gameObject, "countSprite", "countLabel");
 			}
 			bottom.requisitSlots = new List<CollectionRequisitSlot>();
 			for (int i = 0; i < 4; i++)
@@ -1396,6 +1444,7 @@ namespace Host
 				for (int i = 0; i < 2; i++)
 				{
 					CollectionScrollItem item = Child(line, "Set" + i, "UISprite", "BoxCollider", "CollectionScrollItem").GetComponent<CollectionScrollItem>();
+					Nest(item, item.gameObject, "tapeSprite", "tapeText");
 					item.itemIndicators = new List<UISprite>();
 					for (int k = 0; k < 5; k++)
 					{

@@ -1,0 +1,85 @@
+using System.Text.RegularExpressions;
+using player;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// Labels that the code hides with their holder are gone from the screen with it.
+	/// </summary>
+	public class MetaLabelTests
+	{
+		/// <summary>
+		/// A charge that takes the set's last parts leaves no part count and no ready-to-charge
+		/// tape in the collections window.
+		/// </summary>
+		[Fact]
+		public void ChargedSetShowsNoCountsOrReadyTapes()
+		{
+			Isolated.OnMap(ChargedSet);
+		}
+
+		private static void ChargedSet(Session game)
+		{
+			for (int id = 610; id < 615; id++)
+			{
+				PlayerInventory.Get.CreateArtikul(id, 1);
+			}
+			PlayerInventory.Get.CreateArtikul(603, 1);
+			game.Run("click BtnCollections");
+			game.WaitFor(() => CollectionWindow.Get != null);
+			Assert.Contains("Ready to charge", game.Screen());
+
+			game.Run("click BottomPanel/BtnCharge");
+			game.Frames(30);
+			Assert.Equal(0, PlayerInventory.Get.ItemCount(610));
+			string screen = game.Screen();
+			Assert.DoesNotMatch("BottomPanel/Item\\d/.*countLabel", screen);
+			Assert.DoesNotContain("All parts found", screen);
+			Assert.DoesNotContain("Ready to charge", screen);
+		}
+
+		/// <summary>
+		/// Only the worn weapon's card says Equipped.
+		/// </summary>
+		[Fact]
+		public void OnlyTheWornGearSaysEquipped()
+		{
+			Isolated.OnMap(WornGear);
+		}
+
+		private static void WornGear(Session game)
+		{
+			game.Run("click BtnEquipment");
+			game.WaitFor(() => EquipmentWindow.Get != null && EquipmentWindow.Get.picker.scrollView.draggablePanel.onDragStart != null);
+			game.Run("click Tab2");
+			Assert.Contains("\"Axe\"", game.Screen());
+			Assert.Single(Regex.Matches(game.Screen(), ": \"Equipped\""));
+		}
+
+		/// <summary>
+		/// Shop cards show no lock ribbon text for items that are not locked, and a card that turns
+		/// to an item in the bag on a tab switch keeps no price of the item it showed before.
+		/// </summary>
+		[Fact]
+		public void ShopCardsShowNoHiddenLockOrPrice()
+		{
+			Isolated.OnMap(ShopCards);
+		}
+
+		private static void ShopCards(Session game)
+		{
+			game.Run("click BtnShop");
+			game.WaitFor(() => ShopInventoryWindow.Get != null);
+			game.Run("click Tab2");
+			Assert.Contains("\"Cloak\"", game.Screen());
+			Assert.DoesNotContain("Needs honour", game.Screen());
+
+			PlayerInventory.Get.CreateArtikul(11, 1);
+			game.Run("click Tab3");
+			ShopInventoryItem card = ShopInventoryWindow.Get.GetComponentInChildren<ShopInventoryItem>();
+			Assert.Equal(11, card.artikulData.id);
+			Assert.False(card.itemPriceCost.gameObject.activeInHierarchy);
+		}
+	}
+}
