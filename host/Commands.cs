@@ -230,17 +230,25 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A window that is shown but not the active one lies under the fader, which takes its taps.
+		/// While a window is shown, the fader lies under the active one and takes the taps on every
+		/// panel drawn below it: the windows under the active one and the HUDs. A panel inside a
+		/// window is drawn with it.
 		/// </summary>
 		private static GameObject Uncovered(GameObject target)
 		{
-			BaseWindow2 window = NGUITools.FindInParents<BaseWindow2>(target);
-			BaseWindow2 active = WindowManager.Get.activeWindow;
-			if (window != null && window.isShown && active != null && window != active)
+			ScreenFader fader = (ScreenFader)UnityEngine.Object.FindObjectOfType(typeof(ScreenFader));
+			if (fader != null && Depth(target.transform) < fader.GetComponent<UIPanel>().depth)
 			{
-				throw new ArgumentException(target.name + " lies under the window " + active.name);
+				throw new ArgumentException(target.name + " lies under the fader of the window " + WindowManager.Get.activeWindow.name);
 			}
 			return target;
+		}
+
+		private static int Depth(Transform t)
+		{
+			UIPanel panel = t.GetComponent<UIPanel>();
+			int depth = panel != null ? panel.depth : 0;
+			return t.parent == null ? depth : Mathf.Max(depth, Depth(t.parent));
 		}
 
 		/// <summary>

@@ -84,6 +84,8 @@ namespace Tests
 		private static void EquipmentUpgrade(Session game)
 		{
 			PlayerSkills.Get.AddSkill("EXP", 100);
+			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow, 120);
+			game.Run("click LevelUpWindow/BtnOk");
 			game.Run("click BtnEquipment");
 			game.WaitFor(() => EquipmentWindow.Get != null && EquipmentWindow.Get.picker.scrollView.draggablePanel.onDragStart != null);
 			EquipmentWindow.Get.parameterRage.parameterValue.text = "-";

@@ -31,6 +31,7 @@ namespace Tests
 
 				game.Frames(300);
 				game.WaitFor(() => !DropManager.Get.isPlaying);
+				game.Run("click LevelUpWindow/BtnOk");
 				int gold = player.PlayerMoney.Get.GetGameMoney();
 				Assert.Contains("grid/0/questTitle: \"Through the forest\"", game.Screen());
 				game.Run("click QuestPanel/grid/0");

@@ -214,7 +214,9 @@ namespace Tests
 		{
 			game.Run("click BtnAddDiamonds");
 			game.WaitFor(() => BankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
+			game.Run("click BankWindow/BtnClose");
 			game.Run("click BtnAddDiamonds");
+			game.WaitFor(() => BankWindow.Get != null, 60);
 			Assert.Contains("1. Gems x100 - ", game.Screen());
 
 			game.Run("click BtnBuy1");

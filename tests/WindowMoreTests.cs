@@ -57,6 +57,26 @@ namespace Tests
 			Assert.Null(Dialog2D.Get);
 		}
 
+		/// <summary>
+		/// The fader under the open event window covers the map's HUD: its event button takes no
+		/// click, and no second event window opens.
+		/// </summary>
+		[Fact]
+		public void TheMapsButtonsTakeNoClickUnderAWindow()
+		{
+			Isolated.OnMap(ButtonUnderWindow);
+		}
+
+		private static void ButtonUnderWindow(Session game)
+		{
+			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.Run("click BtnEvent");
+			game.WaitFor(() => HolidayEventWindow.Get != null);
+			Assert.Throws<System.ArgumentException>(() => game.Run("click BtnEvent"));
+			game.Frames(30);
+			Assert.Single(Object.FindObjectsOfType(typeof(HolidayEventWindow)));
+		}
+
 		[Fact]
 		public void SettingsSetTheVolumesAndTheScore()
 		{
