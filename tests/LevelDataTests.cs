@@ -5,7 +5,7 @@ namespace Tests
 {
 	/// <summary>
 	/// What the catalogue's levels place for a player: the traps and zones of the forest's second
-	/// level.
+	/// level, and the final gates that end the Caves' and the Castle's levels.
 	/// </summary>
 	public class LevelDataTests
 	{
@@ -39,6 +39,45 @@ namespace Tests
 			Assert.Equal(PlayerMotor.MovementType.Walk, runner.Movement);
 			game.Run("reach ChangeMovingTypeBack");
 			Assert.Equal(PlayerMotor.MovementType.Run, runner.Movement);
+		}
+
+		[Fact]
+		public void TheCavesLevelEndsInAFinalGateThatFinishesTheRun()
+		{
+			Isolated.OnMap(CavesGate);
+		}
+
+		private static void CavesGate(Session game)
+		{
+			player.PlayerLocation.instance.StartLocationByCheat(2, 2);
+			game.StartRun();
+			game.EnterFinalGate();
+			game.WaitFor(() => ExitLocationHUD.Get != null);
+		}
+
+		/// <summary>
+		/// The Castle's halls turn right at their corner; the runner who turns there runs on to the
+		/// final gate, which finishes the run.
+		/// </summary>
+		[Fact]
+		public void TheCastleLevelEndsInAFinalGateTheRunnerReachesPastItsCorner()
+		{
+			Isolated.OnMap(CastleGate);
+		}
+
+		private static void CastleGate(Session game)
+		{
+			player.PlayerLocation.instance.StartLocationByCheat(3, 3);
+			PlayerMotor runner = game.StartRun();
+			MazeElement corner = MazeGenerator.Get.MazeElements.Find(e => e.MazeElementTypeString == "HallCorner");
+			game.WaitFor(() => corner.go != null, 900);
+			Session.Touch(corner.go.GetComponentInChildren<PrepareTurning>(), runner);
+			game.Run("swipe right");
+			HallFinalGateOpen gate = null;
+			game.WaitFor(() => (gate = Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen) != null, 900);
+			game.Frames(1);
+			Session.Touch(gate, runner);
+			game.WaitFor(() => ExitLocationHUD.Get != null);
 		}
 	}
 }

@@ -57,12 +57,12 @@ namespace Tests
 			game.Run("click ExitLocation/backgroundTouchCatcher");
 			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
 			game.Frames(2);
-			Assert.Equal(1, PlayerLevelInfo.Get.GetResultScore().StarCount);
+			Assert.Equal(2, PlayerLevelInfo.Get.GetResultScore().StarCount);
 			Assert.Contains("TutorialText: \"See what you missed\"", game.Screen());
 			game.Run("click ArrowRight");
 			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("not_collect_free_star"));
 			game.Run("click btnGetReward");
-			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 1, 600);
+			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 2, 600);
 		}
 
 		/// <summary>

@@ -231,7 +231,8 @@ namespace Tests
 
 		/// <summary>
 		/// From the map, the halls level (its blocks: a plain hall, a cross bar hall, a gate hall
-		/// asking for key 7, a corner turning right, then two plain halls the new way).
+		/// asking for key 7, a corner turning right, then two plain halls and the final gate's hall
+		/// the new way).
 		/// </summary>
 		private static PlayerMotor StartHalls(Session game)
 		{
@@ -286,10 +287,10 @@ namespace Tests
 		{
 			PlayerMotor runner = StartHalls(game);
 			MazeGenerator maze = MazeGenerator.Get;
-			Assert.Equal(new List<string> { "Hall1", "HallCrossBar", "HallCrossGate", "HallCorner", "Hall1", "Hall1" },
+			Assert.Equal(new List<string> { "Hall1", "HallCrossBar", "HallCrossGate", "HallCorner", "Hall1", "Hall1", "Hall1" },
 				maze.MazeElements.ConvertAll(e => e.MazeElementTypeString));
 			Assert.Equal(new List<Vector3> { new Vector3(0, 0, 0), new Vector3(0, 0, 40), new Vector3(0, 0, 80), new Vector3(0, 0, 120),
-				new Vector3(40, 0, 120), new Vector3(80, 0, 120) }, maze.MazeElements.ConvertAll(e => e.Position));
+				new Vector3(40, 0, 120), new Vector3(80, 0, 120), new Vector3(120, 0, 120) }, maze.MazeElements.ConvertAll(e => e.Position));
 			MazeElement gate = HallOf("HallCrossGate");
 			Assert.Equal(7, gate.KeyID);
 			Assert.True(gate.OpenOnce);
@@ -307,7 +308,7 @@ namespace Tests
 			game.WaitFor(() => runner.PlayerController.State == PlayerState.Run, 600);
 			Assert.Equal(Normal(heading + 90), Mathf.RoundToInt(runner.transform.eulerAngles.y));
 			Assert.Equal(120f, runner.transform.position.z, 0);
-			// On along the halls of the last block, which the maze builds as the runner comes.
+			// On along the halls of the block after the turn, which the maze builds as the runner comes.
 			MazeElement last = maze.MazeElements[5];
 			game.WaitFor(() => last.go != null, 900);
 			Assert.True(runner.transform.position.x > 20f);

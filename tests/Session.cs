@@ -231,18 +231,19 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The runner enters the level's final gate (the contact the engine stand-in does not make).
+		/// The runner enters the final gate the level places: put in the gate's hall (a jump that
+		/// the run's meters do not count), the maze builds that hall and its gate around it, and
+		/// the runner touches the gate (the contact the engine stand-in does not make).
 		/// </summary>
 		public void EnterFinalGate()
 		{
-			HallFinalGateOpen gate = UnityEngine.Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen;
-			if (gate == null)
-			{
-				GameObject part = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Halls/FinalGate"));
-				part.transform.parent = GameManager.Get.Level.transform;
-				gate = part.GetComponent<HallFinalGateOpen>();
-				Frames(1);
-			}
+			MazeElement hall = MazeGenerator.Get.MazeElements.Find(e => e.ObjList.Exists(o => o.prefabName == "FinalGate"));
+			PlayerMotor.Get.transform.position = hall.Position;
+			MazeOctree.CalcActiveOctreeElements(hall.Position);
+			MazeGenerator.Get.SetupMaze(hall, 10, false);
+			HallFinalGateOpen gate = null;
+			WaitFor(() => (gate = UnityEngine.Object.FindObjectOfType(typeof(HallFinalGateOpen)) as HallFinalGateOpen) != null, 100);
+			Frames(1);
 			gate.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
 		}
 	}
