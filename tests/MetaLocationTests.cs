@@ -129,6 +129,26 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The Castle's need, the amulet part its unlock gives, is listed in the enter window and
+		/// kept by the run, so the Castle can be played again.
+		/// </summary>
+		[Fact]
+		public void CastleNeedIsListedAndKeptByItsRun()
+		{
+			Isolated.OnMap(CastleNeed);
+		}
+
+		private static void CastleNeed(Session game)
+		{
+			OpenContract(game, 350);
+			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
+			Assert.Contains(EnterLocationHUD.Get.enterLocationOpened.needScroll.needList, need => need.artikulId == 601 && need.needCount == 1);
+			game.Run("click BtnPlay");
+			game.StartRun();
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(601));
+		}
+
+		/// <summary>
 		/// The contract that waits for the guard's quest shows the locked screen, which leads to the
 		/// Forest.
 		/// </summary>
