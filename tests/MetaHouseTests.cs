@@ -301,6 +301,37 @@ namespace Tests
 			game.WaitFor(() => ScreenManager.Get.activeScreen is GlobalMapScreen && ExitLocationHUD.Get == null);
 		}
 
+		/// <summary>
+		/// A robbery of a floor whose cards name no runner level plays the PvP level the game falls
+		/// back to, to its final gate, and the battle is finished on the server.
+		/// </summary>
+		[Fact]
+		public void RobberyOfAFloorWithNoRunnerLevelPlaysTheDefaultPvPLevel()
+		{
+			Isolated.OnMap(DefaultPvPLevel);
+		}
+
+		private static void DefaultPvPLevel(Session game)
+		{
+			// Ragnar's house: the Tower floor alone, with its card, which gives no PVP_RUNNER_LEVEL.
+			GameServerPlayer ragnar = game.Server.GetPlayer(1001);
+			ragnar.floors.Clear();
+			ragnar.floors[5] = 0;
+			ragnar.cards.Clear();
+			ragnar.cards[12] = 0;
+			GiveStars(10);
+			OpenRating(game);
+			game.Run("click BtnRob");
+			game.WaitFor(() => EnterPVPWindow.Get != null);
+			game.Run("click BtnStart");
+			game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
+			Assert.Equal(973, MazeGenerator.MazeGen.GetLastLevelId);
+			game.Run("click BtnContinue");
+			game.EnterFinalGate();
+			GameServerBattle battle = Me(game).battleLog.Single();
+			game.WaitFor(() => battle.finished);
+		}
+
 		[Fact]
 		public void RunInOwnHouseStartsNoBattle()
 		{
