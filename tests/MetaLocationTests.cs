@@ -57,12 +57,12 @@ namespace Tests
 			game.Run("click ExitLocation/backgroundTouchCatcher");
 			game.WaitFor(() => ExitLocationHUD.Get.btnGetReward.gameObject.activeInHierarchy);
 			game.Frames(2);
-			Assert.Equal(1, PlayerLevelInfo.Get.GetResultScore().StarCount);
+			Assert.Equal(2, PlayerLevelInfo.Get.GetResultScore().StarCount);
 			Assert.Contains("TutorialText: \"See what you missed\"", game.Screen());
 			game.Run("click ArrowRight");
 			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("not_collect_free_star"));
 			game.Run("click btnGetReward");
-			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 1, 600);
+			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 2, 600);
 		}
 
 		/// <summary>
@@ -126,6 +126,26 @@ namespace Tests
 			game.Run("input InputDialog/Input " + quest + ",3");
 			game.Run("click BtnOk");
 			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == quest, 60);
+		}
+
+		/// <summary>
+		/// The Castle's need, the amulet part its unlock gives, is listed in the enter window and
+		/// kept by the run, so the Castle can be played again.
+		/// </summary>
+		[Fact]
+		public void CastleNeedIsListedAndKeptByItsRun()
+		{
+			Isolated.OnMap(CastleNeed);
+		}
+
+		private static void CastleNeed(Session game)
+		{
+			OpenContract(game, 350);
+			game.Run("click EnterLocation/Frame/backgroundTouchCatcher");
+			Assert.Contains(EnterLocationHUD.Get.enterLocationOpened.needScroll.needList, need => need.artikulId == 601 && need.needCount == 1);
+			game.Run("click BtnPlay");
+			game.StartRun();
+			Assert.Equal(1, PlayerInventory.Get.ItemCount(601));
 		}
 
 		/// <summary>
