@@ -1567,8 +1567,10 @@ namespace Host
 			opened.rewardScroll = Picker(opened.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);
 			opened.canFindScroll = Picker(opened.gameObject, "CanFindScroll", EnterLocationScrollPicker.ScrollType.REWARD);
 			opened.tricksScroll = Picker(opened.gameObject, "TricksScroll", EnterLocationScrollPicker.ScrollType.TRICKS);
+			// the part Visible hides, with the reroll, which a locked contract does not offer
+			opened.locationOpened = Child(opened.gameObject, "LocationOpened", "UIWidget").GetComponent<UIWidget>();
 			UILabel label;
-			opened.ButtonRerollQuest = Button(opened.gameObject, "BtnRerollQuest", opened, "OnClickQuestReroll", out label).GetComponent<UIButton>();
+			opened.ButtonRerollQuest = Button(opened.locationOpened.gameObject, "BtnRerollQuest", opened, "OnClickQuestReroll", out label).GetComponent<UIButton>();
 			EnterLocationLocked locked = Child(prefab, "Locked", "EnterLocationLocked").GetComponent<EnterLocationLocked>();
 			hud.enterLocationLocked = locked;
 			locked.itemsScroller = Picker(locked.gameObject, "ItemsScroll", EnterLocationScrollPicker.ScrollType.LOCKED);

@@ -129,8 +129,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The contract that waits for the guard's quest shows the locked screen, which leads to the
-		/// Forest.
+		/// The contract that waits for the guard's quest shows the locked screen, which offers no
+		/// reroll and leads to the Forest.
 		/// </summary>
 		[Fact]
 		public void CastleContractLockedByAQuestShowsWhatItNeeds()
@@ -142,6 +142,7 @@ namespace Tests
 		{
 			OpenContract(game, 351);
 			Assert.Contains("questConditionLabel: \"Complete quests [ff5e20]0[-]/1 Hear out the guard\"", game.Screen());
+			Assert.Throws<System.ArgumentException>(() => game.Run("click BtnRerollQuest"));
 			game.Run("click BtnGoTo");
 			game.WaitFor(() => EnterLocationHUD.Get == null && GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
 		}
