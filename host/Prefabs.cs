@@ -1035,8 +1035,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The results window: its opening sound, its parts linked to it, and the reward button that
-		/// closes it.
+		/// The results window: its opening sound, the swipe between reward and statistics, its parts
+		/// linked to it, and the reward button that closes it.
 		/// </summary>
 		private static void ExitLocation(GameObject prefab)
 		{
@@ -1044,8 +1044,13 @@ namespace Host
 			AddScripts(prefab, "AudioPointer");
 			SoundNames(prefab, "OpenEnterLocationWindow");
 			prefab.GetComponent<AudioPointer>().PlayOnStart = true;
-			LinkToRoot(prefab);
 			ExitLocationHUD hud = prefab.GetComponent<ExitLocationHUD>();
+			hud.whitePlayAnimation = Child(prefab, "WhitePlayAnimation", "UISprite", "UIPlayTween").GetComponent<UIPlayTween>();
+			// its tween's end switches the reward and the statistics
+			hud.spritePlayAnimation = Child(prefab, "SpritePlayAnimation", "UISprite", "TweenAlpha", "UIPlayTween").GetComponent<UIPlayTween>();
+			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.3f;
+			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
+			LinkToRoot(prefab);
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));
 			ExitLocationScore score = hud.exitLocationScore;
 			score.arrows = new ExitLocationScore.ScoreArrow[3];

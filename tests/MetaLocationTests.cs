@@ -61,6 +61,8 @@ namespace Tests
 			Assert.Contains("TutorialText: \"See what you missed\"", game.Screen());
 			game.Run("click ArrowRight");
 			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("not_collect_free_star"));
+			// the swipe to the statistics, where the missed stars show
+			game.WaitFor(() => ExitLocationHUD.Get.exitLocationResult.statistic.gameObject.activeSelf, 60);
 			game.Run("click btnGetReward");
 			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 1, 600);
 		}

@@ -25,12 +25,14 @@ public class UIPlayTween : MonoBehaviour
 			return;
 
 		mLastForward = forward;
+		bool activated = false;
 		UITweener[] tweens = go.GetComponents<UITweener>();
 		for (int i = 0; i < tweens.Length; i++)
 		{
 			UITweener tw = tweens[i];
 			if (tw.tweenGroup != tweenGroup)
 				continue;
+			activated = true;
 			++mActive;
 			if (tw.onFinished == null)
 				tw.onFinished = new List<EventDelegate>();
@@ -44,7 +46,7 @@ public class UIPlayTween : MonoBehaviour
 		}
 
 		// Nothing of this group to play: the play is over at once.
-		if (mActive == 0)
+		if (!activated)
 		{
 			mActive = 1;
 			OnFinished();
