@@ -14,8 +14,13 @@ public static class RunLoadingInfo
 		loadingInfo.Start();
 	}
 
+	/// <summary>
+	/// A cleared level is no longer loaded: the location screen waits for the next one from
+	/// before its build starts.
+	/// </summary>
 	public static void ClearLevel()
 	{
+		loadingInfo.Start();
 		loadingInfo.SetProgress(0.05f);
 	}
 

@@ -1,5 +1,6 @@
 using evbenia;
 using player;
+using UnityEngine;
 using Xunit;
 
 namespace Tests
@@ -51,6 +52,31 @@ namespace Tests
 			game.Frames(30);
 			Assert.Contains("TutorialHUD/TutorialText: \"Buy a life to play on\"", game.Screen());
 			Assert.Equal(MiniShop.Get.GetComponentInChildren<StoreItem>().buttonApply, MiniShop.Get.GetRectButtonBuyLife());
+		}
+
+		/// <summary>
+		/// A session's second run shows its HUD once its level is built: the rune stone finds the
+		/// runner.
+		/// </summary>
+		[Fact]
+		public void SecondRunShowsItsHudOnTheBuiltLevel()
+		{
+			Isolated.OnMap(SecondRun);
+		}
+
+		private static void SecondRun(Session game)
+		{
+			game.OpenPreRunShop();
+			game.Run("click BtnContinue");
+			game.StartRun();
+			game.EnterFinalGate();
+			game.TakeReward();
+			game.WaitFor(() => ScreenManager.Get.activeScreen is GlobalMapScreen && ExitLocationHUD.Get == null);
+			WindowManager.Get.HideAllWindow();
+			game.OpenPreRunShop();
+			game.Run("click BtnContinue");
+			game.StartRun();
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("RunRuneStone"));
 		}
 	}
 }
