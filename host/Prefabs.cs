@@ -1051,8 +1051,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// The results window: its opening sound, its parts linked to it, and the reward button that
-		/// closes it.
+		/// The results window: its opening sound, the swipe between reward and statistics, its parts
+		/// linked to it, and the reward button that closes it.
 		/// </summary>
 		private static void ExitLocation(GameObject prefab)
 		{
@@ -1060,8 +1060,13 @@ namespace Host
 			AddScripts(prefab, "AudioPointer");
 			SoundNames(prefab, "OpenEnterLocationWindow");
 			prefab.GetComponent<AudioPointer>().PlayOnStart = true;
-			LinkToRoot(prefab);
 			ExitLocationHUD hud = prefab.GetComponent<ExitLocationHUD>();
+			hud.whitePlayAnimation = Child(prefab, "WhitePlayAnimation", "UISprite", "UIPlayTween").GetComponent<UIPlayTween>();
+			// its tween's end switches the reward and the statistics
+			hud.spritePlayAnimation = Child(prefab, "SpritePlayAnimation", "UISprite", "TweenAlpha", "UIPlayTween").GetComponent<UIPlayTween>();
+			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.3f;
+			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
+			LinkToRoot(prefab);
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));
 			ExitLocationScore score = hud.exitLocationScore;
 			score.arrows = new ExitLocationScore.ScoreArrow[3];
@@ -1616,8 +1621,10 @@ namespace Host
 			opened.rewardScroll = Picker(opened.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);
 			opened.canFindScroll = Picker(opened.gameObject, "CanFindScroll", EnterLocationScrollPicker.ScrollType.REWARD);
 			opened.tricksScroll = Picker(opened.gameObject, "TricksScroll", EnterLocationScrollPicker.ScrollType.TRICKS);
+			// the part Visible hides, with the reroll, which a locked contract does not offer
+			opened.locationOpened = Child(opened.gameObject, "LocationOpened", "UIWidget").GetComponent<UIWidget>();
 			UILabel label;
-			opened.ButtonRerollQuest = Button(opened.gameObject, "BtnRerollQuest", opened, "OnClickQuestReroll", out label).GetComponent<UIButton>();
+			opened.ButtonRerollQuest = Button(opened.locationOpened.gameObject, "BtnRerollQuest", opened, "OnClickQuestReroll", out label).GetComponent<UIButton>();
 			EnterLocationLocked locked = Child(prefab, "Locked", "EnterLocationLocked").GetComponent<EnterLocationLocked>();
 			hud.enterLocationLocked = locked;
 			locked.itemsScroller = Picker(locked.gameObject, "ItemsScroll", EnterLocationScrollPicker.ScrollType.LOCKED);

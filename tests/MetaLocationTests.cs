@@ -61,6 +61,8 @@ namespace Tests
 			Assert.Contains("TutorialText: \"See what you missed\"", game.Screen());
 			game.Run("click ArrowRight");
 			Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("not_collect_free_star"));
+			// the swipe to the statistics, where the missed stars show
+			game.WaitFor(() => ExitLocationHUD.Get.exitLocationResult.statistic.gameObject.activeSelf, 60);
 			game.Run("click btnGetReward");
 			game.WaitFor(() => PlayerSkills.Get.CurrentStars == 2, 600);
 		}
@@ -149,8 +151,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The contract that waits for the guard's quest shows the locked screen, which leads to the
-		/// Forest.
+		/// The contract that waits for the guard's quest shows the locked screen, which offers no
+		/// reroll and leads to the Forest.
 		/// </summary>
 		[Fact]
 		public void CastleContractLockedByAQuestShowsWhatItNeeds()
@@ -162,6 +164,7 @@ namespace Tests
 		{
 			OpenContract(game, 351);
 			Assert.Contains("questConditionLabel: \"Complete quests [ff5e20]0[-]/1 Hear out the guard\"", game.Screen());
+			Assert.Throws<System.ArgumentException>(() => game.Run("click BtnRerollQuest"));
 			game.Run("click BtnGoTo");
 			game.WaitFor(() => EnterLocationHUD.Get == null && GlobalMap.Get.MapAnchorInZoom == GlobalMap.Get.mapAnchors.GetAnchorForLocation(1), 300);
 		}
