@@ -40,6 +40,20 @@ public sealed class UserContentGroupOverrideData : AbstractWriteableStorageData
 	}
 
 	/// <summary>
+	/// Each load closes every group (ContentGroupStorage.StorageLoaded, before the user tables):
+	/// a stored override that is open opens its group again.
+	/// </summary>
+	public override bool ReadObject(IDataRow row, DelegateFieldData checkData = null)
+	{
+		bool read = base.ReadObject(row, checkData);
+		if (read && isOpen)
+		{
+			ContentGroups.Get.ChangeState(contentGroupId, true);
+		}
+		return read;
+	}
+
+	/// <summary>
 	/// Takes the server's values by column name, converting numbers to the property types.
 	/// </summary>
 	public override void SyncObject(Amf.Amf3Array var)

@@ -1,0 +1,93 @@
+using System;
+using Amf;
+using evbenia;
+using evbenia.network;
+using Xunit;
+
+namespace Tests
+{
+	/// <summary>
+	/// The energy potion offer of content group 1, opened by the server's override.
+	/// </summary>
+	public class MetaOfferTests
+	{
+		// The player's folder shared by the two starts of the restart test.
+		private const string FolderVariable = "META_OFFER_TESTS_FOLDER";
+
+		/// <summary>
+		/// The server's override of group 1 fetched and applied, as a new override time makes the
+		/// client do.
+		/// </summary>
+		private static void OpenGroup(Session game)
+		{
+			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+			Amf3Array group = new Amf3Array();
+			group.AssociativeArray["content_group_id"] = 1;
+			group.AssociativeArray["level_min"] = 1;
+			game.Server.ContentGroupOverrides.Add(group);
+			game.Server.ContentGroupOverrideTime = 1234;
+			new OfflineCmdTicketList().run();
+			// The player, past level 2, gets the offer as the group opens.
+			game.WaitFor(() => UserDiscountStorage.Get.GetDiscountData(300) != null);
+		}
+
+		/// <summary>
+		/// The potion offer's window names the price and the bonus potion, and its close button
+		/// frees the map.
+		/// </summary>
+		[Fact]
+		public void PotionOfferShowsItsPriceAndBonus()
+		{
+			Isolated.OnMap(PotionOffer);
+		}
+
+		private static void PotionOffer(Session game)
+		{
+			OpenGroup(game);
+			DiscountWindow.ShowWindow(UserDiscountStorage.Get.GetDiscountData(300));
+			game.WaitFor(() => DiscountWindow.Get != null, 60);
+			Assert.Equal("30", DiscountWindow.Get.BuyCostLabel.text);
+			Assert.Equal("Energy potion", DiscountWindow.Get.BonusItemTitle.text);
+			game.Run("click DiscountWindow/BtnClose");
+			game.Frames(2);
+			Assert.True(ReferenceEquals(WindowManager.Get.activeWindow, null));
+		}
+
+		/// <summary>
+		/// A later start, which closes the groups, opens group 1 again from the stored override: the
+		/// potion offer is still there.
+		/// </summary>
+		[Fact]
+		public void StoredOverrideOpensTheGroupAgainAfterARestart()
+		{
+			Environment.SetEnvironmentVariable(FolderVariable, Session.NewDataPath());
+			Isolated.Run(Intro);
+			Isolated.Run(GroupOpened);
+			Isolated.Run(GroupOpenedAgain);
+		}
+
+		private static void Intro()
+		{
+			Session.FinishIntro(Environment.GetEnvironmentVariable(FolderVariable));
+		}
+
+		private static void GroupOpened()
+		{
+			using (Session game = new Session(Environment.GetEnvironmentVariable(FolderVariable)))
+			{
+				game.WaitForMap();
+				OpenGroup(game);
+			}
+		}
+
+		private static void GroupOpenedAgain()
+		{
+			using (Session game = new Session(Environment.GetEnvironmentVariable(FolderVariable)))
+			{
+				game.WaitForMap();
+				Assert.False(DiscountStorage.Get.GetDiscountById(300).isBlockedGroupContent);
+				Assert.Contains(PlayerDiscounts.GetAllAvailibleDiscounts(), discount => discount.DiscountId == 300);
+			}
+		}
+	}
+}
