@@ -263,6 +263,56 @@ namespace Tests
 			game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
 		}
 
+		// The player's folder shared by the starts of the robbery tutorial's restart test.
+		private const string FolderVariable = "META_HOUSE_TESTS_FOLDER";
+
+		/// <summary>
+		/// A player who quit while the robbery tutorial pointed at its start is pointed there
+		/// again at the next start, and the robbery runs.
+		/// </summary>
+		[Fact]
+		public void RobberyTutorialLeftAtItsStartResumesAfterARestart()
+		{
+			Environment.SetEnvironmentVariable(FolderVariable, Session.NewDataPath());
+			Isolated.Run(IntroForRestart);
+			Isolated.Run(RobberyTutorialLeft);
+			Isolated.Run(RobberyTutorialResumed);
+		}
+
+		private static void IntroForRestart()
+		{
+			Session.FinishIntro(Environment.GetEnvironmentVariable(FolderVariable));
+		}
+
+		private static void RobberyTutorialLeft()
+		{
+			using (Session game = new Session(Environment.GetEnvironmentVariable(FolderVariable)))
+			{
+				game.WaitForMap();
+				game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 300);
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				game.Run("click BtnPVP");
+				game.WaitFor(() => EnterPvPNameWindow.Get != null);
+				game.Run("input InputName Tester");
+				game.Run("click BtnOk");
+				game.WaitFor(() => EnterPVPWindow.Get != null && ScreenManager.Get.tutorial.IsShow());
+			}
+		}
+
+		private static void RobberyTutorialResumed()
+		{
+			using (Session game = new Session(Environment.GetEnvironmentVariable(FolderVariable)))
+			{
+				game.WaitForMap();
+				game.Run("click BtnPVP");
+				game.WaitFor(() => EnterPVPWindow.Get != null && ScreenManager.Get.tutorial.IsShow());
+				Assert.Contains("TutorialText: \"Start the robbery\"", game.Screen());
+				game.Run("click BtnStart");
+				Assert.True(PlayerTutorials.Instance.CheckTutorialComplete("pvp_robbery"));
+				game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
+			}
+		}
+
 		[Fact]
 		public void RobberyFromTheMapIsFoughtAndRecorded()
 		{

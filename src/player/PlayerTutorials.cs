@@ -195,7 +195,14 @@ namespace player
 				return GetFirstStepForTutorial(tutorialId);
 			}
 
-			return GetNextStepTutorial(tutorialId, userData.Step);
+			// A step is saved as it is shown: an unfinished tutorial whose last step was shown and
+			// left undone shows that step again.
+			TutorialStep nextStep = GetNextStepTutorial(tutorialId, userData.Step);
+			if (nextStep == null)
+			{
+				return TutorialStorage.Get.GetTutorialData(tutorialId).GetTutorialStep(userData.Step);
+			}
+			return nextStep;
 		}
 
 		/// <summary>
