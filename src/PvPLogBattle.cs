@@ -1,11 +1,16 @@
+using System.Collections.Generic;
 using System.Text;
 using Amf;
+using evbenia.network;
 
 /// <summary>
 /// The log of PvP battles against the player's house, shown in an info window.
 /// </summary>
 public class PvPLogBattle
 {
+	private const string WON_CODE = "#pvp_log_won#";
+	private const string LOST_CODE = "#pvp_log_lost#";
+
 	private static PvPLogBattle _instance;
 
 	public static PvPLogBattle Get
@@ -35,11 +40,14 @@ public class PvPLogBattle
 				continue;
 			}
 
-			foreach (var pair in battle.AssociativeArray)
-			{
-				text.Append(pair.Key).Append(": ").Append(pair.Value).Append("  ");
-			}
-			text.Append('\n');
+			// 1 is the attacker's win.
+			string pattern = TextPatternStorage.Get.GetPattern(AmfNetworkResponse.getValue(battle, "result", 0) == 1 ? WON_CODE : LOST_CODE);
+			List<Pair<string, string>> tokens = new List<Pair<string, string>>();
+			tokens.Add(new Pair<string, string>("%attacker%", AmfNetworkResponse.getValue(battle, "attacker_name", string.Empty)));
+			tokens.Add(new Pair<string, string>("%defender%", AmfNetworkResponse.getValue(battle, "defender_name", string.Empty)));
+			tokens.Add(new Pair<string, string>("%honor%", AmfNetworkResponse.getValue(battle, "reward_honor", 0).ToString()));
+			tokens.Add(new Pair<string, string>("%money%", AmfNetworkResponse.getValue(battle, "money", 0).ToString()));
+			text.Append(LocalizationStorage.tokenText(pattern, tokens)).Append('\n');
 		}
 
 		InfoWindow.Show(LocalizationStorage.text("pvp_log.title"), text.ToString());

@@ -450,9 +450,7 @@ namespace Tests
 			OpenRating(game);
 			game.Run("click BtnLog");
 			game.WaitFor(() => game.Screen().Contains("Battle log"));
-			string screen = game.Screen();
-			Assert.Contains("attacker_name: Freya", screen);
-			Assert.Contains("money: 25", screen);
+			Assert.Contains("Freya robbed Tester and won: 0 honour, 25 gold", game.Screen());
 		}
 	}
 }
