@@ -63,6 +63,22 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The map's tricks button opens the shop on its Tricks tab, which lists the Spin trick.
+		/// </summary>
+		[Fact]
+		public void TricksButtonOpensTheShopOnTheTricks()
+		{
+			Isolated.OnMap(TricksTab);
+		}
+
+		private static void TricksTab(Session game)
+		{
+			game.Run("click BtnTricks");
+			game.WaitFor(() => ShopInventoryWindow.Get != null);
+			Assert.Contains("Face/Name: \"Spin trick\"", game.Screen());
+		}
+
+		/// <summary>
 		/// A purchase short of money is refused and spends nothing; a gem item asks first and then
 		/// spends gems, not gold.
 		/// </summary>
