@@ -1,4 +1,5 @@
 using UnityEngine;
+using evbenia;
 using player;
 
 /// <summary>
@@ -38,10 +39,14 @@ public class LevelUpWindow : BaseWindow2
 		RSNGUITools.SetActive(btnShop, _state == LevelUpWindowState.THREE_BUTTONS);
 	}
 
+	/// <summary>
+	/// The congratulation closed brings the dialogs and offers of the new level.
+	/// </summary>
 	public override void OnHide()
 	{
 		base.OnHide();
 		Release();
+		EventManager.Get.FireEvent(EngineEvent.NEWQUEST_LEVEL_DIALOG, new EventData(Player.Get.GetUserLevel()));
 	}
 
 	public void OnOkClick()

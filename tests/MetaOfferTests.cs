@@ -2,6 +2,7 @@ using System;
 using Amf;
 using evbenia;
 using evbenia.network;
+using player;
 using Xunit;
 
 namespace Tests
@@ -51,6 +52,34 @@ namespace Tests
 			game.Run("click DiscountWindow/BtnClose");
 			game.Frames(2);
 			Assert.True(ReferenceEquals(WindowManager.Get.activeWindow, null));
+		}
+
+		/// <summary>
+		/// An override from level 3 opens group 1 as the player closes the congratulation on
+		/// reaching it, not at the next tick of the overrides' timer.
+		/// </summary>
+		[Fact]
+		public void LevelUpOpensTheGroupOfItsLevel()
+		{
+			Isolated.OnMap(LevelUpOpensGroup);
+		}
+
+		private static void LevelUpOpensGroup(Session game)
+		{
+			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+			Amf3Array group = new Amf3Array();
+			group.AssociativeArray["content_group_id"] = 1;
+			group.AssociativeArray["level_min"] = 3;
+			game.Server.ContentGroupOverrides.Add(group);
+			game.Server.ContentGroupOverrideTime = 1234;
+			new OfflineCmdTicketList().run();
+			game.WaitFor(() => UserContentGroupOverrideStorage.Get.Size() == 1);
+			Assert.True(DiscountStorage.Get.GetDiscountById(300).isBlockedGroupContent);
+			PlayerSkills.Get.AddSkill("EXP", 400);
+			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow, 120);
+			game.Run("click LevelUpWindow/BtnOk");
+			game.Frames(2);
+			Assert.False(DiscountStorage.Get.GetDiscountById(300).isBlockedGroupContent);
 		}
 
 		/// <summary>

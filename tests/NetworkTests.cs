@@ -106,6 +106,21 @@ namespace Tests
 			}
 		}
 
+		// Job 5: a level-up goes into the event log the server gets.
+		[Fact]
+		public void LevelUpIsLogged()
+		{
+			Isolated.OnMap(LevelUpLogged);
+		}
+
+		private static void LevelUpLogged(Session game)
+		{
+			SignedIn(game);
+			PlayerSkills.Get.AddSkill("EXP", 400);
+			game.WaitFor(() => ServerPlayer(game).events.Any(e => (int)e.AssociativeArray["event_id"] == (int)NETWORK_EVENTS.USER_EVENT_LEVELUP
+				&& (string)e.AssociativeArray["key1"] == "3"));
+		}
+
 		// Job 4: a ban that comes during play, in a loopback frame, blocks the game too.
 		[Fact]
 		public void BanDuringPlayBlocksTheGame()

@@ -79,6 +79,7 @@ namespace player
 
             PlayerQuest.Instance.CheckAddNewUserQuest();
 
+			EventManager.Get.FireEvent(EngineEvent.PLAYER_LEVEL_UP);
 			EventManager.Get.FireEvent(EngineEvent.COMPLETE_MILESTONE);
 			IntegrationEventLevelup.Get.level = userData.userLevel;
             IntegrationsManager.Get.SendEvent(IntegrationEventLevelup.Get);
