@@ -16,18 +16,27 @@ namespace Tests
 		private const string FolderVariable = "META_OFFER_TESTS_FOLDER";
 
 		/// <summary>
+		/// The server's override of group 1 from that level, with a new override time, sent to the
+		/// signed-in client, which fetches it.
+		/// </summary>
+		internal static void SendGroupOverride(Session game, int levelMin)
+		{
+			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
+			Amf3Array group = new Amf3Array();
+			group.AssociativeArray["content_group_id"] = 1;
+			group.AssociativeArray["level_min"] = levelMin;
+			game.Server.ContentGroupOverrides.Add(group);
+			game.Server.ContentGroupOverrideTime = 1234;
+			new OfflineCmdTicketList().run();
+		}
+
+		/// <summary>
 		/// The server's override of group 1 fetched and applied, as a new override time makes the
 		/// client do.
 		/// </summary>
 		private static void OpenGroup(Session game)
 		{
-			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
-			Amf3Array group = new Amf3Array();
-			group.AssociativeArray["content_group_id"] = 1;
-			group.AssociativeArray["level_min"] = 1;
-			game.Server.ContentGroupOverrides.Add(group);
-			game.Server.ContentGroupOverrideTime = 1234;
-			new OfflineCmdTicketList().run();
+			SendGroupOverride(game, 1);
 			// The player, past level 2, gets the offer as the group opens.
 			game.WaitFor(() => UserDiscountStorage.Get.GetDiscountData(300) != null);
 		}
@@ -66,13 +75,7 @@ namespace Tests
 
 		private static void LevelUpOpensGroup(Session game)
 		{
-			game.WaitFor(() => StorageManager.Get.storagesInited && DRNetworkClient.Get.session.isValid && LgNetworking.Get.currState == LgNetworking.States.WAITING);
-			Amf3Array group = new Amf3Array();
-			group.AssociativeArray["content_group_id"] = 1;
-			group.AssociativeArray["level_min"] = 3;
-			game.Server.ContentGroupOverrides.Add(group);
-			game.Server.ContentGroupOverrideTime = 1234;
-			new OfflineCmdTicketList().run();
+			SendGroupOverride(game, 3);
 			game.WaitFor(() => UserContentGroupOverrideStorage.Get.Size() == 1);
 			Assert.True(DiscountStorage.Get.GetDiscountById(300).isBlockedGroupContent);
 			PlayerSkills.Get.AddSkill("EXP", 400);

@@ -191,13 +191,7 @@ namespace Tests
 
 		private static void ContentGroupOverrides(Session game)
 		{
-			SignedIn(game);
-			Amf3Array group = new Amf3Array();
-			group.AssociativeArray["content_group_id"] = 1;
-			group.AssociativeArray["level_min"] = 1;
-			game.Server.ContentGroupOverrides.Add(group);
-			game.Server.ContentGroupOverrideTime = 1234;
-			new OfflineCmdTicketList().run();
+			MetaOfferTests.SendGroupOverride(game, 1);
 			game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.CONTENT_GROUP_OVERRIDE_TIME) == 1234);
 			game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null && UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
 		}
