@@ -56,8 +56,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The Castle's halls turn right at their corner; the runner who turns there runs on to the
-		/// final gate, which finishes the run.
+		/// The Castle's halls turn right at their corner; the runner who turns there runs over the
+		/// coins past it on to the final gate, which finishes the run.
 		/// </summary>
 		[Fact]
 		public void TheCastleLevelEndsInAFinalGateTheRunnerReachesPastItsCorner()
@@ -78,6 +78,13 @@ namespace Tests
 			game.Frames(1);
 			Session.Touch(gate, runner);
 			game.WaitFor(() => ExitLocationHUD.Get != null);
+			// the coins of the hall past the corner, which the results' stars count
+			Assert.True(player.LevelState.Get.TotalScore > 0);
+			Assert.Equal(player.LevelState.Get.TotalScore, player.PlayerLevelInfo.Get.currentScore);
+			// the debug start of the still locked Castle plays a contract of its level, whose
+			// results pay
+			Assert.Contains(MissionsManager.instance.GetCurrentQuestId(), new[] { 350, 351 });
+			game.TakeReward();
 		}
 	}
 }

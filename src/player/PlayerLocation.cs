@@ -96,10 +96,13 @@ namespace player
 			}
 
 			int levelId = questLevelId > 0 ? questLevelId : LocationLauncher.instance.GetLevelForLocation(location);
-			int questId = questLevelId > 0 ? 0 : LocationLauncher.instance.LastRollQuestId;
+			QuestData quest = location.getLevelQuest(levelId, true);
+			int questId = quest == null ? 0 : quest.id;
 
 			WindowManager.Get.HideAllWindow();
 			ScreenManager.Get.HideActiveScreen();
+			// A locked location holds no quest entry until one is rolled.
+			PlayerQuest.Instance.RollLocationQuest(locationId);
 
 			StartLocation(locationId, levelId, 0, RoomAbilitiesStorage.Get.GetRoomAbilities(locationId, Player.Get.GetUserLevel()), questId);
 		}
