@@ -353,7 +353,8 @@ namespace Tests
 
 		/// <summary>
 		/// A robbery of a floor whose cards name no runner level plays the PvP level the game falls
-		/// back to, to its final gate, and the battle is finished on the server.
+		/// back to, over its coins to its final gate, and the battle is finished on the server with
+		/// their gold.
 		/// </summary>
 		[Fact]
 		public void RobberyOfAFloorWithNoRunnerLevelPlaysTheDefaultPvPLevel()
@@ -377,9 +378,12 @@ namespace Tests
 			game.WaitFor(() => RunLoadingInfo.loadingInfo.IsLoaded && RunWndPauseBuy.Get != null);
 			Assert.Equal(973, MazeGenerator.MazeGen.GetLastLevelId);
 			game.Run("click BtnContinue");
+			// the runner passes the level's coins, whose gold the robbery takes
+			game.WaitFor(() => LevelState.Get.TotalScore > 0 && PlayerLevelInfo.Get.currentScore == LevelState.Get.TotalScore, 900);
 			game.EnterFinalGate();
 			GameServerBattle battle = Me(game).battleLog.Single();
 			game.WaitFor(() => battle.finished);
+			Assert.True(battle.money > 0);
 		}
 
 		[Fact]
@@ -460,6 +464,34 @@ namespace Tests
 			Assert.Equal((long)Me(game).shieldEnd, UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END));
 			Assert.True(Me(game).shieldEnd > Now() + 23 * 3600);
 			Assert.Equal(15, PlayerMoney.Get.GetRealMoney());
+		}
+
+		/// <summary>
+		/// The shield tutorial, which follows the quest "Traps", puts up the base shield at its
+		/// start, for no gems.
+		/// </summary>
+		[Fact]
+		public void ShieldTutorialPutsUpTheBaseShield()
+		{
+			Isolated.OnMap(ShieldTutorial);
+		}
+
+		private static void ShieldTutorial(Session game)
+		{
+			while (ScreenManager.Get.tutorial.IsShow())
+			{
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				game.Frames(2);
+			}
+			PlayerMetaQuest.Get.CheckAddNewUserQuest();
+			UserMetaQuestData traps = UserMetaQuestStorage.Get.GetUserQuest(3);
+			traps.state = (int)MetaQuestState.CompleteAndTakeReward;
+			UserMetaQuestStorage.Get.SaveObject(traps);
+			MapHUD.Get.UpdateQuestPanel();
+			game.WaitFor(() => game.Screen().Contains("A shield guards your house"), 60);
+			game.WaitFor(() => UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END) > 0);
+			Assert.True(Me(game).shieldEnd > Now() + 23 * 3600);
+			Assert.Equal(0, PlayerMoney.Get.GetRealMoney());
 		}
 
 		[Fact]

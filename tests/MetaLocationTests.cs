@@ -197,7 +197,8 @@ namespace Tests
 			game.Run("click BtnOk");
 			game.WaitFor(() => EnterLocationHUD.Get != null && EnterLocationHUD.Get.GetQuestId() == 351, 60);
 			string screen = game.Screen();
-			Assert.Contains("TimeLock/Timer: \"01:00:00\"", screen);
+			// an hour, less the second the window may take to open
+			Assert.Matches("TimeLock/Timer: \"(01:00:00|00:59:59)\"", screen);
 			Assert.Contains("TimeLock/ButtonPriceLabel: \"120\"", screen);
 		}
 	}

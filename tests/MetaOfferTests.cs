@@ -8,7 +8,7 @@ using Xunit;
 namespace Tests
 {
 	/// <summary>
-	/// The energy potion offer of content group 1, opened by the server's override.
+	/// The cloak offer of content group 1, opened by the server's override.
 	/// </summary>
 	public class MetaOfferTests
 	{
@@ -42,25 +42,48 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The potion offer's window names the price and the bonus potion, and its close button
-		/// frees the map.
+		/// The offer's window names the price and the bonus potion, and its close button frees the
+		/// map.
 		/// </summary>
 		[Fact]
-		public void PotionOfferShowsItsPriceAndBonus()
+		public void CloakOfferShowsItsPriceAndBonus()
 		{
-			Isolated.OnMap(PotionOffer);
+			Isolated.OnMap(CloakOffer);
 		}
 
-		private static void PotionOffer(Session game)
+		private static void CloakOffer(Session game)
 		{
 			OpenGroup(game);
 			DiscountWindow.ShowWindow(UserDiscountStorage.Get.GetDiscountData(300));
 			game.WaitFor(() => DiscountWindow.Get != null, 60);
-			Assert.Equal("30", DiscountWindow.Get.BuyCostLabel.text);
+			Assert.Equal("20", DiscountWindow.Get.BuyCostLabel.text);
 			Assert.Equal("Energy potion", DiscountWindow.Get.BonusItemTitle.text);
 			game.Run("click DiscountWindow/BtnClose");
 			game.Frames(2);
 			Assert.True(ReferenceEquals(WindowManager.Get.activeWindow, null));
+		}
+
+		/// <summary>
+		/// Bought, the offer's cloak is worn, its bonus potion given and the offer finished.
+		/// </summary>
+		[Fact]
+		public void CloakOfferBoughtIsWornWithItsBonus()
+		{
+			Isolated.OnMap(CloakBought);
+		}
+
+		private static void CloakBought(Session game)
+		{
+			OpenGroup(game);
+			PlayerMoney.Get.AddGameMoney(20, false);
+			int potions = PlayerInventory.Get.ItemCount(11);
+			DiscountWindow.ShowWindow(UserDiscountStorage.Get.GetDiscountData(300));
+			game.WaitFor(() => DiscountWindow.Get != null, 60);
+			game.Run("click DiscountWindow/BtnBuy");
+			game.WaitFor(() => DiscountWindow.Get == null, 120);
+			Assert.Equal(159, EquipmentStorage.Get.GetObjectById(UserEquipmentStorage.Get.GetObjectBySlotType(PuppetSlotType.SLOT_DECORATIVE_SUIT, 0).GearId).ArtikulId);
+			Assert.Equal(potions + 1, PlayerInventory.Get.ItemCount(11));
+			Assert.DoesNotContain(PlayerDiscounts.GetAllAvailibleDiscounts(), discount => discount.DiscountId == 300);
 		}
 
 		/// <summary>
@@ -87,7 +110,7 @@ namespace Tests
 
 		/// <summary>
 		/// A later start, which closes the groups, opens group 1 again from the stored override: the
-		/// potion offer is still there.
+		/// cloak offer is still there.
 		/// </summary>
 		[Fact]
 		public void StoredOverrideOpensTheGroupAgainAfterARestart()
