@@ -265,6 +265,8 @@ namespace Host
 				slot.rewardSlots[i].gameObject.SetActive(false);
 			}
 			slot.slotReward = (UISprite)Button(slot.gameObject, "BtnTakeReward", slot, "OnRewardClick", out slot.buttonRewardLabel);
+			Nest(window, prefab, "slotEmptyEvent", "slotEmptyTitle", "slotEmptyDescription");
+			window.slotEmptyEvent.gameObject.SetActive(false);
 			UILabel label;
 			Button(prefab, "BtnClose", window, "Hide", out label);
 		}
@@ -310,6 +312,28 @@ namespace Host
 					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUpgradeArea = item.btnUpgrade;
+					Nest(item, face, "btnBuyReal", "btnBuyRealLabel");
+					Nest(item, face, "bannerBuyNormal", "bannerBuyNormalLabel");
+					Nest(item, face, "bannerBuyReal", "bannerBuyRealLabel");
+					Nest(item, face, "bannerUpgradeLocked", "bannerUpgradeLockedLabel");
+					Nest(item, face, "btnUnlock", "btnUnlockValue", "btnUnlockIcon");
+					Nest(item, face, "price", "priceLabel", "priceValue", "priceIcon");
+					Nest(item, face, "ribbonLocked", "ribbonLockedLabel");
+					Nest(item, face, "bannerLockedCard", "bannerLockedCardLabel", "bannerLockedCardValueLabel", "bannerLockedCardStar", "bannerLockedCardStarLabel");
+					Nest(item, face, "ribbonNew", "ribbonNewLabel");
+					Nest(item, face, "upgraded", "upgradedLabel");
+					Nest(item, face, "gradeProgressContainer", "gradeProgressSprite", "upgradeLevelLabel");
+					GameObject back = item.slotBack.gameObject;
+					Nest(item, back, "btnBuyNormalBack", "btnBuyNormalLabelBack");
+					Nest(item, back, "btnBuyRealBack", "btnBuyRealLabelBack");
+					Nest(item, back, "bannerBuyNormalBack", "bannerBuyNormalLabelBack");
+					Nest(item, back, "bannerBuyRealBack", "bannerBuyRealLabelBack");
+					Nest(item, back, "btnUpgradeBack", "btnUpgradeLabelBack");
+					Nest(item, back, "bannerUpgradeLockedBack", "bannerUpgradeLockedLabelBack");
+					Nest(item, back, "ribbonLockedBack", "ribbonLockedLabelBack");
+					Nest(item, back, "btnUnlockBack", "btnUnlockLabelBack", "btnUnlockValueBack", "btnUnlockIconBack");
+					Nest(item, back, "bannerLockedCardBack", "bannerLockedCardLabelBack", "bannerLockedCardStarLabelBack", "bannerLockedCardStarsBack");
+					Nest(item, back, "upgradedBack", "upgradedLabelBack");
 					// the card's other parts on its face, or on its back for the back side's own
 					EngineLoop.FillSerializedFields(item.gameObject);
 					foreach (Transform part in item.GetComponentsInChildren<Transform>(true))
