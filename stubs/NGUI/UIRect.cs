@@ -27,6 +27,12 @@ public abstract class UIRect : MonoBehaviour
 
 	public abstract float alpha { get; set; }
 
+	// The alpha drawn: this rect's own times its parent rect's (a panel's for its widgets).
+	public float finalAlpha
+	{
+		get { return parent != null ? alpha * parent.finalAlpha : alpha; }
+	}
+
 	public abstract Vector3[] localCorners { get; }
 
 	public abstract Vector3[] worldCorners { get; }
