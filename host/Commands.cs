@@ -23,11 +23,11 @@ namespace Host
 					GameHost.RunFrames(Mathf.CeilToInt(Number(words[1]) / EngineLoop.FrameStep));
 					break;
 				case "click":
-					UICamera.Click(Uncovered(Find(Rest(words))));
+					UICamera.Click(Seen(Uncovered(Find(Rest(words)))));
 					GameHost.RunFrame();
 					break;
 				case "press":
-					GameObject pressed = Uncovered(Find(Rest(words)));
+					GameObject pressed = Seen(Uncovered(Find(Rest(words))));
 					UICamera.Press(pressed, true);
 					GameHost.RunFrame();
 					UICamera.Press(pressed, false);
@@ -54,7 +54,7 @@ namespace Host
 					}
 					else
 					{
-						Tap(OnScreen(Find(words[1])), words.Length > 2 ? Find(words[2]) : null);
+						Tap(OnScreen(Seen(Find(words[1]))), words.Length > 2 ? Seen(Find(words[2])) : null);
 					}
 					break;
 				case "button":
@@ -244,6 +244,33 @@ namespace Host
 			return target;
 		}
 
+		/// <summary>
+		/// NGUI's raycast skips what the player can't see: the target's widget (a button's own, else
+		/// its background's) or, without one, the rect it lies in, drawn at about no alpha.
+		/// </summary>
+		private static GameObject Seen(GameObject target)
+		{
+			if (!Visible(target))
+			{
+				throw new ArgumentException(target.name + " is hidden: its widget is drawn at alpha 0");
+			}
+			return target;
+		}
+
+		private static bool Visible(GameObject go)
+		{
+			UIRect rect = go.GetComponent<UIWidget>();
+			if (rect == null && go.GetComponent<UIButton>() != null)
+			{
+				rect = go.GetComponent<UIButton>().tweenTarget.GetComponent<UIWidget>();
+			}
+			if (rect == null)
+			{
+				rect = NGUITools.FindInParents<UIRect>(go);
+			}
+			return rect == null || rect.finalAlpha >= 0.001f;
+		}
+
 		private static int Depth(Transform t)
 		{
 			UIPanel panel = t.GetComponent<UIPanel>();
@@ -298,17 +325,25 @@ namespace Host
 				foreach (UIWidget widget in root.GetComponentsInChildren<UIWidget>())
 				{
 					UILabel label = widget as UILabel;
-					if (label != null && !string.IsNullOrEmpty(label.text))
+					if (label != null && !string.IsNullOrEmpty(label.text) && Visible(label.gameObject))
 					{
 						text.Append(Path(label.transform)).Append(": \"").Append(label.text).Append("\"\n");
 					}
 				}
 				foreach (UIButton button in root.GetComponentsInChildren<UIButton>())
 				{
+					if (!Visible(button.gameObject))
+					{
+						continue;
+					}
 					text.Append(Path(button.transform)).Append(button.isEnabled ? " [button]\n" : " [button, disabled]\n");
 				}
 				foreach (UIInput input in root.GetComponentsInChildren<UIInput>())
 				{
+					if (!Visible(input.gameObject))
+					{
+						continue;
+					}
 					text.Append(Path(input.transform)).Append(" [input] \"").Append(input.value).Append("\"\n");
 				}
 			}

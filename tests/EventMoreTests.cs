@@ -83,6 +83,7 @@ namespace Tests
 
 		private static void EquipmentUpgrade(Session game)
 		{
+			game.FinishTutorials();
 			PlayerSkills.Get.AddSkill("EXP", 100);
 			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow, 120);
 			game.Run("click LevelUpWindow/BtnOk");

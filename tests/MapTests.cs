@@ -209,6 +209,7 @@ namespace Tests
 
 		private static void HubButtons(Session game)
 		{
+			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
 			WaitForCamera(game);
 			if (ScreenManager.Get.tutorial.IsShow())
 			{
@@ -246,6 +247,7 @@ namespace Tests
 
 		private static void HomeAndPvpLocks(Session game)
 		{
+			FinishTutorials(game);
 			game.Run("click BtnHome");
 			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
 			Assert.Equal("need_power", info.infoWindowParameters.wndCode);
@@ -294,6 +296,7 @@ namespace Tests
 
 		private static void QuestPanel(Session game)
 		{
+			FinishTutorials(game);
 			MapQuestPanel panel = MapHUD.Get.mapQuestPanel;
 			Assert.Equal(PlayerMetaQuest.Get.GetActiveQuestsSorted().Count, panel.grid.transform.childCount);
 			Assert.Contains("QuestPanel/grid/0/questTitle", game.Screen());
@@ -415,6 +418,7 @@ namespace Tests
 
 		private static void TopPanelMoney(Session game)
 		{
+			FinishTutorials(game);
 			MapTopPanel top = MapHUD.Get.GetComponent<MapTopPanel>();
 			int gold = PlayerMoney.Get.GetGameMoney();
 			UserMetaQuestData quest = UserMetaQuestStorage.Get.GetUserQuest(1);

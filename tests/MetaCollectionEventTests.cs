@@ -29,6 +29,7 @@ namespace Tests
 
 		private static void AmuletHunt(Session game)
 		{
+			game.FinishTutorials();
 			// "Through the forest", paid, opens the hunt.
 			UserMetaQuestData forest = UserMetaQuestStorage.Get.GetUserQuest(1);
 			forest.state = (int)MetaQuestState.CompleteAndTakeReward;
@@ -62,6 +63,7 @@ namespace Tests
 		private static void AmuletCharge(Session game)
 		{
 			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.FinishTutorials();
 			UserHolidayEventData userEvent = UserHolidayEventStorage.Get.GetUserEvent(1);
 			userEvent.Step = 2;
 			UserHolidayEventStorage.Get.SaveObject(userEvent);
@@ -96,6 +98,7 @@ namespace Tests
 
 		private static void WindowAfterCharge(Session game)
 		{
+			game.FinishTutorials();
 			GiveAmulet();
 			game.Run("click BtnCollections");
 			game.WaitFor(() => CollectionWindow.Get != null);

@@ -32,6 +32,7 @@ namespace Tests
 
 		private static void ShopFollowsBag(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnShop");
 			game.WaitFor(() => ShopInventoryWindow.Get != null);
 			game.Run("click Tab3");
@@ -62,6 +63,7 @@ namespace Tests
 
 		private static void MiniShopFollowsBag(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(100);
 			game.Run("click BtnAddLives");
 			game.WaitFor(() => MiniShop.Get != null);

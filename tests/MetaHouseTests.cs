@@ -76,6 +76,7 @@ namespace Tests
 		private static void HolidayEventFind(Session game)
 		{
 			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.FinishTutorials();
 			game.Run("click BtnEvent");
 			game.WaitFor(() => HolidayEventWindow.Get != null);
 			string screen = game.Screen();
@@ -116,6 +117,7 @@ namespace Tests
 		private static void HolidayEventEnds(Session game)
 		{
 			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.FinishTutorials();
 			HolidayEventStorage.Get.GetEvent(1).timeEnd = GameInfo.Get.systemTime - 1;
 			game.WaitFor(() => !PlayerHolidayEvents.Get.HaveActiveEvent());
 			game.Run("click BtnEvent");
@@ -134,6 +136,7 @@ namespace Tests
 
 		private static void HomeBuysACard(Session game)
 		{
+			game.FinishTutorials();
 			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
 			PlayerMoney.Get.AddGameMoney(500, false);
 			int gold = PlayerMoney.Get.GetGameMoney();
@@ -191,6 +194,7 @@ namespace Tests
 
 		private static void HomeLocked(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnHome");
 			game.WaitFor(() => game.Screen().Contains("InfoWindowPvpLock"));
 			game.Frames(30);
@@ -321,6 +325,7 @@ namespace Tests
 
 		private static void Robbery(Session game)
 		{
+			game.FinishTutorials();
 			GiveStars(30);
 			OpenRating(game);
 			Assert.Equal("Tester", Me(game).name);
@@ -363,6 +368,7 @@ namespace Tests
 
 		private static void DefaultPvPLevel(Session game)
 		{
+			game.FinishTutorials();
 			// Ragnar's house: the Tower floor alone, with its card, which gives no PVP_RUNNER_LEVEL.
 			GameServerPlayer ragnar = game.Server.GetPlayer(1001);
 			ragnar.floors.Clear();
@@ -390,6 +396,7 @@ namespace Tests
 
 		private static void OwnHouseRun(Session game)
 		{
+			game.FinishTutorials();
 			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
 			game.Run("click BtnHome");
 			game.WaitFor(() => HomeWindow.Get != null);
@@ -409,6 +416,7 @@ namespace Tests
 
 		private static void ShieldedEnemy(Session game)
 		{
+			game.FinishTutorials();
 			GiveStars(30);
 			OpenRating(game);
 			game.Run("click BtnRob");
@@ -429,6 +437,7 @@ namespace Tests
 
 		private static void ShortName(Session game)
 		{
+			game.FinishTutorials();
 			string name = Me(game).name;
 			game.Run("click BtnPVP");
 			game.WaitFor(() => EnterPvPNameWindow.Get != null);
@@ -450,6 +459,9 @@ namespace Tests
 
 		private static void ShieldBuy(Session game)
 		{
+			// the card tutorial done shows the shield
+			PlayerTutorials.Instance.ForceFinilizeTutorial(42);
+			game.FinishTutorials();
 			PlayerMoney.Get.AddRealMoney(20, false);
 			game.Run("click BtnAddShield");
 			game.WaitFor(() => MiniShop.Get != null);
@@ -470,6 +482,7 @@ namespace Tests
 
 		private static void BattleLog(Session game)
 		{
+			game.FinishTutorials();
 			GameServerBattle battle = new GameServerBattle();
 			battle.battleId = 77;
 			battle.attackerUid = 1002;

@@ -21,6 +21,7 @@ namespace Tests
 
 		private static void ChargedSet(Session game)
 		{
+			game.FinishTutorials();
 			for (int id = 610; id < 615; id++)
 			{
 				PlayerInventory.Get.CreateArtikul(id, 1);
@@ -50,6 +51,7 @@ namespace Tests
 
 		private static void WornGear(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnEquipment");
 			game.WaitFor(() => EquipmentWindow.Get != null && EquipmentWindow.Get.picker.scrollView.draggablePanel.onDragStart != null);
 			game.Run("click Tab2");
@@ -69,6 +71,7 @@ namespace Tests
 
 		private static void ShopCards(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnShop");
 			game.WaitFor(() => ShopInventoryWindow.Get != null);
 			game.Run("click Tab2");

@@ -32,6 +32,7 @@ namespace Tests
 				game.Frames(300);
 				game.WaitFor(() => !DropManager.Get.isPlaying);
 				game.Run("click LevelUpWindow/BtnOk");
+				game.FinishTutorials();
 				int gold = player.PlayerMoney.Get.GetGameMoney();
 				Assert.Contains("grid/0/questTitle: \"Through the forest\"", game.Screen());
 				game.Run("click QuestPanel/grid/0");

@@ -212,6 +212,7 @@ namespace Tests
 
 		private static void BankPurchase(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnAddDiamonds");
 			game.WaitFor(() => BankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
 			game.Run("click BankWindow/BtnClose");
@@ -251,6 +252,7 @@ namespace Tests
 
 		private static void MiniBank(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnAddDiamonds");
 			game.WaitFor(() => BankWindow.Get != null && ProductStorage.Get.Size() > 0, 120);
 			game.Run("click BtnClose");
@@ -299,6 +301,7 @@ namespace Tests
 
 		private static void PlayGames(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnGpgs");
 			game.WaitFor(() => GpgsWindow.Get != null, 30);
 			game.Run("click GpgsDialog/BtnEnter");

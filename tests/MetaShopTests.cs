@@ -46,6 +46,7 @@ namespace Tests
 
 		private static void BuyAndApply(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(100);
 			OpenShopTab(game, 3);
 			Assert.Contains("Name: \"Energy potion\"", game.Screen());
@@ -73,6 +74,7 @@ namespace Tests
 
 		private static void TricksTab(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnTricks");
 			game.WaitFor(() => ShopInventoryWindow.Get != null);
 			Assert.Contains("Face/Name: \"Spin trick\"", game.Screen());
@@ -90,6 +92,7 @@ namespace Tests
 
 		private static void TooLittleMoney(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(20);
 			OpenShopTab(game, 3);
 			game.Run("click " + Card(11, "BtnBuy"));
@@ -213,6 +216,7 @@ namespace Tests
 
 		private static void BuyWearTakeOff(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(170);
 			OpenEquipmentTab(game, 1);
 			Assert.IsType<RenderTexture>(EquipmentWindow.Get.equipmentHero.GetComponent<UITexture>().mainTexture);
@@ -252,6 +256,7 @@ namespace Tests
 
 		private static void Upgrade(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(40);
 			OpenEquipmentTab(game, 2);
 			game.Run("click " + Gear(157, "BtnUpgrade"));
@@ -321,6 +326,7 @@ namespace Tests
 
 		private static void UnlockGear(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddRealMoney(3);
 			OpenEquipmentTab(game, 5);
 			Assert.Contains("Item2/ribbonLockedLabel: \"Needs level 4\"", game.Screen());
@@ -353,6 +359,7 @@ namespace Tests
 
 		private static void ChargeSet(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(50);
 			GiveTrophies(5);
 			game.Run("click BtnCollections");
@@ -387,6 +394,7 @@ namespace Tests
 
 		private static void ChargeRefused(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(10);
 			GiveTrophies(4);
 			PlayerInventory.Get.CreateArtikul(603, 1);
@@ -418,6 +426,7 @@ namespace Tests
 
 		private static void MiniShopPotion(Session game)
 		{
+			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(100);
 			PlayerSkills.Get.SetSkill("ENERGY", 2);
 			game.Run("click BtnAddLives");

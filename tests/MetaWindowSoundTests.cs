@@ -72,6 +72,7 @@ namespace Tests
 
 		private static void OfferBonusInfo(Session game)
 		{
+			game.FinishTutorials();
 			OpenOffer(game);
 			game.Run("click BtnInfo");
 			game.WaitFor(() => InfoWindow.Get != null, 60);

@@ -309,6 +309,7 @@ namespace Tests
 			using (Session game = new Session(Folder))
 			{
 				game.WaitForMap();
+				game.FinishTutorials();
 				UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
 				PlayerMoney.Get.AddGameMoney(500, false);
 				game.Run("click BtnHome");
@@ -325,7 +326,9 @@ namespace Tests
 			using (Session game = new Session(Folder))
 			{
 				game.WaitForMap();
-				game.Run("click BtnHome");
+				// the map's home button is hidden below honour level 2: the menu's
+				game.Run("click BtnMenu");
+				game.Run("click MapMenu/Items/BtnHome");
 				game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
 				game.Frames(30);
 				Assert.Equal(1, PlayerHouse.GetFloorCurrentGrade(4));

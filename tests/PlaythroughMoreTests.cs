@@ -22,6 +22,7 @@ namespace Tests
 
 		private static void SwordUpgrade(Session game)
 		{
+			game.FinishTutorials();
 			PlayerSkills.Get.AddSkill("EXP", 100);
 			game.WaitFor(() => WindowManager.Get.activeWindow is LevelUpWindow);
 			Assert.Contains("LevelUpWindow/titleLabel: \"New level!\"", game.Screen());

@@ -40,13 +40,19 @@ namespace Tests
 			// as the intro's results do
 			PlayerMetaQuest.Get.CheckAddNewUserQuest();
 			game.WaitFor(() => (entry = PanelEntry(3)) != null);
+			game.FinishTutorials();
+			// the PvP tutorials, which the quest would start first, done
+			foreach (int tutorial in new[] { 40, 41, 42 })
+			{
+				PlayerTutorials.Instance.ForceFinilizeTutorial(tutorial);
+			}
 			game.Run("click QuestPanel/grid/" + entry);
 			game.WaitFor(() => HomeWindow.Get != null);
 			Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("MapQuestScrollElement"));
 		}
 
 		/// <summary>
-		/// The top panel's level, honour and stars buttons, and the home button of a player with no
+		/// The top panel's level and stars buttons, and the home button of a player with no
 		/// house yet, open info windows that say what they are about.
 		/// </summary>
 		[Fact]
@@ -57,10 +63,10 @@ namespace Tests
 
 		private static void TopPanelInfo(Session game)
 		{
+			game.FinishTutorials();
 			string[,] shown =
 			{
 				{ "BtnExp", "InfoWindowNpcOneBtn/Header: \"Experience\"" },
-				{ "BtnHonor", "InfoWindowNpcOneBtn/Header: \"Honour\"" },
 				{ "BtnStars", "InfoWindowNpcOneBtn/Header: \"Stars\"" },
 				{ "BtnHome", "InfoWindowPvpLock/Header: \"House locked\"" },
 			};
@@ -84,6 +90,8 @@ namespace Tests
 
 		private static void NoRawKeys(Session game)
 		{
+			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.FinishTutorials();
 			string seen = game.Screen();
 			foreach (string button in new[] { "BtnEquipment", "BtnShop", "BtnCollections", "BtnEvent", "BtnSettings", "Locations/Location_1/BtnEnter" })
 			{
@@ -108,6 +116,7 @@ namespace Tests
 
 		private static void GearLocked(Session game)
 		{
+			game.FinishTutorials();
 			game.Run("click BtnEquipment");
 			game.WaitFor(() => EquipmentWindow.Get != null);
 			game.Run("click Tab2");

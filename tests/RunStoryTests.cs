@@ -46,7 +46,8 @@ namespace Tests
 				game.StartIntroRun();
 				game.WaitFor(() => game.Screen().Contains("RunHUD/missionInfoGold/title: \"Find the exit\""));
 				string screen = game.Screen();
-				Assert.Contains("abilityName: \"Jump over\"", screen);
+				// the abilities wait, unseen, for a trick ahead
+				Assert.Contains(Object.FindObjectsOfType(typeof(RunAbility)), a => ((RunAbility)a).abilityName.text == "Jump over");
 				Assert.Contains("RunHUD/amountLabel: \"3\"", screen);
 
 				game.Run("click pauseButton");

@@ -163,10 +163,25 @@ namespace Tests
 		}
 
 		/// <summary>
+		/// The map's tutorials done, once the camera has flown to where the first one points: while
+		/// one shows, the map's buttons are hidden.
+		/// </summary>
+		public void FinishTutorials()
+		{
+			WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
+			while (ScreenManager.Get.tutorial.IsShow())
+			{
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				Frames(2);
+			}
+		}
+
+		/// <summary>
 		/// Opens the player's own home from the map, its tutorial done, with that much more gold.
 		/// </summary>
 		public void OpenHome(int gold)
 		{
+			FinishTutorials();
 			UserSettingsStorage.Get.setInt(USER_SETTING.PLAYER_HOUSE_TUTORIAL_COMPLETE, 1);
 			player.PlayerMoney.Get.AddGameMoney(gold, false);
 			Run("click BtnHome");

@@ -70,11 +70,33 @@ namespace Tests
 		private static void ButtonUnderWindow(Session game)
 		{
 			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.FinishTutorials();
 			game.Run("click BtnEvent");
 			game.WaitFor(() => HolidayEventWindow.Get != null);
 			Assert.Throws<System.ArgumentException>(() => game.Run("click BtnEvent"));
 			game.Frames(30);
 			Assert.Single(Object.FindObjectsOfType(typeof(HolidayEventWindow)));
+		}
+
+		/// <summary>
+		/// While the room tutorial points at the Forest, the map's buttons are drawn at alpha 0: the
+		/// screen leaves them out and they take no click.
+		/// </summary>
+		[Fact]
+		public void HiddenMapButtonsTakeNoClick()
+		{
+			Isolated.OnMap(HiddenButtons);
+		}
+
+		private static void HiddenButtons(Session game)
+		{
+			game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 300);
+			string screen = game.Screen();
+			Assert.Contains("TutorialText: \"Tap the forest\"", screen);
+			Assert.DoesNotContain("BtnPVP", screen);
+			Assert.Throws<System.ArgumentException>(() => game.Run("click BtnPVP"));
+			game.Frames(30);
+			Assert.Null(EnterPvPNameWindow.Get);
 		}
 
 		[Fact]
