@@ -19,19 +19,6 @@ namespace Tests
 			get { return GlobalMap.Get.mapCameraController.mapCamera.transform; }
 		}
 
-		/// <summary>
-		/// Completes the tutorials the map shows at its start, which hold the camera and the menu.
-		/// </summary>
-		private static void FinishTutorials(Session game)
-		{
-			WaitForCamera(game);
-			while (ScreenManager.Get.tutorial.IsShow())
-			{
-				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
-				game.Frames(2);
-			}
-		}
-
 		private static void WaitForCamera(Session game)
 		{
 			game.WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
@@ -111,7 +98,7 @@ namespace Tests
 
 		private static void DragAndZoom(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			game.WaitFor(() => GlobalMap.Get.MapAnchorInZoom == Anchor(1), 300);
 			WaitForCamera(game);
 			Vector3 start = MapCamera.localPosition;
@@ -143,7 +130,7 @@ namespace Tests
 
 		private static void CameraClamped(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			WaitForCamera(game);
 			game.Run("drag MapInput 5000 5000");
 			Camera camera = GlobalMap.Get.mapCameraController.mapCamera;
@@ -164,7 +151,7 @@ namespace Tests
 
 		private static void FlyAndJoystick(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			WaitForCamera(game);
 			game.Run("drag MapInput 600 0");
 			Assert.NotEqual(Anchor(1).transform.localPosition.x, MapCamera.localPosition.x, 1);
@@ -216,7 +203,7 @@ namespace Tests
 				// the menu stays closed while a tutorial shows
 				game.Run("click BtnMenu");
 				Assert.Null(MapMenu.Get);
-				FinishTutorials(game);
+				game.FinishTutorials();
 			}
 			game.Run("click BtnMenu");
 			Assert.IsType<MapMenu>(WindowManager.Get.activeWindow);
@@ -247,7 +234,7 @@ namespace Tests
 
 		private static void HomeAndPvpLocks(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			game.Run("click BtnHome");
 			InfoWindow info = Assert.IsAssignableFrom<InfoWindow>(WindowManager.Get.activeWindow);
 			Assert.Equal("need_power", info.infoWindowParameters.wndCode);
@@ -288,6 +275,25 @@ namespace Tests
 			game.WaitFor(() => top.shieldProgressLabel.text == LocalizationStorage.text("maphud.noshield"), 200);
 		}
 
+		/// <summary>
+		/// A new player's honour (0) is within the catalogue's second honour level, from which the
+		/// map shows its home button and the honour counter.
+		/// </summary>
+		[Fact]
+		public void HomeAndHonourShowOnANewPlayersMap()
+		{
+			Isolated.OnMap(HomeShown);
+		}
+
+		private static void HomeShown(Session game)
+		{
+			game.FinishTutorials();
+			MapHUD.Get.CheckShowInterfaces();
+			string screen = game.Screen();
+			Assert.Contains("BtnHome [button]", screen);
+			Assert.Contains("BtnHonor [button]", screen);
+		}
+
 		[Fact]
 		public void QuestPanelListsSideQuestsAndPaysACompletedOne()
 		{
@@ -296,7 +302,7 @@ namespace Tests
 
 		private static void QuestPanel(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			MapQuestPanel panel = MapHUD.Get.mapQuestPanel;
 			Assert.Equal(PlayerMetaQuest.Get.GetActiveQuestsSorted().Count, panel.grid.transform.childCount);
 			Assert.Contains("QuestPanel/grid/0/questTitle", game.Screen());
@@ -376,7 +382,7 @@ namespace Tests
 
 		private static void UnlockForGems(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			MapAnchor lake = Anchor(3);
 			Assert.True(lake.LocationButton.Locked);
 			Assert.Equal(1f, lake.LocationButton.btnEnterPayLabel.alpha);
@@ -418,7 +424,7 @@ namespace Tests
 
 		private static void TopPanelMoney(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			MapTopPanel top = MapHUD.Get.GetComponent<MapTopPanel>();
 			int gold = PlayerMoney.Get.GetGameMoney();
 			UserMetaQuestData quest = UserMetaQuestStorage.Get.GetUserQuest(1);

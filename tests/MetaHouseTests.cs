@@ -490,11 +490,7 @@ namespace Tests
 
 		private static void ShieldTutorial(Session game)
 		{
-			while (ScreenManager.Get.tutorial.IsShow())
-			{
-				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
-				game.Frames(2);
-			}
+			game.FinishTutorials();
 			PlayerMetaQuest.Get.CheckAddNewUserQuest();
 			UserMetaQuestData traps = UserMetaQuestStorage.Get.GetUserQuest(3);
 			traps.state = (int)MetaQuestState.CompleteAndTakeReward;

@@ -10,16 +10,6 @@ namespace Tests
 	/// </summary>
 	public class MetaLocationTests
 	{
-		private static void FinishTutorials(Session game)
-		{
-			game.WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
-			while (ScreenManager.Get.tutorial.IsShow())
-			{
-				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
-				game.Frames(2);
-			}
-		}
-
 		/// <summary>
 		/// Level 2 raises the star maximum; a run short of three stars shows the stars tutorial on
 		/// its results, and taking the reward pays the stars it earned.
@@ -32,7 +22,7 @@ namespace Tests
 
 		private static void Stars(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			PlayerLevelup.Get.levelUP(150);
 			game.Frames(2);
 			game.Run("click LevelUpWindow/BtnOk");
@@ -72,7 +62,7 @@ namespace Tests
 		/// </summary>
 		private static void UnlockCastle(Session game)
 		{
-			FinishTutorials(game);
+			game.FinishTutorials();
 			PlayerMoney.Get.AddRealMoney(30);
 			game.Run("tap _map_button_3 MapInput");
 			game.WaitFor(() => !GlobalMap.Get.mapCameraController.IsZooming, 300);
