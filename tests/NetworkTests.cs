@@ -326,9 +326,7 @@ namespace Tests
 			using (Session game = new Session(Folder))
 			{
 				game.WaitForMap();
-				// the map's home button is hidden below honour level 2: the menu's
-				game.Run("click BtnMenu");
-				game.Run("click MapMenu/Items/BtnHome");
+				game.Run("click BtnHome");
 				game.WaitFor(() => HomeWindow.Get != null && PlayerHouseNetwork.Get.IsAtualUserHouse);
 				game.Frames(30);
 				Assert.Equal(1, PlayerHouse.GetFloorCurrentGrade(4));

@@ -52,7 +52,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The top panel's level and stars buttons, and the home button of a player with no
+		/// The top panel's level, honour and stars buttons, and the home button of a player with no
 		/// house yet, open info windows that say what they are about.
 		/// </summary>
 		[Fact]
@@ -67,6 +67,7 @@ namespace Tests
 			string[,] shown =
 			{
 				{ "BtnExp", "InfoWindowNpcOneBtn/Header: \"Experience\"" },
+				{ "BtnHonor", "InfoWindowNpcOneBtn/Header: \"Honour\"" },
 				{ "BtnStars", "InfoWindowNpcOneBtn/Header: \"Stars\"" },
 				{ "BtnHome", "InfoWindowPvpLock/Header: \"House locked\"" },
 			};
