@@ -315,7 +315,9 @@ namespace Host
 					Nest(item, face, "btnBuyReal", "btnBuyRealLabel");
 					Nest(item, face, "bannerBuyNormal", "bannerBuyNormalLabel");
 					Nest(item, face, "bannerBuyReal", "bannerBuyRealLabel");
-					Nest(item, face, "bannerUpgradeLocked", "bannerUpgradeLockedLabel");
+					// the upgrade's level lock on its button, hidden with it in the shop's view and at
+					// the last grade
+					Nest(item, item.btnUpgrade.gameObject, "bannerUpgradeLocked", "bannerUpgradeLockedLabel");
 					Nest(item, face, "btnUnlock", "btnUnlockValue", "btnUnlockIcon");
 					Nest(item, face, "price", "priceLabel", "priceValue", "priceIcon");
 					Nest(item, face, "ribbonLocked", "ribbonLockedLabel");
@@ -329,7 +331,7 @@ namespace Host
 					Nest(item, back, "bannerBuyNormalBack", "bannerBuyNormalLabelBack");
 					Nest(item, back, "bannerBuyRealBack", "bannerBuyRealLabelBack");
 					Nest(item, back, "btnUpgradeBack", "btnUpgradeLabelBack");
-					Nest(item, back, "bannerUpgradeLockedBack", "bannerUpgradeLockedLabelBack");
+					Nest(item, item.btnUpgradeBack.gameObject, "bannerUpgradeLockedBack", "bannerUpgradeLockedLabelBack");
 					Nest(item, back, "ribbonLockedBack", "ribbonLockedLabelBack");
 					Nest(item, back, "btnUnlockBack", "btnUnlockLabelBack", "btnUnlockValueBack", "btnUnlockIconBack");
 					Nest(item, back, "bannerLockedCardBack", "bannerLockedCardLabelBack", "bannerLockedCardStarLabelBack", "bannerLockedCardStarsBack");

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Text.RegularExpressions;
 using player;
 using Xunit;
@@ -83,6 +84,28 @@ namespace Tests
 			ShopInventoryItem card = ShopInventoryWindow.Get.GetComponentInChildren<ShopInventoryItem>();
 			Assert.Equal(11, card.artikulData.id);
 			Assert.False(card.itemPriceCost.gameObject.activeInHierarchy);
+		}
+
+		/// <summary>
+		/// The Gate's upgrade, locked below its level, shows the level it needs; the Tower's
+		/// unbought Guard in the same slot shows neither that lock nor the Gate's grade.
+		/// </summary>
+		[Fact]
+		public void HouseCardShowsNoLockOrGradeOfTheCardBefore()
+		{
+			Isolated.OnMap(HouseCards);
+		}
+
+		private static void HouseCards(Session game)
+		{
+			game.OpenHome(500);
+			Assert.Matches("Row1/Card1/Face/.*bannerUpgradeLockedLabel: \"Needs level 1\"", game.Screen());
+			game.Run("click Tab2");
+			game.Frames(2);
+			string guard = string.Join("\n", game.Screen().Split('\n').Where(line => line.Contains("Row1/Card1/")));
+			Assert.Contains("\"Guard\"", guard);
+			Assert.DoesNotContain("bannerUpgradeLockedLabel", guard);
+			Assert.DoesNotContain("upgradeLevelLabel", guard);
 		}
 	}
 }
