@@ -102,7 +102,7 @@ namespace player
 			WindowManager.Get.HideAllWindow();
 			ScreenManager.Get.HideActiveScreen();
 			// A locked location holds no quest entry until one is rolled.
-			PlayerQuest.Instance.RollLocationQuest(locationId);
+			PlayerQuest.Instance.RollLocationQuestIfNeed(locationId);
 
 			StartLocation(locationId, levelId, 0, RoomAbilitiesStorage.Get.GetRoomAbilities(locationId, Player.Get.GetUserLevel()), questId);
 		}
