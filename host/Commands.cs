@@ -156,7 +156,12 @@ namespace Host
 			// An object with no collider of its own is reached at the first one under it.
 			if (reached.collider == null)
 			{
-				reached = reached.GetComponentInChildren<Collider>().gameObject;
+				Collider under = reached.GetComponentInChildren<Collider>();
+				if (under == null)
+				{
+					throw new ArgumentException(reached.name + " has no active collider");
+				}
+				reached = under.gameObject;
 			}
 			foreach (Collider runner in PlayerMotor.Get.GetComponentsInChildren<Collider>())
 			{

@@ -1094,8 +1094,16 @@ namespace Host
 			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
 			LinkToRoot(prefab);
 			hud.btnGetReward.gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "Close"));
+			// the quest's character, its name and its words on the success panel, hidden with it
+			ExitLocationSuccess success = hud.exitLocationSuccess;
+			foreach (Component part in new Component[] { success.NPCPlatform, success.npc, success.npcName, success.npcReplic, success.npcBubble, success.npcBubbleTail })
+			{
+				part.transform.parent = success.missionSuccess.transform;
+			}
 			ExitLocationScore score = hud.exitLocationScore;
 			score.arrows = new ExitLocationScore.ScoreArrow[3];
+			score.earnedArrowLabel = Color.yellow;
+			score.notEarnedArrowLabel = Color.white;
 			ExitLocationChestAnimation chests = score.exitLocationChestAnimation;
 			chests.chests = new ExitLocationChestAnimation.Chest[3];
 			chests.stars = new ExitLocationChestAnimation.ScoreStarContainer[3];
@@ -1106,6 +1114,8 @@ namespace Host
 				chests.stars[i] = Widgets(new ExitLocationChestAnimation.ScoreStarContainer(), Child(chests.gameObject, "star" + i), 0);
 			}
 			ExitLocationResult result = hud.exitLocationResult;
+			result.activeColor = Color.white;
+			result.disableColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 			result.arrows = new UISprite[] { (UISprite)Part(result.missionReward.gameObject, "ArrowLeft", typeof(UISprite)), (UISprite)Part(result.missionReward.gameObject, "ArrowRight", typeof(UISprite)) };
 			result.arrows[0].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateBackward"));
 			result.arrows[1].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateForward"));
@@ -1388,6 +1398,8 @@ namespace Host
 					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.infoButton = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).GetComponent<UIButton>();
+					// the upgrade's level lock on its button, hidden with it where no upgrade is offered
+					Nest(item, item.btnUpgrade.gameObject, "bannerUpgradeLocked", "bannerUpgradeLockedLabel");
 					Nest(item, face, "bannerEquipped", "bannerEquippedLabel");
 					Nest(item, face, "upgraded", "upgradedLabel");
 					Nest(item, face, "ribbonNew", "ribbonNewLabel");
@@ -1398,12 +1410,13 @@ namespace Host
 					item.slotBack = Child(item.gameObject, "Back", "UIWidget").GetComponent<UIWidget>();
 					Button(item.slotBack.gameObject, "BtnBack", item, "OnBackBtnClick", out label);
 					GameObject back = item.slotBack.gameObject;
-					Nest(item, back, "slotBack", "itemNameBack", "ribbonLockedLabelBack", "bannerUpgradeLockedLabelBack");
+					Nest(item, back, "slotBack", "itemNameBack", "ribbonLockedLabelBack");
 					Nest(item, back, "btnBuyNormalBack", "btnBuyNormalLabelBack");
 					Nest(item, back, "btnBuyRealBack", "btnBuyRealLabelBack");
 					Nest(item, back, "btnEquipBack", "btnEquipLabelBack");
 					Nest(item, back, "btnUnequipBack", "btnUnequipLabelBack");
 					Nest(item, back, "btnUpgradeBack", "btnUpgradeLabelBack");
+					Nest(item, item.btnUpgradeBack.gameObject, "bannerUpgradeLockedBack", "bannerUpgradeLockedLabelBack");
 					Nest(item, back, "btnUnlockBack", "btnUnlockLabelBack", "btnUnlockValueBack");
 					Nest(item, back, "upgradedBack", "upgradedLabelBack");
 					Nest(item, back, "bannerLockedEquipmentBack", "bannerLockedEquipmentLabelBack", "bannerLockedEquipStarLabelBack");
@@ -1642,6 +1655,8 @@ namespace Host
 			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
+			opened.activeColor = Color.white;
+			opened.disableColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };
 			opened.needScroll = Picker(opened.gameObject, "NeedScroll", EnterLocationScrollPicker.ScrollType.NEED);
 			opened.rewardScroll = Picker(opened.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);

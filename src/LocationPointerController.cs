@@ -41,7 +41,7 @@ public class LocationPointerController
 		_target = target.gameObject;
 		// This caches the first screen position so that Update does nothing until the target has
 		// moved on screen.
-		_currentTargetCoord = ((Camera)_camera).camera.WorldToScreenPoint(_targetButton.LocationButton.transform.position); 
+		_currentTargetCoord = ((Camera)_camera).camera.WorldToScreenPoint(_targetButton.LocationButton.btnEnter.transform.position); 
 		_screenCenter = new Vector2(Screen.width * 0.5F, Screen.height* 0.5F);
 	}
 	
@@ -50,7 +50,7 @@ public class LocationPointerController
 		if(_target == null || _camera == null)
 			return;
 		
-		_targetCoord = ((Camera)_camera).camera.WorldToScreenPoint(_targetButton.LocationButton.transform.position);
+		_targetCoord = ((Camera)_camera).camera.WorldToScreenPoint(_targetButton.LocationButton.btnEnter.transform.position);
 		
 		// If the target has not moved since UpdateTarget, this exits without repositioning or
 		// toggling the arrow.

@@ -284,7 +284,7 @@ public class RunWndSimple : BaseWindow2
         int questId = MissionsManager.instance.GetCurrentQuestId();
         int currentLocationId = player.PlayerLevelInfo.Get.CurrentLocationId;
         int lastLevelId = MazeGenerator.MazeGen.GetLastLevelId;
-        ExitLocationHUD.Show(questId, currentLocationId, lastLevelId, _levelTime);
+        ExitLocationHUD.Show(questId, currentLocationId, lastLevelId, _levelTime, isFail: true);
         player.PlayerLocation.instance.CancelLocation();
     }
 

@@ -122,6 +122,7 @@ public class TrapDragon : MonoBehaviour
                 TopObject.SetActive(true);
                 break;
             case 2:
+                BottomObject.transform.parent.gameObject.SetActive(true);
                 BottomObject.SetActive(true);
                 break;
             default:

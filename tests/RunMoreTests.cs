@@ -246,7 +246,7 @@ namespace Tests
 				MazeElement hall = MazeGenerator.Get.MazeElements[0];
 				TrapDragon attack = PlaceDragon(hall, Behavior(RunnerLevelBlockElementBehaviorData.ObjectsBehaviors.IDLE, "0"),
 					Behavior(RunnerLevelBlockElementBehaviorData.ObjectsBehaviors.ATTACK, "3"));
-				Assert.True(attack.BottomObject.activeSelf);
+				Assert.True(attack.BottomObject.activeInHierarchy);
 				Assert.False(attack.TopObject.activeSelf);
 				TrapDragon idle = PlaceDragon(hall, Behavior(RunnerLevelBlockElementBehaviorData.ObjectsBehaviors.IDLE, "2"),
 					Behavior(RunnerLevelBlockElementBehaviorData.ObjectsBehaviors.ATTACK, "0"));

@@ -75,7 +75,7 @@ namespace Tests
 				game.WaitFor(() => CutScenesPlayer.Get.IsPlay);
 				game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
 				Assert.True(UserCutScenesStorage.Get.IsCutScenePlaying(2));
-				Assert.Contains("exitLocationSuccess/npcName: \"Elder\"", game.Screen());
+				Assert.Contains("exitLocationSuccess/missionSuccess/npcName: \"Elder\"", game.Screen());
 				Assert.False(player.PlayerQuest.Instance.IsFirstStoryQuestComplete());
 
 				game.Run("click backgroundTouchCatcher");

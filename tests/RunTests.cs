@@ -155,6 +155,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void LeavingAfterADeathEndsOnTheLossAndPaysNoQuest()
+		{
+			Isolated.Run(LeaveAfterDeath);
+		}
+
+		private static void LeaveAfterDeath()
+		{
+			using (Session game = new Session())
+			{
+				Die(game);
+				int gold = player.PlayerMoney.Get.GetGameMoney();
+				game.Run("click RunWndSimple/BtnExit");
+				game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
+				string screen = game.Screen();
+				Assert.Contains("You lose", screen);
+				Assert.DoesNotContain("Elder", screen);
+				game.Run("click ExitLocation/backgroundTouchCatcher");
+				game.Frames(40);
+				Assert.Equal(gold, player.PlayerMoney.Get.GetGameMoney());
+				Assert.False(player.PlayerQuest.Instance.IsQuestComplete(1));
+			}
+		}
+
+		[Fact]
 		public void ARetryWithoutEnergyOpensTheShopAndRevivesNobody()
 		{
 			Isolated.Run(RetryWithoutEnergy);

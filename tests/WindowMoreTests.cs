@@ -180,10 +180,12 @@ namespace Tests
 		{
 			GameObject pointer = MapHUD.Get.pointer.gameObject;
 			Assert.False(pointer.activeSelf);
-			GameObject.Find("Location_1").transform.position = new Vector3(5000f, 0f, 0f);
-			game.Frames(2);
+			game.FinishTutorials();
+			game.Run("drag MapInput -2000 0");
 			Assert.True(pointer.activeSelf);
-			Assert.True(pointer.transform.localPosition.x > 0f);
+			Assert.True(pointer.transform.localPosition.x < 0f);
+			game.Run("drag MapInput 2000 0");
+			Assert.False(pointer.activeSelf);
 		}
 	}
 }
