@@ -1652,20 +1652,32 @@ namespace Host
 			// the swipe between the panels: its tween's end switches the scrolls
 			hud.spritePlayAnimation = Child(frame.gameObject, "SpritePlayAnimation", "UISprite", "TweenAlpha", "UIPlayTween").GetComponent<UIPlayTween>();
 			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.3f;
+			// each swipe plays the tween again from its start
+			hud.spritePlayAnimation.resetOnPlay = true;
 			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
 			hud.enterLocationOpened = opened;
 			opened.activeColor = Color.white;
 			opened.disableColor = new Color(0.5f, 0.5f, 0.5f, 1f);
 			opened.arrows = new UISprite[] { Child(opened.gameObject, "ArrowBack", "UISprite").GetComponent<UISprite>(), Child(opened.gameObject, "ArrowForward", "UISprite").GetComponent<UISprite>() };
-			opened.needScroll = Picker(opened.gameObject, "NeedScroll", EnterLocationScrollPicker.ScrollType.NEED);
-			opened.rewardScroll = Picker(opened.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);
-			opened.canFindScroll = Picker(opened.gameObject, "CanFindScroll", EnterLocationScrollPicker.ScrollType.REWARD);
-			opened.tricksScroll = Picker(opened.gameObject, "TricksScroll", EnterLocationScrollPicker.ScrollType.TRICKS);
+			// each tab's block holds its captions and scrolls, shown only while its tab is picked
+			Nest(opened, opened.gameObject, "needAndReward", "needLabel", "rewardLabel");
+			Nest(opened, opened.gameObject, "canFind", "canFindLabel");
+			Nest(opened, opened.gameObject, "tricks", "tricksLabel");
+			opened.needScroll = Picker(opened.needAndReward.gameObject, "NeedScroll", EnterLocationScrollPicker.ScrollType.NEED);
+			opened.rewardScroll = Picker(opened.needAndReward.gameObject, "RewardScroll", EnterLocationScrollPicker.ScrollType.REWARD);
+			opened.canFindScroll = Picker(opened.canFind.gameObject, "CanFindScroll", EnterLocationScrollPicker.ScrollType.REWARD);
+			opened.tricksScroll = Picker(opened.tricks.gameObject, "TricksScroll", EnterLocationScrollPicker.ScrollType.TRICKS);
 			// the part Visible hides, with the reroll, which a locked contract does not offer
 			opened.locationOpened = Child(opened.gameObject, "LocationOpened", "UIWidget").GetComponent<UIWidget>();
 			UILabel label;
 			opened.ButtonRerollQuest = Button(opened.locationOpened.gameObject, "BtnRerollQuest", opened, "OnClickQuestReroll", out label).GetComponent<UIButton>();
+			// the tabs pick their block; the arrows swipe to the block before or after
+			opened.needAndRewardButton = Button(opened.gameObject, "needAndRewardButton", opened, "SwitchScreenStateBelonging", out label).GetComponent<UIButton>();
+			opened.canFindButton = Button(opened.gameObject, "canFindButton", opened, "SwitchScreenStateCanFind", out label).GetComponent<UIButton>();
+			opened.tricksButton = Button(opened.gameObject, "tricksButton", opened, "SwitchScreenStateTricks", out label).GetComponent<UIButton>();
+			opened.arrows[0].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateBackward"));
+			opened.arrows[1].gameObject.AddComponent<UIButton>().onClick.Add(new EventDelegate(hud, "SwitchScreenStateForward"));
 			EnterLocationLocked locked = Child(prefab, "Locked", "EnterLocationLocked").GetComponent<EnterLocationLocked>();
 			hud.enterLocationLocked = locked;
 			locked.itemsScroller = Picker(locked.gameObject, "ItemsScroll", EnterLocationScrollPicker.ScrollType.LOCKED);

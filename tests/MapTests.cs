@@ -337,6 +337,16 @@ namespace Tests
 			Assert.DoesNotContain("Buttons/BtnPlay [button]", game.Screen());
 			game.Run("click backgroundTouchCatcher");
 			Assert.Contains("Buttons/BtnPlay [button]", game.Screen());
+			// one tab's block shows at a time (the item tutorial swipes on to what can be found),
+			// picked by its tab or the arrows
+			game.WaitFor(() => game.Screen().Contains("Opened/canFind/canFindLabel"), 100);
+			Assert.DoesNotContain("Opened/needAndReward/needLabel", game.Screen());
+			game.Run("click tricksButton");
+			Assert.Contains("Opened/tricks/tricksLabel", game.Screen());
+			Assert.DoesNotContain("Opened/canFind/canFindLabel", game.Screen());
+			game.Run("click ArrowBack");
+			game.WaitFor(() => game.Screen().Contains("Opened/canFind/canFindLabel"), 100);
+			Assert.DoesNotContain("Opened/tricks/tricksLabel", game.Screen());
 			game.Run("click BtnPlay");
 			Assert.Equal(EnterLocationHUD.EnterLocationStates.LOAD, EnterLocationHUD.Get.State);
 			game.WaitFor(() => PlayerLevelInfo.Get.CurrentLocationId == 1, 600);
