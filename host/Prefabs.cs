@@ -1651,8 +1651,10 @@ namespace Host
 			hud.whitePlayAnimation = Child(frame.gameObject, "WhitePlayAnimation", "UISprite", "UIPlayTween").GetComponent<UIPlayTween>();
 			// the swipe between the panels: its tween's end switches the scrolls
 			hud.spritePlayAnimation = Child(frame.gameObject, "SpritePlayAnimation", "UISprite", "TweenAlpha", "UIPlayTween").GetComponent<UIPlayTween>();
-			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.3f;
-			// each swipe plays the tween again from its start
+			// each swipe plays the tween again from its start and ends in the frame after the tap,
+			// before a typed command can follow (a Play typed during a swipe that the item tutorial
+			// starts would leave its arrow over the run)
+			hud.spritePlayAnimation.GetComponent<TweenAlpha>().duration = 0.01f;
 			hud.spritePlayAnimation.resetOnPlay = true;
 			hud.spritePlayAnimation.onFinished.Add(new EventDelegate(hud, "EndSwipeAnimation"));
 			EnterLocationOpened opened = Child(prefab, "Opened", "EnterLocationOpened").GetComponent<EnterLocationOpened>();
