@@ -294,6 +294,43 @@ namespace Tests
 			Assert.Contains("BtnHonor [button]", screen);
 		}
 
+		/// <summary>
+		/// The story quests after the Forest's open the map's hub in turn: quest 51 its mana, 72 its
+		/// shop and tricks, 143 its collections.
+		/// </summary>
+		[Fact]
+		public void StoryQuestsOpenTheMapsManaShopTricksAndCollections()
+		{
+			Isolated.OnMap(StoryOpensHub);
+		}
+
+		private static string Closed(Session game, params int[] quests)
+		{
+			foreach (int quest in quests)
+			{
+				Assert.True(PlayerQuest.Instance.IsQuestAvailablePlayer(quest), "quest " + quest + " not started");
+				PlayerQuest.Instance.FinalUserQuest(quest);
+			}
+			MapHUD.Get.CheckShowInterfaces();
+			return game.Screen();
+		}
+
+		private static void StoryOpensHub(Session game)
+		{
+			game.FinishTutorials();
+			string screen = Closed(game, 3, 4, 5, 21);
+			Assert.DoesNotContain("BtnMana", screen);
+			screen = Closed(game, 51);
+			Assert.Contains("TopPanel/BtnMana [button]", screen);
+			Assert.DoesNotContain("BtnShop", screen);
+			screen = Closed(game, 72);
+			Assert.Contains("BtnShop [button]", screen);
+			Assert.Contains("BtnTricks [button]", screen);
+			Assert.DoesNotContain("BtnCollections", screen);
+			screen = Closed(game, 143);
+			Assert.Contains("ButtonsLeftContainer/BtnCollections [button]", screen);
+		}
+
 		[Fact]
 		public void QuestPanelListsSideQuestsAndPaysACompletedOne()
 		{

@@ -42,8 +42,8 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// The offer's window names the price and the bonus potion, and its close button frees the
-		/// map.
+		/// The offer's window names the price, what the cloak gives when worn and the bonus potion,
+		/// and its close button frees the map.
 		/// </summary>
 		[Fact]
 		public void CloakOfferShowsItsPriceAndBonus()
@@ -58,13 +58,15 @@ namespace Tests
 			game.WaitFor(() => DiscountWindow.Get != null, 60);
 			Assert.Equal("20", DiscountWindow.Get.BuyCostLabel.text);
 			Assert.Equal("Energy potion", DiscountWindow.Get.BonusItemTitle.text);
+			Assert.Contains("Max health [CC3300]+20", DiscountWindow.Get.ItemDescriptionOnEquip.text);
 			game.Run("click DiscountWindow/BtnClose");
 			game.Frames(2);
 			Assert.True(ReferenceEquals(WindowManager.Get.activeWindow, null));
 		}
 
 		/// <summary>
-		/// Bought, the offer's cloak is worn, its bonus potion given and the offer finished.
+		/// Bought, the offer's cloak is worn (its health counts), its bonus potion given and the offer
+		/// finished.
 		/// </summary>
 		[Fact]
 		public void CloakOfferBoughtIsWornWithItsBonus()
@@ -77,12 +79,14 @@ namespace Tests
 			OpenGroup(game);
 			PlayerMoney.Get.AddGameMoney(20, false);
 			int potions = PlayerInventory.Get.ItemCount(11);
+			long health = PlayerSkills.Get.GetSkillByEquipedArtifacts("MAX_HIT_POINTS");
 			DiscountWindow.ShowWindow(UserDiscountStorage.Get.GetDiscountData(300));
 			game.WaitFor(() => DiscountWindow.Get != null, 60);
 			game.Run("click DiscountWindow/BtnBuy");
 			game.WaitFor(() => DiscountWindow.Get == null, 120);
 			Assert.Equal(159, EquipmentStorage.Get.GetObjectById(UserEquipmentStorage.Get.GetObjectBySlotType(PuppetSlotType.SLOT_DECORATIVE_SUIT, 0).GearId).ArtikulId);
 			Assert.Equal(potions + 1, PlayerInventory.Get.ItemCount(11));
+			Assert.Equal(health + 20, PlayerSkills.Get.GetSkillByEquipedArtifacts("MAX_HIT_POINTS"));
 			Assert.DoesNotContain(PlayerDiscounts.GetAllAvailibleDiscounts(), discount => discount.DiscountId == 300);
 		}
 

@@ -242,6 +242,9 @@ namespace evbenia
 			// init data model
 			player.PlayerEquipment.Get.Setup();
 			player.PlayerSkills.Get.resetSkills();
+			// The quests' reverse links, so that a closed quest queues the ones it opens, and the
+			// quests whose needs are met started.
+			QuestsStorage.Get.prepare();
 			player.PlayerQuest.Instance.RollAllLocationQuest();
 			player.PlayerHolidayEvents.Get.Setup();
 			PlayerDiscounts.Setup();
