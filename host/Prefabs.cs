@@ -1390,7 +1390,6 @@ namespace Host
 					GameObject face = Child(item.gameObject, "Face", "UIWidget");
 					item.slotNotEmpty = face.GetComponent<UIWidget>();
 					item.itemName = Child(face, "Name", "UILabel").GetComponent<UILabel>();
-					item.priceValue = Child(face, "Price", "UILabel").GetComponent<UILabel>();
 					item.btnBuyNormal = (UISprite)Button(face, "BtnBuy", item, "OnBuyBtnClick", out item.btnBuyNormalLabel);
 					item.btnBuyReal = (UISprite)Button(face, "BtnBuyReal", item, "OnBuyBtnClick", out item.btnBuyRealLabel);
 					item.btnEquip = (UISprite)Button(face, "BtnEquip", item, "OnEquipBtnClick", out item.btnEquipLabel);
@@ -1403,7 +1402,8 @@ namespace Host
 					Nest(item, face, "bannerEquipped", "bannerEquippedLabel");
 					Nest(item, face, "upgraded", "upgradedLabel");
 					Nest(item, face, "ribbonNew", "ribbonNewLabel");
-					Nest(item, face, "price", "priceLabel");
+					// the price, its value and coin, shown only in the shop's view
+					Nest(item, face, "price", "priceLabel", "priceValue", "priceIcon");
 					Nest(item, face, "bannerBuyReal", "bannerBuyRealLabel");
 					Nest(item, face, "bannerLockedEquipment", "bannerLockedEquipmentLabel", "bannerLockedEquipStarLabel");
 					Nest(item, face, "btnUnlock", "btnUnlockValue");

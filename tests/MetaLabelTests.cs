@@ -42,7 +42,7 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Only the worn weapon's card says Equipped.
+		/// Only the worn weapon's card says Equipped, with no price or empty level lock.
 		/// </summary>
 		[Fact]
 		public void OnlyTheWornGearSaysEquipped()
@@ -58,6 +58,10 @@ namespace Tests
 			game.Run("click Tab2");
 			Assert.Contains("\"Axe\"", game.Screen());
 			Assert.Single(Regex.Matches(game.Screen(), ": \"Equipped\""));
+			// the worn card shows no shop price and no lock of an upgrade it does not offer
+			string worn = Regex.Match(game.Screen(), @"(\S+)/Face/bannerEquipped/").Groups[1].Value;
+			Assert.DoesNotMatch(Regex.Escape(worn) + @"/Face/\S*rice\S*: ""\d", game.Screen());
+			Assert.DoesNotContain("Needs level \"", game.Screen());
 		}
 
 		/// <summary>
