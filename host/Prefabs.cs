@@ -532,6 +532,7 @@ namespace Host
 			Resources.RegisterPrefab("PC/Weapon/Distance/Shells/CrossbowArrow/Prefabs/CrossbowArrow", Shell);
 			Resources.RegisterBuiltPrefab("Objects/Barrel", Barrel);
 			Resources.RegisterPrefab("Objects/AmuletDrop", AmuletDrop);
+			Resources.RegisterPrefab("Objects/CollectItem", CollectItem);
 			Resources.RegisterBuiltPrefab("Enemies/Rat", Rat);
 			Resources.RegisterBuiltPrefab("Enemies/Guard", Guard);
 			Resources.RegisterBuiltPrefab("Objects/Gate", Gate);
@@ -654,6 +655,8 @@ namespace Host
 				"MeleeWeaponControl", "DistanceWeaponControl", "PlayerTrickManager", "BattleItemsManager", "PlayerAnimation", "PlayerInput", "PlayerMotor");
 			Child(hero, "CheckForNearEnemies", "SphereCollider", "CheckForNearEnemies");
 			Child(hero, "ColliderForFarEnemy", "SphereCollider", "CheckForFarEnemies");
+			// The lane mark that a guard's floor plane follows.
+			Child(hero, "ColliderForEnemy");
 			Child(hero, "CheckForScoreItems", "SphereCollider", "CheckForScoreItems");
 			Child(hero, "SideDamageCheckerLeft", "BoxCollider", "SideDamageChecker");
 			Child(hero, "SideDamageCheckerRight", "BoxCollider", "SideDamageChecker");
@@ -705,6 +708,17 @@ namespace Host
 		private static void AmuletDrop(GameObject drop)
 		{
 			AdditionalLevelDropItem item = Child(drop, "Item", "AdditionalLevelDropItem").GetComponent<AdditionalLevelDropItem>();
+			item.MinXZMagnetRadius = 2f;
+			item.Partikles = Child(item.gameObject, "Partikles", "ParticleSystem", "MeshRenderer").GetComponent<ParticleSystem>();
+		}
+
+		/// <summary>
+		/// A quest item, the pickup that an item goal counts, taken when the runner passes it; its
+		/// particles show the goal's item.
+		/// </summary>
+		private static void CollectItem(GameObject drop)
+		{
+			QuestObjectItem item = Child(drop, "Item", "QuestObjectItem").GetComponent<QuestObjectItem>();
 			item.MinXZMagnetRadius = 2f;
 			item.Partikles = Child(item.gameObject, "Partikles", "ParticleSystem", "MeshRenderer").GetComponent<ParticleSystem>();
 		}

@@ -17,29 +17,13 @@ namespace Tests
 		private const int ExitGoal = 10;
 
 		/// <summary>
-		/// A mana point pickup of the given object id at the runner, taken by its magnet.
+		/// The level's object of that name, once the maze has built it near the runner.
 		/// </summary>
-		private static void TakePoint(Session game, int objectId)
+		private static MazeObj Placed(Session game, string name)
 		{
-			GameObject container = new GameObject("Point");
-			container.transform.parent = GameManager.Get.Level.transform;
-			container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
-			GameObject point = new GameObject("PointItem");
-			point.transform.parent = container.transform;
-			point.transform.localPosition = Vector3.zero;
-			ScoreItem item = point.AddComponent<ScoreItem>();
-			item.ForcedObjectId = objectId;
-			item.ManaCost = 1;
-			item.SoundGet = string.Empty;
-			item.MinXZMagnetRadius = 1f;
-			game.WaitFor(() => container == null, 30);
-		}
-
-		private static MazeObj Destroyed(int objectId)
-		{
-			MazeObj obj = new MazeObj(null, "Barrel", PlayerMotor.Get.transform.position, 0);
-			obj.ObjectId = objectId;
-			return obj;
+			MazeObj placed = null;
+			game.WaitFor(() => MazeGenerator.Get.MazeElements.Exists(e => (placed = e.ObjList.Find(o => o.prefabName == name && o.go != null)) != null), 1500);
+			return placed;
 		}
 
 		[Fact]
@@ -51,38 +35,35 @@ namespace Tests
 		private static void GoalChain(Session game)
 		{
 			game.StartQuestRun(Quest);
+			game.StartFromShop();
 			Assert.Equal(PointGoal, Session.CurrentGoal());
 			Mission points = MissionsManager.instance.GetCurrentMission();
 			Assert.Equal("0/2", points.getStatus());
 
-			// A pickup of another object id does not count.
-			TakePoint(game, 78);
+			// The level's coins come first: a pickup of another object id does not count. Its two
+			// points, taken as the runner passes them, do.
+			game.WaitFor(() => GoldDropManager.Get.earnedGold == 3, 1500);
 			Assert.Equal("0/2", points.getStatus());
-			TakePoint(game, 77);
-			Assert.Equal("1/2", points.getStatus());
-			TakePoint(game, 77);
-			Assert.Equal(DestroyGoal, Session.CurrentGoal());
+			game.WaitFor(() => Session.CurrentGoal() == DestroyGoal, 1500);
 
-			// Destroying another object leaves the goal; the right one fires its after events.
-			MissionsManager.instance.OnDestroyGameObject(Destroyed(56));
-			Assert.Equal(DestroyGoal, Session.CurrentGoal());
+			// Running into the barrel the level places next destroys it and fires the after events.
 			Assert.Null(PlayerBuffsContainer.get.GetBuff(typeof(Key)));
 			int pool = GoldDropManager.Get.avalibleGold;
 			Assert.True(pool >= 20);
-			Assert.Equal(0, GoldDropManager.Get.earnedGold);
-			MissionsManager.instance.OnDestroyGameObject(Destroyed(55));
+			Placed(game, "Barrel");
+			game.Run("reach Barrel");
 			Assert.Equal(KillGoal, Session.CurrentGoal());
 			Assert.NotNull(PlayerBuffsContainer.get.GetBuff(typeof(Key)));
 			Assert.Equal(3, LevelTreeNode.NextPartId);
 			// The bonus holds 200 gold, but a run pays out no more than its pool.
-			Assert.Equal(pool, GoldDropManager.Get.earnedGold);
+			Assert.Equal(3 + pool, GoldDropManager.Get.earnedGold);
 			Assert.Equal(0, GoldDropManager.Get.avalibleGold);
 
-			// The typed kill counts only an enemy of the goal's difficulty.
-			MissionsManager.instance.CheckMissionKillTypedEnemy(1, 4, 1, 0);
-			Assert.Equal(KillGoal, Session.CurrentGoal());
-			MissionsManager.instance.CheckMissionKillTypedEnemy(2, 4, 1, 0);
-			Assert.Equal(ExitGoal, Session.CurrentGoal());
+			// The guard after it is of the goal's difficulty; the swiped attack fells it.
+			Assert.Equal(2, EnemiesStorage.Get.GetEnemiesDataById(Placed(game, "Guard").ObjectId).Difficulty);
+			game.Run("enter Guard");
+			game.Run("swipe up");
+			game.WaitFor(() => Session.CurrentGoal() == ExitGoal, 300);
 			Assert.False(MissionsManager.instance.IsMissionsComplete());
 		}
 

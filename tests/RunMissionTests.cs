@@ -28,34 +28,16 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// A pickup at the runner, taken by its magnet.
+		/// How many of the level's quest items the runner has taken.
 		/// </summary>
-		private static void Take(Session game, GameObject container)
+		private static int ItemsTaken()
 		{
-			container.transform.parent = GameManager.Get.Level.transform;
-			container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 0.5f;
-			game.WaitFor(() => container == null, 30);
-		}
-
-		private static void TakeQuestItem(Session game)
-		{
-			GameObject container = new GameObject("QuestItem");
-			GameObject quest = new GameObject("QuestObjectItem");
-			quest.transform.parent = container.transform;
-			GameObject particles = new GameObject("Particles");
-			particles.transform.parent = quest.transform;
-			particles.AddComponent<MeshRenderer>();
-			QuestObjectItem item = quest.AddComponent<QuestObjectItem>();
-			item.Partikles = particles.AddComponent<ParticleSystem>();
-			item.inWave = new GameObject("inWave");
-			item.SoundGet = string.Empty;
-			item.inWave.transform.parent = quest.transform;
-			item.MinXZMagnetRadius = 1f;
-			// The item looks up the current goal while the runner is still away from it.
-			container.transform.parent = GameManager.Get.Level.transform;
-			container.transform.position = PlayerMotor.Get.transform.position + Vector3.up * 50f;
-			game.Frames(1);
-			Take(game, container);
+			int taken = 0;
+			foreach (MazeElement hall in MazeGenerator.Get.MazeElements)
+			{
+				taken += hall.ObjList.FindAll(o => o.prefabName == "CollectItem" && !o.isReInitOnThisLevel).Count;
+			}
+			return taken;
 		}
 
 		[Fact]
@@ -74,22 +56,18 @@ namespace Tests
 			Assert.True(MissionsManager.instance.IsExistEventLoadGroupPart());
 			Assert.Equal(0, LevelTreeNode.CurrentGroupId);
 
-			game.TakeCoin();
-			game.TakeCoin();
-			Assert.Equal("2/3", MissionsManager.instance.GetCurrentMission().getStatus());
-			game.TakeCoin();
-			Assert.Equal(ItemGoal, Session.CurrentGoal());
+			// The level's coins and quest items, taken as the runner passes them.
+			game.WaitFor(() => MissionsManager.instance.GetCurrentMission().getStatus() == "2/3", 1500);
+			game.WaitFor(() => Session.CurrentGoal() == ItemGoal, 1500);
 			Assert.Equal(2, LevelTreeNode.CurrentGroupId);
+			Mission items = MissionsManager.instance.GetCurrentMission();
+			game.WaitFor(() => items.getStatus() == "1/2", 1500);
+			game.WaitFor(() => Session.CurrentGoal() == ExitGoal, 1500);
+			// The level's third item counts no more.
+			game.WaitFor(() => ItemsTaken() == 3, 1500);
+			Assert.Equal("2/2", items.getStatus());
 
-			TakeQuestItem(game);
-			Assert.Equal("1/2", MissionsManager.instance.GetCurrentMission().getStatus());
-			TakeQuestItem(game);
-			Assert.Equal(ExitGoal, Session.CurrentGoal());
-
-			GameObject part = (GameObject)Object.Instantiate(Resources.Load("Halls/FinalGate"));
-			part.transform.parent = GameManager.Get.Level.transform;
-			game.Frames(1);
-			part.SendMessage("OnTriggerEnter", PlayerMotor.Get.GetComponent<CharacterController>());
+			game.EnterFinalGate();
 			Assert.True(MissionsManager.instance.IsMissionsComplete());
 			game.WaitFor(() => ExitLocationHUD.Get != null && ExitLocationHUD.Get.State == ExitLocationHUD.ExitLocationStates.LOAD_END);
 			Assert.Equal("forest_exit", TextureName(ExitLocationHUD.Get.backgroundImage));
@@ -111,22 +89,21 @@ namespace Tests
 			Assert.Equal(3, GoldDropManager.Get.earnedGold);
 			Assert.Equal(0, GoldDropManager.Get.avalibleGold);
 
-			game.TakeCoin();
-			Assert.Equal(4, GoldDropManager.Get.earnedGold);
+			// The level's first coin.
+			game.WaitFor(() => GoldDropManager.Get.earnedGold == 4, 1500);
 			RunModeBonusManager.Get.SaveResultByBonus(BonusesStorage.Get.run(4));
 			Assert.Equal(6, GoldDropManager.Get.earnedGold);
 
-			// Once the goal is done, nothing more is paid.
-			game.TakeCoin();
-			game.TakeCoin();
-			Assert.Equal(ItemGoal, Session.CurrentGoal());
+			// Once its other two close the goal, nothing more is paid.
+			game.WaitFor(() => Session.CurrentGoal() == ItemGoal, 1500);
+			Assert.Equal(8, GoldDropManager.Get.earnedGold);
 			Assert.False(GoldDropManager.Get.IsAvalibleGold());
 			RunModeBonusManager.Get.SaveResultByBonus(BonusesStorage.Get.run(4));
 			Assert.Equal(8, GoldDropManager.Get.earnedGold);
 		}
 
 		[Fact]
-		public void AQuestItemTakenBeforeItsGoalCountsForNothingAndTheGoalStopsAtItsCount()
+		public void AQuestItemTakenBeforeItsGoalCountsForNothing()
 		{
 			Isolated.OnMap(EarlyItem);
 		}
@@ -134,21 +111,14 @@ namespace Tests
 		private static void EarlyItem(Session game)
 		{
 			StartQuestRun(game);
-			TakeQuestItem(game);
+			game.StartFromShop();
+			// The runner passes the coins in the left lane, then takes the first quest item.
+			game.Run("swipe left");
+			game.WaitFor(() => PlayerMotor.Get.transform.position.z > 140f, 1500);
+			game.Run("swipe right");
+			game.WaitFor(() => ItemsTaken() == 1, 1500);
 			Assert.Equal(GoldGoal, Session.CurrentGoal());
 			Assert.Equal("0/3", MissionsManager.instance.GetCurrentMission().getStatus());
-
-			game.TakeCoin();
-			game.TakeCoin();
-			game.TakeCoin();
-			Mission items = MissionsManager.instance.GetCurrentMission();
-			Assert.Equal("0/2", items.getStatus());
-			TakeQuestItem(game);
-			TakeQuestItem(game);
-			TakeQuestItem(game);
-			Assert.Equal("2/2", items.getStatus());
-			Assert.True(items.isComplete());
-			Assert.Equal(ExitGoal, Session.CurrentGoal());
 		}
 
 		[Fact]

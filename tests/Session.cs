@@ -226,6 +226,17 @@ namespace Tests
 			WaitFor(() => MissionsManager.instance.GetCurrentQuestId() == quest && RunModeScreen.runHUD != null && RunModeScreen.runHUD.activeSelf, 600);
 		}
 
+		/// <summary>
+		/// The pre-run shop over the run closed with its Start, so that typed input reaches the
+		/// runner.
+		/// </summary>
+		public void StartFromShop()
+		{
+			WaitFor(() => RunWndPauseBuy.Get != null, 600);
+			Run("click BtnContinue");
+			WaitFor(() => RunWndPauseBuy.Get == null, 300);
+		}
+
 		public static int CurrentGoal()
 		{
 			Mission mission = MissionsManager.instance.GetCurrentMission();
