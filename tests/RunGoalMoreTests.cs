@@ -50,6 +50,9 @@ namespace Tests
 			Assert.Null(PlayerBuffsContainer.get.GetBuff(typeof(Key)));
 			int pool = GoldDropManager.Get.avalibleGold;
 			Assert.True(pool >= 20);
+			// Destroying another object does not count, nor does a kill of another difficulty below.
+			MissionsManager.instance.OnDestroyGameObject(new MazeObj(null, "Barrel", PlayerMotor.Get.transform.position, 0) { ObjectId = 56 });
+			Assert.Equal(DestroyGoal, Session.CurrentGoal());
 			Placed(game, "Barrel");
 			game.Run("reach Barrel");
 			Assert.Equal(KillGoal, Session.CurrentGoal());
@@ -61,6 +64,8 @@ namespace Tests
 
 			// The guard after it is of the goal's difficulty; the swiped attack fells it.
 			Assert.Equal(2, EnemiesStorage.Get.GetEnemiesDataById(Placed(game, "Guard").ObjectId).Difficulty);
+			MissionsManager.instance.CheckMissionKillTypedEnemy(1, 4, 1, 0);
+			Assert.Equal(KillGoal, Session.CurrentGoal());
 			game.Run("enter Guard");
 			game.Run("swipe up");
 			game.WaitFor(() => Session.CurrentGoal() == ExitGoal, 300);
