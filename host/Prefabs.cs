@@ -547,6 +547,7 @@ namespace Host
 			Resources.RegisterBuiltPrefab("Objects/TrapDragon", Dragon);
 			Resources.RegisterBuiltPrefab("Objects/BarrelWithRedMana", RedManaBarrel);
 			Resources.RegisterBuiltPrefab("Objects/Cash", Cash);
+			Resources.RegisterBuiltPrefab("Objects/ManaDot", ManaDot);
 			Resources.RegisterBuiltPrefab("Objects/TutorialGesture", Gesture);
 			Register("Halls/FinalGate", "AudioPointer", "HallFinalGateOpen");
 			Resources.RegisterPrefab("Locations/Items/Active/CinematicScenes/Tricks/Prefabs/TrickActivator", TrickActivator);
@@ -949,6 +950,19 @@ namespace Host
 			item.SpeedAcceleration = 2f;
 			item.MinXZMagnetRadius = 1f;
 			item.ScoreCost = 10;
+			item.SoundGet = "GetCoin";
+		}
+
+		/// <summary>
+		/// A mana point: its ManaCost picks the mana branch, which adds the run's mana a point is
+		/// worth; its score is the setting's default.
+		/// </summary>
+		private static void ManaDot(GameObject point)
+		{
+			ScoreItem item = Child(point, "ManaDot", "ScoreItem").GetComponent<ScoreItem>();
+			item.ReciveEvent = (GameEvent)evbenia.EngineEvent.BONUS_MANA_RECEIVED;
+			item.ManaCost = 1;
+			item.MinXZMagnetRadius = 1f;
 			item.SoundGet = "GetCoin";
 		}
 

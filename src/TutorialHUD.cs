@@ -61,7 +61,7 @@ public class TutorialHUD : MonoBehaviour {
                     return;
                 }
                 MapHUD.Get.SetVisibleInterface(true);
-                GlobalMap.Get.MapAnchorInZoom.LocationButton.SetVisible(true);
+                GlobalMap.Get.MapAnchorInZoom?.LocationButton.SetVisible(true);
                 break;
             case "point_on_pvp_start_tv":
                 RSNGUITools.SetActive(ScreenManager.Get.selectionFrame.gameObject, false);
@@ -369,7 +369,7 @@ public class TutorialHUD : MonoBehaviour {
                 _currentTargetRect = GetRectForTutorTarget(map.GetRectButtonEquipment());
                 TutorialText.width = (int)(Background.height * 0.2f);
                 MapHUD.Get.SetVisibleInterface(false, MapHUD.Get.EquipmentButtonWidget);
-                GlobalMap.Get.MapAnchorInZoom.LocationButton.SetVisible(false);
+                GlobalMap.Get.MapAnchorInZoom?.LocationButton.SetVisible(false);
                 return true;
             case "point_on_tab_equipment":
                 EquipmentWindow equip = WindowManager.Get.activeWindow as EquipmentWindow;
@@ -415,7 +415,7 @@ public class TutorialHUD : MonoBehaviour {
                 _currentTargetRect = GetRectForTutorTarget(mapHUD.buttonPvp);
                 MapHUD.Get.SetVisibleInterface(false, MapHUD.Get.PVPButtonWidget);
                 MapHUD.Get.CheckShowInterfaces();
-                GlobalMap.Get.MapAnchorInZoom.LocationButton.SetVisible(false);
+                GlobalMap.Get.MapAnchorInZoom?.LocationButton.SetVisible(false);
                 return true;
             case "point_on_start_battle":
                 RatingPVPWindow ratingPvPWindow = RatingPVPWindow.Get;
@@ -454,7 +454,7 @@ public class TutorialHUD : MonoBehaviour {
                 _currentTargetRect = GetRectForTutorTarget(home.buttonHome);
                 MapHUD.Get.SetVisibleInterface(false, MapHUD.Get.HomeButtonWidget);
                 MapHUD.Get.CheckShowInterfaces();
-                GlobalMap.Get.MapAnchorInZoom.LocationButton.SetVisible(false);
+                GlobalMap.Get.MapAnchorInZoom?.LocationButton.SetVisible(false);
                 return true;
             case "point_on_upgrade_button":
                 HomeWindow window = HomeWindow.Get;
@@ -624,7 +624,7 @@ public class TutorialHUD : MonoBehaviour {
 			    _currentTargetRect = GetRectForTutorTarget(rectShieldShop);
 			    mapHUDShield.SetVisibleInterface(false, mapHUDShield.GetComponent<MapTopPanel>().topPanel);
 			    MapHUD.Get.CheckShowInterfaces();
-			    GlobalMap.Get.MapAnchorInZoom.LocationButton.SetVisible(false);
+			    GlobalMap.Get.MapAnchorInZoom?.LocationButton.SetVisible(false);
 			    return true;
             case "map_menu_enter":
             case "find_free_place":

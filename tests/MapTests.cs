@@ -310,6 +310,8 @@ namespace Tests
 			{
 				Assert.True(PlayerQuest.Instance.IsQuestAvailablePlayer(quest), "quest " + quest + " not started");
 				PlayerQuest.Instance.FinalUserQuest(quest);
+				// as the run's end rolls the Forest's next quest
+				PlayerQuest.Instance.RollOrRecoverQuestInLocation(quest, 1);
 			}
 			MapHUD.Get.CheckShowInterfaces();
 			return game.Screen();
@@ -322,6 +324,13 @@ namespace Tests
 			Assert.DoesNotContain("BtnMana", screen);
 			screen = Closed(game, 51);
 			Assert.Contains("TopPanel/BtnMana [button]", screen);
+			// the worn suit holds the mana; its button tells of it
+			Assert.Contains("TopPanel/BtnMana/Label: \"0[a5e0fe]/50[-]\"", screen);
+			game.Run("click TopPanel/BtnMana");
+			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
+			Assert.Contains("Header: \"Mana\"", game.Screen());
+			game.Run("click InfoWindowNpcOneBtn/BtnOk");
+			game.WaitFor(() => WindowManager.Get.activeWindow == null);
 			Assert.DoesNotContain("BtnShop", screen);
 			screen = Closed(game, 72);
 			Assert.Contains("BtnShop [button]", screen);
@@ -329,6 +338,62 @@ namespace Tests
 			Assert.DoesNotContain("BtnCollections", screen);
 			screen = Closed(game, 143);
 			Assert.Contains("ButtonsLeftContainer/BtnCollections [button]", screen);
+			// the Forest stays playable on its patrol
+			game.Run("click Locations/Location_1/BtnEnter");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 60);
+			Assert.Equal(144, PlayerQuest.Instance.GetForcingQuestData(1).Second);
+		}
+
+		// The player's folder shared by the starts of the test of the PvP tutorial after the story.
+		private const string StoryDoneFolder = "MAP_TESTS_STORY_DONE_FOLDER";
+
+		/// <summary>
+		/// With the story done the map zooms on no location, and the PvP tutorial, taken from the
+		/// quest "Traps", points at PvP and gives the map back its panels.
+		/// </summary>
+		[Fact]
+		public void ThePvPTutorialRunsAfterTheStoryWithNoZoomedLocation()
+		{
+			Environment.SetEnvironmentVariable(StoryDoneFolder, Session.NewDataPath());
+			Isolated.Run(IntroBeforeStory);
+			Isolated.Run(StoryDone);
+			Isolated.Run(PvPTutorialAfterStory);
+		}
+
+		private static void IntroBeforeStory()
+		{
+			Session.FinishIntro(Environment.GetEnvironmentVariable(StoryDoneFolder));
+		}
+
+		private static void StoryDone()
+		{
+			using (Session game = new Session(Environment.GetEnvironmentVariable(StoryDoneFolder)))
+			{
+				game.WaitForMap();
+				game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 300);
+				ScreenManager.Get.tutorial.FinalizeCurrentTutorial();
+				// as the intro's results do
+				PlayerMetaQuest.Get.CheckAddNewUserQuest();
+				Closed(game, 3, 4, 5, 21, 51, 72, 143);
+			}
+		}
+
+		private static void PvPTutorialAfterStory()
+		{
+			using (Session game = new Session(Environment.GetEnvironmentVariable(StoryDoneFolder)))
+			{
+				game.WaitForMap();
+				Assert.Null(GlobalMap.Get.MapAnchorInZoom);
+				string traps = null;
+				game.WaitFor(() => (traps = PlaythroughTests.PanelEntry(3)) != null, 300);
+				game.Run("click QuestPanel/grid/" + traps);
+				game.WaitFor(() => ScreenManager.Get.tutorial.IsShow(), 60);
+				Assert.Contains("TutorialText: \"Rob other players\"", game.Screen());
+				game.Run("click BtnPVP");
+				game.WaitFor(() => EnterPvPNameWindow.Get != null, 60);
+				Assert.True(MapHUD.Get.mapQuestPanel.gameObject.activeInHierarchy);
+				Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("TutorialHUD"));
+			}
 		}
 
 		[Fact]

@@ -12,7 +12,7 @@ namespace Tests
 		/// <summary>
 		/// The name of the quest panel's entry for that side quest, or null.
 		/// </summary>
-		private static string PanelEntry(int metaQuestId)
+		internal static string PanelEntry(int metaQuestId)
 		{
 			foreach (MapQuestScrollElement element in MapHUD.Get.mapQuestPanel.grid.GetComponentsInChildren<MapQuestScrollElement>())
 			{

@@ -1,3 +1,4 @@
+using player;
 using UnityEngine;
 using Xunit;
 
@@ -45,6 +46,9 @@ namespace Tests
 			game.WaitFor(() => GoldDropManager.Get.earnedGold == 3, 1500);
 			Assert.Equal("0/2", points.getStatus());
 			game.WaitFor(() => Session.CurrentGoal() == DestroyGoal, 1500);
+			// each point adds the mana a point is worth, up to what the worn suit holds
+			Assert.Equal(2 * PlayerSkills.Get.ManaCost, PlayerLevelInfo.Get.currentMana);
+			Assert.Equal(50, PlayerLevelInfo.Get.maxMana);
 
 			// Running into the barrel the level places next destroys it and fires the after events.
 			Assert.Null(PlayerBuffsContainer.get.GetBuff(typeof(Key)));
