@@ -545,6 +545,7 @@ public class ExitLocationHUD : BaseWindow2
 		if(MapHUD.Get != null)
 		{
 			MapHUD.Get.UpdateQuestPanel();
+			EventManager.Get.FireEvent(EngineEvent.TUTORIAL_SMH_UPDATE);
 			MapHUD.Get.CheckShowInterfaces();
 		}
 

@@ -143,6 +143,27 @@ namespace Tests
 			Assert.Equal(GlobalMapCamera.MAP_HEIGHT * 0.5f - camera.orthographicSize - 230f, MapCamera.localPosition.y, 1);
 		}
 
+		/// <summary>
+		/// The intro's reward closes its story quest, and the map's story panel shows the next one.
+		/// </summary>
+		[Fact]
+		public void StoryPanelMovesOnWhenTheStoryRewardIsTaken()
+		{
+			Isolated.Run(StoryPanelAfterReward);
+		}
+
+		private static void StoryPanelAfterReward()
+		{
+			using (Session game = new Session())
+			{
+				game.StartIntroRun();
+				game.EnterFinalGate();
+				game.TakeReward();
+				game.Frames(1);
+				Assert.Equal("Hear out the guard", MapHUD.Get.mapMissionSMH.storyQuestDescription.text);
+			}
+		}
+
 		[Fact]
 		public void StoryButtonAndJoystickMoveTheMapUnlessAWindowIsOpen()
 		{

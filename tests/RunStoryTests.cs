@@ -88,7 +88,7 @@ namespace Tests
 				Assert.Null(ExitLocationHUD.Get);
 				Assert.True(player.PlayerQuest.Instance.IsFirstStoryQuestComplete());
 				Assert.True(ScreenManager.Get.activeScreen is GlobalMapScreen);
-				Assert.Contains("storyQuestDescription: \"Find the exit\"", game.Screen());
+				Assert.Contains("storyQuestDescription: \"Hear out the guard\"", game.Screen());
 				Assert.Equal(3, player.PlayerQuest.Instance.GetCurrentStoryQuest().id);
 			}
 		}
