@@ -1815,8 +1815,12 @@ namespace Host
 			location.btnEnter = Button(hud.locationPrefab, "BtnEnter", location, "OnBtnEnterClick", out location.btnEnterLabel).GetComponent<UIButton>();
 
 			hud.mapMissionSMH = Child(root, "MapMissionSMH", "MapMissionSMH").GetComponent<MapMissionSMH>();
-			hud.mapMissionSMH.storyButton = Button(hud.mapMissionSMH.gameObject, "BtnStory", hud.mapMissionSMH, "ShowLocationClick", out hud.mapMissionSMH.storyQuestTitle).GetComponent<UIButton>();
-			hud.mapMissionSMH.farmButton = Button(hud.mapMissionSMH.gameObject, "BtnFarm", hud.mapMissionSMH, "ShowFarmLocation", out hud.mapMissionSMH.farmForStoryTitle).GetComponent<UIButton>();
+			// the story panel and the contracts' panel, one shown at a time, both in the container
+			Nest(hud.mapMissionSMH, hud.mapMissionSMH.gameObject, "container");
+			Nest(hud.mapMissionSMH, hud.mapMissionSMH.container.gameObject, "storyContainer", "storyQuestDescription", "storyNpcIcon", "isNew");
+			Nest(hud.mapMissionSMH, hud.mapMissionSMH.container.gameObject, "farmForStoryContainer", "farmForStoryDescription", "countLabel", "isComplete");
+			hud.mapMissionSMH.storyButton = Button(hud.mapMissionSMH.storyContainer.gameObject, "BtnStory", hud.mapMissionSMH, "ShowLocationClick", out hud.mapMissionSMH.storyQuestTitle).GetComponent<UIButton>();
+			hud.mapMissionSMH.farmButton = Button(hud.mapMissionSMH.farmForStoryContainer.gameObject, "BtnFarm", hud.mapMissionSMH, "ShowFarmLocation", out hud.mapMissionSMH.farmForStoryTitle).GetComponent<UIButton>();
 			GameObject quests = Child(root, "QuestContainer", "UIWidget");
 			hud.questContainer = quests.GetComponent<UIWidget>();
 			hud.mapQuestPanel = Child(quests, "QuestPanel", "MapQuestPanel").GetComponent<MapQuestPanel>();
