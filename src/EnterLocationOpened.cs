@@ -288,6 +288,14 @@ public class EnterLocationOpened : MonoBehaviour
 			RSNGUITools.SetActive(needAndRewardPickerLabel.gameObject, false);
 		}
 			
+		if(canFindList.Count == 0)
+		{
+			if(canFindButton != null) {
+				canFindButton.isEnabled = false;
+			}
+			RSNGUITools.SetActive(canFindPickerLabel.gameObject, false);
+		}
+			
 		if(tricksList.Count == 0)
 		{
 			if(tricksButton != null) {
@@ -329,8 +337,8 @@ public class EnterLocationOpened : MonoBehaviour
 	
 	#region Scroll Controller
 	/// <summary>
-	/// The fixed indexes 0, 1 and 2 address _scrollStates, which holds only the non-empty blocks,
-	/// so an index may point to another block or past the end once a block is missing.
+	/// _scrollStates holds only the non-empty blocks, so each tab looks its own block up; the
+	/// need-and-reward block, always listed (energy is), comes first.
 	/// </summary>
 	public void SwitchScreenStateBelonging()
 	{
@@ -338,11 +346,11 @@ public class EnterLocationOpened : MonoBehaviour
 	}	
 	public void SwitchScreenStateCanFind()
 	{
-		ShowScrollState(1, true, true);
+		ShowScrollState(_scrollStates.IndexOf(_canFindScrollState), true, true);
 	}
 	public void SwitchScreenStateTricks()
 	{
-		ShowScrollState(2, true, true);
+		ShowScrollState(_scrollStates.IndexOf(_trickScrollState), true, true);
 	}
 	
 	public void HideScroll(bool forward)

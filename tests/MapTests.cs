@@ -410,6 +410,33 @@ namespace Tests
 			game.WaitFor(() => PlayerLevelInfo.Get.CurrentLocationId == 1, 600);
 		}
 
+		/// <summary>
+		/// At quest 4 the Forest gives nothing to find: its tab is disabled and Tricks shows the
+		/// tricks, from which the arrow pages back.
+		/// </summary>
+		[Fact]
+		public void EnterLocationTabsShowTheirOwnBlocks()
+		{
+			Isolated.OnMap(TabsWithoutCanFind);
+		}
+
+		private static void TabsWithoutCanFind(Session game)
+		{
+			LoadQuestDialog.Show();
+			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			game.Run("input InputDialog/Input 4,1");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
+			game.Run("click backgroundTouchCatcher");
+			game.Frames(1);
+			Assert.Contains("Opened/canFindButton [button, disabled]", game.Screen());
+			game.Run("click tricksButton");
+			Assert.Contains("Opened/tricks/tricksLabel", game.Screen());
+			game.Run("click ArrowBack");
+			game.WaitFor(() => game.Screen().Contains("Opened/needAndReward/needLabel"), 100);
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("EnterLocationOpened"));
+		}
+
 		[Fact]
 		public void TimeLockedLocationBuysOutForGems()
 		{
