@@ -1411,6 +1411,7 @@ namespace Host
 					item.btnUpgrade = (UISprite)Button(face, "BtnUpgrade", item, "OnUpgradeBtnClick", out item.btnUpgradeLabel);
 					item.btnUnlock = (UISprite)Button(face, "BtnUnlock", item, "OnBuyBtnClick", out item.btnUnlockLabel);
 					item.infoButton = Button(face, "BtnInfo", item, "OnInfoBtnClick", out label).GetComponent<UIButton>();
+					item.gradeProgressLabel = Child(face, "gradeProgressLabel", "UILabel").GetComponent<UILabel>();
 					// the upgrade's level lock on its button, hidden with it where no upgrade is offered
 					Nest(item, item.btnUpgrade.gameObject, "bannerUpgradeLocked", "bannerUpgradeLockedLabel");
 					Nest(item, face, "bannerEquipped", "bannerEquippedLabel");
@@ -1729,6 +1730,13 @@ namespace Host
 			EnterLocationScrollPicker picker = Child(parent, name, "UIPanel", "UIScrollView", "EnterLocationScrollPicker").GetComponent<EnterLocationScrollPicker>();
 			picker.Type = type;
 			picker.itemPrefab = Child(picker.gameObject, "Item", "UISprite", "EnterLocationScrollElement").GetComponent<UIWidget>();
+			// the row's plates and the wrong slot's button, shown and hidden with their slots
+			EnterLocationScrollElement element = picker.itemPrefab.GetComponent<EnterLocationScrollElement>();
+			Nest(element, picker.itemPrefab.gameObject, "slotGood", "plateGood");
+			Nest(element, picker.itemPrefab.gameObject, "plateGood", "plateGoodLabel");
+			Nest(element, picker.itemPrefab.gameObject, "slotWrong", "plateWrong", "btnWrong");
+			Nest(element, picker.itemPrefab.gameObject, "plateWrong", "plateWrongLabel");
+			Nest(element, picker.itemPrefab.gameObject, "btnWrong", "btnWrongLabel");
 			return picker;
 		}
 
@@ -1813,6 +1821,8 @@ namespace Host
 			hud.locationPrefab = Child(root, "LocationPrefab", "MapLocationButton");
 			MapLocationButton location = hud.locationPrefab.GetComponent<MapLocationButton>();
 			location.btnEnter = Button(hud.locationPrefab, "BtnEnter", location, "OnBtnEnterClick", out location.btnEnterLabel).GetComponent<UIButton>();
+			// the unlock's price fades with its label
+			Nest(location, hud.locationPrefab, "btnEnterPayLabel", "btnEnterPayPrice");
 
 			hud.mapMissionSMH = Child(root, "MapMissionSMH", "MapMissionSMH").GetComponent<MapMissionSMH>();
 			// the story panel and the contracts' panel, one shown at a time, both in the container
