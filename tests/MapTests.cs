@@ -143,6 +143,27 @@ namespace Tests
 			Assert.Equal(GlobalMapCamera.MAP_HEIGHT * 0.5f - camera.orthographicSize - 230f, MapCamera.localPosition.y, 1);
 		}
 
+		/// <summary>
+		/// The intro's reward closes its story quest, and the map's story panel shows the next one.
+		/// </summary>
+		[Fact]
+		public void StoryPanelMovesOnWhenTheStoryRewardIsTaken()
+		{
+			Isolated.Run(StoryPanelAfterReward);
+		}
+
+		private static void StoryPanelAfterReward()
+		{
+			using (Session game = new Session())
+			{
+				game.StartIntroRun();
+				game.EnterFinalGate();
+				game.TakeReward();
+				game.Frames(1);
+				Assert.Equal("Hear out the guard", MapHUD.Get.mapMissionSMH.storyQuestDescription.text);
+			}
+		}
+
 		[Fact]
 		public void StoryButtonAndJoystickMoveTheMapUnlessAWindowIsOpen()
 		{
@@ -452,6 +473,33 @@ namespace Tests
 			game.Run("click BtnPlay");
 			Assert.Equal(EnterLocationHUD.EnterLocationStates.LOAD, EnterLocationHUD.Get.State);
 			game.WaitFor(() => PlayerLevelInfo.Get.CurrentLocationId == 1, 600);
+		}
+
+		/// <summary>
+		/// At quest 4 the Forest gives nothing to find: its tab is disabled and Tricks shows the
+		/// tricks, from which the arrow pages back.
+		/// </summary>
+		[Fact]
+		public void EnterLocationTabsShowTheirOwnBlocks()
+		{
+			Isolated.OnMap(TabsWithoutCanFind);
+		}
+
+		private static void TabsWithoutCanFind(Session game)
+		{
+			LoadQuestDialog.Show();
+			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
+			game.Run("input InputDialog/Input 4,1");
+			game.Run("click BtnOk");
+			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
+			game.Run("click backgroundTouchCatcher");
+			game.Frames(1);
+			Assert.Contains("Opened/canFindButton [button, disabled]", game.Screen());
+			game.Run("click tricksButton");
+			Assert.Contains("Opened/tricks/tricksLabel", game.Screen());
+			game.Run("click ArrowBack");
+			game.WaitFor(() => game.Screen().Contains("Opened/needAndReward/needLabel"), 100);
+			Assert.DoesNotContain(EngineLoop.Exceptions, e => e.ToString().Contains("EnterLocationOpened"));
 		}
 
 		[Fact]
