@@ -1837,6 +1837,8 @@ namespace Host
 			location.btnEnter = Button(hud.locationPrefab, "BtnEnter", location, "OnBtnEnterClick", out location.btnEnterLabel).GetComponent<UIButton>();
 			// the unlock's price fades with its label
 			Nest(location, hud.locationPrefab, "btnEnterPayLabel", "btnEnterPayPrice");
+			// as does the level it needs with its holder
+			Nest(location, hud.locationPrefab, "locationMinLevel", "locationMinLevelLabel");
 
 			hud.mapMissionSMH = Child(root, "MapMissionSMH", "MapMissionSMH").GetComponent<MapMissionSMH>();
 			// the story panel and the contracts' panel, one shown at a time, both in the container
