@@ -487,12 +487,7 @@ namespace Tests
 
 		private static void TabsWithoutCanFind(Session game)
 		{
-			LoadQuestDialog.Show();
-			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
-			game.Run("input InputDialog/Input 4,1");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
-			game.Run("click backgroundTouchCatcher");
+			game.OpenQuestEnterWindow(4);
 			game.Frames(1);
 			Assert.Contains("Opened/canFindButton [button, disabled]", game.Screen());
 			game.Run("click tricksButton");

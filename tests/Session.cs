@@ -207,10 +207,10 @@ namespace Tests
 		}
 
 		/// <summary>
-		/// Opens location 1 with the quest through the debug quest dialog (then looks at the enter
-		/// window if asked) and plays.
+		/// Opens location 1's enter window with the quest through the debug quest dialog, past its
+		/// opening tap.
 		/// </summary>
-		public void StartQuestRun(int quest, System.Action onEnterWindow = null)
+		public void OpenQuestEnterWindow(int quest)
 		{
 			LoadQuestDialog.Show();
 			WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
@@ -218,6 +218,15 @@ namespace Tests
 			Run("click BtnOk");
 			WaitFor(() => EnterLocationHUD.Get != null, 30);
 			Run("click backgroundTouchCatcher");
+		}
+
+		/// <summary>
+		/// Opens location 1 with the quest through the debug quest dialog (then looks at the enter
+		/// window if asked) and plays.
+		/// </summary>
+		public void StartQuestRun(int quest, System.Action onEnterWindow = null)
+		{
+			OpenQuestEnterWindow(quest);
 			if (onEnterWindow != null)
 			{
 				onEnterWindow();

@@ -16,12 +16,7 @@ namespace Tests
 		/// </summary>
 		private static void StartDialogRun(Session game)
 		{
-			LoadQuestDialog.Show();
-			game.WaitFor(() => WindowManager.Get.activeWindow is InputDialog, 30);
-			game.Run("input InputDialog/Input 3,1");
-			game.Run("click BtnOk");
-			game.WaitFor(() => EnterLocationHUD.Get != null, 30);
-			game.Run("click backgroundTouchCatcher");
+			game.OpenQuestEnterWindow(3);
 			game.Run("click BtnPlay");
 			if (game.Screen().Contains("BtnRight [button]"))
 			{
