@@ -1089,6 +1089,7 @@ namespace Host
 			prefab.GetComponent<RunAbilitiesQTE>().abilityExample = Child(prefab, "abilityQTEExample", "UIWidget", "RunAbilityQTE").GetComponent<UIWidget>();
 			RunElementsDrop drops = prefab.GetComponent<RunElementsDrop>();
 			drops.elementExample = Child(prefab, "elementExample", "UIWidget", "RunElementDrop").GetComponent<UIWidget>();
+			drops.elementExample.GetComponent<RunElementDrop>().self = drops.elementExample;
 			drops.itemExample = Child(prefab, "itemExample", "UIWidget", "RunItemDrop").GetComponent<UIWidget>();
 			RunRuneStone stone = prefab.GetComponent<RunRuneStone>();
 			stone.runes = new RunRuneStone.Rune[3];

@@ -65,7 +65,7 @@ namespace Tests
 			}
 		}
 
-		// A coin taken in the run shows the gold counter of the drop row.
+		// A coin taken in the run shows the gold counter of the drop row, which then fades away.
 		[Fact]
 		public void TakenCoinShowsTheGoldCounter()
 		{
@@ -78,9 +78,11 @@ namespace Tests
 			{
 				game.StartIntroRun();
 				game.TakeCoin();
-				RunElementsDrop drops = RunModeScreen.runHUD.GetComponent<RunElementsDrop>();
-				string gold = GoldDropManager.Get.earnedGold.ToString();
-				Assert.Contains(drops.elementsHolder.GetComponentsInChildren<RunElementDrop>(), e => e.elementLabel.text == gold && e.self.alpha > 0f);
+				string counter = "RunHUD/elementsHolder/elementExample(Clone)/elementLabel: \"" + GoldDropManager.Get.earnedGold + "\"";
+				Assert.Contains(counter, game.Screen());
+				// the counter fades away
+				game.Run("wait 4");
+				Assert.DoesNotContain(counter, game.Screen());
 			}
 		}
 
