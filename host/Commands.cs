@@ -46,6 +46,9 @@ namespace Host
 				case "swipe":
 					Swipe(words[1]);
 					break;
+				case "draw":
+					Draw(Rest(words).Split(' '));
+					break;
 				case "tap":
 					float x;
 					if (float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out x))
@@ -232,6 +235,34 @@ namespace Host
 			Touch(from + step * 3, TouchPhase.Ended);
 			Input.SetTouches();
 			GameHost.RunFrame();
+		}
+
+		/// <summary>
+		/// A finger drawn through points given in screen heights from the bottom left corner (x,y),
+		/// three touches a segment: "draw 0.3,0.7 0.5,0.3 0.7,0.7" draws a V.
+		/// </summary>
+		private static void Draw(string[] points)
+		{
+			Vector2 last = Point(points[0]);
+			Touch(last, TouchPhase.Began);
+			for (int i = 1; i < points.Length; i++)
+			{
+				Vector2 next = Point(points[i]);
+				for (int j = 1; j <= 3; j++)
+				{
+					Touch(last + (next - last) * (j / 3f), TouchPhase.Moved);
+				}
+				last = next;
+			}
+			Touch(last, TouchPhase.Ended);
+			Input.SetTouches();
+			GameHost.RunFrame();
+		}
+
+		private static Vector2 Point(string point)
+		{
+			string[] xy = point.Split(',');
+			return new Vector2(Number(xy[0]), Number(xy[1])) * UnityEngine.Screen.height;
 		}
 
 		/// <summary>

@@ -554,12 +554,20 @@ namespace Host
 			Resources.RegisterPathType("Locations/Items/Active/CinematicScenes/Tricks/Texures/", typeof(Texture2D));
 			Resources.RegisterPrefab("Objects/ArrowQTE", ArrowQte);
 			Resources.RegisterPrefab("Objects/UniversalTrick", UniversalTrick);
+			Resources.RegisterPrefab("Objects/UniversalMOBTrick", UniversalTrick);
 			Resources.RegisterAsset("Cinematics/spin/spin", new TextAsset(
 				"<cinematic><objects><obj name=\"[PC]\"/></objects>" +
 				"<actions><obj name=\"start\" id=\"0\"/><obj name=\"strike\" id=\"1\"/><obj name=\"win\" id=\"2\"/><obj name=\"fall\" id=\"3\"/></actions>" +
 				"<rounds><round id=\"0\"><animation name=\"start\" next=\"strike\"/>" +
 				"<animation name=\"strike\"><qte name=\"Arrow\" time=\"0.2\" duration=\"2\" time_scale=\"0.5\" direction=\"270\" success=\"win\" fail=\"fall\"/></animation>" +
 				"<animation name=\"win\" win=\"1\" next=\"[EXIT]\"/><animation name=\"fall\" next=\"[EXIT]\"/></round></rounds></cinematic>"));
+			foreach (string combat in new[] { "regen", "rage_attack" })
+			{
+				Resources.RegisterAsset("Cinematics/" + combat + "/" + combat, new TextAsset(
+					"<cinematic><objects><obj name=\"[PC]\"/><obj name=\"[SELF]\"/></objects><actions><obj name=\"strike\" id=\"0\"/></actions>" +
+					"<rounds><round id=\"0\"><animation name=\"strike\" win=\"1\" next=\"[EXIT]\">" +
+					"<event name=\"OnMOBKill\" time=\"0.1\" target=\"[SELF]\" params=\"true\"/></animation></round></rounds></cinematic>"));
+			}
 		}
 
 		/// <summary>
@@ -687,6 +695,8 @@ namespace Host
 			PlayerEffectPoints points = hero.GetComponent<PlayerEffectPoints>();
 			points.UpperPoint = Child(hero, "UpperPoint");
 			points.LowerPoint = Child(hero, "LowerPoint");
+			points.HeroBody = Child(hero, "HeroBody", "MeshRenderer");
+			points.RageFxAfterUse = (GameObject)Resources.Load("Effects/RageFxAfterUse");
 			hero.GetComponent<MeleeWeaponControl>().weaponStruct = new[] { Weapon(hero, "Sword") };
 			DistanceWeaponControl crossbow = hero.GetComponent<DistanceWeaponControl>();
 			crossbow.weaponStruct = new[] { Weapon(hero, "Crossbow") };
@@ -751,6 +761,7 @@ namespace Host
 			mind.MaxLife = 5;
 			Child(guard, "Model", "Animator");
 			Child(guard, "ColliderDamage", "BoxCollider", "Damage");
+			Child(guard, "TrickSetup", "CinematicOnTrap");
 		}
 
 		/// <summary>

@@ -68,8 +68,8 @@ namespace Host
 				"ExitLocationMedalShow", "ExitLocationMedalFly", "Reword_Male_Gold", "Reward_Male_Silver", "Reword_Male_Bronze", "GetClothes", "GetJewelry",
 				"GetWeapon");
 			AnimationManager animations = Make("AnimationManager", null, "AnimationManager").GetComponent<AnimationManager>();
-			animations.cinematicEnableNames = new[] { Trick("jump_over"), Trick("spin") };
-			animations.cinematicNames = new[] { string.Empty, "Cinematic.spin" };
+			animations.cinematicEnableNames = new[] { Trick("jump_over"), Trick("spin"), Trick("regen"), Trick("rage_attack") };
+			animations.cinematicNames = new[] { string.Empty, "Cinematic.spin", "Cinematic.regen", "Cinematic.rage_attack" };
 			CutSceneHUD cutSceneHud = Make("CutScenesPlayer", null, "CutScenesPlayer").GetComponent<CutScenesPlayer>().hud;
 			cutSceneHud.skipLabel.transform.parent = cutSceneHud.skipButton.transform;
 			cutSceneHud.skipButton.onClick.Add(new EventDelegate(cutSceneHud, "OnSkipButtonClicked"));

@@ -80,10 +80,9 @@ namespace Tests
 				game.WaitFor(() => UnityEngine.Object.FindObjectOfType(typeof(RunRuneStone)) != null && InitMaze.LastInitMaze != null && !LevelResourceManager.isLoading);
 				game.Frames(5);
 				RunRuneStone stone = (RunRuneStone)UnityEngine.Object.FindObjectOfType(typeof(RunRuneStone));
-				PlayerSkills.Get.SetSkill("MAX_RAGE", 100);
-				PlayerLevelInfo.Get.ModifyAllPlayerStats();
+				// the worn gloves hold 20
 				int max = PlayerLevelInfo.Get.MaxRage;
-				Assert.Equal(100, max);
+				Assert.Equal(20, max);
 				PlayerLevelInfo.Get.currentRage = max / 2;
 				game.Frames(2);
 				Assert.Equal((float)(max / 2) / max, stone.rageIndicator.fillAmount);
