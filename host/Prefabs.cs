@@ -561,6 +561,7 @@ namespace Host
 				"<rounds><round id=\"0\"><animation name=\"start\" next=\"strike\"/>" +
 				"<animation name=\"strike\"><qte name=\"Arrow\" time=\"0.2\" duration=\"2\" time_scale=\"0.5\" direction=\"270\" success=\"win\" fail=\"fall\"/></animation>" +
 				"<animation name=\"win\" win=\"1\" next=\"[EXIT]\"/><animation name=\"fall\" next=\"[EXIT]\"/></round></rounds></cinematic>"));
+			// the combat tricks: their strike fells the enemy they are played on ([SELF])
 			foreach (string combat in new[] { "regen", "rage_attack" })
 			{
 				Resources.RegisterAsset("Cinematics/" + combat + "/" + combat, new TextAsset(
@@ -748,7 +749,8 @@ namespace Host
 		}
 
 		/// <summary>
-		/// A guard: the enemy a level names as its persecutor, chasing the runner with its sword.
+		/// A guard: the enemy a level names as its persecutor, chasing the runner with its sword, and
+		/// the setup that places a boss's trick behind it.
 		/// </summary>
 		private static void Guard(GameObject guard)
 		{
