@@ -47,7 +47,7 @@ namespace Host
 					Swipe(words[1]);
 					break;
 				case "draw":
-					Draw(Rest(words).Split(' '));
+					Draw(Array.ConvertAll(Rest(words).Split(' '), Point));
 					break;
 				case "tap":
 					float x;
@@ -227,27 +227,19 @@ namespace Host
 				default: step = new Vector2(0f, -1f); break;
 			}
 			step *= UnityEngine.Screen.height / 8f;
-			Touch(from, TouchPhase.Began);
-			for (int i = 1; i <= 3; i++)
-			{
-				Touch(from + step * i, TouchPhase.Moved);
-			}
-			Touch(from + step * 3, TouchPhase.Ended);
-			Input.SetTouches();
-			GameHost.RunFrame();
+			Draw(new[] { from, from + step * 3 });
 		}
 
 		/// <summary>
-		/// A finger drawn through points given in screen heights from the bottom left corner (x,y),
-		/// three touches a segment: "draw 0.3,0.7 0.5,0.3 0.7,0.7" draws a V.
+		/// A finger drawn through screen points, three touches a segment.
 		/// </summary>
-		private static void Draw(string[] points)
+		private static void Draw(Vector2[] points)
 		{
-			Vector2 last = Point(points[0]);
+			Vector2 last = points[0];
 			Touch(last, TouchPhase.Began);
 			for (int i = 1; i < points.Length; i++)
 			{
-				Vector2 next = Point(points[i]);
+				Vector2 next = points[i];
 				for (int j = 1; j <= 3; j++)
 				{
 					Touch(last + (next - last) * (j / 3f), TouchPhase.Moved);
@@ -259,6 +251,10 @@ namespace Host
 			GameHost.RunFrame();
 		}
 
+		/// <summary>
+		/// A typed point in screen heights from the bottom left corner (x,y): "draw 0.3,0.7 0.5,0.3
+		/// 0.7,0.7" draws a V.
+		/// </summary>
 		private static Vector2 Point(string point)
 		{
 			string[] xy = point.Split(',');
