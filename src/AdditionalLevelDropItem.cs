@@ -122,8 +122,8 @@ public class AdditionalLevelDropItem : Item
 			{
 				if (_eventObject != null)
 				{
-					// The same prefab is kept. A different id only returns the old one here. The
-					// new prefab is fetched on the next refresh, once _eventObject is null.
+					// The same prefab is kept. A different id returns the old one here, and the
+					// new prefab is fetched below, once _eventObject is null.
 					if (_dropItem.ObjectId == _lastPrefabId)
 					{
 						return;
@@ -133,7 +133,7 @@ public class AdditionalLevelDropItem : Item
 						ReturnEventObjectInPool();
 					}
 				}
-				else
+				if (_eventObject == null)
 				{
 					SetActiveDropObjectEffect(false);
 					_eventObject = LevelResourcePool.GetItemPrefabByType(_dropItem.ObjectId.ToString());
@@ -153,6 +153,7 @@ public class AdditionalLevelDropItem : Item
 			}
 			else
 			{
+				ReturnEventObjectInPool();
 				ArtikulData artikulData = ArtikulsStorage.Get.artikul(_dropItem.ArtikulId);
 				if (artikulData != null)
 				{
