@@ -189,6 +189,7 @@ public class ArrowQTEBehaviour : MonoBehaviour
 			// The stick can only succeed here. A fail comes only from the timeout.
 			if (horizContinue && vertContinue)
 			{
+				IsStopRecognize = true;
 				IsOk = true;
 				StartCoroutine(HideArrow());
 			}
