@@ -143,7 +143,7 @@ namespace Assets.FreeRun.Scripts.Player.States
 
 			// Only yaws that round to 0, 90, 180 or 270 get a 0.05 step along one axis. Any other
 			// yaw steps 0.01 along world x.
-			float rotationY = Mathf.RoundToInt(_controller.Player.transform.eulerAngles.y);
+			float rotationY = Mathf.RoundToInt(_controller.Player.transform.eulerAngles.y) % 360;
 			Vector3 rayVector = new Vector3(0.01f, 0f, 0f);
 			switch ((int) rotationY)
 			{
