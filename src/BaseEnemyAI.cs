@@ -369,13 +369,14 @@ public class BaseEnemyAI : MonoBehaviour {
 	{
 		// Divides by the modifier so that CalcDamage multiplies it back to about MaxLife. For
 		// example, MaxLife 100 with a 0.5 entry gives 200 damage, which becomes 100.
-		int mobDamage = (int)( MaxLife / DamageTypeModificator[(int)playerDamageType] );
+		int mobDamage = Mathf.CeilToInt( MaxLife / DamageTypeModificator[(int)playerDamageType] );
 		Damage(mobDamage, playerDamageType);
 		
 		MOBEffects ef = GetComponent<MOBEffects>();
 		// With rage active, the rage effect plays under the level object and the enemy hides at
 		// once.
 		if ((PlayerLevelInfo.Get.IsRageActive)
+			&& ef != null
 			&& ef.killedByRageFx)
 		{
 			GameObject rageFx = EffectManager.GetEffect(ef.killedByRageFx);
@@ -436,7 +437,7 @@ public class BaseEnemyAI : MonoBehaviour {
 				
 				// Only normal enemies score here. Elite score is granted in OnMOBKill, and
 				// isScoreDone stops double counting.
-				if (enemyType != 1 && !isScoreDone)
+				if (killedEnemyData != null && enemyType != 1 && !isScoreDone)
 				{
 					isScoreDone = true;
 					PlayerLevelInfo.Get.AddScoreBySource(killedEnemyData.score, PlayerLevelInfo.ScoreSource.ENEMY);
