@@ -43,7 +43,7 @@ public class BaseMeleeWeapon : BaseWeapon
 	{
 		if(AbilityFxObjects != null && iIndex >= 0 && iIndex < AbilityFxObjects.Length)
 		{
-			if(AbilityFxObjects[_currentIdxAbilityFxObject] == null)
+			if(AbilityFxObjects[iIndex] == null)
 				return;
 			
 			// Only one ability effect exists at a time; the previous one is released first.
@@ -66,7 +66,7 @@ public class BaseMeleeWeapon : BaseWeapon
 
 		EffectManager.DeactivateEffect(_currentAbilityFxObject);
 		_currentAbilityFxObject = null;
-		// Resets to slot 0 so the next null check reads a valid index.
+		// Resets to slot 0 so the stored index stays valid.
 		_currentIdxAbilityFxObject = 0;
 	}
 }
