@@ -142,7 +142,8 @@ public sealed class BonusesStorage : AbstractDataStorage<BonusData>
     /// </summary>
     public CommandResult run(int bonusId, BonusApplyModifier modifier, int mastery = -1)
     {
-        // These additions are written into the passed modifier object itself, not into a copy.
+        // These additions are written into a copy, so the passed modifier object is not changed.
+        modifier = new BonusApplyModifier(modifier.moneyMod, modifier.moneyModP, modifier.probMod, modifier.dropChanceMod, modifier.saveCommandResult, modifier.getAllItems);
         modifier.probMod += (int)player.PlayerSkills.Get.getSkillWithArtifacts("DROP_CHANCE");
         modifier.probMod += modifier.dropChanceMod;
 
@@ -234,6 +235,7 @@ public sealed class BonusesStorage : AbstractDataStorage<BonusData>
                     if ( sum < rnd ) continue;
                     this.applyItem(bid, res, modifier, records, mastery);
                     // A drawn item is removed so it cannot drop twice in one run.
+                    totalWeight -= bid.dropWeight;
                     prebonus.RemoveAt(j);
                     break;
                 }
@@ -545,7 +547,7 @@ public sealed class BonusesStorage : AbstractDataStorage<BonusData>
 
 
     /// <summary>
-    /// Mutable: run adds to probMod on the instance it is given.
+    /// Mutable: run adds to probMod on a copy of the instance it is given.
     /// </summary>
     public sealed class BonusApplyModifier
     {
