@@ -12,11 +12,13 @@ public class ChangeMovingType : CommonCollider {
 		CameraController  cameraController = CameraController.Get;
 		// The trigger's facing is its own yaw plus FireDirection, wrapped into range before
 		// comparing with the player's yaw.
-		int rotationSide = FireDirection + (int)transform.eulerAngles.y;
+		int rotationSide = FireDirection + Mathf.RoundToInt(transform.eulerAngles.y);
 		MathHelper.normalizeAngle (ref rotationSide);
+		int playerSide = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
+		MathHelper.normalizeAngle (ref playerSide);
 		// Entering in that facing starts the crossbar walk and camera; any other facing returns to
 		// running.
-		if (rotationSide == (int)playerMotor.transform.rotation.eulerAngles.y)
+		if (rotationSide == playerSide)
 		{
 			playerMotor.ChangeMovement(PlayerMotor.MovementType.Walk, 3f);
 			cameraController.CameraViewState = ViewState.CrossBar;
