@@ -212,6 +212,11 @@ public class DropManager
 
         if (waitingDrop.Count == 0)
         {
+            if (!isPlaying && _delayedResult != null)
+            {
+                _delayedResult.apply(CommandResult.defaultApplyParams);
+                _delayedResult = null;
+            }
             return;
         }
 
@@ -257,8 +262,8 @@ public class DropManager
     }
 
     /// <summary>
-    /// A passed result is merged into one pending CommandResult. It is applied only when the last
-    /// drop animation completes, not when this is called.
+    /// A passed result is merged into one pending CommandResult. It is applied when the last
+    /// drop animation completes, or after the delay if nothing is queued and nothing is playing.
     /// </summary>
     public void startDropItems(DropParams dropParams, CommandResult result = null)
     {
