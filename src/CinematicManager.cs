@@ -1222,6 +1222,10 @@ public class CinematicManager : MonoBehaviour
         }
 		GameObject go = CreatedObj[idx];
         CreatedObj.Remove(idx);
+        if (go == null)
+        {
+            return;
+        }
 
 		// The object is detached before going back to the pool.
 		go.transform.parent = null;
@@ -1235,6 +1239,10 @@ public class CinematicManager : MonoBehaviour
         }
 
         GameObject go = CreatedObj[idx];
+        if (go == null)
+        {
+            return;
+        }
 
         Animation[] anims = go.GetComponents<Animation>();
         foreach (Animation anim in anims)
@@ -1309,7 +1317,7 @@ public class CinematicManager : MonoBehaviour
 		{
 			if (isNeedPosition)
 			{
-				go.transform.localPosition = transform.position + transform.TransformDirection(position);
+				go.transform.position = transform.position + transform.TransformDirection(position);
 			}
 			if (isNeedRotation)
 			{
@@ -1700,6 +1708,13 @@ public class CinematicManager : MonoBehaviour
 				return;
 			}
 
+			for (int j = 0; j < DamageList.Count; j++)
+			{
+				CinematicDamage cd = DamageList[j];
+				cd.Offset -= Time.deltaTime;
+				DamageList[j] = cd;
+			}
+
 			for (int i = 0; i < AnimationObjectList.Length; i++)
 			{
 				if (AnimationObjectList[i].prefab == null)
@@ -1711,7 +1726,6 @@ public class CinematicManager : MonoBehaviour
 					for (int j = 0; j < DamageList.Count; j++)
 					{
 						CinematicDamage cd = DamageList[j];
-						cd.Offset -= Time.deltaTime;
 
 						if (cd.Offset > 0)
 						{
@@ -1747,8 +1761,11 @@ public class CinematicManager : MonoBehaviour
 										// action and counts as a win.
 										if (cmp.HitPoints <= 0)
 										{
-											SetCinematicInsideId(ActionDict[DamageList[j].OnDeathAnimationName]);
-											ExitAfterAnimation = DamageList[j].OnDeathAnimationName;
+											if (DamageList[j].OnDeathAnimationName != null)
+											{
+												SetCinematicInsideId(ActionDict[DamageList[j].OnDeathAnimationName]);
+												ExitAfterAnimation = DamageList[j].OnDeathAnimationName;
+											}
 											WinState = true;
 											if (CameraFatalityAnimationName != null)
 											{
