@@ -329,12 +329,12 @@ public class CinematicOnTrap : MonoBehaviour
                         // Dividing by both scales cancels the parent's scale so the world distance
                         // stays at TrickDistance. For example, a distance of 6 with an enemy scale
                         // of 2 gives a local offset of 3.
-                        UniversalTrickList[i, j].transform.localPosition = new Vector3(trickHolder.TrickDistance / _correctScale / _correctStartScale, 0, (1 - j) * LevelResourceManager.PlayerParams.StrafeDelta);
+                        UniversalTrickList[i, j].transform.localPosition = new Vector3((trickHolder != null ? trickHolder.TrickDistance : 6f) / _correctScale / _correctStartScale, 0, (1 - j) * LevelResourceManager.PlayerParams.StrafeDelta);
                         UniversalTrickList[i, j].transform.localEulerAngles = new Vector3(0, 0, 0);
                     }
                     else
                     {
-                        UniversalTrickList[i, j].transform.localPosition = new Vector3(-trickHolder.TrickDistance / _correctScale / _correctStartScale, 0, (1 - j) * LevelResourceManager.PlayerParams.StrafeDelta);
+                        UniversalTrickList[i, j].transform.localPosition = new Vector3(-(trickHolder != null ? trickHolder.TrickDistance : 6f) / _correctScale / _correctStartScale, 0, (1 - j) * LevelResourceManager.PlayerParams.StrafeDelta);
                         UniversalTrickList[i, j].transform.localEulerAngles = new Vector3(0, 180, 0);
                     }   
                     LevelResourcePool.ActivateMessage(UniversalTrickList[i, j].gameObject.GetComponent<CinematicManager>().gameObject);
@@ -359,12 +359,12 @@ public class CinematicOnTrap : MonoBehaviour
             if (player.PlayerLevelInfo.Get.IsRageActive || _playerMotor.ModelView == PlayerMotor.ModelViewType.Eagle)
             {
                 // -2 marks the disabled state so DisableTrick runs once per rage or eagle period;
-                // the next exact 0 or 180 facing after that restores a side through ChangeSide.
+                // the next exact 0 or 180 facing after the period ends restores a side through ChangeSide.
                 if (_currentSide != -2)
                 {
                     DisableTrick();
-                    return;
                 }
+                return;
             }
         }
 
