@@ -236,21 +236,21 @@ public class CinematicRound
 				cinematicEvent.TimeOffset -= Time.deltaTime;
 				if (cinematicEvent.TimeOffset <= 0)
 				{
+					if (!string.IsNullOrEmpty(cinematicEvent.Target))
+					{
 					for (int j = 0; j < cinematicManager.AnimationObjectList.Length; j++)
 					{
-						if (!string.IsNullOrEmpty(cinematicEvent.Target))
-						{
 						  if (cinematicManager.AnimationObjectList[j].Name == cinematicEvent.Target)
 						  {
 							// DontRequireReceiver raises no error when the target has no method of
 							// that name.
 							cinematicManager.AnimationObjectList[j].go.SendMessage(cinematicEvent.Name, cinematicEvent.Param, SendMessageOptions.DontRequireReceiver);
 						  }
-						}
-						else
-						{
-							cinematicManager.ShowDialog(cinematicEvent);
-						}
+					}
+					}
+					else
+					{
+						cinematicManager.ShowDialog(cinematicEvent);
 					}
 				}
 			}
@@ -651,23 +651,39 @@ public class CinematicRound
 							AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i] = cinematicQTE;
 							reduceTimeScale  = 0.0f;
 							
-							string animationString;
+							string animationString = AnimationDict[cinematicManager.CinematicInsideId].GetNextAnimation();
 							
 							if (isReaction)
 							{
+								if (AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i].SuccessAnimationName != null)
+								{
 								// Random.Range with ints excludes the upper bound, so the index
 								// falls in 0..Length-1.
 								int iSelect = UnityEngine.Random.Range(0, AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i].SuccessAnimationName.Length);
 								animationString = AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i].SuccessAnimationName[iSelect];
+								}
 							}
 							else
 							{
+								if (AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i].FailAnimationName != null)
+								{
 								int iSelect = UnityEngine.Random.Range(0, AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i].FailAnimationName.Length);
 								animationString = AnimationDict[cinematicManager.CinematicInsideId].ListQTE[i].FailAnimationName[iSelect];
+								}
 							}
 							
-							// The chosen name must be a key of ActionDict.
-							cinematicManager.SetCinematicInsideId(cinematicManager.ActionDict[animationString]);
+							if (animationString == "[EXIT]")
+							{
+								cinematicManager.ExitAfterAnimation = AnimationDict[cinematicManager.CinematicInsideId].Name;
+								cinematicManager.WinState = AnimationDict[cinematicManager.CinematicInsideId].Win;
+								isWaitForReaction = false;
+								isReaction = false;
+								return reduceTimeScale;
+							}
+							else if (animationString != null)
+							{
+								cinematicManager.SetCinematicInsideId(cinematicManager.ActionDict[animationString]);
+							}
 							isWaitForReaction = false;
 							isReaction = false;
 							continue;
