@@ -883,7 +883,7 @@ public class CinematicScoreGestureActivator : CinematicGestureActivator
 
     protected override void FarColliderExit(CheckForFarEnemies iCheckForFarEnemies)
     {
-        base.FarColliderEnter(iCheckForFarEnemies);
+        base.FarColliderExit(iCheckForFarEnemies);
         iCheckForFarEnemies.RemoveObjectWithAbilities(this);
     }
 
