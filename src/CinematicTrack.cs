@@ -33,8 +33,8 @@ internal class CinematicTrack : MonoBehaviour
 	private int _totalCells;
 
 	/// <summary>
-	/// Cells per zone taken from the pool; a zone needing more than this gets null entries, because
-	/// TakeCellFromPool returns null once it runs out.
+	/// Cells per zone taken from the pool; a zone needing more than this grows the pool by one cell
+	/// each time TakeCellFromPool returns null.
 	/// </summary>
 	private const int CellPoolSize = 110;
 
@@ -167,6 +167,20 @@ internal class CinematicTrack : MonoBehaviour
 	}
 
 
+	private void GrowCellPool(int zone)
+	{
+		var pool = GetPool();
+		int poolSize = pool.cellPool[zone].Length;
+		System.Array.Resize(ref pool.cellPool[zone], poolSize + 1);
+		var cell = new Cell();
+		pool.cellPool[zone][poolSize] = cell;
+		cell.isFree = true;
+		cell.normal = CloneCell(normalCell[zone]);
+		cell.burning = CloneCell(burningCell[zone]);
+		cell.defaultBurningFx = CloneCell(defaultBurningFx);
+	}
+
+
 	private void ReturnCellToPool(Cell cell)
 	{
 		var pool = GetPool();
@@ -230,6 +244,11 @@ internal class CinematicTrack : MonoBehaviour
 				for (int j = 0; j < cellsCount; j++)
 				{
 					var cell = TakeCellFromPool(i, transform);
+					if (cell == null)
+					{
+						GrowCellPool(i);
+						cell = TakeCellFromPool(i, transform);
+					}
 					cells[j] = cell;
 				}
 			}
