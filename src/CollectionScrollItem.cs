@@ -47,6 +47,8 @@ public class CollectionScrollItem : MonoBehaviour {
 		}
 		
 		GetComponent<UISprite>().alpha = 1;
+		if(_frameSelection != null)
+			_frameSelection.enabled = true;
 		titleLabel.text = _setData.title;
 		// Assumes the set's artikul exists in ArtikulsStorage, since its texture is read right
 		// away.
