@@ -16,12 +16,12 @@ public class CrossBar : MonoBehaviour
 			playerMotor = collider.gameObject.GetComponent<PlayerMotor>();
 			bool isForward = false;
 			// Forward needs matching truncated yaws and Back needs the player's yaw to equal this
-			// yaw plus 180 unwrapped, so Back fails for yaws of 180 or more. Both is always
+			// yaw plus 180 wrapped to the 0-359 range. Both is always
 			// forward.
 			if (((direction == (int)Direction.Forward) && 
 			     ((int)transform.eulerAngles.y == (int)playerMotor.transform.eulerAngles.y)) ||
 			    ((direction == (int)Direction.Back) && 
-			     ((int)transform.eulerAngles.y + 180 == (int)playerMotor.transform.eulerAngles.y))
+			     (((int)transform.eulerAngles.y + 180) % 360 == (int)playerMotor.transform.eulerAngles.y))
 			     || (direction == (int)Direction.Both))
 			{
 				isForward = true;
