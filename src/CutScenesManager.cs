@@ -93,29 +93,31 @@ public sealed class CutScenesManager
     public bool NeedPlay(int type, System.Action finalPlayCallback = null, System.Action prepareFinalCallback = null,
         bool isFinRelease = true)
     {
-        _lastShowDialog = 0;
-        _finalPlayCallback = finalPlayCallback;
         int size = CutScenesStorage.Get.Size();
 
-        _currentCutSceneData = null;
+        CutSceneData sceneData = null;
         for (int i = 0; i < size; i++)
         {
-            _currentCutSceneData = CutScenesStorage.Get.ObjectAt(i);
+            sceneData = CutScenesStorage.Get.ObjectAt(i);
             // Plays the first scene that is not already marked as playing and whose conditions
             // match the type.
-            if (!UserCutScenesStorage.Get.IsCutScenePlaying(_currentCutSceneData.id)
-                && _currentCutSceneData.isConditions(type))
+            if (!UserCutScenesStorage.Get.IsCutScenePlaying(sceneData.id)
+                && sceneData.isConditions(type))
             {
                 break;
             }
 
-            _currentCutSceneData = null;
+            sceneData = null;
         }
 
-        if (_currentCutSceneData == null)
+        if (sceneData == null)
         {
             return false;
         }
+
+        _lastShowDialog = 0;
+        _finalPlayCallback = finalPlayCallback;
+        _currentCutSceneData = sceneData;
 
         // The scene is saved and the lock event sent before playback starts, even if Play then
         // returns false.
