@@ -27,6 +27,8 @@ public class Dialog2D : BaseWindow2 {
     private int currentDialogStep;
     private int maxDialogStep;
     private bool _isSmallCharacter = false;
+    private float _leftPlatformYOffset;
+    private float _rightPlatformYOffset;
 
     private D2DPlatformCharacter currentPlatform;
 
@@ -152,8 +154,8 @@ public class Dialog2D : BaseWindow2 {
     }
 
     /// <summary>
-    /// The y offsets are added to the tween's current from and to values rather than set
-    /// absolutely.
+    /// The y offsets are applied to the tween's current from and to values, replacing the offset
+    /// applied earlier to the same platform.
     /// </summary>
     private void SetPlatformTweenPositions(QuestCharacterData character) {
         float platformXDeviationMobile = 0.0f;
@@ -173,6 +175,9 @@ public class Dialog2D : BaseWindow2 {
         // mobile, or 0 under the ratio exception, and the bubble is shown with its first flag off.
         _isSmallCharacter = character.height < 1000;
 
+        float appliedYOffset = currentPlatform == leftPlatform ? _leftPlatformYOffset : _rightPlatformYOffset;
+        float yOffset = platformYDeviationMobile;
+
         if (_isSmallCharacter) {
             float nicknameDelta = _delta;
 
@@ -190,19 +195,26 @@ public class Dialog2D : BaseWindow2 {
                 nicknameDelta = platformYDeviationMobile;
             }
 
+            yOffset = nicknameDelta;
             currentPlatform.platformTweener.from = new Vector3(currentPlatform.platformTweener.from.x,
-                currentPlatform.platformTweener.from.y + nicknameDelta,
+                currentPlatform.platformTweener.from.y + nicknameDelta - appliedYOffset,
                 currentPlatform.platformTweener.from.z);
             currentPlatform.platformTweener.to = new Vector3(currentPlatform.platformCorrector.transform.localPosition.x + platformXDeviationMobile,
-                currentPlatform.platformTweener.to.y + nicknameDelta,
+                currentPlatform.platformTweener.to.y + nicknameDelta - appliedYOffset,
                 currentPlatform.platformTweener.to.z);
         } else {
             currentPlatform.platformTweener.from = new Vector3(currentPlatform.platformTweener.from.x,
-                                                currentPlatform.platformTweener.from.y + platformYDeviationMobile,
+                                                currentPlatform.platformTweener.from.y + platformYDeviationMobile - appliedYOffset,
                                                 currentPlatform.platformTweener.from.z);
             currentPlatform.platformTweener.to = new Vector3(currentPlatform.platformCorrector.transform.localPosition.x + platformXDeviationMobile,
-                                                currentPlatform.platformTweener.to.y + platformYDeviationMobile,
+                                                currentPlatform.platformTweener.to.y + platformYDeviationMobile - appliedYOffset,
                                                 currentPlatform.platformTweener.to.z);
+        }
+
+        if (currentPlatform == leftPlatform) {
+            _leftPlatformYOffset = yOffset;
+        } else {
+            _rightPlatformYOffset = yOffset;
         }
     }
 
