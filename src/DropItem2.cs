@@ -24,6 +24,7 @@ public class DropItem2 : MonoBehaviour
 	private GameObject _shadow;
 	private DropData _dropData;
 	private System.Action<object> _callBack = null;
+	private bool _flying = false;
 	public DropData dropData {
 		get {
 			return _dropData;
@@ -214,8 +215,8 @@ public class DropItem2 : MonoBehaviour
 			pos5
 		};
 		
-		// MoveToTarget can run twice here, once from the tween and once from the sequence, each
-		// starting a new sequence.
+		// MoveToTarget is reached from both the tween and the sequence; only the first call starts
+		// the flight.
 		_animation = new Sequence(new SequenceParms().OnComplete(MoveToTarget)); 
 		_animation.Append(HOTween.To(gameObject.transform, 1.5f, new TweenParms()
 		                             .Prop("localScale", finalScale)
@@ -243,6 +244,15 @@ public class DropItem2 : MonoBehaviour
 	
 	public void MoveToTarget()
 	{
+		if (_flying)
+		{
+			return;
+		}
+		_flying = true;
+		if (_animation != null)
+		{
+			_animation.Kill();
+		}
 		pathMoveItemDrop[0].Set(_dropPoint.x, _dropPoint.y, 0f);
 		pathMoveItemDrop[1].Set(_middlePoint.x, _middlePoint.y, 0f);
 		pathMoveItemDrop[2].Set(_targetPoint.x, _targetPoint.y, 0f);
