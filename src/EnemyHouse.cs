@@ -212,14 +212,18 @@ public sealed class EnemyHouse
 		
 
 	/// <summary>
-	/// Clears the previous cards, rooms and gear before parsing, so one instance can be refilled
-	/// with a new rival.
+	/// Clears the previous cards, rooms, gear, picked room, rival, name and rating before parsing,
+	/// so one instance can be refilled with a new rival.
 	/// </summary>
 	public void ProccessEnemyData(Amf3Array data)
 	{
 		this._cards.Clear();
 		this._floors.Clear();
 		this._gears.Clear();
+		this._targetFloorId = 0;
+		this._enemy = null;
+		this._nameEnemy = null;
+		this._raiting = new PlayerPVPRaiting();
 		
 		// This charges a pending re-roll once and clears the flag, so parsing the same data again
 		// does not charge twice.
