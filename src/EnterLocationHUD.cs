@@ -818,7 +818,7 @@ public class EnterLocationHUD : BaseWindow2
 		}
 		else if (_state == EnterLocationStates.LOCKED_BY_TIME)
 		{
-			CheckConditions(_questId, null);
+			CheckConditions(_questId, PlayerLocation.instance.GetConditionForOpenLocation(_locationId));
 		}
 
 		// Если локация заблокирована по таймеру, ничего не обновляем.
