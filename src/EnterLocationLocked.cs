@@ -57,19 +57,21 @@ public class EnterLocationLocked : MonoBehaviour {
 
 		RSNGUITools.SetActive(itemsCondition.gameObject, false);
 		RSNGUITools.SetActive(questCondition.gameObject, false);
+		RSNGUITools.SetActive(LocationLockedTime.gameObject, false);
 		
 		conditionsLabel.text = LocalizationStorage.text("enter_location_window.you_need");
 		locationLockedLabel.text = LocalizationStorage.text("enter_location_window.level_locked");
 		missionLockedLabel.text = LocalizationStorage.text("enter_location_window.mission_locked");
 
-		// Only one of the two locked labels stays active. The other one is never turned back on
-		// here.
+		// Only one of the two locked labels stays active. The other one is hidden.
 		if (isLocationLocked)
 		{
+			RSNGUITools.SetActive(locationLockedLabel.gameObject, true);
 			RSNGUITools.SetActive(missionLockedLabel.gameObject, false);
 		}
 		else
 		{
+			RSNGUITools.SetActive(missionLockedLabel.gameObject, true);
 			RSNGUITools.SetActive(locationLockedLabel.gameObject, false);
 		}
 		
