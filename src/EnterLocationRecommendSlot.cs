@@ -44,6 +44,8 @@ public class EnterLocationRecommendSlot : MonoBehaviour
 			}
 		}
 		
+		RSNGUITools.SetActive(gameObject, true);
+		
 		if(userArtikulData == null)
 		{
 			SetBuyMode(artikulData);
