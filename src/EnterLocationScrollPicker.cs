@@ -63,6 +63,11 @@ public class EnterLocationScrollPicker : RSBasePicker
 	/// </summary>
 	private bool _scrollViewOffsetUpdated = false;
 
+	/// <summary>
+	/// Set once the clip width has been multiplied by the phone UI scale.
+	/// </summary>
+	private bool _clipRegionScaled = false;
+
 	private UIScrollView _uiScrollView;
 
 	/// <summary>
@@ -162,7 +167,11 @@ public class EnterLocationScrollPicker : RSBasePicker
 		UIScrollView scrollView = GetComponent<UIScrollView>();
 		
 		Vector4 baseClipRegion = panel.baseClipRegion;
-		panel.baseClipRegion = new Vector4(baseClipRegion.x, baseClipRegion.y, baseClipRegion.z * DeviceInfo.Get.phoneUiScale, baseClipRegion.w);
+		if (!_clipRegionScaled)
+		{
+			panel.baseClipRegion = new Vector4(baseClipRegion.x, baseClipRegion.y, baseClipRegion.z * DeviceInfo.Get.phoneUiScale, baseClipRegion.w);
+			_clipRegionScaled = true;
+		}
 		
 		// Visible width is the clip width minus the soft edge on both sides; for example 800 with
 		// softness 20 gives 760.
@@ -202,8 +211,8 @@ public class EnterLocationScrollPicker : RSBasePicker
 			return;
 		}
 
-		// Clears the flag so the offset is applied again, which also multiplies the clip width by
-		// phoneUiScale once more.
+		// Clears the flag so the offset is applied again; the clip width keeps its single
+		// phoneUiScale multiplication.
 		_scrollViewOffsetUpdated = false;
 		UpdateScrollViewOffset();
 	}
