@@ -43,9 +43,8 @@ public class EquipmentHeroRT : MonoBehaviour
     {
         GetComponent<UITexture>().mainTexture = null;
 
-        // The reference is released only if Setup reached the hero. Otherwise an AddReference made
-        // here stays counted.
-        if (_equipmentHero != null)
+        // The reference is released whenever Setup took one, even if the hero was not yet available.
+        if (!_isFirstInit)
             EquipmentHero.DeleteReference();
 
         if (_equipmentHeroRT != null)
