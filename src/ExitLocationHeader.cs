@@ -31,7 +31,7 @@ public class ExitLocationHeader : MonoBehaviour
 		int masteryProgress = EnterLocationScreenController.instance.GetMasteryProgressForLocationOnExit(locationId, masterLocation);
 		// A full bar is shown as the next rank at 0%. For example, rank 2 at 100% becomes rank 3
 		// at 0%.
-		if (masteryProgress >= 100)
+		if (masteryProgress >= 100 && masterLocation < 5)
 		{
 			masterLocation++;
 			masteryProgress = 0;
