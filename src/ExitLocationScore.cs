@@ -163,15 +163,19 @@ public class ExitLocationScore : MonoBehaviour
         {
             _animationTime -= Time.deltaTime;
             scoreProgressBar.fillAmount += _fillSpeed * Time.deltaTime;
+            if (_animationTime <= 0.0f)
+            {
+                scoreProgressBar.fillAmount = _targetProgress;
+            }
             // Truncation to int drops fractional steps each frame, so the count may not reach zero
             // here; CompleteAnimation sets it to zero.
             _animationScroreCount -= (int)(_animationScoreSpeed * Time.deltaTime);
 
             SetScoreText(_animationScroreCount);
 
-            // Thresholds use 0.3333 and 0.6666 while progress uses 0.33 and 0.66, so a bar filled
-            // to exactly one star never crosses the first trigger.
-            if (scoreProgressBar.fillAmount >= 0.3333f && firstHided == false)
+            // Thresholds match the 0.33 and 0.66 used for progress, so a bar filled to exactly one
+            // star crosses the first trigger.
+            if (scoreProgressBar.fillAmount >= 0.33f && firstHided == false)
             {
                 firstHided = true;
                 exitLocationChestAnimation.StartAnimForStarOnProgressBar(0);
@@ -183,7 +187,7 @@ public class ExitLocationScore : MonoBehaviour
                 
             }
 
-            if (scoreProgressBar.fillAmount >= 0.6666f && secondHided == false)
+            if (scoreProgressBar.fillAmount >= 0.66f && secondHided == false)
             {
                 secondHided = true;
                 exitLocationChestAnimation.StartAnimForStarOnProgressBar(1);
