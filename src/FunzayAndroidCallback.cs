@@ -70,12 +70,15 @@ public sealed class FunzayAndroidCallback : AndroidJavaProxy
 			return;
 		}
 
-		// Any currency other than "reals" is credited as glory.
-		MONEY_TYPE moneyType = currency.Equals("reals") ? MONEY_TYPE.REALS : MONEY_TYPE.GLORY;
-		PlayerMoney.Get.AddMoneyTyped((int)moneyType, amount, false);
-		EventManager.Get.FireEvent(EventId.PlayerMoneyUpdatedLocally);
+		Loom.QueueOnMainThread( () =>
+		{
+			// Any currency other than "reals" is credited as glory.
+			MONEY_TYPE moneyType = currency.Equals("reals") ? MONEY_TYPE.REALS : MONEY_TYPE.GLORY;
+			PlayerMoney.Get.AddMoneyTyped((int)moneyType, amount, false);
+			EventManager.Get.FireEvent(EventId.PlayerMoneyUpdatedLocally);
 
-		// Commit pushes the queued money update to listeners.
-		EventManager.Get.CommitSyncEvents();
+			// Commit pushes the queued money update to listeners.
+			EventManager.Get.CommitSyncEvents();
+		});
 	}
 }
