@@ -267,7 +267,7 @@ public sealed class GICenterAndroid : IGICenterPlatform
 		if (string.IsNullOrEmpty(location) == false)
 		{
 			// An empty or null location passes null to showFunzay.
-			loc = new AndroidJavaObject("com.talritec.fzmobile.Constants.Location", location);
+			loc = new AndroidJavaObject("com.talritec.fzmobile.Constants$Location", location);
 		}
 
 		fzController.Call("showFunzay", loc, "game");
