@@ -181,6 +181,15 @@ public class GlobalMapInput : MonoBehaviour
 			
 			break;
 		}
+		
+		for (int i = 0; i < 2; i++)
+		{
+			if (Input.touches[i].phase == TouchPhase.Ended || Input.touches[i].phase == TouchPhase.Canceled)
+			{
+				_startPointerPos = Input.touches[1 - i].position;
+				_startCameraPos = _mapCamera.transform.localPosition;
+			}
+		}
 	}
 	
 	void OnTouchBegan(Vector2 touchPosition)
@@ -463,7 +472,7 @@ public class GlobalMapInput : MonoBehaviour
 					// Only the first hit is used, and the order of RaycastAll results is not
 					// sorted by distance.
 					MapAnchor mapAnchor = (hits[0].collider).gameObject.GetComponent<MapAnchor>();
-					if(mapAnchor.LocationButton != null)
+					if(mapAnchor != null && mapAnchor.LocationButton != null)
 					{
 						mapAnchor.LocationButton.SetVisible(true);
 						
