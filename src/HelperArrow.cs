@@ -172,10 +172,10 @@ public class HelperArrow : MonoBehaviour
                 }
         }
 
-        // Text and direction are static, so they hold the values of the latest AddArrow call;
-        // StartAnimation on an older arrow uses these, not the ones it was created with.
-        _text = text;
-        _direction = sourceDir;
+        // Text and direction are kept per arrow, so StartAnimation on an older arrow uses the
+        // ones it was created with.
+        arrowObject._text = text;
+        arrowObject._direction = sourceDir;
         arrowObject._name = arrowName;
         arrowObject.target = target;
 
@@ -207,7 +207,7 @@ public class HelperArrow : MonoBehaviour
     }
 
     /// <summary>
-    /// Shows or hides the label from the shared text, then replays the arrow animation from full
+    /// Shows or hides the label from the arrow's text, then replays the arrow animation from full
     /// opacity.
     /// </summary>
     public void StartAnimation()
@@ -279,8 +279,8 @@ public class HelperArrow : MonoBehaviour
 
     private static GameObject _prefab;
 
-    private static string _text;
-    private static Direction _direction;
+    private string _text;
+    private Direction _direction;
 
     private string _name;
 }
