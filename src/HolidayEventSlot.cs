@@ -38,6 +38,7 @@ public class HolidayEventSlot : MonoBehaviour
     public EventStepSlot[] eventSlots;
     public HolidayEventRewardSlot[] rewardSlots;
     private HolidayEventData _holidayEventData;
+    private int _progressBarFullWidth;
 
 
     public int RewardClothes { get; private set; }
@@ -168,8 +169,8 @@ public class HolidayEventSlot : MonoBehaviour
     }
 
     /// <summary>
-    /// Scales the bar's current width, so calling this again shrinks it further. Example: 400 at
-    /// 50% becomes 200, then 100.
+    /// Scales the bar's full width, captured on first use. Example: 400 at
+    /// 50% becomes 200.
     /// </summary>
     private void UpdateProgressBar()
     {
@@ -193,7 +194,11 @@ public class HolidayEventSlot : MonoBehaviour
 
         if (percent > 0)
         {
-            int width = progressBarValueSprite.width;
+            if (_progressBarFullWidth == 0)
+            {
+                _progressBarFullWidth = progressBarValueSprite.width;
+            }
+            int width = _progressBarFullWidth;
             float newVal = width / 100.0f * percent;
             progressBarValueSprite.width = (int)newVal;
         }
@@ -239,11 +244,12 @@ public class HolidayEventSlot : MonoBehaviour
             return;
         }
 
-        // An expired event rechecks the claim state while the window is open, then still updates
-        // the time label.
+        // An expired event refreshes the slot while the window is open, only when its claim state
+        // changed, then still updates the time label.
         if (!PlayerHolidayEvents.Get.IsHolidayEventActive((_holidayEventData.id)))
         {
-            if (HolidayEventWindow.Get != null)
+            if (HolidayEventWindow.Get != null &&
+                PlayerHolidayEvents.Get.IsEventNeedTakeReward(_holidayEventData.id) != IsStateTakeReward)
             {
                 UpdateStateSlot();
             }

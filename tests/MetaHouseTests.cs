@@ -126,6 +126,24 @@ namespace Tests
 			Assert.DoesNotContain("Step1", game.Screen());
 		}
 
+		[Fact]
+		public void HolidayEventEndingWhileItsWindowIsOpenLeavesTheWindowOpen()
+		{
+			Isolated.OnMap(HolidayEventEndsInItsWindow);
+		}
+
+		private static void HolidayEventEndsInItsWindow(Session game)
+		{
+			game.WaitFor(() => PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.FinishTutorials();
+			game.Run("click BtnEvent");
+			game.WaitFor(() => HolidayEventWindow.Get != null);
+			HolidayEventStorage.Get.GetEvent(1).timeEnd = GameInfo.Get.systemTime - 1;
+			game.WaitFor(() => !PlayerHolidayEvents.Get.HaveActiveEvent());
+			game.Frames(30);
+			Assert.NotNull(HolidayEventWindow.Get);
+		}
+
 		// ---- 34: the house
 
 		[Fact]
