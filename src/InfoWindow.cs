@@ -132,7 +132,7 @@ public class InfoWindow : BaseWindow2
 
         if(instance != null)
         {
-            instance.Hide();
+            instance.Close();
         }
         
         ((BaseWindow2)newWindow).Show(parameters);
