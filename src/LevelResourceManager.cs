@@ -380,10 +380,9 @@ public class LevelResourceManager : MonoBehaviour
 
             if (outNode.GetValue("@name>0") == "Strafe")
             {
-                // float.Parse uses the current culture, so a comma decimal locale can misread or
-                // reject values like "1.5".
-                PlayerParams.StrafeSpeed = float.Parse(outNode.GetValue("@speed>0"));
-                PlayerParams.StrafeDelta = float.Parse(outNode.GetValue("@delta>0"));
+                // Values are parsed in invariant culture, so "1.5" reads the same in every locale.
+                PlayerParams.StrafeSpeed = float.Parse(outNode.GetValue("@speed>0"), CultureInfo.InvariantCulture);
+                PlayerParams.StrafeDelta = float.Parse(outNode.GetValue("@delta>0"), CultureInfo.InvariantCulture);
                 PlayerParams.AnimationNum = int.Parse(outNode.GetValue("@animation>0"));
             }
             else if (outNode.GetValue("@name>0") == "Camera")
@@ -415,8 +414,8 @@ public class LevelResourceManager : MonoBehaviour
     /// </summary>
     public static void LoadSettingsSpec(SettingListData iSettingListData)
     {
-        PlayerParams.StrafeSpeed = float.Parse(iSettingListData.StrafeSpeed);
-        PlayerParams.StrafeDelta = float.Parse(iSettingListData.StrafeDelta);
+        PlayerParams.StrafeSpeed = float.Parse(iSettingListData.StrafeSpeed, CultureInfo.InvariantCulture);
+        PlayerParams.StrafeDelta = float.Parse(iSettingListData.StrafeDelta, CultureInfo.InvariantCulture);
         PlayerParams.AnimationNum = iSettingListData.StrafeAnimation;
         PlayerParams.StrafeCamera = iSettingListData.StrafeCamera == 1;
 
@@ -436,9 +435,9 @@ public class LevelResourceManager : MonoBehaviour
         // Height offsets per lane: index 0 left, 1 center, 2 right.
         MazeObj.LineHeightOffset = new float[3];
 
-        MazeObj.LineHeightOffset[0] = float.Parse(iSettingListData.LeftY);
-        MazeObj.LineHeightOffset[1] = float.Parse(iSettingListData.CenterY);
-        MazeObj.LineHeightOffset[2] = float.Parse(iSettingListData.RightY);
+        MazeObj.LineHeightOffset[0] = float.Parse(iSettingListData.LeftY, CultureInfo.InvariantCulture);
+        MazeObj.LineHeightOffset[1] = float.Parse(iSettingListData.CenterY, CultureInfo.InvariantCulture);
+        MazeObj.LineHeightOffset[2] = float.Parse(iSettingListData.RightY, CultureInfo.InvariantCulture);
     }
     
     static void LoadMOBSpec(XMLNode iNode)
