@@ -172,6 +172,7 @@ public class LevelResourcePool : MonoBehaviour
 			for (int j = 0; j < PoolListItemObj[i].Length; j++)
 			{
 				if (PoolListItemObj[i][j] == null) continue;
+				if (PoolListItemObj[i][j].PrefabList == null) continue;
 				for (int n = 0; n < PoolListItemObj[i][j].PrefabList.Count; n++){
 					if (PoolListItemObj[i][j].PrefabList[n].Prefab != null){
 						Object.Destroy(PoolListItemObj[i][j].PrefabList[n].Prefab);
@@ -337,6 +338,7 @@ public class LevelResourcePool : MonoBehaviour
 			    components[i].GetType() != typeof (Renderer) &&
 			    components[i].GetType() != typeof (SkinnedMeshRenderer) &&
 			    components[i].GetType() != typeof (MeshRenderer) &&
+			    components[i].GetType() != typeof (MeshFilter) &&
 			    components[i].GetType() != typeof (AudioPointer) )
 			{
 				Object.Destroy(components[i]);
@@ -352,6 +354,7 @@ public class LevelResourcePool : MonoBehaviour
 			    components[i].GetType() != typeof (Renderer) &&
 			    components[i].GetType() != typeof (SkinnedMeshRenderer) &&
 			    components[i].GetType() != typeof (MeshRenderer) &&
+			    components[i].GetType() != typeof (MeshFilter) &&
 			    components[i].GetType() != typeof (AudioPointer) )
 			{
 				Object.Destroy(components[i]);
@@ -425,6 +428,7 @@ public class LevelResourcePool : MonoBehaviour
 			    components[i].GetType() != typeof (Renderer) &&
 			    components[i].GetType() != typeof (SkinnedMeshRenderer) &&
 			    components[i].GetType() != typeof (MeshRenderer) &&
+			    components[i].GetType() != typeof (MeshFilter) &&
 			    components[i].GetType() != typeof (AudioPointer) )
 			{
 				Object.Destroy(components[i]);
@@ -438,6 +442,7 @@ public class LevelResourcePool : MonoBehaviour
 			    components[i].GetType() != typeof (Renderer) &&
 			    components[i].GetType() != typeof (SkinnedMeshRenderer) &&
 			    components[i].GetType() != typeof (MeshRenderer) &&
+			    components[i].GetType() != typeof (MeshFilter) &&
 			    components[i].GetType() != typeof (AudioPointer) )
 			{
 				Object.Destroy(components[i]);
@@ -517,7 +522,7 @@ public class LevelResourcePool : MonoBehaviour
 		int poolObjTypeIndex = 0;
 		PoolListObjType pollObj = PoolListItemObj[prefabTypeIndex][poolObjTypeIndex];
 		
-		if (pollObj != null)
+		if (pollObj != null && pollObj.PrefabList != null)
 		{
 			for (int tn = 0; tn < pollObj.PrefabList.Count; tn++)
 			{
