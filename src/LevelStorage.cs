@@ -167,7 +167,7 @@ public sealed class LevelStorage : AbstractDataStorage<LevelData>
 
     /// <summary>
     /// Returns the first level whose required exp is above exp, counting from 1 and stopped at
-    /// levelMax when that is non-zero.
+    /// levelMax when that is non-zero, or at the last table level when the formula is off.
     /// </summary>
     public int levelForExp(int exp)
     {
@@ -178,9 +178,9 @@ public sealed class LevelStorage : AbstractDataStorage<LevelData>
 
         int level = 1;
 
-        // Each step calls expForLevel, so without a cap and with the formula off this reads the
-        // table until a missing level throws.
-        while (expForLevel(level) <= exp && (level < levelMax || levelMax == 0))
+        // Each step calls expForLevel; with the formula off the search stops at the last table level.
+        while (expForLevel(level) <= exp && (level < levelMax || levelMax == 0)
+            && (levelCalcFirst != 0 || levels.ContainsKey(level + 1)))
         {
             level++;
         }
