@@ -137,8 +137,13 @@ public class LevelTreeNode
 	private int GetRandomWithSpeedCheck(){
 		MazePart iMazePart = null;
 		int partIndex = -1;
-		// Keeps drawing at random until a part fits the speed; this never ends if no part in the
-		// group does.
+		// Keeps drawing at random until a part fits the speed; if no part in the group fits, a
+		// random part is returned at once.
+		bool anyFits = false;
+		for (int i = 0; i < MazeGen.AviableMazeParts [CurrentGroupId].Count && !anyFits; i++)
+			anyFits = CheckSpeed(MazeGen.LevelParts [MazeGen.AviableMazeParts [CurrentGroupId] [i]]);
+		if (!anyFits)
+			return UnityEngine.Random.Range (0, MazeGen.AviableMazeParts [CurrentGroupId].Count);
 		while (!CheckSpeed(iMazePart)) {
 			partIndex = UnityEngine.Random.Range (0, MazeGen.AviableMazeParts [CurrentGroupId].Count);
 			string levelPartName = MazeGen.AviableMazeParts [CurrentGroupId] [partIndex];
@@ -206,6 +211,9 @@ public class LevelTreeNode
 					partIndex++;
 					if (partIndex >= MazeGen.AviableMazeParts[CurrentGroupId].Count)
 						partIndex = 0;
+					if (partIndex == partIndex_start)
+						isPartFound = true;
+					continue;
 				}
 				
 				Vector3 v1 = Position + foundedMazePart.GetPositionByDirection(Direction, foundedMazePart.MinX, foundedMazePart.MinY, foundedMazePart.MinZ);
@@ -335,7 +343,7 @@ public class LevelTreeNode
 	{	
 		if (iLTN == null || iLTN.mazePart == null) return false;
 		
-		if (iLTN.mazePart.CheckBlockSize(Position, Direction, iMinPos, iMaxPos)) return true;
+		if (iLTN.mazePart.CheckBlockSize(iLTN.Position, iLTN.Direction, iMinPos, iMaxPos)) return true;
 		
 		if (iLTN.Children != null && iLTN.Children.Count > 0)
 		{
