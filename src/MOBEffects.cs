@@ -34,6 +34,10 @@ public class MOBEffects : MonoBehaviour
             _eliteFx.transform.localRotation = Quaternion.identity;
             EffectManager.ActivateEffect(_eliteFx, transform.position, transform.rotation, 20f, true);
         }
+        else if (isEliteEnemy && _eliteFx != null)
+        {
+            EffectManager.ActivateEffect(_eliteFx, transform.position, transform.rotation, 20f, true);
+        }
 
         yield break;
     }
