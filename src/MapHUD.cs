@@ -127,6 +127,8 @@ public class MapHUD : MonoBehaviour
 		_mainScreen = ScreenManager.Get.globalMapScreen;
 		if(_mainScreen != null && _mainScreen.GlobalMap != null)
 		{
+			if (_mapCameraController != null)
+				_mapCameraController.onZoom -= OnUpdateMapView;
 			_mapCameraController = _mainScreen.GlobalMap.mapCameraController;
 			_mapCameraController.onZoom += OnUpdateMapView;
 
@@ -183,6 +185,8 @@ public class MapHUD : MonoBehaviour
 	{
 		// Clears the shared instance, so Get returns null after destruction.
 		_instance = null;
+		if (_mapCameraController != null)
+			_mapCameraController.onZoom -= OnUpdateMapView;
 	}
 	private static bool _soundIsStarted = false;
 
