@@ -114,8 +114,8 @@ public class MapParallax : MonoBehaviour
 	{
 		EstablishMaxDistance();
 		EstablishStartingPositionOffsets();
-		// The start reference is the world origin, not the camera's real start position.
-		_camStartVect = Vector3.zero;
+		// The start reference is the camera's real start position.
+		_camStartVect = mainCameraTransform.position;
 		_initialized = true;
 	}
 	
