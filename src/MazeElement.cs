@@ -200,6 +200,8 @@ public class MazeElement
 				else
 				if (zz < 0 && FreeDir[1])
 					direction = 1;
+				else
+					continue;
 
 				// Keeps the nearest candidate per direction. On equal distance the first cell
 				// found stays.
