@@ -139,6 +139,7 @@ public class MazeGenerator : MonoBehaviour
     public AudioListener _audioListener;
     private bool isFirstObjectAbilityIdx;
     private int objAbilityIdx;
+    private bool levelParsed;
     public int FreezeCount;
     public int MinFPS;
     public int MaxFPS;
@@ -391,7 +392,11 @@ public class MazeGenerator : MonoBehaviour
         MazeOctree.Init(40);
         yield return null;
 
+        levelParsed = false;
         yield return StartCoroutine(ParseDeployHall(iLevelId));
+
+        if (!levelParsed)
+            yield break;
 
         // The wait lasts until at least one hall element exists, so StartLevel can use
         // MazeElements[0].
@@ -963,7 +968,7 @@ public class MazeGenerator : MonoBehaviour
             var currentList = uniqueList[i];
             if (currentList.obj.Count > 1)
             {
-                var index = Random.Range(0, currentList.obj.Count - 1);
+                var index = Random.Range(0, currentList.obj.Count);
                 // j walks downward so RemoveAt(j) never shifts an index not yet visited. Only the
                 // object at the drawn index stays in the group. Every other object in the group is
                 // taken out of the first element ObjList that holds it.
@@ -1146,6 +1151,7 @@ public class MazeGenerator : MonoBehaviour
 
         StartCoroutine(HideFakeObj());
         StartCoroutine(HideFakeItemObj());
+        levelParsed = true;
         CreateLevel(locationLevelData, MissionsManager.instance.IsExistEventLoadGroupPart());
     }
 
@@ -1240,7 +1246,7 @@ public class MazeGenerator : MonoBehaviour
         if (rh != null)
         {
             BaseEnemyAIPersecutor.MeleeRight = rh.Title;
-            BaseEnemyAIPersecutor.MeleeLeft = lh.Title;
+            BaseEnemyAIPersecutor.MeleeLeft = lh != null ? lh.Title : string.Empty;
         }
         else
         {
@@ -1302,10 +1308,10 @@ public class MazeGenerator : MonoBehaviour
         for (var i = 0; i < difficultyDatas.Count; i++)
             maxWeight += difficultyDatas[i].Weight;
 
-        // The integer Random.Range excludes its upper bound, so the draw covers 0..maxWeight. Each
+        // The integer Random.Range excludes its upper bound, so the draw covers 1..maxWeight. Each
         // weight is then subtracted until the remainder drops below the draw. Example with weights
         // 3 and 1: maxWeight is 4, draws 2–4 pick the first entry and draw 1 picks the second.
-        var random = Random.Range(0, maxWeight + 1);
+        var random = Random.Range(1, maxWeight + 1);
         for (var i = 0; i < difficultyDatas.Count; i++)
         {
             maxWeight -= difficultyDatas[i].Weight;
