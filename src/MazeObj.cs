@@ -567,6 +567,8 @@ public class MazeObj
             MeleeRight = this.MeleeRight,
             MeleeLeft = this.MeleeLeft,
             CollectItem = this.CollectItem,
+            RunAfterCrossBar = this.RunAfterCrossBar,
+            CheckPoint = this.CheckPoint,
             trickHolders = this.trickHolders,
 
             ObjectType = this.ObjectType,
