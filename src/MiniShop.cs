@@ -121,7 +121,7 @@ public class MiniShop : BaseWindow2
         player.PlayerTutorials.Instance.CheckStartTutorialMetaGame(TutorialNumber.FIRST_BUY_LIFE, false);
         PlayerShop.ShopSessionFirstBuing = true;
 
-        if (DeviceInfo.Get.IsAndroidTV)
+        if (DeviceInfo.Get.IsAndroidTV && artikuls.Count > 0)
         {
             // This links Down from the close button to the first frame of the last grid child.
             closeButton.GetComponent<FrameSelection>().onDown = itemsGrid.GetChild(artikuls.Count - 1).GetComponentsInChildren<FrameSelection>(true)[0].gameObject;
