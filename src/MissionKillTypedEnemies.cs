@@ -22,8 +22,8 @@ public class MissionKillTypedEnemies : MissionKillEnemy
         // zero.
         bool anyEnemyDifficult = _difficultEnemy != 0 && _difficultEnemy == (int)Helper.EnemyDifficult.AnyCommonEnemy;
         bool anyBossDifficult = _difficultEnemy != 0 && _difficultEnemy == (int)Helper.EnemyDifficult.AnyBossEnemy;
-        // Either bound alone admits almost any value, so together they accept every difficulty.
-        bool isForCommonEnemies = difficult >= (int)Helper.EnemyDifficult.Common_Enemy || difficult <= (int)Helper.EnemyDifficult.Very_Scary_Enemy;
+        // Both bounds must hold, so only common-enemy difficulties are accepted.
+        bool isForCommonEnemies = difficult >= (int)Helper.EnemyDifficult.Common_Enemy && difficult <= (int)Helper.EnemyDifficult.Very_Scary_Enemy;
 		
 		if (anyEnemyDifficult == true && isForCommonEnemies == false)
 			return false;
