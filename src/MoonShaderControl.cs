@@ -46,7 +46,8 @@ public class MoonShaderControl : MonoBehaviour
 		_dist = _lastDist;
 		_wasShowed = false;
 		
-		_shadowGameObject = transform.Find("shadow1").gameObject;
+		Transform shadowTransform = transform.Find("shadow1");
+		_shadowGameObject = shadowTransform != null ? shadowTransform.gameObject : null;
 		
 		if(_shadowGameObject != null)
 		{
