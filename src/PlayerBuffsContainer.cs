@@ -381,7 +381,6 @@ public class PlayerBuffsContainer : MonoBehaviour
 
 			case LevelBuffType.DECREASER_MAX_PLAYER_SPEED:
 				buff = new DecreaserMaxSpeed(PlayerSkills.Get.decreaserMaxPlayerSpeed, 0, BuffType.Level);
-				AddBuff(buff);
 				buff.GroupId = groupId;
 				AddBuff(buff);
 
