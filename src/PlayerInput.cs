@@ -436,7 +436,7 @@ public class PlayerInput : MonoBehaviour
             if (tapTime <= 0 && tapCount > 0)
             {
                 isContinuesSwipe = true;
-                BufferTouch(startPos.x, startPos.y);
+                BufferTouch(1f, 1f);
                 tapCount = 0;
             }
         }
