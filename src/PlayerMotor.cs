@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using UnityEngine;
 
@@ -1021,11 +1022,11 @@ public class PlayerMotor : MonoBehaviour
     {
         Pair<int, int> cost = new Pair<int, int>(0, 0);
         int startPrice = SettingsStorage.Get.getInt(SETTING.RESURECTION_START_PRICE);
-        float increaseRatio = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_INCREASE_RATIO));
+        float increaseRatio = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_INCREASE_RATIO), CultureInfo.InvariantCulture);
         int articulId = SettingsStorage.Get.getInt(SETTING.RESURECTION_ARTIKUL);
         // The price grows geometrically with each revival. Start 10, ratio 1.5 and two earlier
         // revivals give 22.5, which Mathf.RoundToInt rounds to the even 22. float.Parse reads the
-        // ratio in the device's current culture.
+        // ratio in the invariant culture.
         int cost_token = Mathf.RoundToInt(startPrice * Mathf.Pow(increaseRatio, resurrectionCount));
 
         cost.First = articulId;
@@ -1042,8 +1043,8 @@ public class PlayerMotor : MonoBehaviour
         // must match GetResurrectionCost, whose result OnResurrectArtikulApply passes on.
         int startPrice = SettingsStorage.Get.getInt(SETTING.RESURECTION_START_PRICE);
         int articulId = SettingsStorage.Get.getInt(SETTING.RESURECTION_ARTIKUL);
-        float increaseRatio = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_INCREASE_RATIO));
-        float offerTime = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_OFFER_DURABILITY));
+        float increaseRatio = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_INCREASE_RATIO), CultureInfo.InvariantCulture);
+        float offerTime = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_OFFER_DURABILITY), CultureInfo.InvariantCulture);
         
         int cost = Mathf.RoundToInt(startPrice * Mathf.Pow(increaseRatio, resurrectionCount));
         int articulCount = player.PlayerInventory.Get.ItemCount(articulId);
@@ -1165,7 +1166,7 @@ public class PlayerMotor : MonoBehaviour
         playerAnimation.Reborn(true);
         StartCoroutine(SetRebornFalse());
         
-        float invulnerabilityTime = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_INVULNERABILITY_TIME));
+        float invulnerabilityTime = float.Parse(SettingsStorage.Get.getString(SETTING.RESURECTION_INVULNERABILITY_TIME), CultureInfo.InvariantCulture);
         PlayerBuffs.AddBuff(new Invulnerability(true, invulnerabilityTime, BuffType.Cooldown));
         
         PlayerEffectPoints pep = GetComponent<PlayerEffectPoints>();
@@ -1397,7 +1398,7 @@ public class PlayerMotor : MonoBehaviour
             for (int p = 0; p < c; ++p)
             {
                 MazeElement el = elmT.GenMaze.MazeInitElements[p];
-                if (el == elmT || el.go.GetComponentInChildren<Turning>() != null || el.go.GetComponentInChildren<ClimbUpFromFireHall>() != null)
+                if (el == elmT || el.go == null || el.go.GetComponentInChildren<Turning>() != null || el.go.GetComponentInChildren<ClimbUpFromFireHall>() != null)
                 {
                     continue;
                 }
@@ -1545,9 +1546,10 @@ public class PlayerMotor : MonoBehaviour
                     {
                         RollbackTutorial(6, false);
                     }
-                    // Caps the incoming value at one below current hit points. The per-type
-                    // multiplier and DamageModifier are applied to it later.
-                    damageValue = Mathf.Min((int)(damageValue * DamageModifier), player.PlayerLevelInfo.Get.HitPoints - 1);
+                    // Caps the incoming value so that, once DamageModifier is applied, it stays
+                    // below current hit points. The per-type multiplier and DamageModifier are
+                    // applied to it later.
+                    damageValue = Mathf.Min(damageValue, DamageModifier > 0f ? (int)((player.PlayerLevelInfo.Get.HitPoints - 1) / DamageModifier) : damageValue);
                 }
             }
 
