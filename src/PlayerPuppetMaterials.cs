@@ -93,6 +93,11 @@ public class PlayerPuppetMaterials : MonoBehaviour
 
 	public void HideMaterialFromSet(PlayerMatSetType matSetType)
 	{
+		if (_heroPartsRenderers == null)
+			SaveBaseHeroMaterials();
+		if (_weaponsRenderers == null)
+			SaveBaseWeaponMaterials();
+
 		// Hiding reapplies every layer in priority order: Cinematic first, then Exclusive unless a
 		// cinematic set is still active, then Normal sets on top.
 		_usedMaterials.Remove(MaterialSet[(int)matSetType]);
