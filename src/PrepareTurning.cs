@@ -45,7 +45,9 @@ public class PrepareTurning : CommonCollider
 			guiTemp = str + " angle=" + _mazeElement.AvailableDirections[i].Angle + " enter=" + _mazeElement.AvailableDirections[i].EnableEnter + " exit=" + _mazeElement.AvailableDirections[i].EnableExit;
 			// The player's heading matches this direction but entry from it is disabled, so the
 			// player is sent back and no turn parameters are set.
-			if ((int)playerMotor.transform.rotation.eulerAngles.y == num2 && !_mazeElement.AvailableDirections[i].EnableEnter)
+			int heading = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
+			MathHelper.normalizeAngle(ref heading);
+			if (heading == num2 && !_mazeElement.AvailableDirections[i].EnableEnter)
 			{
 				guiTemp = "Turn Back";
 				playerMotor.PlayerController.TurnBack();
@@ -73,9 +75,11 @@ public class PrepareTurning : CommonCollider
 		base.Exit();
 		for (int i = 0; i < _mazeElement.AvailableDirections.Count; i++)
 		{
-			int num = _mazeElement.AvailableDirections[i].Angle + (int)base.transform.eulerAngles.y;
+			int num = _mazeElement.AvailableDirections[i].Angle + Mathf.RoundToInt(base.transform.eulerAngles.y);
 			MathHelper.normalizeAngle(ref num);
-			if ((int)playerMotor.transform.rotation.eulerAngles.y == num && _mazeElement.AvailableDirections[i].Once)
+			int heading = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
+			MathHelper.normalizeAngle(ref heading);
+			if (heading == num && _mazeElement.AvailableDirections[i].Once)
 			{
 				_mazeElement.AvailableDirections[i].EnableEnter = false;
 				if (ForceField != null)
