@@ -215,9 +215,9 @@ public sealed class QuestGoalData : AbstractStorageData
 		break;
 		case QuestGoalType.LOCATION_ML:
 		{
-			// value2 is both the location id and the second argument of getML. This case replaces
+			// value1 is the location id and value2 is the second argument of getML. This case replaces
 			// the whole description with the localized location title instead of filling a token.
-			LocationData location = LocationsStorage.Get.getLocation(value2);
+			LocationData location = LocationsStorage.Get.getLocation(value1);
 			LocationMLData currentml = null;
 			if (location != null)
 			{
