@@ -529,18 +529,15 @@ public sealed class QuestsStorage : AbstractDataStorage<QuestData>
         {
             QuestData quest = ObjectAt(i);
 
-            if (!questLinks.ContainsKey(quest.id))
+            var oLinks = quest.linksList;
+            for (int j = 0; j < oLinks.Count; ++j)
             {
-                var oLinks = quest.linksList;
-                for (int j = 0; j < oLinks.Count; ++j)
+                QuestLinkData linkData = oLinks[j];
+                if (!questLinks.ContainsKey(linkData.needQuestId))
                 {
-                    QuestLinkData linkData = oLinks[j];
-                    if (!questLinks.ContainsKey(linkData.needQuestId))
-                    {
-                        questLinks.Add(linkData.needQuestId, new List<int>());
-                    }
-                    questLinks[linkData.needQuestId].Add(quest.id);
+                    questLinks.Add(linkData.needQuestId, new List<int>());
                 }
+                questLinks[linkData.needQuestId].Add(quest.id);
             }
         }
 
