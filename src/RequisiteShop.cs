@@ -230,8 +230,8 @@ public class RequisiteShop : BaseWindow2
 		GameObject ip = null;
 
 		// Placeholder count matches the parity of the item count so the offset below is a whole
-		// number. With more than 5 items, ic runs past the placeholder list and indexing throws.
-		int dividentItemCount = list.Count % 2 == 0 ? 4 : 5;
+		// number. With more than 5 items, there is one placeholder per item.
+		int dividentItemCount = Math.Max (list.Count, list.Count % 2 == 0 ? 4 : 5);
 		int i = 0;
 
 		for (i = 0; i < dividentItemCount; i++) {
