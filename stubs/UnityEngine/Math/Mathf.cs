@@ -60,6 +60,7 @@ namespace UnityEngine
 		}
 
 		public static float Lerp(float from, float to, float t) { return from + (to - from) * Clamp01(t); }
+		public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0f, length); }
 		public static bool Approximately(float a, float b)
 		{
 			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), float.Epsilon * 8f);
