@@ -75,6 +75,13 @@ public class Shield : Buff
 			return;
 		}
 
-		AddShieldValue(burstBonusBuff.ShieldValue);
+		if (TypeStack == BuffStackType.Addition)
+		{
+			ShieldValue += burstBonusBuff.ShieldValue;
+		}
+		else if (TypeStack == BuffStackType.Replace)
+		{
+			ShieldValue = burstBonusBuff.ShieldValue;
+		}
 	}
 }
