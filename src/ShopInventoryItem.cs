@@ -203,6 +203,7 @@ public class ShopInventoryItem : MonoBehaviour
 		// This must run after the inventory lookup above, because owning the item overrides the
 		// level and honor lock.
 		CheckLocked();
+		countSprite.alpha = 1f;
 		if (_userArtiuklData != null && _userArtiuklData.CanUse())
 		{
 			SetInventoryMode();
