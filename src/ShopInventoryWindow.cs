@@ -174,10 +174,10 @@ public class ShopInventoryWindow : BaseWindow2
     }
 
     /// <summary>
-    /// Starts at 6, so choosing section 6 first only updates the description and skips reloading
-    /// the picker's data.
+    /// Starts at 0, which is no section, so the first section chosen always loads the picker's
+    /// data.
     /// </summary>
-    private int _currentSection = 6;
+    private int _currentSection = 0;
 
     private void SelectSection(int section)
     {
