@@ -38,11 +38,12 @@ public class ShopRecommendedSlot : MonoBehaviour
             // Wraps the index back into range when the list shrank or the end was reached.
             recommendItemIndex = recommendItemIndex % itemArray.Count;
         }
-        // Searches forward from the saved index for the first unblocked item; blocked items before
-        // the index are not retried until the index wraps.
-        for (int i = recommendItemIndex; i < itemArray.Count; i++)
+        // Searches forward from the saved index for the first unblocked item, wrapping round the
+        // list once.
+        int startIndex = recommendItemIndex;
+        for (int i = startIndex; i < startIndex + itemArray.Count; i++)
         {
-            recommendItemIndex = i;
+            recommendItemIndex = i % itemArray.Count;
             _artikulData = itemArray[recommendItemIndex];
             if (!_artikulData.isBlockedGroupContent)
             {
@@ -51,10 +52,11 @@ public class ShopRecommendedSlot : MonoBehaviour
                 UpdateView();
                 break;
             }
+            _artikulData = null;
         }
 
-        // When every candidate from the index onward is blocked, _artikulData is left on the last
-        // blocked item, so SetEmpty only runs when the list is empty.
+        // When the list is empty or every candidate is blocked, _artikulData stays null and the
+        // slot is cleared.
         if (_artikulData == null)
         {
             SetEmpty();
