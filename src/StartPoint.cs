@@ -18,6 +18,8 @@ public class StartPoint : MonoBehaviour {
 	}
 
     void OnDestroy() {
-        _instance = null;
+        if (_instance == this) {
+            _instance = null;
+        }
     }
 }
