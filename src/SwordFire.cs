@@ -16,9 +16,9 @@ public class SwordFire : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Mirrored slashes start at the right edge, reverse speed and flip the sword's X scale. Each
-	/// reflected call negates SlashSpeed again, so two reflected calls in a row restore the
-	/// original direction.
+	/// Mirrored slashes start at the right edge, reverse speed and flip the sword's X scale. The
+	/// speed sign and X scale sign are set from the reflection flag on every call, so they do not
+	/// carry over between calls.
 	/// </summary>
 	public void Slash(bool reflection)
 	{
@@ -28,12 +28,14 @@ public class SwordFire : MonoBehaviour
 		if(!reflection)
 		{
 			sword.localPosition = new Vector3(-0.1f, sword.localPosition.y, sword.localPosition.z);
+			SlashSpeed = Mathf.Abs(SlashSpeed);
+			sword.localScale = new Vector3(Mathf.Abs(sword.localScale.x), sword.localScale.y, sword.localScale.z);
 		}
 		else
 		{
 			sword.localPosition = new Vector3(0.68f, sword.localPosition.y, sword.localPosition.z);
-			SlashSpeed = -SlashSpeed;
-			sword.localScale = new Vector3(-sword.localScale.x, sword.localScale.y, sword.localScale.z);
+			SlashSpeed = -Mathf.Abs(SlashSpeed);
+			sword.localScale = new Vector3(-Mathf.Abs(sword.localScale.x), sword.localScale.y, sword.localScale.z);
 		}
 		// Hide returns the sword to this position, so it is captured after the X edge is set.
 		StartPosition = sword.localPosition;
