@@ -99,8 +99,12 @@ public sealed class TicketManager : AbstractWriteableStorage<TicketData>, INetwo
 		var size = this.Size();
 		for (var i = 0; i < size; i++) {
 			var amfTicket = this.ObjectAt(i).amfTicketData;
-			var ticket = _factory.CreateTicket(amfTicket);
-			if (ticket != null) ticket.Run();
+			try {
+				var ticket = _factory.CreateTicket(amfTicket);
+				if (ticket != null) ticket.Run();
+			} catch (System.Exception e) {
+				Debug.LogException(e);
+			}
 		}
 		
 		// Clear(true) empties the stored tickets after all of them ran, so each is applied once.
