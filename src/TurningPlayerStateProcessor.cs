@@ -73,7 +73,7 @@ public class TurningPlayerStateProcessor : PlayerStateProcessor
 			
 			// Folds the yaw difference into (-180, 180]. For example, yaw 270 against a target of
 			// 0 gives 270, which becomes -90, a right turn.
-			int dif = (int) _controller.Player.transform.eulerAngles.y - angle;
+			int dif = Mathf.RoundToInt(_controller.Player.transform.eulerAngles.y) - angle;
 			if (dif > 180)
 				dif -= 360;
 			else if (dif <= -180)
