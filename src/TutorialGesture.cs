@@ -441,7 +441,7 @@ public class TutorialGesture : MonoBehaviour
 
 	public void OnPoolDeactivate()
 	{
-		if (isMOB)
+		if (isMOB || (recognizeMazeObj != null && recognizeMazeObj.go != null && transform.parent == recognizeMazeObj.go.transform))
 		{
 			isMOB = false;
 			recognizeMazeObj = null;
@@ -620,12 +620,14 @@ public class TutorialGesture : MonoBehaviour
 				mazeObj.go.transform.position.z != transform.position.z)
 				continue;
 
-			_guardAi = mazeObj.go.GetComponent<GuardAI>();
-			if (_guardAi == null)
+			GuardAI guardAi = mazeObj.go.GetComponent<GuardAI>();
+			if (guardAi == null)
 				continue;
 
-			if (_guardAi.Life <= 0 || _guardAi.enemyType != 0)
+			if (guardAi.Life <= 0 || guardAi.enemyType != 0)
 				continue;
+
+			_guardAi = guardAi;
 
 			transform.parent = _guardAi.transform;
 			transform.localEulerAngles = new Vector3(0, 180, 0);
