@@ -1503,7 +1503,9 @@ public class TutorialHUD : MonoBehaviour {
         }
         Hide();
         PlayerTutorials.Instance.FinalizeTutorial(_currentTutorialId);
-        CheckBlockElementInStep(false);
+        if (_currentStep != null) {
+            CheckBlockElementInStep(false);
+        }
     }
 
     public void CheckOnOKClick() {
