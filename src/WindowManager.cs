@@ -135,7 +135,7 @@ public class WindowManager
 	/// </summary>
 	public void HideNotify(BaseNotify notify)
 	{
-		if(_activeNotify.Notify != notify)
+		if(_activeNotify == null || _activeNotify.Notify != notify)
 		{
 			return;
 		}
@@ -209,11 +209,11 @@ public class WindowManager
 	}
 	
 	/// <summary>
-	/// Hides the top window on each pass until no window is active.
+	/// Hides the top window on each pass until no window is active or the active one is modal.
 	/// </summary>
 	public void HideAllWindow()
 	{
-		while(_activeWindow != null && _activeWindow.window != null)
+		while(_activeWindow != null && _activeWindow.window != null && !_activeWindow.window.windowParams.isModal)
 		{
 			HideActiveWindow();
 		}
