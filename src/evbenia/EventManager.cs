@@ -164,8 +164,10 @@ namespace evbenia {
 				data = _listEventsParams[eventType][0];
 			}
 			
-			for (int i = 0; i < listListeners.Count; i++) {
-				listListeners[i](eventType, data);
+			foreach (var listener in listListeners.ToArray()) {
+				if (listListeners.Contains(listener)) {
+					listener(eventType, data);
+				}
 			}
 			
 			if (data != null) {
