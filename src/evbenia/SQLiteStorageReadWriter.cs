@@ -123,21 +123,39 @@ namespace evbenia
 			{
                 IDbResult res = null;
                 IDbResult res2 = null;
-                if (!key.isNeedCheckCheaters)
+                try
                 {
-                    res = db.Exec(SQL_REPLACE_QUEUE_TEMPLATE, key.table, id, i,
-                        values.GetValue(i).ToString().Replace("'", "''"));
+                    if (!key.isNeedCheckCheaters)
+                    {
+                        res = db.Exec(SQL_REPLACE_QUEUE_TEMPLATE, key.table, id, i,
+                            values.GetValue(i).ToString().Replace("'", "''"));
+                    }
+                    else
+                    {
+                        Begin();
+                        try
+                        {
+                            // plain values
+                            res = db.Exec(SQL_REPLACE_QUEUE_TEMPLATE, key.table, id, i, 
+                                values.GetValue(i).ToString().Replace("'","''"));
+                            // encoded values for the check
+                            string valueXor = EncryptionHelper.Get.EncodeXor(values.GetValue(i).ToString());
+                            res2 = db.Exec(SQL_REPLACE_QUEUE_TEMPLATE, key.tableCheckCheaters, id, i, valueXor);
+                        }
+                        finally
+                        {
+                            Commit();
+                        }
+                    }
                 }
-                else
+                catch (Exception e)
                 {
-                    Begin();
-                    // plain values
-                    res = db.Exec(SQL_REPLACE_QUEUE_TEMPLATE, key.table, id, i, 
-                        values.GetValue(i).ToString().Replace("'","''"));
-                    // encoded values for the check
-                    string valueXor = EncryptionHelper.Get.EncodeXor(values.GetValue(i).ToString());
-                    res2 = db.Exec(SQL_REPLACE_QUEUE_TEMPLATE, key.tableCheckCheaters, id, i, valueXor);
-                    Commit();
+                    // An SQL error is reported like a failed write, so the callers' Begin and
+                    // Commit stay paired.
+                    Debug.LogError(string.Format("Error saving object {0}:{1}.{2}: {3}",
+                                                 key.table, id, i, e.Message));
+                    result = false;
+                    continue;
                 }
 
 				if (res.Affected != 1)
@@ -162,16 +180,30 @@ namespace evbenia
 			
             IDbResult res = null;
             IDbResult res2 = null;
-            if (!key.isNeedCheckCheaters)
+            try
             {
-                res = db.Exec(SQL_DELETE_QUEUE_TEMPLATE, key.table, id);
+                if (!key.isNeedCheckCheaters)
+                {
+                    res = db.Exec(SQL_DELETE_QUEUE_TEMPLATE, key.table, id);
+                }
+                else
+                {
+                    Begin();
+                    try
+                    {
+                        res = db.Exec(SQL_DELETE_QUEUE_TEMPLATE, key.table, id);
+                        res2 = db.Exec(SQL_DELETE_QUEUE_TEMPLATE, key.tableCheckCheaters, id);
+                    }
+                    finally
+                    {
+                        Commit();
+                    }
+                }
             }
-            else
+            catch (Exception e)
             {
-                Begin();
-                res = db.Exec(SQL_DELETE_QUEUE_TEMPLATE, key.table, id);
-                res2 = db.Exec(SQL_DELETE_QUEUE_TEMPLATE, key.tableCheckCheaters, id);
-                Commit();
+                Debug.LogError(string.Format("Error removeing object {0}:{1}: {2}", key.table, id, e.Message));
+                return false;
             }
 			
 			if (res.Affected < 1)
@@ -211,16 +243,30 @@ namespace evbenia
             Debug.Log(string.Format("DELETE FROM {0}", key.table));
             IDbResult res = null;
             IDbResult res2 = null;
-            if (!key.isNeedCheckCheaters)
+            try
             {
-                res = db.Exec("DELETE FROM {0};", key.table);
+                if (!key.isNeedCheckCheaters)
+                {
+                    res = db.Exec("DELETE FROM {0};", key.table);
+                }
+                else
+                {
+                    Begin();
+                    try
+                    {
+                        res = db.Exec("DELETE FROM {0};", key.table);
+                        res2 = db.Exec("DELETE FROM {0};", key.tableCheckCheaters);
+                    }
+                    finally
+                    {
+                        Commit();
+                    }
+                }
             }
-            else
+            catch (Exception e)
             {
-                Begin();
-                res = db.Exec("DELETE FROM {0};", key.table);
-                res2 = db.Exec("DELETE FROM {0};", key.tableCheckCheaters);
-                Commit();
+                Debug.LogError(string.Format("Error clearing object {0}: {1}", key.table, e.Message));
+                return false;
             }
             
 			if (!string.IsNullOrEmpty(res.Error)) {
