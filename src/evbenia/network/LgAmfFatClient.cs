@@ -761,7 +761,7 @@ namespace evbenia.network {
       } else {
         error = answer.error;
         // An error inside the payload replaces the top-level error text.
-        if (data.AssociativeArray.Count != 0 && data.AssociativeArray.ContainsKey(F_ERROR)) {
+        if (data != null && data.AssociativeArray.Count != 0 && data.AssociativeArray.ContainsKey(F_ERROR)) {
           error = (string)data.AssociativeArray[F_ERROR];
           Debug.LogWarning(string.Format("Error auth: {0}", error));
         }
