@@ -218,17 +218,20 @@ namespace Tests
 		{
 			game.FinishTutorials();
 			PlayerMoney.Get.AddGameMoney(170);
+			int hitPointMax = PlayerLevelInfo.Get.HitPointMax;
 			OpenEquipmentTab(game, 1);
 			Assert.IsType<RenderTexture>(EquipmentWindow.Get.equipmentHero.GetComponent<UITexture>().mainTexture);
 			game.Run("click " + Gear(159, "BtnBuy"));
 			Assert.Equal(150, PlayerMoney.Get.GetGameMoney());
 			Assert.Equal(159, Equipped(PuppetSlotType.SLOT_DECORATIVE_SUIT));
+			Assert.Equal(hitPointMax + 20, PlayerLevelInfo.Get.HitPointMax);
 			game.Run("click equipmentSlots/slotShirt");
 			game.WaitFor(() => WindowManager.Get.activeWindow is InfoWindow);
 			Assert.Contains("Take off Cloak?", game.Screen());
 			game.Run("click BtnOk");
 			Assert.Equal(0, Equipped(PuppetSlotType.SLOT_DECORATIVE_SUIT));
 			Assert.Equal(1, PlayerInventory.Get.ItemCount(159));
+			Assert.Equal(hitPointMax, PlayerLevelInfo.Get.HitPointMax);
 
 			game.Run("click Tab2");
 			Assert.Equal(157, Equipped(PuppetSlotType.SLOT_WEAPON));

@@ -293,6 +293,8 @@ namespace player
 				EventManager.Get.FireEvent( GameEngineEvent.PLAYER_EQUIP_CHANGED, _eventData );
 				EventManager.Get.CommitSyncEvents();
 	
+				PlayerLevelInfo.Get.ModifyAllPlayerStats();
+	
 				AudioManager.Play( "InterfaceAudioTakeOf" );
 			}
 	
