@@ -446,12 +446,12 @@ public sealed class PlayerEquipmentGrades
         for (int i = 0; i < skills.Count; i++)
         {
             string diffStr = string.Empty;
-            // A single skill missing from the previous grade makes the whole result empty, rather
-            // than the "equal" text.
+            // A skill missing from the previous grade is skipped; the other skills are still
+            // described.
             if (!currentUpgradeScils.ContainsKey(skills[i]) ||
                 !targetUpgradeScils.ContainsKey(skills[i]))
             {
-                return string.Empty;
+                continue;
             }
 
             int diff = targetUpgradeScils[skills[i]] - currentUpgradeScils[skills[i]];
