@@ -120,7 +120,7 @@ namespace player
 
         private void UpdateStateEvent(UserHolidayEventData userEvent)
         {
-            int nextEventStepId = GetNextStepIdForEvent(userEvent.eventId,userEvent.Step);
+            int nextEventStepId = GetNextStepIdForEvent(userEvent.eventId,GetCurrentEventStepId(userEvent));
             // Inside a level, progress moves on the level copy held by the level controller and is
             // not saved here; outside a level the player record is moved and saved. A next step of
             // -1 means the last step is done and the reward is pending.
@@ -189,9 +189,13 @@ namespace player
                     continue;
                 }
                 int artikulId = addItemDrop != null ? addItemDrop.ArtikulId : 0 ;
-                // The step may be null if its id is not found in the event data, and the code
-                // below then throws.
+                // The step may be null if its id is not found in the event data; such events are
+                // skipped.
                 HolidayEventStepData eventStep = GetHolidayEventStepData(userEvent.eventId,GetCurrentEventStepId(userEvent));
+                if (eventStep == null)
+                {
+                    continue;
+                }
                 bool isUpdate = CheckUpdateHolidayEventDrop(eventStep,artikulId);
 
                 // Collection-progress events do not fire the change notification; only drop events
