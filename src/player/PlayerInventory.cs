@@ -245,7 +245,7 @@ namespace player
 			{
 				timeModifier = PlayerSkills.Get.durationShadowDance;
 				
-				modifyer = new IncreaserMaxHitPoint(timeModifier, PlayerSkills.Get.increaserMaxHp, BuffType.Cooldown);
+				modifyer = new IncreaserMaxHitPoint(PlayerSkills.Get.increaserMaxHp, timeModifier, BuffType.Cooldown);
 				modifyer.Source = Buff.BuffSource.ShadowDance;
 				PlayerBuffsContainer.@get.AddBuff(modifyer);
 				
@@ -288,7 +288,6 @@ namespace player
 			// Catches max HP granted without Shadow Dance.
 			if(PlayerSkills.Get.increaserMaxHp > 0 && !existShadowDanceModifier)
 			{
-				// Argument order differs from the Shadow Dance IncreaserMaxHitPoint call above.
 				modifyer = new IncreaserMaxHitPoint(PlayerSkills.Get.increaserMaxHp, timeModifier, BuffType.Cooldown);
 				modifyer.Source = Buff.BuffSource.DragonScale;
 				PlayerBuffsContainer.@get.AddBuff(modifyer);
