@@ -549,16 +549,16 @@ namespace player
             {
                 case MissionCollectPointRelativeType.AbsMana:
                     int Max_Mana = (int)PlayerSkills.Get.GetSkillByEquipedArtifacts("MANA_MAX");
-                    countPoints = (Max_Mana / 100) * count;
+                    countPoints = (Max_Mana * count) / 100;
                     return countPoints/ PlayerLevelInfo.Get.ManaCost;
 
                 case MissionCollectPointRelativeType.AbsRage:
                     int Max_Rage = (int)PlayerSkills.Get.GetSkillByEquipedArtifacts("MAX_RAGE");
-                    countPoints = (Max_Rage / 100) * count;
+                    countPoints = (Max_Rage * count) / 100;
                     return countPoints / PlayerLevelInfo.Get.RageCost;
 
                 case MissionCollectPointRelativeType.AbsHp:
-                    countPoints = (PlayerLevelInfo.Get.HitPointMax / 100) * count;
+                    countPoints = (PlayerLevelInfo.Get.HitPointMax * count) / 100;
                     return countPoints / PlayerLevelInfo.Get.HealthCost;
             }
 
