@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 using evbenia;
 
@@ -288,9 +289,9 @@ namespace player
 		{
 			float valueDefine;
 			string rawString = SettingsStorage.Get.getString(nameParam);
-			// Commas become dots so "1,5" reads as 1.5 where the current culture uses a dot. A
+			// Commas become dots so "1,5" reads as 1.5 in any culture. A
 			// missing or unparsable value returns 0.
-			float.TryParse(rawString.Replace(",","."), out valueDefine);
+			float.TryParse(rawString.Replace(",","."), NumberStyles.Float, CultureInfo.InvariantCulture, out valueDefine);
 			return valueDefine;
 		}
 		
