@@ -199,6 +199,8 @@ namespace player
 			if( regenTime == 0 )
 				return;
 			
+			regenTime = (long)Mathf.Max( 1.0f, regenTime + regenTime * getSkillWithArtifacts( "ENERGY_RESTORE_T_MODP" )*0.01f );
+			
 			long delta = GameInfo.Get.systemTime - acc;
 			int restoresCount = 0;
 			
@@ -383,7 +385,7 @@ namespace player
 				
 					if (isBaseGrade) grade = 0;
 					
-					for (int k = 0; k < artikul.skills.Count; k ++)
+					for (int k = 0; artikul != null && k < artikul.skills.Count; k ++)
 					{
 						if (artikul.skills [k].skillId == skill && artikul.skills [k].grade == grade )
 						{
