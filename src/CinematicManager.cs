@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -341,7 +342,7 @@ public class CinematicManager : MonoBehaviour
 			float x;
 			try
 			{
-				x = float.Parse(node.GetValue("@x>0"));
+				x = float.Parse(node.GetValue("@x>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -350,7 +351,7 @@ public class CinematicManager : MonoBehaviour
 			float y;
 			try
 			{
-				y = float.Parse(node.GetValue("@y>0"));
+				y = float.Parse(node.GetValue("@y>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -359,7 +360,7 @@ public class CinematicManager : MonoBehaviour
 			float z;
 			try
 			{
-				z = float.Parse(node.GetValue("@z>0"));
+				z = float.Parse(node.GetValue("@z>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -369,7 +370,7 @@ public class CinematicManager : MonoBehaviour
 			float direction;
 			try
 			{
-				direction = float.Parse(node.GetValue("@direction>0"));
+				direction = float.Parse(node.GetValue("@direction>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -389,7 +390,7 @@ public class CinematicManager : MonoBehaviour
 				string[] ss = xyz_scale.Split(';');
 				if (ss.Length == 3)
 				{
-					scale = new Vector3(float.Parse(ss[0]), float.Parse(ss[1]), float.Parse(ss[2]));
+					scale = new Vector3(float.Parse(ss[0], CultureInfo.InvariantCulture), float.Parse(ss[1], CultureInfo.InvariantCulture), float.Parse(ss[2], CultureInfo.InvariantCulture));
 				}
 				else
 				{
@@ -416,7 +417,7 @@ public class CinematicManager : MonoBehaviour
 					bool.TryParse(node.GetValue("@camera_follow>0"), out cameraFollow);
 					bool.TryParse(node.GetValue("@camera_follow_y>0"), out cameraFollowY);
 					bool.TryParse(node.GetValue("@sword>0"), out isSwordShow);
-					float.TryParse(node.GetValue("@stop_time>0"), out PCStopTime);
+					float.TryParse(node.GetValue("@stop_time>0"), NumberStyles.Float, CultureInfo.InvariantCulture, out PCStopTime);
 					// Both times start equal, and Update uses their ratio for the sideways push.
 					PCMaxStopTime = PCStopTime;
 					bool.TryParse(node.GetValue("@freeze_position>0"), out freezePosition);
@@ -506,7 +507,7 @@ public class CinematicManager : MonoBehaviour
 		try
 		{
 			// When camera_end_blend is missing or unparseable, the blend defaults to 1.
-			CameraEndBlend = float.Parse(iNode.GetValue("@camera_end_blend>0"));
+			CameraEndBlend = float.Parse(iNode.GetValue("@camera_end_blend>0"), CultureInfo.InvariantCulture);
 		}
 		catch
 		{

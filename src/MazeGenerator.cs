@@ -654,7 +654,7 @@ public class MazeGenerator : MonoBehaviour
         float Y;
         try
         {
-            Y = float.Parse(runnerLevelBlocksData.Y);
+            Y = float.Parse(runnerLevelBlocksData.Y, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1027,7 +1027,7 @@ public class MazeGenerator : MonoBehaviour
         {
             try
             {
-                PlayerSpeed = float.Parse(iLocationLevelData.StartSpeed);
+                PlayerSpeed = float.Parse(iLocationLevelData.StartSpeed, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1036,7 +1036,7 @@ public class MazeGenerator : MonoBehaviour
 
             try
             {
-                PlayerMaxSpeed = float.Parse(iLocationLevelData.MaxSpeed);
+                PlayerMaxSpeed = float.Parse(iLocationLevelData.MaxSpeed, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1045,7 +1045,7 @@ public class MazeGenerator : MonoBehaviour
 
             try
             {
-                PlayerSpeedIncrement = float.Parse(iLocationLevelData.IncrementSpeed);
+                PlayerSpeedIncrement = float.Parse(iLocationLevelData.IncrementSpeed, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1054,7 +1054,7 @@ public class MazeGenerator : MonoBehaviour
 
             try
             {
-                PlayerSpeedIncrementDistance = float.Parse(iLocationLevelData.IncrementSpeedDistance);
+                PlayerSpeedIncrementDistance = float.Parse(iLocationLevelData.IncrementSpeedDistance, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1222,15 +1222,15 @@ public class MazeGenerator : MonoBehaviour
             BaseEnemyAIPersecutor.StandartPersecutionTime = PvPLoadInfo.PersecutorTime;
         else
         {
-            float.TryParse(enemiesData.ChaseTime, out param);
+            float.TryParse(enemiesData.ChaseTime, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
             BaseEnemyAIPersecutor.StandartPersecutionTime = param;
         }
 
-        float.TryParse(enemiesData.ChaseNormalTime, out param);
+        float.TryParse(enemiesData.ChaseNormalTime, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         // Zero or unparsable chase values fall back to 10, 5, 2 and 4. ChaseTime has no fallback
         // and stays 0 when it does not parse.
         BaseEnemyAIPersecutor.StandartTimeToNormal = param == 0 ? 10 : param;
-        float.TryParse(enemiesData.ChaseMaxDistance, out param);
+        float.TryParse(enemiesData.ChaseMaxDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         BaseEnemyAIPersecutor.StandartMaxDistance = param == 0 ? 5 : param;
 
         if (PvPLoadInfo != null && PvPLoadInfo.PersecutorDamage > 0)
@@ -1238,9 +1238,9 @@ public class MazeGenerator : MonoBehaviour
         else
             BaseEnemyAIPersecutor.StandartDamage = enemiesData.Damage;
 
-        float.TryParse(enemiesData.ChaseAttackDistance, out param);
+        float.TryParse(enemiesData.ChaseAttackDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         BaseEnemyAIPersecutor.StandartAttackDistance = param == 0 ? 2 : param;
-        float.TryParse(enemiesData.ChaseDeltaDistance, out param);
+        float.TryParse(enemiesData.ChaseDeltaDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         BaseEnemyAIPersecutor.StandartDeltaDistance = param == 0 ? 4 : param;
 
         if (rh != null)
@@ -1523,7 +1523,7 @@ public class MazeGenerator : MonoBehaviour
         float vOffset;
         try
         {
-            vOffset = float.Parse(runnerLevelBlockElementsData.VOffset);
+            vOffset = float.Parse(runnerLevelBlockElementsData.VOffset, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1533,7 +1533,7 @@ public class MazeGenerator : MonoBehaviour
         float hOffset;
         try
         {
-            hOffset = float.Parse(runnerLevelBlockElementsData.HOffset);
+            hOffset = float.Parse(runnerLevelBlockElementsData.HOffset, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1543,7 +1543,7 @@ public class MazeGenerator : MonoBehaviour
         float value;
         try
         {
-            value = float.Parse(runnerLevelBlockElementsData.Value);
+            value = float.Parse(runnerLevelBlockElementsData.Value, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1555,8 +1555,8 @@ public class MazeGenerator : MonoBehaviour
         {
             var duration = 0f;
             var crossbarDamageCooldown = 0f;
-            float.TryParse(objectData.Duration, out duration);
-            float.TryParse(objectData.CrossbarDamageCooldown, out crossbarDamageCooldown);
+            float.TryParse(objectData.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out duration);
+            float.TryParse(objectData.CrossbarDamageCooldown, NumberStyles.Float, CultureInfo.InvariantCulture, out crossbarDamageCooldown);
             // The cooldown is the larger of Duration and CrossbarDamageCooldown. When both are
             // zero, negative or unparsable it becomes 1. Example: 2 and 0.5 → 2.
             cooldown = duration > 0 || crossbarDamageCooldown > 0 ? Mathf.Max(duration, crossbarDamageCooldown) : 1f;
@@ -1618,7 +1618,7 @@ public class MazeGenerator : MonoBehaviour
         float speed;
         try
         {
-            speed = float.Parse(runnerLevelBlockElementsData.Speed);
+            speed = float.Parse(runnerLevelBlockElementsData.Speed, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1631,7 +1631,7 @@ public class MazeGenerator : MonoBehaviour
         {
             if (objectData != null)
             {
-                height = float.Parse(objectData.Height);
+                height = float.Parse(objectData.Height, CultureInfo.InvariantCulture);
                 objRadius = objectData.Radius;
             }
             else
@@ -1732,7 +1732,7 @@ public class MazeGenerator : MonoBehaviour
         var probability = 1f;
 
         // An unparsable or zero Probability becomes 1.
-        if (!float.TryParse(runnerLevelBlockElementsData.Probability, out probability))
+        if (!float.TryParse(runnerLevelBlockElementsData.Probability, NumberStyles.Float, CultureInfo.InvariantCulture, out probability))
             probability = 1;
 
         if (probability == 0)
@@ -1861,7 +1861,7 @@ public class MazeGenerator : MonoBehaviour
                 trickDist = AbilityStorage.Get.GetDistance(randomAbility);
 
             float trickDistFromStorage;
-            float.TryParse(runnerLevelBlockElementsData.AbilityDistance, out trickDistFromStorage);
+            float.TryParse(runnerLevelBlockElementsData.AbilityDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out trickDistFromStorage);
 
             trickHolders = new TrickHolder[1];
             trickHolders[0] = new TrickHolder
@@ -1999,7 +1999,7 @@ public class MazeGenerator : MonoBehaviour
 
             // A failed parse leaves ObjectLenght at 0, because TryParse always writes its out
             // argument.
-            float.TryParse(length, out mazeObj.ObjectLenght);
+            float.TryParse(length, NumberStyles.Float, CultureInfo.InvariantCulture, out mazeObj.ObjectLenght);
 
             mazeObj.Radius = objRadius;
 

@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 using evbenia;
 
@@ -12,7 +13,7 @@ public class EagleBonus : Bonus
 		else
 		{
 			var td = ObjectsStorage.Get.GetObjectById(MObjTracker.MObj.ObjectId);
-			if (!float.TryParse(td.Duration, out time)) time = 5;
+			if (!float.TryParse(td.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 5;
 		}
 		var gm = GameManager.Get;
 		// Without a GameManager the eagle speed change falls back to -5.
@@ -67,7 +68,7 @@ public class InvulnerabilityBonus : Bonus
 		else
 		{
 			var td = ObjectsStorage.Get.GetObjectById(MObjTracker.MObj.ObjectId);
-			if (!float.TryParse(td.Duration, out time)) time = 5;
+			if (!float.TryParse(td.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 5;
 		}
 		playerBuffs.AddBuff(new Invulnerability(true, time, BuffType.Cooldown));
 		
@@ -120,7 +121,7 @@ public class MagnetBonus : Bonus
 		else
 		{
 			var td = ObjectsStorage.Get.GetObjectById(MObjTracker.MObj.ObjectId);
-			if (!float.TryParse(td.Duration, out time)) time = 5;
+			if (!float.TryParse(td.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 5;
 		}
 		playerBuffs.AddBuff(new Magnet(time, 5, Radius, BuffType.Cooldown));
 
@@ -140,7 +141,7 @@ public class MultipleBonus : Bonus
 		// Unlike the other bonuses this one does not check MObjTracker for null before use.
 		var tds = ObjectsStorage.Get.GetObjectById(MObjTracker.MObj.ObjectId);
 		float time;
-		if (!float.TryParse(tds.Duration, out time)) time = 5;
+		if (!float.TryParse(tds.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 5;
 		PlayerBuffs.AddBuff(new Multiple(time, Multiple, BuffType.Cooldown));
 		
 		_eventData.Data = BonusType.Multiple;
@@ -161,7 +162,7 @@ public class ShieldBonus : Bonus
 		else
 		{
 			var td = ObjectsStorage.Get.GetObjectById(MObjTracker.MObj.ObjectId);
-			if (!float.TryParse(td.Duration, out time)) time = 8;
+			if (!float.TryParse(td.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out time)) time = 8;
 		}
 		PlayerBuffs.AddBuff(new Shield(Armor, time, BuffType.Cooldown));
 		

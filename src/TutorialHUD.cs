@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Collections;
 using evbenia;
@@ -1332,10 +1333,10 @@ public class TutorialHUD : MonoBehaviour {
         float ofsetX = 0f;
         float ofsetY = 0f;
         if (allElements.Length > 0) {
-            float.TryParse(allElements[0], out ofsetX);
+            float.TryParse(allElements[0], NumberStyles.Float, CultureInfo.InvariantCulture, out ofsetX);
         }
         if (allElements.Length > 1) {
-            float.TryParse(allElements[1], out ofsetY);
+            float.TryParse(allElements[1], NumberStyles.Float, CultureInfo.InvariantCulture, out ofsetY);
         }
 
         if (DeviceInfo.Get.IsMobile) {
