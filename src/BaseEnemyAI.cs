@@ -578,7 +578,7 @@ public class BaseEnemyAI : MonoBehaviour {
 		if(enemyAnimation.animatorController.IsInTransition(0))
 			return;
 		
-		int difference = Mathf.Abs((int)Player.transform.eulerAngles.y - (int)transform.eulerAngles.y);
+		int difference = Mathf.Abs(Mathf.RoundToInt(Player.transform.eulerAngles.y) - Mathf.RoundToInt(transform.eulerAngles.y));
 		if (difference != 180)
 		{
 			return;

@@ -368,10 +368,10 @@ public class CinematicOnTrap : MonoBehaviour
             }
         }
 
-        // Raw difference of rounded yaw angles; only exactly 0 or 180 switches sides, so any other
-        // angle (for example 90 while turning, or 360 from wraparound) leaves the current side
+        // Difference of rounded yaw angles, each wrapped to 0-359; only exactly 0 or 180 switches
+        // sides, so any other angle (for example 90 while turning) leaves the current side
         // unchanged.
-        int score = Mathf.Abs(Mathf.RoundToInt(_player.transform.eulerAngles.y) - Mathf.RoundToInt(transform.parent.eulerAngles.y));
+        int score = Mathf.Abs(Mathf.RoundToInt(_player.transform.eulerAngles.y) % 360 - Mathf.RoundToInt(transform.parent.eulerAngles.y) % 360);
 
         if (score == 0)
         {

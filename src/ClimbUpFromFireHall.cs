@@ -46,7 +46,7 @@ public class ClimbUpFromFireHall : MonoBehaviour
 			direction -= 360;
 		// Entering in any other facing is ignored, and so is leaving in any other facing, which
 		// keeps the latch set.
-		if (Mathf.RoundToInt(collider.gameObject.transform.eulerAngles.y) != direction)
+		if (Mathf.RoundToInt(collider.gameObject.transform.eulerAngles.y) % 360 != direction)
 			return false;
 		
 		return true;

@@ -51,7 +51,7 @@ public class CommonCollider : MonoBehaviour
 			int dangerousDirection = ColliderDirections[i];
 			int colliderDirection = dangerousDirection + Mathf.RoundToInt(this.gameObject.transform.eulerAngles.y);
 			MathHelper.normalizeAngle(ref colliderDirection);
-			int finishDirection = Mathf.RoundToInt(collider.gameObject.transform.rotation.eulerAngles.y);
+			int finishDirection = Mathf.RoundToInt(collider.gameObject.transform.rotation.eulerAngles.y) % 360;
 			if (colliderDirection == finishDirection)
 			{
 				isRightCollider = true;

@@ -15,13 +15,13 @@ public class CrossBar : MonoBehaviour
 			isTriggered = true;
 			playerMotor = collider.gameObject.GetComponent<PlayerMotor>();
 			bool isForward = false;
-			// Forward needs matching truncated yaws and Back needs the player's yaw to equal this
+			// Forward needs matching rounded yaws and Back needs the player's yaw to equal this
 			// yaw plus 180 wrapped to the 0-359 range. Both is always
 			// forward.
 			if (((direction == (int)Direction.Forward) && 
-			     ((int)transform.eulerAngles.y == (int)playerMotor.transform.eulerAngles.y)) ||
+			     (Mathf.RoundToInt(transform.eulerAngles.y) % 360 == Mathf.RoundToInt(playerMotor.transform.eulerAngles.y) % 360)) ||
 			    ((direction == (int)Direction.Back) && 
-			     (((int)transform.eulerAngles.y + 180) % 360 == (int)playerMotor.transform.eulerAngles.y))
+			     ((Mathf.RoundToInt(transform.eulerAngles.y) + 180) % 360 == Mathf.RoundToInt(playerMotor.transform.eulerAngles.y) % 360))
 			     || (direction == (int)Direction.Both))
 			{
 				isForward = true;

@@ -374,7 +374,7 @@ public class MazeElement
 
 		// Checks that the cell lies ahead of the player for the player's rounded yaw. Any yaw that
 		// is not exactly 0, 90, 180 or 270 blocks the gate.
-		switch (Mathf.RoundToInt(_player.transform.eulerAngles.y))
+		switch (Mathf.RoundToInt(_player.transform.eulerAngles.y) % 360)
 		{
 			case 90: // move forward
 				return Position.z > _player.transform.position.z;

@@ -2214,9 +2214,7 @@ public class MazeGenerator : MonoBehaviour
                         else if (i == 2)
                             heroDirection = 0;
 
-                        // The cast truncates yaw, so a hero at 89.9 degrees counts as 89 and does
-                        // not match slot 0.
-                        if ((int)player.transform.eulerAngles.y == heroDirection)
+                        if (Mathf.RoundToInt(player.transform.eulerAngles.y) % 360 == heroDirection)
                         {
                             visited.Add(childNode);
                             queue.Enqueue(childNode);

@@ -128,7 +128,7 @@ public class ObjectListener : MonoBehaviour
 		
 		// Only yaws of exactly 0, 90, 180 and 270 are mapped; other angles keep the default +z
 		// step.
-		int Angle = Mathf.RoundToInt(transform.eulerAngles.y);
+		int Angle = Mathf.RoundToInt(transform.eulerAngles.y) % 360;
 		Vector3 Direction = new Vector3 (0, 0, 4);				
 		
 		switch(Angle)

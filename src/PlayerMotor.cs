@@ -1277,7 +1277,7 @@ public class PlayerMotor : MonoBehaviour
     {
         // Yaw is rounded to whole degrees, and only exact 0, 90, 180 or 270 pick a step. Any other
         // value keeps the default, which equals the 90 case.
-        int direction = Mathf.RoundToInt(this.gameObject.transform.eulerAngles.y);
+        int direction = Mathf.RoundToInt(this.gameObject.transform.eulerAngles.y) % 360;
         MazeElement elmT = InitMaze.LastInitMaze.mazeElement;
         if (elmT == null)
         {
