@@ -343,11 +343,11 @@ namespace player {
             for (int j = 0; j < num2; j++)
             {
                 string desc = string.Empty;
-                // Returns null as soon as any current skill is absent from the previous grade,
-                // discarding the descriptions already built.
+                // A skill absent from the previous grade is skipped; the other skills are still
+                // described.
                 if (!prevUpgradeSkills.ContainsKey(descSkills[j]) || !curUpgradeSkills.ContainsKey(descSkills[j]))
                 {
-                    return null;
+                    continue;
                 }
 
                 int diff = curUpgradeSkills[descSkills[j]] - prevUpgradeSkills[descSkills[j]];
