@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -341,7 +342,7 @@ public class CinematicManager : MonoBehaviour
 			float x;
 			try
 			{
-				x = float.Parse(node.GetValue("@x>0"));
+				x = float.Parse(node.GetValue("@x>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -350,7 +351,7 @@ public class CinematicManager : MonoBehaviour
 			float y;
 			try
 			{
-				y = float.Parse(node.GetValue("@y>0"));
+				y = float.Parse(node.GetValue("@y>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -359,7 +360,7 @@ public class CinematicManager : MonoBehaviour
 			float z;
 			try
 			{
-				z = float.Parse(node.GetValue("@z>0"));
+				z = float.Parse(node.GetValue("@z>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -369,7 +370,7 @@ public class CinematicManager : MonoBehaviour
 			float direction;
 			try
 			{
-				direction = float.Parse(node.GetValue("@direction>0"));
+				direction = float.Parse(node.GetValue("@direction>0"), CultureInfo.InvariantCulture);
 			}
 			catch
 			{
@@ -389,7 +390,7 @@ public class CinematicManager : MonoBehaviour
 				string[] ss = xyz_scale.Split(';');
 				if (ss.Length == 3)
 				{
-					scale = new Vector3(float.Parse(ss[0]), float.Parse(ss[1]), float.Parse(ss[2]));
+					scale = new Vector3(float.Parse(ss[0], CultureInfo.InvariantCulture), float.Parse(ss[1], CultureInfo.InvariantCulture), float.Parse(ss[2], CultureInfo.InvariantCulture));
 				}
 				else
 				{
@@ -416,7 +417,7 @@ public class CinematicManager : MonoBehaviour
 					bool.TryParse(node.GetValue("@camera_follow>0"), out cameraFollow);
 					bool.TryParse(node.GetValue("@camera_follow_y>0"), out cameraFollowY);
 					bool.TryParse(node.GetValue("@sword>0"), out isSwordShow);
-					float.TryParse(node.GetValue("@stop_time>0"), out PCStopTime);
+					float.TryParse(node.GetValue("@stop_time>0"), NumberStyles.Float, CultureInfo.InvariantCulture, out PCStopTime);
 					// Both times start equal, and Update uses their ratio for the sideways push.
 					PCMaxStopTime = PCStopTime;
 					bool.TryParse(node.GetValue("@freeze_position>0"), out freezePosition);
@@ -506,7 +507,7 @@ public class CinematicManager : MonoBehaviour
 		try
 		{
 			// When camera_end_blend is missing or unparseable, the blend defaults to 1.
-			CameraEndBlend = float.Parse(iNode.GetValue("@camera_end_blend>0"));
+			CameraEndBlend = float.Parse(iNode.GetValue("@camera_end_blend>0"), CultureInfo.InvariantCulture);
 		}
 		catch
 		{
@@ -1222,6 +1223,10 @@ public class CinematicManager : MonoBehaviour
         }
 		GameObject go = CreatedObj[idx];
         CreatedObj.Remove(idx);
+        if (go == null)
+        {
+            return;
+        }
 
 		// The object is detached before going back to the pool.
 		go.transform.parent = null;
@@ -1235,6 +1240,10 @@ public class CinematicManager : MonoBehaviour
         }
 
         GameObject go = CreatedObj[idx];
+        if (go == null)
+        {
+            return;
+        }
 
         Animation[] anims = go.GetComponents<Animation>();
         foreach (Animation anim in anims)
@@ -1309,7 +1318,7 @@ public class CinematicManager : MonoBehaviour
 		{
 			if (isNeedPosition)
 			{
-				go.transform.localPosition = transform.position + transform.TransformDirection(position);
+				go.transform.position = transform.position + transform.TransformDirection(position);
 			}
 			if (isNeedRotation)
 			{
@@ -1700,6 +1709,13 @@ public class CinematicManager : MonoBehaviour
 				return;
 			}
 
+			for (int j = 0; j < DamageList.Count; j++)
+			{
+				CinematicDamage cd = DamageList[j];
+				cd.Offset -= Time.deltaTime;
+				DamageList[j] = cd;
+			}
+
 			for (int i = 0; i < AnimationObjectList.Length; i++)
 			{
 				if (AnimationObjectList[i].prefab == null)
@@ -1711,7 +1727,6 @@ public class CinematicManager : MonoBehaviour
 					for (int j = 0; j < DamageList.Count; j++)
 					{
 						CinematicDamage cd = DamageList[j];
-						cd.Offset -= Time.deltaTime;
 
 						if (cd.Offset > 0)
 						{
@@ -1747,8 +1762,11 @@ public class CinematicManager : MonoBehaviour
 										// action and counts as a win.
 										if (cmp.HitPoints <= 0)
 										{
-											SetCinematicInsideId(ActionDict[DamageList[j].OnDeathAnimationName]);
-											ExitAfterAnimation = DamageList[j].OnDeathAnimationName;
+											if (DamageList[j].OnDeathAnimationName != null)
+											{
+												SetCinematicInsideId(ActionDict[DamageList[j].OnDeathAnimationName]);
+												ExitAfterAnimation = DamageList[j].OnDeathAnimationName;
+											}
 											WinState = true;
 											if (CameraFatalityAnimationName != null)
 											{

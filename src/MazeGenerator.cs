@@ -139,6 +139,7 @@ public class MazeGenerator : MonoBehaviour
     public AudioListener _audioListener;
     private bool isFirstObjectAbilityIdx;
     private int objAbilityIdx;
+    private bool levelParsed;
     public int FreezeCount;
     public int MinFPS;
     public int MaxFPS;
@@ -391,7 +392,11 @@ public class MazeGenerator : MonoBehaviour
         MazeOctree.Init(40);
         yield return null;
 
+        levelParsed = false;
         yield return StartCoroutine(ParseDeployHall(iLevelId));
+
+        if (!levelParsed)
+            yield break;
 
         // The wait lasts until at least one hall element exists, so StartLevel can use
         // MazeElements[0].
@@ -649,7 +654,7 @@ public class MazeGenerator : MonoBehaviour
         float Y;
         try
         {
-            Y = float.Parse(runnerLevelBlocksData.Y);
+            Y = float.Parse(runnerLevelBlocksData.Y, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -963,7 +968,7 @@ public class MazeGenerator : MonoBehaviour
             var currentList = uniqueList[i];
             if (currentList.obj.Count > 1)
             {
-                var index = Random.Range(0, currentList.obj.Count - 1);
+                var index = Random.Range(0, currentList.obj.Count);
                 // j walks downward so RemoveAt(j) never shifts an index not yet visited. Only the
                 // object at the drawn index stays in the group. Every other object in the group is
                 // taken out of the first element ObjList that holds it.
@@ -1022,7 +1027,7 @@ public class MazeGenerator : MonoBehaviour
         {
             try
             {
-                PlayerSpeed = float.Parse(iLocationLevelData.StartSpeed);
+                PlayerSpeed = float.Parse(iLocationLevelData.StartSpeed, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1031,7 +1036,7 @@ public class MazeGenerator : MonoBehaviour
 
             try
             {
-                PlayerMaxSpeed = float.Parse(iLocationLevelData.MaxSpeed);
+                PlayerMaxSpeed = float.Parse(iLocationLevelData.MaxSpeed, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1040,7 +1045,7 @@ public class MazeGenerator : MonoBehaviour
 
             try
             {
-                PlayerSpeedIncrement = float.Parse(iLocationLevelData.IncrementSpeed);
+                PlayerSpeedIncrement = float.Parse(iLocationLevelData.IncrementSpeed, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1049,7 +1054,7 @@ public class MazeGenerator : MonoBehaviour
 
             try
             {
-                PlayerSpeedIncrementDistance = float.Parse(iLocationLevelData.IncrementSpeedDistance);
+                PlayerSpeedIncrementDistance = float.Parse(iLocationLevelData.IncrementSpeedDistance, CultureInfo.InvariantCulture);
             }
             catch
             {
@@ -1146,6 +1151,7 @@ public class MazeGenerator : MonoBehaviour
 
         StartCoroutine(HideFakeObj());
         StartCoroutine(HideFakeItemObj());
+        levelParsed = true;
         CreateLevel(locationLevelData, MissionsManager.instance.IsExistEventLoadGroupPart());
     }
 
@@ -1216,15 +1222,15 @@ public class MazeGenerator : MonoBehaviour
             BaseEnemyAIPersecutor.StandartPersecutionTime = PvPLoadInfo.PersecutorTime;
         else
         {
-            float.TryParse(enemiesData.ChaseTime, out param);
+            float.TryParse(enemiesData.ChaseTime, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
             BaseEnemyAIPersecutor.StandartPersecutionTime = param;
         }
 
-        float.TryParse(enemiesData.ChaseNormalTime, out param);
+        float.TryParse(enemiesData.ChaseNormalTime, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         // Zero or unparsable chase values fall back to 10, 5, 2 and 4. ChaseTime has no fallback
         // and stays 0 when it does not parse.
         BaseEnemyAIPersecutor.StandartTimeToNormal = param == 0 ? 10 : param;
-        float.TryParse(enemiesData.ChaseMaxDistance, out param);
+        float.TryParse(enemiesData.ChaseMaxDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         BaseEnemyAIPersecutor.StandartMaxDistance = param == 0 ? 5 : param;
 
         if (PvPLoadInfo != null && PvPLoadInfo.PersecutorDamage > 0)
@@ -1232,15 +1238,15 @@ public class MazeGenerator : MonoBehaviour
         else
             BaseEnemyAIPersecutor.StandartDamage = enemiesData.Damage;
 
-        float.TryParse(enemiesData.ChaseAttackDistance, out param);
+        float.TryParse(enemiesData.ChaseAttackDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         BaseEnemyAIPersecutor.StandartAttackDistance = param == 0 ? 2 : param;
-        float.TryParse(enemiesData.ChaseDeltaDistance, out param);
+        float.TryParse(enemiesData.ChaseDeltaDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out param);
         BaseEnemyAIPersecutor.StandartDeltaDistance = param == 0 ? 4 : param;
 
         if (rh != null)
         {
             BaseEnemyAIPersecutor.MeleeRight = rh.Title;
-            BaseEnemyAIPersecutor.MeleeLeft = lh.Title;
+            BaseEnemyAIPersecutor.MeleeLeft = lh != null ? lh.Title : string.Empty;
         }
         else
         {
@@ -1302,10 +1308,10 @@ public class MazeGenerator : MonoBehaviour
         for (var i = 0; i < difficultyDatas.Count; i++)
             maxWeight += difficultyDatas[i].Weight;
 
-        // The integer Random.Range excludes its upper bound, so the draw covers 0..maxWeight. Each
+        // The integer Random.Range excludes its upper bound, so the draw covers 1..maxWeight. Each
         // weight is then subtracted until the remainder drops below the draw. Example with weights
         // 3 and 1: maxWeight is 4, draws 2–4 pick the first entry and draw 1 picks the second.
-        var random = Random.Range(0, maxWeight + 1);
+        var random = Random.Range(1, maxWeight + 1);
         for (var i = 0; i < difficultyDatas.Count; i++)
         {
             maxWeight -= difficultyDatas[i].Weight;
@@ -1517,7 +1523,7 @@ public class MazeGenerator : MonoBehaviour
         float vOffset;
         try
         {
-            vOffset = float.Parse(runnerLevelBlockElementsData.VOffset);
+            vOffset = float.Parse(runnerLevelBlockElementsData.VOffset, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1527,7 +1533,7 @@ public class MazeGenerator : MonoBehaviour
         float hOffset;
         try
         {
-            hOffset = float.Parse(runnerLevelBlockElementsData.HOffset);
+            hOffset = float.Parse(runnerLevelBlockElementsData.HOffset, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1537,7 +1543,7 @@ public class MazeGenerator : MonoBehaviour
         float value;
         try
         {
-            value = float.Parse(runnerLevelBlockElementsData.Value);
+            value = float.Parse(runnerLevelBlockElementsData.Value, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1549,8 +1555,8 @@ public class MazeGenerator : MonoBehaviour
         {
             var duration = 0f;
             var crossbarDamageCooldown = 0f;
-            float.TryParse(objectData.Duration, out duration);
-            float.TryParse(objectData.CrossbarDamageCooldown, out crossbarDamageCooldown);
+            float.TryParse(objectData.Duration, NumberStyles.Float, CultureInfo.InvariantCulture, out duration);
+            float.TryParse(objectData.CrossbarDamageCooldown, NumberStyles.Float, CultureInfo.InvariantCulture, out crossbarDamageCooldown);
             // The cooldown is the larger of Duration and CrossbarDamageCooldown. When both are
             // zero, negative or unparsable it becomes 1. Example: 2 and 0.5 → 2.
             cooldown = duration > 0 || crossbarDamageCooldown > 0 ? Mathf.Max(duration, crossbarDamageCooldown) : 1f;
@@ -1612,7 +1618,7 @@ public class MazeGenerator : MonoBehaviour
         float speed;
         try
         {
-            speed = float.Parse(runnerLevelBlockElementsData.Speed);
+            speed = float.Parse(runnerLevelBlockElementsData.Speed, CultureInfo.InvariantCulture);
         }
         catch
         {
@@ -1625,7 +1631,7 @@ public class MazeGenerator : MonoBehaviour
         {
             if (objectData != null)
             {
-                height = float.Parse(objectData.Height);
+                height = float.Parse(objectData.Height, CultureInfo.InvariantCulture);
                 objRadius = objectData.Radius;
             }
             else
@@ -1726,7 +1732,7 @@ public class MazeGenerator : MonoBehaviour
         var probability = 1f;
 
         // An unparsable or zero Probability becomes 1.
-        if (!float.TryParse(runnerLevelBlockElementsData.Probability, out probability))
+        if (!float.TryParse(runnerLevelBlockElementsData.Probability, NumberStyles.Float, CultureInfo.InvariantCulture, out probability))
             probability = 1;
 
         if (probability == 0)
@@ -1855,7 +1861,7 @@ public class MazeGenerator : MonoBehaviour
                 trickDist = AbilityStorage.Get.GetDistance(randomAbility);
 
             float trickDistFromStorage;
-            float.TryParse(runnerLevelBlockElementsData.AbilityDistance, out trickDistFromStorage);
+            float.TryParse(runnerLevelBlockElementsData.AbilityDistance, NumberStyles.Float, CultureInfo.InvariantCulture, out trickDistFromStorage);
 
             trickHolders = new TrickHolder[1];
             trickHolders[0] = new TrickHolder
@@ -1993,7 +1999,7 @@ public class MazeGenerator : MonoBehaviour
 
             // A failed parse leaves ObjectLenght at 0, because TryParse always writes its out
             // argument.
-            float.TryParse(length, out mazeObj.ObjectLenght);
+            float.TryParse(length, NumberStyles.Float, CultureInfo.InvariantCulture, out mazeObj.ObjectLenght);
 
             mazeObj.Radius = objRadius;
 
@@ -2208,9 +2214,7 @@ public class MazeGenerator : MonoBehaviour
                         else if (i == 2)
                             heroDirection = 0;
 
-                        // The cast truncates yaw, so a hero at 89.9 degrees counts as 89 and does
-                        // not match slot 0.
-                        if ((int)player.transform.eulerAngles.y == heroDirection)
+                        if (Mathf.RoundToInt(player.transform.eulerAngles.y) % 360 == heroDirection)
                         {
                             visited.Add(childNode);
                             queue.Enqueue(childNode);
