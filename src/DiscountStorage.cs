@@ -1,191 +1,119 @@
+using System;
+using System.Collections.Generic;
 using evbenia;
 
-/// <summary>
-/// Элемент скидки
-/// </summary>
-public sealed class DiscountElementData : AbstractStorageData 
+[DataStorageMetaInfo("store_discounts", false)]
+public class DiscountStorage : AbstractDataStorage<DiscountData>
 {
-    /// <summary>
-    /// Тип скидки
-    /// </summary>
-    public enum ElementType
-    {
-        /// <summary>
-        /// Скидка на арматикул
-        /// </summary>
-        STORE_DISCOUNT_TYPE_ARTIKUL = 1,
+	/// <summary>
+	/// Values are positions in the order indices are added in the constructor, so reordering either
+	/// breaks every search.
+	/// </summary>
+	public enum INDICES
+	{
+		ID,
+		QUEST,
+		HAS_TIME_START
+	}
+	
+	private Dictionary<int, List<int>> artikulIndex = null;
+	
+	private static DiscountStorage _instance = null;
+	
+	public static DiscountStorage Get
+	{
+		get
+		{	if (_instance == null)
+			{	_instance = new DiscountStorage();
+			}
+			return _instance;
+		}
+	}
 
-        /// <summary>
-        /// Скидка на тип аритикула
-        /// </summary>
-        STORE_DISCOUNT_TYPE_ARTIKUL_TYPE = 2
-    }
-
-    /// <summary>
-    /// Конструктор
-    /// </summary>
-    public DiscountElementData()
-    {
-    }
-
-    /// <summary>
-    /// ID элемента скидки
-    /// </summary>
-    [DataStorageMetaInfo("id")]
-    public int Id { get; set; }
-
-    /// <summary>
-    /// ID скидки
-    /// </summary>
-    [DataStorageMetaInfo("store_discount_id")]
-    public int StoreDiscountId { get; set; }
-
-    /// <summary>
-    /// Тип
-    /// </summary>
-    [DataStorageMetaInfo("type")]
-    public int Type { get; set; }
-
-    /// <summary>
-    /// Значение
-    /// </summary>
-    [DataStorageMetaInfo("value")]
-    public int Value { get; set; }
+	private DiscountStorage()
+	{
+		AddIndex( new DiscountDataIdIndex() );
+		AddIndex( new DiscountDataQuestIndex() );
+		AddIndex( new DiscountDataHasTimeStartIndex() );
+		
+		// Index 0 is the id index, so each element row attaches to the offer whose id equals its
+		// StoreDiscountId.
+		AddSubStorageInfo(new SubStorageMetaInfo("store_discount_items", typeof(DiscountElementData), "Elements",
+			delegate(AbstractStorageData data) { return SearchItemIntKey(0, ((DiscountElementData)data).StoreDiscountId); }
+		));
+	}
+	
+	public List<DiscountData> GetDiscountByQuest(int questId)
+	{	return SearchList<int>((int)INDICES.QUEST, questId);
+	}
+	
+	public DiscountData GetDiscountById(int discountId)
+	{	return SearchItemIntKey((int)INDICES.ID, discountId);
+	}
+	
+	public List<DiscountData> GetDiscountWithTimeStart()
+	{	return SearchList<bool>((int)INDICES.HAS_TIME_START, true);
+	}
+	
+	public override void StorageLoaded()
+	{
+		// Only type 1 elements are listed; an offer naming an item twice appears twice.
+		artikulIndex = new Dictionary<int, List<int>>();
+		for (int i = 0; i < Size(); ++i)
+		{
+			DiscountData discountData = ObjectAt(i);
+			for (int j = 0; j < discountData.Elements.Count; ++j)
+			{
+				DiscountElementData element = discountData.Elements[j];
+				if (element.Type == 1)
+				{
+					if (!artikulIndex.ContainsKey(element.Value))
+					{
+						artikulIndex.Add(element.Value, new List<int>());
+					}
+					artikulIndex[element.Value].Add(discountData.Id);
+				}
+			}
+		}
+	}
+	
+	/// <summary>
+	/// Valid only after StorageLoaded. Returns the stored list itself, or null when no offer has
+	/// the item.
+	/// </summary>
+	public List<int> GetDiscountsWithArtikul(int artikulId)
+	{
+		if (artikulIndex.ContainsKey(artikulId))
+		{
+			return artikulIndex[artikulId];
+		}
+		else
+		{
+			return null;
+		}
+	}
 }
 
-/// <summary>
-/// Данные скидок
-/// </summary>
-public sealed class DiscountData : AbstractStorageData, IContentGroupItem
+public sealed class DiscountDataIdIndex : HashUniqueIndex<DiscountData, int>
 {
-    /// <summary>
-    /// Иконки скидок
-    /// </summary>
-    private static readonly string DIRECTORY_DISCOUNT_ICONS = "StreamingAssets/images/discount/icons/";
+	public override int GetIndexField(DiscountData data)
+	{	return data.Id;
+	}
+}
 
-    /// <summary>
-    /// Конструктор
-    /// </summary>
-    public DiscountData()
-    {
-        // Created empty so discount element rows can be attached after load.
-        Elements = new SubStorage<DiscountElementData>();
-    }
+public sealed class DiscountDataQuestIndex : HashIndex<DiscountData, int>
+{
+	public override int GetIndexField(DiscountData data)
+	{	return data.NeedQuestId;
+	}
+}
 
-    /// <summary>
-    /// Идентификатор.
-    /// </summary>
-    [DataStorageMetaInfo("id")]
-    public int Id { get; set; }
-
-    /// <summary>
-    /// Название.
-    /// </summary>
-    [DataStorageMetaInfo("title")]
-    public string Title
-    {
-        // Localised on every read. The setter keeps the raw table value, so the loaded field stays
-        // a key.
-        get { return LocalizationStorage.text(_title); }
-        set { _title = value; }
-    }
-    /// <summary>
-    /// Holds the unlocalised title as loaded.
-    /// </summary>
-    private string _title;
-
-    /// <summary>
-    /// Скидка
-    /// </summary>
-    [DataStorageMetaInfo("discount")]
-    public int Discount { get; set; }
-
-    /// <summary>
-    /// Уровень
-    /// </summary>
-    [DataStorageMetaInfo("level")]
-    public int Level { get; set; }
-
-    /// <summary>
-    /// Конец времени существования скидки
-    /// </summary>
-    [DataStorageMetaInfo("time_end")]
-    public double TimeEnd { get; set; }
-
-    /// <summary>
-    /// Начало времени существования скидки
-    /// </summary>
-    [DataStorageMetaInfo("time_start")]
-    public double TimeStart { get; set; }
-
-    /// <summary>
-    /// Рестарт...
-    /// </summary>
-    [DataStorageMetaInfo("time_restart")]
-    public double TimeRestart { get; set; }
-
-    /// <summary>
-    /// ID квеста, требуемого для доступности скидки
-    /// </summary>
-    [DataStorageMetaInfo("need_quest_id")]
-    public int NeedQuestId { get; set; }
-
-    /// <summary>
-    /// ID арматикула требуемого для доступности скидки
-    /// </summary>
-    [DataStorageMetaInfo("need_artikul_id")]
-    public int NeedArtikulId { get; set; }
-
-    /// <summary>
-    /// ID арматикула, который требуется при пропущенной покупке аритикула
-    /// </summary>
-    [DataStorageMetaInfo("missed_artikul_id")]
-    public int MissedArtikulId { get; set; }
-
-    /// <summary>
-    /// ID арматикула, который требуется, когда надо показать скидку в магазине
-    /// </summary>
-    [DataStorageMetaInfo("missed_grade_artikul_id")]
-    public int MissedGradeArtikulId { get; set; }
-
-    /// <summary>
-    /// Таймаут
-    /// </summary>
-    [DataStorageMetaInfo("timeout")]
-    public double Timeout { get; set; }
-
-    /// <summary>
-    /// Флаги
-    /// </summary>
-    [DataStorageMetaInfo("flags")]
-    public int Flags { get; set; }
-
-    /// <summary>
-    /// Иконка
-    /// </summary>
-    [DataStorageMetaInfo("icon")]
-    public string Icon { get; set; }
-
-    /// <summary>
-    /// Элементы скидки
-    /// </summary>
-    public SubStorage<DiscountElementData> Elements { get; private set; }
-    
-    /// <summary>
-    /// Иконка с указанием пути
-    /// </summary>
-    public string IconWithPath
-    {
-        get
-        {
-            // An Icon of "a.png" gives "StreamingAssets/images/discount/icons/a.png". An empty
-            // Icon gives only the directory.
-            return DIRECTORY_DISCOUNT_ICONS + Icon;
-        }
-    }
-
-    /// <summary>
-    /// Яляется ли группы блокированным контентом
-    /// </summary>
-    public bool isBlockedGroupContent { get; set; }
+public sealed class DiscountDataHasTimeStartIndex : HashIndex<DiscountData, bool>
+{
+	/// <summary>
+	/// A zero or negative start counts as no start time.
+	/// </summary>
+	public override bool GetIndexField(DiscountData data)
+	{	return data.TimeStart > 0.0;
+	}
 }

@@ -1,185 +1,87 @@
 using System.Collections.Generic;
-using System;
 using evbenia;
-using UnityEngine;
 
-/// <summary>
-/// One kill condition of an enemy; Type holds the int value of a ConditionKillEnemyType.
-/// </summary>
-public sealed class EnemiesConditionData : AbstractStorageData
-{
-    public EnemiesConditionData()
+[DataStorageMetaInfo("enemies", false)]
+public sealed class EnemiesStorage : AbstractDataStorage<EnemiesData> {
+
+	public EnemiesStorage() {
+		// The ID index must be registered before the condition finder below, which looks up
+		// parents through it.
+		AddIndex(new EnemiesIdIndex());
+
+		// Attaches each condition row to the enemy whose Id equals its EnemyId.
+		ParentFinderDelegate finder = delegate( AbstractStorageData data ) {
+			EnemiesConditionData condition = data as EnemiesConditionData;
+			return SearchItemIntKey( (int)INDICES.ID, condition.EnemyId );
+		};
+		AddSubStorageInfo(new SubStorageMetaInfo( "enemy_conditions", typeof( EnemiesConditionData ), "Conditions", finder ));
+	}
+
+	private static EnemiesStorage _instance = null;
+    public static EnemiesStorage Get
     {
-    }
-
-    [evbenia.DataStorageMetaInfo("id")]
-    public int Id { get; set; }
-
-    [evbenia.DataStorageMetaInfo("enemy_id")]
-    public int EnemyId { get; set; }
-
-    /// <summary>
-    /// Maps to ConditionKillEnemyType.
-    /// </summary>
-    [evbenia.DataStorageMetaInfo("type")]
-    public int Type { get; set; }
-
-    [evbenia.DataStorageMetaInfo("value1")]
-    public int Value1 { get; set; }
-
-    [evbenia.DataStorageMetaInfo("value2")]
-    public int Value2 { get; set; }
-}
-
-/// <summary>
-/// One enemy row; its conditions sub-storage is created empty and filled by the storage loader.
-/// </summary>
-public sealed class EnemiesData : AbstractStorageData
-{
-    public enum ObjectType { COMMON = (int)EnemyTypes.COMMON, BOSS = (int)EnemyTypes.BOSS, ELITE = (int)EnemyTypes.ELITE, COMPANION = (int)EnemyTypes.COMPANION }
-
-    public EnemiesData()
-    {
-        Conditions = new SubStorage<EnemiesConditionData>();
-    }
-
-    [evbenia.DataStorageMetaInfo("id")]
-    public int Id { get; set; }
-
-    [evbenia.DataStorageMetaInfo("group_id")]
-    public int GroupId { get; set; }
-
-    [evbenia.DataStorageMetaInfo("type")]
-    public int Type { get; set; }
-
-    [evbenia.DataStorageMetaInfo("title")]
-    public String Title { get; set; }
-
-    [evbenia.DataStorageMetaInfo("strafe")]
-    public int Strafe { get; set; }
-
-    [evbenia.DataStorageMetaInfo("chase")]
-    public int Chase { get; set; }
-
-    [evbenia.DataStorageMetaInfo("attack_type")]
-    public int AttackType { get; set; }
-
-    [evbenia.DataStorageMetaInfo("lefthand")]
-    public int LeftHand { get; set; }
-
-    [evbenia.DataStorageMetaInfo("righthand")]
-    public int RightHand { get; set; }
-
-    [evbenia.DataStorageMetaInfo("prefab_id")]
-    public int PrefabId { get; set; }
-
-    [evbenia.DataStorageMetaInfo("chase_time")]
-    public String ChaseTime { get; set; }
-
-    [evbenia.DataStorageMetaInfo("chase_normal_time")]
-    public String ChaseNormalTime { get; set; }
-
-    [evbenia.DataStorageMetaInfo("chase_max_distance")]
-    public String ChaseMaxDistance { get; set; }
-
-    [evbenia.DataStorageMetaInfo("chase_delta_distance")]
-    public String ChaseDeltaDistance { get; set; }
-
-    [evbenia.DataStorageMetaInfo("chase_atack_distance")]
-    public String ChaseAttackDistance { get; set; }
-
-    [evbenia.DataStorageMetaInfo("damage")]
-    public int Damage { get; set; }
-
-    [evbenia.DataStorageMetaInfo("damage_max")]
-    public int DamageMax { get; set; }
-
-    [evbenia.DataStorageMetaInfo("damage_type_id")]
-    public int DamageTypeId { get; set; }
-
-    [evbenia.DataStorageMetaInfo("destroy_type")]
-    public int DestroyType { get; set; }
-
-    [evbenia.DataStorageMetaInfo("life")]
-    public int Life { get; set; }
-
-    [evbenia.DataStorageMetaInfo("bonus")]
-    public int Bonus { get; set; }
-
-    [evbenia.DataStorageMetaInfo("qte_bonus")]
-    public int QTEBonus { get; set; }
-
-    [evbenia.DataStorageMetaInfo("ability_grade")]
-    public int AbilityGrade { get; set; }
-
-    [evbenia.DataStorageMetaInfo("difficulty_id")]
-    public int Difficulty { get; set; }
-
-    [evbenia.DataStorageMetaInfo("setting_id")]
-    public int SettingId { get; set; }
-
-    [evbenia.DataStorageMetaInfo("score")]
-    public int score { get; set; }
-
-    [evbenia.DataStorageMetaInfo("skill_pvp")]
-    public String PVPSkill { get; set; }
-
-    [evbenia.DataStorageMetaInfo("size")]
-    public int Size { get; set; }
-
-    public SubStorage<EnemiesConditionData> Conditions { get; set; }
-
-    /// <summary>
-    /// Returns a new list in storage order; it is empty when nothing matches, never null.
-    /// </summary>
-    public List<EnemiesConditionData> GetConditionsByType(ConditionKillEnemyType type)
-    {
-        List<EnemiesConditionData> result = new List<EnemiesConditionData>();
-        for (int i = 0; i < Conditions.Count; ++i)
+        get
         {
-            EnemiesConditionData condData = Conditions[i];
-
-            if (condData.Type == ( int )type)
+            if (_instance == null)
             {
-                result.Add(condData);
+                _instance = new EnemiesStorage();
             }
+            return _instance;
         }
-
-        return result;
     }
 
-    /// <summary>
-    /// Value1 of the first NEED_WEAPON_POWER condition, or 0 when there is none; extra conditions
-    /// are only logged and ignored.
-    /// </summary>
-    public int GetNeedWeaponPower()
-    {
-        const string NEED_WEAPON_POWER_WARNING_MESSAGE = "Too many weapon power conditions for enemy!";
+	public PrefabData GetPrefabById( int enemyId ) {
+		EnemiesData data = GetEnemiesDataById( enemyId );
+		// An unknown id returns null without consulting PrefabStorage.
+		if ( data == null ) {
+			return null;
+		}
+		return PrefabStorage.Get.GetPrefabById( data.PrefabId );
+	}
 
-        int result = 0;
+	public EnemiesData GetEnemiesDataById( int enemyId ) {
+		return SearchItemIntKey( (int)INDICES.ID, enemyId );
+	}
+	
+	public List<int> GetAppropriateEnemyIdList(int setting, int difficult) {
+		List<int> list = new List<int>();
+		for(int i = 0; i < Size(); i++) {
+			EnemiesData data = ObjectAt(i);
+			// Difficulty 0 acts as a wildcard and matches every difficulty, while a negative value
+			// matches nothing.
+			if(((data.Difficulty == difficult) && (difficult > 0)) || (difficult == 0)) {
+				if((data.SettingId == setting)) {
+					list.Add(data.Id);
+				}
+			}
+		}
+		return list;
+	}
 
-        List<EnemiesConditionData> conditions = GetConditionsByType(ConditionKillEnemyType.NEED_WEAPON_POWER);
-        if (conditions.Count > 0)
-        {
-            result = conditions[0].Value1;
-            if (conditions.Count > 1)
-            {
-                Debug.LogWarning(NEED_WEAPON_POWER_WARNING_MESSAGE);
-            }
-        }
+	public List<int> GetAppropriateEnemyIdList(int setting, int difficult, int behavior) {
+		List<int> list = new List<int>();
+		for(int i = 0; i < Size(); i++) {
+			EnemiesData data = ObjectAt(i);
+			// This overload has no wildcard, so difficulty 0 matches only records whose Difficulty
+			// is 0.
+			if(data.AttackType == behavior && data.Difficulty == difficult && data.SettingId == setting) {
+				list.Add(data.Id);
+			}
+		}
+		return list;
+	}
 
-        return result;
+    public enum INDICES {
+        ID
     }
-}
 
-public sealed class EnemiesIdIndex : HashUniqueIndex<EnemiesData, int>
-{
-    public EnemiesIdIndex()
-    {
+    public enum EnemyType {
+        NORMAL = 0,
+        ELITE = 1,
     }
 
-    public override int GetIndexField(EnemiesData data)
-    {
-        return data.Id;
+    public enum EnemyAttackType {
+        TOP = 1,
+        BOTTOM = 2
     }
 }
