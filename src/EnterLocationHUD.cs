@@ -189,7 +189,7 @@ public class EnterLocationHUD : BaseWindow2
 	/// </summary>
 	public void ReloadWindow()
 	{
-		// #74934 - если квест свернулся - перегружаем данные о квесте
+		// если квест свернулся - перегружаем данные о квесте
 		Pair<int,int> foringQuestData = PlayerQuest.Instance.GetForcingQuestData(_locationId);
 		List<QuestConditionData> locationConditions = PlayerLocation.instance.GetConditionForOpenLocation(_locationId);
 
@@ -409,7 +409,7 @@ public class EnterLocationHUD : BaseWindow2
 				{
 						ArtikulData artikulByCondition = ArtikulsStorage.Get.artikul(activeElement.value1);
 
-						// #87116 Подменяем артефакты на лучшие по грейду если такое разрешено в настройках комнаты
+						// Подменяем артефакты на лучшие по грейду если такое разрешено в настройках комнаты
 						bool isArtifactAltWay;
 						if (player.PlayerInventory.Get.IsNeedBlockArtikulByGradeValue(activeElement.value1,
 							activeElement.value3, out isArtifactAltWay))
@@ -443,7 +443,7 @@ public class EnterLocationHUD : BaseWindow2
 								break;
 							}
 
-							// #87618 Условие по покупке артефактов учитывалось по общему количеству купленных артикулов
+							// Условие по покупке артефактов учитывалось по общему количеству купленных артикулов
 							UserArtikulData artikul = UserArtikulsStorage.Get.GetArtikul(activeElement.value1);
 							// Есть в списках
 							if (artikul == null)
@@ -858,7 +858,7 @@ public class EnterLocationHUD : BaseWindow2
 		UpdateNpcElement();
 		UpdateNpcReplic();
 
-		// #89066 - При смене грейда мебели обновляется рекомендация
+		// При смене грейда мебели обновляется рекомендация
 		UpdateRecommend();
 
 		RSNGUITools.SetActive(enterLocationEnterExitButtons.btnBack.gameObject, true);
@@ -873,7 +873,7 @@ public class EnterLocationHUD : BaseWindow2
 			}
 		}
 
-		// #87740 - если не произошел полный пересчет страницы, настроить позиционирование скроллера для итемов
+		// если не произошел полный пересчет страницы, настроить позиционирование скроллера для итемов
 		if (lastState != EnterLocationStates.LOCKED_BY_TIME && lastState != _state)
 		{
 			enterLocationLocked.itemsScroller.RepositionScrollViewByWidth();
@@ -1231,7 +1231,7 @@ public class EnterLocationHUD : BaseWindow2
 		// Время обратного отсчета подложки для проигрывания тутора сброщено, начинаем отчет
 		backgroundTouchCatcher.ResetWaitTime();
 
-		// #91100 - переделано где вызывается туториал первого сбора продуктов
+		// переделано где вызывается туториал первого сбора продуктов
 		if (IsBlockAutoScrollByTutor && !DeviceInfo.Get.IsAndroidTV)
 		{
 			PlayerTutorials.Instance.CheckStartTutorialMetaGame(TutorialNumber.COLLECT_ITEM_START, false);

@@ -4,7 +4,6 @@ using System;
 using player;
 
 
-// #0013076
 public class MapTopPanel : MonoBehaviour
 {
     /// <summary>
@@ -37,7 +36,7 @@ public class MapTopPanel : MonoBehaviour
     public UILabel goldCount;
     public UILabel diamondsCount;
 
-    // #0012491 - add "buy lives" panel
+    // add "buy lives" panel
     public UIPanel buyEnergyPanel;
     public UILabel buyEnergyBtnLabel;
 
@@ -185,7 +184,7 @@ public class MapTopPanel : MonoBehaviour
 			RSNGUITools.SetActive(energyRestoreTimerContainer.gameObject, true);
 		}
 
-        // #0012491 - shows "buy lives" panel
+        // shows "buy lives" panel
         if (buyEnergyPanel != null)
         {
             // The setting is a percentage of max energy. For example, a max of 10 and a setting of

@@ -31,7 +31,7 @@ namespace Tests
 			return Math.Floor((DateTime.UtcNow - new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc)).TotalSeconds);
 		}
 
-		// ---- 32: quests
+		// ---- quests
 
 		[Fact]
 		public void LevelUpOpensTheNextStoryQuest()
@@ -65,7 +65,7 @@ namespace Tests
 			}
 		}
 
-		// ---- 33: holiday events
+		// ---- holiday events
 
 		[Fact]
 		public void HolidayEventWindowShowsTheStepsAndFindsTheDrop()
@@ -144,7 +144,7 @@ namespace Tests
 			Assert.NotNull(HolidayEventWindow.Get);
 		}
 
-		// ---- 34: the house
+		// ---- the house
 
 		[Fact]
 		public void HomeOpensFromTheMapAndBuysACard()
@@ -237,7 +237,7 @@ namespace Tests
 			Assert.Contains("HouseProfitNotify", game.Screen());
 		}
 
-		// ---- 35: PvP
+		// ---- PvP
 
 		/// <summary>
 		/// Opens the PvP rating from the map, giving the player a PvP name first; the robbery

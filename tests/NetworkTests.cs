@@ -70,7 +70,7 @@ namespace Tests
 			}
 		}
 
-		// Job 4: a banned user (1007) and a client too old for the server (2016) are stopped at sign-in with their windows.
+		// A banned user (1007) and a client too old for the server (2016) are stopped at sign-in with their windows.
 		[Fact]
 		public void BannedUserIsBlockedAtSignIn()
 		{
@@ -106,7 +106,7 @@ namespace Tests
 			}
 		}
 
-		// Job 5: a level-up goes into the event log the server gets.
+		// A level-up goes into the event log the server gets.
 		[Fact]
 		public void LevelUpIsLogged()
 		{
@@ -121,7 +121,7 @@ namespace Tests
 				&& (string)e.AssociativeArray["key1"] == "3"));
 		}
 
-		// Job 4: a ban that comes during play, in a loopback frame, blocks the game too.
+		// A ban that comes during play, in a loopback frame, blocks the game too.
 		[Fact]
 		public void BanDuringPlayBlocksTheGame()
 		{
@@ -140,7 +140,7 @@ namespace Tests
 			}
 		}
 
-		// Job 5: the server's frame fields and the answers of the commands they start: tickets, bank version, shield, clock.
+		// The server's frame fields and the answers of the commands they start: tickets, bank version, shield, clock.
 		[Fact]
 		public void FrameFieldsAndTicketsAreApplied()
 		{
@@ -182,7 +182,7 @@ namespace Tests
 			return ticket;
 		}
 
-		// Job 5: a new content-group override time makes the client fetch the overrides and apply them.
+		// A new content-group override time makes the client fetch the overrides and apply them.
 		[Fact]
 		public void ContentGroupOverridesAreFetchedAndApplied()
 		{
@@ -196,7 +196,7 @@ namespace Tests
 			game.WaitFor(() => UserContentGroupOverrideStorage.Get.GetOverride(1) != null && UserContentGroupOverrideStorage.Get.GetOverride(1).isOpen);
 		}
 
-		// Job 5: an event goes out with a profile save; the server's answer removes it from the client's log.
+		// An event goes out with a profile save; the server's answer removes it from the client's log.
 		[Fact]
 		public void EventLogAndProfileReachTheServer()
 		{
@@ -215,7 +215,7 @@ namespace Tests
 			Assert.True(player.profile.AssociativeArray.ContainsKey("user_settings"));
 		}
 
-		// Job 2: a newer deploy on the server during play is fetched, switched to, and the map offers a reload.
+		// A newer deploy on the server during play is fetched, switched to, and the map offers a reload.
 		[Fact]
 		public void NewerDeployDuringPlayIsFetchedAndOffersAReload()
 		{
@@ -239,7 +239,7 @@ namespace Tests
 			Assert.False(Directory.Exists(Path.Combine(game.DataPath, "Deploy", old)));
 		}
 
-		// Job 2: a newer deploy that cannot be downloaded leaves the game on its deploy; the next command tries again and gets it.
+		// A newer deploy that cannot be downloaded leaves the game on its deploy; the next command tries again and gets it.
 		[Fact]
 		public void FailedDeployDownloadKeepsTheOldDeployAndIsRetried()
 		{
@@ -289,7 +289,7 @@ namespace Tests
 			throw new FileNotFoundException("data/catalogue.json");
 		}
 
-		// Job 34 across starts: the server keeps the house in its state file, so a later start finds the floor as it was upgraded.
+		// The server keeps the house in its state file, so a later start finds the floor as it was upgraded.
 		[Fact]
 		public void LaterStartFindsTheHouseAsLeft()
 		{
@@ -333,7 +333,7 @@ namespace Tests
 			}
 		}
 
-		// Job 4 from the state file: the oldest client version set there between starts asks the next start to update.
+		// The oldest client version set in the state file between starts asks the next start to update.
 		[Fact]
 		public void OldestVersionSetInTheStateFileAsksToUpdate()
 		{
@@ -358,7 +358,7 @@ namespace Tests
 			}
 		}
 
-		// Job 6: a crash during loading sends the device log now and its stack with the next start's fault check.
+		// A crash during loading sends the device log now and its stack with the next start's fault check.
 		[Fact]
 		public void CrashIsReportedNowAndAtTheNextStart()
 		{
@@ -388,7 +388,7 @@ namespace Tests
 			}
 		}
 
-		// Job 41: a clock turned back warns the player; the third time it blocks the social features and reports the cheat.
+		// A clock turned back warns the player; the third time it blocks the social features and reports the cheat.
 		[Fact]
 		public void ClockTurnedBackWarnsThenBlocks()
 		{
@@ -422,7 +422,7 @@ namespace Tests
 			UserBanManager.Get.ProcessCheckCheats();
 		}
 
-		// Job 5: during a run only the commands that cannot wait go out; the rest wait for the run to end.
+		// During a run only the commands that cannot wait go out; the rest wait for the run to end.
 		[Fact]
 		public void CommandsWaitDuringARun()
 		{
@@ -447,7 +447,7 @@ namespace Tests
 			}
 		}
 
-		// Job 41: a deploy whose integrity value does not match its data blocks the player.
+		// A deploy whose integrity value does not match its data blocks the player.
 		[Fact]
 		public void BrokenDeployBlocksThePlayer()
 		{
@@ -466,7 +466,7 @@ namespace Tests
 			}
 		}
 
-		// Job 41: a house purchase log changed behind the game's back no longer matches its hash and blocks the player.
+		// A house purchase log changed behind the game's back no longer matches its hash and blocks the player.
 		[Fact]
 		public void ChangedPurchaseLogBlocksThePlayer()
 		{
@@ -489,7 +489,7 @@ namespace Tests
 				Assert.True(Player.Get.IsFullBlock);
 			}
 		}
-		// Job 7: the daily save reaches the server; a profile found on another device lists its saves, and the chosen one is restored with a restart.
+		// The daily save reaches the server; a profile found on another device lists its saves, and the chosen one is restored with a restart.
 		[Fact]
 		public void DailyBackupIsListedAndRestored()
 		{
@@ -520,7 +520,7 @@ namespace Tests
 			}
 		}
 
-		// Job 41: a purchase table changed behind the game's back no longer matches its shadow table and blocks the player.
+		// A purchase table changed behind the game's back no longer matches its shadow table and blocks the player.
 		[Fact]
 		public void ChangedShadowedTableBlocksThePlayer()
 		{
