@@ -14,7 +14,7 @@ public class Dialog2DWindow : MonoBehaviour
       {
         // Each tweener object is activated before its tween plays forward, so the slide-in also
         // runs from a hidden state.
-        TalveVo.SetActive(positionsTweeners[i].gameObject, true);
+        RSNGUITools.SetActive(positionsTweeners[i].gameObject, true);
         positionsTweeners[i].gameObject.GetComponent<TweenPosition>().PlayForward();
       }
     }

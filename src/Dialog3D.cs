@@ -57,7 +57,7 @@ public class Dialog3D : BaseWindow2
 			btnNextLabel.text = LocalizationStorage.text("dialog.next_label");
 		}
 		
-		TalveVo.SetActive(PrepareToStart.gameObject, false);
+		RSNGUITools.SetActive(PrepareToStart.gameObject, false);
 		if(evbenia.plugins.DeviceInfo.Get.IsAndroidTV)
 			BottomShutter.GetComponent<TweenPosition>().to += new Vector3(0f, evbenia.plugins.DeviceInfo.TVVerticalIndent, 0f);
 
@@ -65,7 +65,7 @@ public class Dialog3D : BaseWindow2
 		ShuttersAnimation.onFinished.Add(new EventDelegate(OnFinishStartTween));
 		ShuttersAnimation.Play(true);
 
-		TalveVo.SetActive(btnNext,evbenia.plugins.DeviceInfo.Get.IsAndroidTV);
+		RSNGUITools.SetActive(btnNext,evbenia.plugins.DeviceInfo.Get.IsAndroidTV);
 	}
 
 	void HideShutters()

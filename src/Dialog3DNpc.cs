@@ -9,7 +9,7 @@ public class Dialog3DNpc : MonoBehaviour {
 
 	public void ShowNpc(Texture2D image, string text)
 	{
-		TalveVo.SetActive(gameObject, true);
+		RSNGUITools.SetActive(gameObject, true);
 		npcImage.mainTexture = image;
 		// The label's width is read once, so repeated calls scale from the first width instead of
 		// compounding.
@@ -21,6 +21,6 @@ public class Dialog3DNpc : MonoBehaviour {
 	
 	public void HideNpc()
 	{
-		TalveVo.SetActive(gameObject, false);
+		RSNGUITools.SetActive(gameObject, false);
 	}
 }

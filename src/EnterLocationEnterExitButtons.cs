@@ -25,7 +25,7 @@ public class EnterLocationEnterExitButtons : MonoBehaviour
     {
       _isVisible = value;
       // Shows or hides the whole button group at once.
-      TalveVo.SetActive(btns.gameObject, _isVisible);
+      RSNGUITools.SetActive(btns.gameObject, _isVisible);
     }
   }
   
@@ -35,9 +35,9 @@ public class EnterLocationEnterExitButtons : MonoBehaviour
     btnPlayLabel.text = LocalizationStorage.text("enter_location_window.btn_play");
     
     // All three buttons start hidden; the open button's label is not set here.
-    TalveVo.SetActive(btnBack.gameObject, false);
-    TalveVo.SetActive(btnPlay.gameObject, false);
-    TalveVo.SetActive(btnOpen.gameObject, false);
+    RSNGUITools.SetActive(btnBack.gameObject, false);
+    RSNGUITools.SetActive(btnPlay.gameObject, false);
+    RSNGUITools.SetActive(btnOpen.gameObject, false);
   }
   
   public void ShowOpenButton(QuestConditionData levelCondition, QuestConditionData keyCondition, int locationId)
