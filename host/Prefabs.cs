@@ -958,7 +958,7 @@ namespace Host
 		private static void Cash(GameObject coin)
 		{
 			ScoreItem item = Child(coin, "Cash", "ScoreItem").GetComponent<ScoreItem>();
-			item.ReciveEvent = (GameEvent)evbenia.EngineEvent.BONUS_MANA_RECEIVED;
+			item.ReciveEvent = GameEvent.MANA_RECEIVED;
 			item.AffectedByMagnet = true;
 			item.SpeedAcceleration = 2f;
 			item.MinXZMagnetRadius = 1f;
@@ -973,7 +973,7 @@ namespace Host
 		private static void ManaDot(GameObject point)
 		{
 			ScoreItem item = Child(point, "ManaDot", "ScoreItem").GetComponent<ScoreItem>();
-			item.ReciveEvent = (GameEvent)evbenia.EngineEvent.BONUS_MANA_RECEIVED;
+			item.ReciveEvent = GameEvent.MANA_RECEIVED;
 			item.ManaCost = 1;
 			item.MinXZMagnetRadius = 1f;
 			item.SoundGet = "GetCoin";

@@ -1,10 +1,10 @@
 using evbenia;
 
 /// <summary>
-/// House upgrade events; the numbers are GameEvent.PVP_HOUSE_UPGRADED and PVP_CARD_UPGRADED.
+/// House upgrade events, numbered as GameEvent's house and card upgrades.
 /// </summary>
 public static class EventID
 {
-	public const EngineEvent HOUSE_FLOOR_UPGRADE	= (EngineEvent)1066;
-	public const EngineEvent HOUSE_CARD_UPGRADE		= (EngineEvent)1067;
+	public const EngineEvent HOUSE_FLOOR_UPGRADE	= (EngineEvent)GameEvent.PVP_HOUSE_UPGRADED;
+	public const EngineEvent HOUSE_CARD_UPGRADE		= (EngineEvent)GameEvent.PVP_CARD_UPGRADED;
 }
