@@ -355,7 +355,7 @@ public class CinematicRound
 				go.transform.localEulerAngles = Vector3.zero;
 				go.transform.localScale = Vector3.one;
 
-				AudioList audioList = go.GetComponent<AudioList>() as AudioList;
+				AudioList audioList = go.GetComponent<AudioList>();
 			    cinematicManager.StartCoroutine(StartAudioList (audioList ));
 			}
 		}
@@ -411,7 +411,7 @@ public class CinematicRound
 					}
 					else if (cinematicManager.EffectDict[cinematicEffect.Name].Type == "burning")
 					{
-						PlayerEffectPoints playerEffectPoints = cinematicManager.EffectDict[cinematicEffect.Name].go.GetComponent<PlayerEffectPoints>() as PlayerEffectPoints;
+						PlayerEffectPoints playerEffectPoints = cinematicManager.EffectDict[cinematicEffect.Name].go.GetComponent<PlayerEffectPoints>();
 						if (playerEffectPoints != null)
 						{
 							playerEffectPoints.AddBurning();

@@ -11,7 +11,7 @@ public class EffectsManager : MonoBehaviour {
 		if (effectParent != null && effect != null){
 			// The instance is shared per prefab, so this rename applies to every user of the same
 			// prefab.
-			cachedEffectGO = (GameObject)EffectManager.GetEffect(effect);
+			cachedEffectGO = EffectManager.GetEffect(effect);
 			cachedEffectGO.name = objKey;
 			
 			// The pose is set before parenting because assigning transform.parent keeps the world

@@ -78,7 +78,7 @@ public class EquipmentTab : MonoBehaviour
         // this tab's own click.
         if (isSelected && DeviceInfo.Get.IsAndroidTV)
         {
-            var button = GetComponent<UIButton>() as UIButton;
+            var button = GetComponent<UIButton>();
             EventDelegate.Execute(button.onClick);
             OnClick();
         }

@@ -60,7 +60,7 @@ namespace evbenia
 			// make first dump version
 			for (int i = 0; i < _storages.Count; ++i)
 			{
-				AbstractStorage st = (AbstractStorage)_storages[i];
+				AbstractStorage st = _storages[i];
                 if (!st.IsWritable() || (excludeInternal && st.IsInternal()))
 					continue;
 
@@ -112,7 +112,7 @@ namespace evbenia
 			
 			for (int i = 0; i < _storages.Count; ++i)
 			{
-				AbstractStorage st = (AbstractStorage)_storages[i];
+				AbstractStorage st = _storages[i];
                 if (!st.IsWritable())
 					continue;
 
