@@ -446,8 +446,7 @@ namespace Host
 				item.btnCancelItemCount = Child(item.btnCancelContainer, "Count", "UILabel").GetComponent<UILabel>();
 				item.description = Child(item.gameObject, "description", "UIWidget").GetComponent<UIWidget>();
 				item.descriptionText = Child(item.description.gameObject, "Text", "UILabel").GetComponent<UILabel>();
-				UILabel info;
-				item.btnInfo = Button(item.gameObject, "BtnInfo", item, "OnBtnInfoClick", out info).gameObject;
+				item.btnInfo = Button(item.gameObject, "BtnInfo", item, "OnBtnInfoClick", out _).gameObject;
 				window.items.Add(item);
 			}
 		}
@@ -1801,8 +1800,7 @@ namespace Host
 			MapDebugInfo debug = root.GetComponent<MapDebugInfo>();
 			debug.debugInfoContainer = Child(root, "DebugInfo", "UIWidget");
 			debug.debugInfoLabel = Child(debug.debugInfoContainer, "debugInfoLabel", "UILabel").GetComponent<UILabel>();
-			UILabel cheats;
-			Button(debug.debugInfoContainer, "BtnCheats", debug, "OnCheatPanelClick", out cheats);
+			Button(debug.debugInfoContainer, "BtnCheats", debug, "OnCheatPanelClick", out _);
 			MapHUD hud = root.GetComponent<MapHUD>();
 			MapTopPanel top = root.GetComponent<MapTopPanel>();
 			Child(root, "MapInput", "UIWidget", "BoxCollider", "MapInputEvents");

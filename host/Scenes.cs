@@ -22,7 +22,7 @@ namespace Host
 		/// </summary>
 		private static void BuildPreloaderScene()
 		{
-			GameObject uiCamera = Make("UICamera", null, "Camera", "UICamera");
+			Make("UICamera", null, "Camera", "UICamera");
 			GameObject preloader = Make("Preloader", null);
 			Make("PreloaderHUD", preloader.transform, "PreloaderHUD");
 			Component script = Add(preloader, "Preloader");

@@ -179,7 +179,6 @@ namespace Tests
 			game.Run("click BtnStory");
 			WaitForCamera(game);
 			Assert.Same(Anchor(1), GlobalMap.Get.MapAnchorInZoom);
-			Vector3 anchor = Anchor(1).transform.localPosition;
 			float x = MapCamera.localPosition.x;
 			game.Run("axis Horizontal 1");
 			game.Run("axis Horizontal 0");

@@ -47,7 +47,7 @@ namespace Tests
 			return InfoWindow.Get != null && InfoWindow.Get.infoWindowParameters == parameters;
 		}
 
-		// Jobs 1 to 4: the first start fetches the server's deploy, checks it, signs in, enters, sends the device's info and loads the storages.
+		// The first start fetches the server's deploy, checks it, signs in, enters, sends the device's info and loads the storages.
 		[Fact]
 		public void FirstStartFetchesTheDeployAndOpensTheSession()
 		{

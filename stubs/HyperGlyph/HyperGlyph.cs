@@ -76,8 +76,7 @@ public static class HyperGlyph
 				return true;
 			if (templateName.StartsWith(name, StringComparison.Ordinal))
 			{
-				int variant;
-				if (int.TryParse(templateName.Substring(name.Length), out variant))
+				if (int.TryParse(templateName.Substring(name.Length), out _))
 					return true;
 			}
 		}
