@@ -855,24 +855,24 @@ namespace player {
 
             var results = new List<ExitLocationRewardElementData>();
 
-            var ee1 = new ExitLocationRewardElementData();
-            ee1.isPvP = true;
-            var bid = new BonusItemData();
-            bid.type   = "HONOR";
-            bid.iconId = QuestIconStorage.GOLD_ICON;
-            ee1.ItemData = bid;
+            var honourReward = new ExitLocationRewardElementData();
+            honourReward.isPvP = true;
+            var honourItem = new BonusItemData();
+            honourItem.type   = "HONOR";
+            honourItem.iconId = QuestIconStorage.GOLD_ICON;
+            honourReward.ItemData = honourItem;
             // Fixed tutorial amounts: 20 honour and 10 rating, both shown with the gold icon.
-            ee1.Count = 20;
-            results.Add(ee1);
+            honourReward.Count = 20;
+            results.Add(honourReward);
 
-            var ee2 = new ExitLocationRewardElementData();
-            ee2.isPvP = true;
-            var bid2 = new BonusItemData();
-            bid2.type   = "RATING";
-            bid2.iconId = QuestIconStorage.GOLD_ICON;
-            ee2.ItemData = bid2;
-            ee2.Count = 10;
-            results.Add(ee2);
+            var ratingReward = new ExitLocationRewardElementData();
+            ratingReward.isPvP = true;
+            var ratingItem = new BonusItemData();
+            ratingItem.type   = "RATING";
+            ratingItem.iconId = QuestIconStorage.GOLD_ICON;
+            ratingReward.ItemData = ratingItem;
+            ratingReward.Count = 10;
+            results.Add(ratingReward);
 
             return results;
         }
