@@ -84,14 +84,20 @@ internal class CinematicTrack : MonoBehaviour
 		
 			for (int j = 0; j < poolSize; j++)
 			{
-				var cell = new Cell();
-				pool.cellPool[i][j] = cell;
-				cell.isFree = true;
-				cell.normal = CloneCell(normalCell[i]);
-				cell.burning = CloneCell(burningCell[i]);
-				cell.defaultBurningFx = CloneCell(defaultBurningFx);
+				pool.cellPool[i][j] = NewCell(i);
 			}
 		}
+	}
+
+
+	private Cell NewCell(int zone)
+	{
+		var cell = new Cell();
+		cell.isFree = true;
+		cell.normal = CloneCell(normalCell[zone]);
+		cell.burning = CloneCell(burningCell[zone]);
+		cell.defaultBurningFx = CloneCell(defaultBurningFx);
+		return cell;
 	}
 
 
@@ -172,12 +178,7 @@ internal class CinematicTrack : MonoBehaviour
 		var pool = GetPool();
 		int poolSize = pool.cellPool[zone].Length;
 		System.Array.Resize(ref pool.cellPool[zone], poolSize + 1);
-		var cell = new Cell();
-		pool.cellPool[zone][poolSize] = cell;
-		cell.isFree = true;
-		cell.normal = CloneCell(normalCell[zone]);
-		cell.burning = CloneCell(burningCell[zone]);
-		cell.defaultBurningFx = CloneCell(defaultBurningFx);
+		pool.cellPool[zone][poolSize] = NewCell(zone);
 	}
 
 

@@ -34,6 +34,8 @@ public class PrepareTurning : CommonCollider
 		playerAnimation.stopTurn(false);
 		guiTemp = string.Empty;
 		List<int> list = new List<int>();
+		int heading = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
+		MathHelper.normalizeAngle(ref heading);
 		for (int i = 0; i < _mazeElement.AvailableDirections.Count; i++)
 		{
 			int num = _mazeElement.AvailableDirections[i].Angle;
@@ -45,8 +47,6 @@ public class PrepareTurning : CommonCollider
 			guiTemp = str + " angle=" + _mazeElement.AvailableDirections[i].Angle + " enter=" + _mazeElement.AvailableDirections[i].EnableEnter + " exit=" + _mazeElement.AvailableDirections[i].EnableExit;
 			// The player's heading matches this direction but entry from it is disabled, so the
 			// player is sent back and no turn parameters are set.
-			int heading = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
-			MathHelper.normalizeAngle(ref heading);
 			if (heading == num2 && !_mazeElement.AvailableDirections[i].EnableEnter)
 			{
 				guiTemp = "Turn Back";
@@ -73,12 +73,12 @@ public class PrepareTurning : CommonCollider
 			return;
 		}
 		base.Exit();
+		int heading = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
+		MathHelper.normalizeAngle(ref heading);
 		for (int i = 0; i < _mazeElement.AvailableDirections.Count; i++)
 		{
 			int num = _mazeElement.AvailableDirections[i].Angle + Mathf.RoundToInt(base.transform.eulerAngles.y);
 			MathHelper.normalizeAngle(ref num);
-			int heading = Mathf.RoundToInt(playerMotor.transform.rotation.eulerAngles.y);
-			MathHelper.normalizeAngle(ref heading);
 			if (heading == num && _mazeElement.AvailableDirections[i].Once)
 			{
 				_mazeElement.AvailableDirections[i].EnableEnter = false;
