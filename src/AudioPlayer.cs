@@ -12,8 +12,8 @@ public class AudioPlayer : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-		// Once initialised, a non-looping player destroys its own GameObject as soon as the clip
-		// stops, so each instance plays one clip.
+		// Once a clip is played, a non-looping player destroys its own GameObject as soon as the
+		// clip stops, so each instance plays one clip.
 		if (needCheck){
 			if (!audioSource.isPlaying && !needLoop)
 				Destroy(gameObject);
@@ -29,12 +29,12 @@ public class AudioPlayer : MonoBehaviour {
 			audioSource = gameObject.GetComponent<AudioSource>();
 		}
 		audioSource.loop = needLoop;
-		needCheck = true;
 	}
 	
 	public void playClip(){
 		init();		
 		audioSource.clip = clipToPlay;
 		audioSource.Play();
+		needCheck = true;
 	}
 }
