@@ -258,8 +258,8 @@ public class EnterLocationOpened : MonoBehaviour
             tricksPickerLabel.gameObject.transform.localPosition -= new Vector3(needAndRewardPickerLabel.width/2, 0, 0);
 		}
 		
-		// Keeps the previously selected block index; it is not clamped to the new state count.
-		ShowScrollState(_currentStateIndex > 0 ? _currentStateIndex : 0, false);
+		// Keeps the previously selected block index while the new state list still holds it.
+		ShowScrollState(_currentStateIndex < _scrollStates.Count ? _currentStateIndex : 0, false);
 		
         QuestGoalData goalData = player.PlayerQuest.Instance.GetMainGoalFromQuest(_questId);
 		
@@ -280,29 +280,22 @@ public class EnterLocationOpened : MonoBehaviour
 			}
 		}
 		
-		if(needList.Count == 0 && rewadList.Count == 0)
-		{
-			if(needAndRewardButton != null) {
-				needAndRewardButton.isEnabled = false;
-			}
-			RSNGUITools.SetActive(needAndRewardPickerLabel.gameObject, false);
+		// An empty block's button and picker label are switched off, and on again once a reload
+		// fills the block.
+		if(needAndRewardButton != null) {
+			needAndRewardButton.isEnabled = needList.Count > 0 || rewadList.Count > 0;
 		}
+		RSNGUITools.SetActive(needAndRewardPickerLabel.gameObject, needList.Count > 0 || rewadList.Count > 0);
 			
-		if(canFindList.Count == 0)
-		{
-			if(canFindButton != null) {
-				canFindButton.isEnabled = false;
-			}
-			RSNGUITools.SetActive(canFindPickerLabel.gameObject, false);
+		if(canFindButton != null) {
+			canFindButton.isEnabled = canFindList.Count > 0;
 		}
+		RSNGUITools.SetActive(canFindPickerLabel.gameObject, canFindList.Count > 0);
 			
-		if(tricksList.Count == 0)
-		{
-			if(tricksButton != null) {
-				tricksButton.isEnabled = false;
-			}
-			RSNGUITools.SetActive(tricksPickerLabel.gameObject, false);
+		if(tricksButton != null) {
+			tricksButton.isEnabled = tricksList.Count > 0;
 		}
+		RSNGUITools.SetActive(tricksPickerLabel.gameObject, tricksList.Count > 0);
 		
 		//локализация
 		needAndRewardPickerLabel.text = LocalizationStorage.text("enter_location_window.need_and_reward");
@@ -490,8 +483,8 @@ public class EnterLocationOpened : MonoBehaviour
             needList.Add(nData);
         }
 		
-		// The stars entry reuses the last NeedData object rather than a new one, so the same
-		// instance is filled in again and added to the list a second time.
+		// NeedData is a struct, so the list holds copies: the stars entry refills nData in full
+		// without touching the entries added before it.
 		NeedStarsForEnter = player.PlayerQuest.Instance.GetNeedStarsForStart(questId);
 		if(NeedStarsForEnter > 0)
 		{
