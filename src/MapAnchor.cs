@@ -246,9 +246,9 @@ public class MapAnchor : MonoBehaviour
 				case 2:
 				{
 					parentTransform = farm.transform;
-					// This is the quest's own list, so AddRange appends the opening conditions to
-					// it on every refresh and they pile up.
-					var condBuyEquipment = quest.conditionsList;
+					// A copy of the quest's list, so the opening conditions added below do not
+					// pile up in the quest on every refresh.
+					var condBuyEquipment = new List<QuestConditionData>(quest.conditionsList);
 					
 					condBuyEquipment.AddRange(player.PlayerLocation.instance.GetConditionForOpenLocation(_locationData.id));
 					
@@ -345,9 +345,9 @@ public class MapAnchor : MonoBehaviour
 				{
 					_markerAppearEffect = CreateEffect(marker + "Appear", parentTransform);
 					ChangeMaterialOnMarker(isQuestBlocked, _markerAppearEffect);
-					// Depends on a light having been created above; without one this dereferences
-					// null.
-					_lightAppearEffect = CreateEffect(_locationLight.name + "Appear", parentTransform);
+					// Only a light created above gets its appear effect.
+					if (_locationLight != null)
+						_lightAppearEffect = CreateEffect(_locationLight.name + "Appear", parentTransform);
 				}
 			}
 		}
