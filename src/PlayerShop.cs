@@ -187,10 +187,10 @@ public class PlayerShop {
 	{
 		System.Collections.Generic.List<int> artikuls = new System.Collections.Generic.List<int>();
 		System.Collections.Generic.List<ArtikulData> list = Artikuls.Instance.ArtikulsByType(type);
-		// Sorted by storeSort before filtering, so the ids keep that order within the type's rows.
-		list.Sort(new ShopArtikulSort());
 		if(list != null)
 		{
+			// Sorted by storeSort before filtering, so the ids keep that order within the type's rows.
+			list.Sort(new ShopArtikulSort());
 			for(int i = 0; i < list.Count; i++)
 			{
 				ArtikulData artikulData = list[i];
