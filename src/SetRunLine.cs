@@ -12,12 +12,12 @@ public class SetRunLine : MonoBehaviour {
 
             int currentStrafePosition = (int) _playerMotor.CurrentStrafePosition;
             int delta = Line - currentStrafePosition;
+            _savedDestinationSpeed = _playerMotor.destinationSpeed;
             // Already on the target lane: speed and strafing are left as they are.
             if (delta == 0)
                 return;
             _playerMotor.PlayerController.Strafe(delta);
             _playerMotor.isStrafeEnable = false;
-            _savedDestinationSpeed = _playerMotor.destinationSpeed;
             // Holds the runner at this speed until the trigger is left, then restores the saved
             // value.
             _playerMotor.destinationSpeed = -4;
