@@ -73,11 +73,13 @@ public sealed class SponsorPayIntegration : IIntegration
             isOk = false;
         }
 
+        // ShowVideoOffer muted the game; any result ends the offer.
+        AudioManager.SetMusicMute(!player.PlayerSettings.IsMusicOn);
+        AudioManager.SetSoundMute(!player.PlayerSettings.IsSoundOn);
+
         if (isOk)
         {
             UnityEngine.Debug.Log("Sponsor pay | Video Ended Showing");
-            AudioManager.SetMusicMute(!player.PlayerSettings.IsMusicOn);
-            AudioManager.SetSoundMute(!player.PlayerSettings.IsSoundOn);
             BankWindow.SetOffersAvailible(false);
         }
 
