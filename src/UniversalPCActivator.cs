@@ -61,6 +61,7 @@ public class UniversalPCActivator : CommonCollider
         {
             base.Enter();
             PlaySound();
+            currentShakeTimeOffset = ShakeTimeOffset;
             if (UseCamera)
             {
                 isCameraCalcEnabled = true;
@@ -69,7 +70,6 @@ public class UniversalPCActivator : CommonCollider
                 // If the animation length is 0 or less, CameraUpdate does nothing, so the camera
                 // is never taken over.
                 currentUseCameraDuration = cameraController.GetAnimationLength(CameraAnimation);
-                currentShakeTimeOffset = ShakeTimeOffset;
             }
         }
     }
