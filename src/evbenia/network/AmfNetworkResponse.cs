@@ -55,10 +55,10 @@ namespace evbenia.network
                 }
                 else
                 {
-                    // Only the first frame supplies the status. When its "status" field is missing
-                    // or is not a bool, getValue returns true and the raw value is cast to int. A
-                    // real bool false gives 1005 instead.
-                    if(getValue<bool>(mainData, "status", true))
+                    // Only the first frame supplies the status. When its "status" field is not a
+                    // bool, getValue returns the default, true when the field is there, and the raw
+                    // value is cast to int. A missing field or a real bool false gives 1005 instead.
+                    if(getValue<bool>(mainData, "status", mainData.AssociativeArray.ContainsKey("status")))
                     {
                         _status = (int)mainData.AssociativeArray["status"];
                     }
