@@ -884,8 +884,8 @@ namespace player {
         public static bool IsShieldForSelfHouse()
         {
             long shieldEnd = UserSettingsStorage.Get.getLong(USER_SETTING.PLAYER_SHIELD_END);
-            // Any positive stored end value counts as a live shield. 0 means none.
-            return shieldEnd > 0;
+            // The shield lives until its stored end passes the server time; 0 means none.
+            return shieldEnd > evbenia.GameInfo.Get.systemTime;
         }
 
         /// <summary>
