@@ -56,15 +56,14 @@ namespace player {
 		}
 		
 		/// <summary>
-		/// Resends every stored type; each call adds the current level value to the stored total
-		/// again.
+		/// Resends every stored type's total as it stands, adding nothing to it.
 		/// </summary>
 		public void ForceSendLeaderboards()
 		{
 			UserLeaderboardsStorage collection = UserLeaderboardsStorage.Get;
 			for(int i = 0; i < collection.Size(); i++)
 			{
-				Process((Leaderboard.TYPE)collection.ObjectAt(i).type);
+				ProcessScoreLeaderboard((Leaderboard.TYPE)collection.ObjectAt(i).type, 0);
 			}
 		}
 		
