@@ -1040,16 +1040,15 @@ namespace player
 
         public int GetCurrentStoryQuestLocationId()
         {
-            // Returns First of the pair, which is the level rolled for the first location found
-            // holding a story quest, or -1 when none does. Dictionary key order decides which
-            // location is found first.
+            // Returns the key, the id of the first location found holding a story quest, or -1
+            // when none does. Dictionary key order decides which location is found first.
             List<int> questList = new List<int>(locationQuests.Keys);
             {
                 for (int i = 0; i < questList.Count; i++)
                 {
                     if (IsQuestHistory(locationQuests[questList[i]].Second))
                     {
-                        return locationQuests[questList[i]].First;
+                        return questList[i];
                     }
                 }
             }
