@@ -430,8 +430,9 @@ public class MazeElement
 				{
 					if (ObjList[i].PrefabId == prefabFinalGatePrefabData.Id)
 					{
-						// If the gate object is already in the list, this only marks the gate as
-						// placed and does not build the final hall.
+						// If the gate object is already in the list, this cell is the final hall: the
+						// gate is marked placed and no other hall is built.
+						FinalHallPrefabId = PrefabId;
 						MazeGenerator.isGatePlaced = true;
 						return;
 					}
