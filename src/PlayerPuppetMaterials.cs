@@ -246,28 +246,31 @@ public class PlayerPuppetMaterials : MonoBehaviour
 		{
 			for (int j = 0; j < materialSet.TargetParts.Length; j++)
 			{
+				Material material = materialSet.TargetMaterial;
 				if (materialSet.GetOldTexture)
 				{
-					// The shared TargetMaterial takes each part's texture in turn, so with several
-					// parts every one ends up showing the texture copied last.
-					materialSet.TargetMaterial.SetTexture("_MainTex", materialSet.TargetParts[j].renderer.material.GetTexture("_MainTex"));
+					// Each part gets its own copy of the set's material, holding that part's texture.
+					material = new Material(material);
+					material.SetTexture("_MainTex", materialSet.TargetParts[j].renderer.material.GetTexture("_MainTex"));
 				}
 
-				materialSet.TargetParts[j].renderer.material = materialSet.TargetMaterial;
+				materialSet.TargetParts[j].renderer.material = material;
 			}
 		}
 		else
 		{
 			for (int j = 0; j < _heroPartsRenderers.Count; j++)
 			{
-
+				Material material = materialSet.TargetMaterial;
 				if (materialSet.GetOldTexture)
 				{
-					// Taking the texture from the saved base material keeps the original texture
-					// even when another set is currently applied.
-					materialSet.TargetMaterial.SetTexture("_MainTex", _baseHeroMaterials[j].GetTexture("_MainTex"));
+					// Each part gets its own copy of the set's material. Taking the texture from the
+					// saved base material keeps the original texture even when another set is
+					// currently applied.
+					material = new Material(material);
+					material.SetTexture("_MainTex", _baseHeroMaterials[j].GetTexture("_MainTex"));
 				}
-				_heroPartsRenderers[j].material = materialSet.TargetMaterial;
+				_heroPartsRenderers[j].material = material;
 			}
 		}
 		if (materialSet.Weapon)
