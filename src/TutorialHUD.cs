@@ -20,6 +20,9 @@ public class TutorialHUD : MonoBehaviour {
 
     public D2DPlatformCharacter LeftPlatform;
     public D2DPlatformCharacter RightPlatform;
+    // The shift each platform's tween got at its last step (x on the start, y on both ends).
+    private Vector2 _leftPlatformShift;
+    private Vector2 _rightPlatformShift;
     public D2DSpeechBubble SpeechBubble;
 
     public UIWidget Background;
@@ -1264,6 +1267,7 @@ public class TutorialHUD : MonoBehaviour {
         // exactly as written, and SetPositionBubble repeats it, so the two must change together.
         bool isGigantNpc = s.height < StartHeightForHightNpc;
         Vector2 npcShift = GetShift(_currentStep.NpcShift);
+        Vector2 lastShift = isSideLeft ? _leftPlatformShift : _rightPlatformShift;
         if (isGigantNpc) {
             // Delta (284) lifts the platform tween for this NPC group; on mobile without the
             // aspect block, 198.8 is used instead.
@@ -1278,19 +1282,25 @@ public class TutorialHUD : MonoBehaviour {
             if (blockShiftForMaroSon) {
                 fix = localY;
             }
-            // Adds fix to the tween's existing from/to, so each call shifts further from the
-            // values it already holds; the offset builds up across steps that reuse the same
-            // platform.
-            _currentPlatform.platformTweener.from = new Vector3(_currentPlatform.platformTweener.from.x , _currentPlatform.platformTweener.from.y + fix, _currentPlatform.platformTweener.from.z);
+            // Adds fix to the tween's from/to in place of the shift the platform's last step added,
+            // so steps that reuse the same platform do not build up an offset.
+            _currentPlatform.platformTweener.from = new Vector3(_currentPlatform.platformTweener.from.x - lastShift.x, _currentPlatform.platformTweener.from.y + fix - lastShift.y, _currentPlatform.platformTweener.from.z);
             _currentPlatform.platformTweener.to = new Vector3( _currentPlatform.platformCorrector.transform.localPosition.x + mul * localX,
-                _currentPlatform.platformTweener.to.y + fix , _currentPlatform.platformTweener.to.z);
+                _currentPlatform.platformTweener.to.y + fix - lastShift.y, _currentPlatform.platformTweener.to.z);
+            lastShift = new Vector2(0f, fix);
         } else if (isBottom) {
             _currentPlatform.characherTexture.gameObject.transform.localPosition = new Vector3(0, 0, 0);
         } else {
-            // Step shifts are scaled by 0.001 before being added to the tween positions. The same
-            // offset-builds-up rule applies on every call.
-            _currentPlatform.platformTweener.from = new Vector3(_currentPlatform.platformTweener.from.x + npcShift.x * 0.001f, _currentPlatform.platformTweener.from.y + npcShift.y * 0.001f + localY, _currentPlatform.platformTweener.from.z);
-            _currentPlatform.platformTweener.to = new Vector3( _currentPlatform.platformCorrector.transform.localPosition.x + mul * localX + npcShift.x * 0.001f, _currentPlatform.platformTweener.to.y + localY + npcShift.y * 0.001f , _currentPlatform.platformTweener.to.z);
+            // Step shifts are scaled by 0.001 before being added to the tween positions, again in
+            // place of the last step's shift.
+            _currentPlatform.platformTweener.from = new Vector3(_currentPlatform.platformTweener.from.x + npcShift.x * 0.001f - lastShift.x, _currentPlatform.platformTweener.from.y + npcShift.y * 0.001f + localY - lastShift.y, _currentPlatform.platformTweener.from.z);
+            _currentPlatform.platformTweener.to = new Vector3( _currentPlatform.platformCorrector.transform.localPosition.x + mul * localX + npcShift.x * 0.001f, _currentPlatform.platformTweener.to.y + localY + npcShift.y * 0.001f - lastShift.y, _currentPlatform.platformTweener.to.z);
+            lastShift = new Vector2(npcShift.x * 0.001f, npcShift.y * 0.001f + localY);
+        }
+        if (isSideLeft) {
+            _leftPlatformShift = lastShift;
+        } else {
+            _rightPlatformShift = lastShift;
         }
 
         SpeechBubble.speechText.text = LocalizationStorage.text(_currentStep.NpcText);
