@@ -789,8 +789,8 @@ namespace player
 		
 		public int HitPointMax
 		{
-			// Adds the stored value to the result of GetSkillByEquipedArtifacts.
-			get { return (int)getSkill( "MAX_HIT_POINTS" ) + (int)Get.GetSkillByEquipedArtifacts("MAX_HIT_POINTS");}
+			// GetSkillByEquipedArtifacts starts from the stored value and adds the worn items'.
+			get { return (int)Get.GetSkillByEquipedArtifacts("MAX_HIT_POINTS");}
 		}
 		public int ManaMax
 		{
